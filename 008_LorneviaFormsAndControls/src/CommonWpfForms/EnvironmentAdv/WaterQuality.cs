@@ -1,0 +1,11 @@
+namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
+{
+    /// <summary>
+    /// Default value is Freshwater.
+    /// </summary>
+    public enum WaterQuality
+    {
+        Freshwater,
+        Saltwater
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Windows;
+using System.Runtime.InteropServices;
+using Lornevia.TopsideApiInterfaces.OwnShip;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    public enum Accelerate
+    {
+        No = 0,
+        OneStep = 1,
+        OneStepUpdate = 2,
+        SmallStep = 3,
+        LargeStep = 4
+    }
+
+    public delegate void ActivationChangedEventHandler (bool isActivated);
+
+    public delegate void ActiveViewChangedDelegate (string viewName, ViewType viewType);
+    public delegate void ActiveSourceApplicationChangedHandler(string applicationSourceName);
+    public delegate void AdcDepthChangedHandler (AdcDepthEventArgs adcDepth);
+    public delegate void AdcStatusChangedHandler(AdcStatusEventArgs adcStatus);
+    public enum AddPosition {  First, Last}
+    public enum AddSiblingPosition { First, Last, Before, After }
+    public delegate void AlarmChangedHandler(IAlarmItemInfo[] alarmStatus);
+    public enum AngleType { No, Radians, Degrees}
+    public delegate void AttributeChangeEventHandler (Object sender, AttributeChangeEventArgs args);
+    public enum AutoSearchBearingSource
+    {
+        None = 0,
+        TxBearing = 1,
+        AudioBearing = 2
+    }
+    public delegate void BackingParameterChangedEventHandler(Object sender, ParameterChangedEventArgs args);
+
+    public struct BeamFormerBiteConfig
+    {
+        public BiteTxConfig TxConfig;
+        public BiteRxConfig RxConfig;
+    }
+    public delegate void BeamFormerInfoEventHandler(object sender, string beamformerInfo);
+    public delegate void BeamFormerServiceApplicationEventHandler(IBeamFormerServiceApplication application);
+
+    public struct BiteRxConfig
+    {
+        public int FirstSample;
+        public int LastSample;
+        public int DecimationFactor;
+        public int DecimationMethod;
+        public BiteType Type;
+        public BiteProcessingType ProcessingType;
+    }
+    public struct BiteTxConfig
+    {
+        public float TestSignalAmplitude;
+        public float TestSignalFrequency;
+        public int TxVoltageCurrent;
+    }
+    /// <summary>
+    /// This enum is exposed to COM with a fixed GUID, so keep its member order; Amplitude is 0 and
+    /// Complex is 1.
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("2400DF57-ED55-4459-8014-7A25621B6409")]
+    public enum BiteType { Amplitude, Complex }
+    public delegate void BlinkChanged(object sender, BlinkChangedEventArgs e);
+ 
+    public delegate double CalculateViewScaleDelegate(Size newViewPort, IViewTransformation currentScale);
+    public delegate IVector3 CalculateViewScaleVectorDelegate(Size newViewPort, IViewTransformation currentScale);
+    public delegate IVector3 CameraTargetDelegate(IViewTransformation viewTransformation, IGeoObjectsFactory geoObjectsFactory, IVector3 centerOffset);
+    public enum CameraControlSource { PingTimeDriven, OwnShipDriven }
+    public enum CameraType 
+    {   Basic, 
+        PingCenter, 
+        TransducerForward, 
+        TransducerForwardFixedSurfaceLine, 
+        TransducerCenter, 
+        TrueMotion,
+        Slice,
+        WorldPos,
+        TransducerInstallation
+    }
+    /// <summary>
+    /// The values start at 1, so default(ChangeType) is 0, which is not a named member.
+    /// </summary>
+    public enum ChangeType
+    {
+        PCT_REMOTE = 1,
+        PCT_LOCAL = 2
+    }
+    public delegate void ChangesEventHandler(bool hasChanges);
+    public delegate void ClosePane(IPaneViewBase pane);
+    public delegate void CommunicationChangedHandler(ICraneAndWinchCommunication newComm, ICraneAndWinchCommunication oldComm);
+    public enum ConfigurationStatus
+    {
+        StatusOK = 0,
+        StatusWarning = 1,
+        StatusError = 2
+    }
+    public delegate void ConfigurePane(IPaneViewBase pane);
+    public delegate void ConnectedChangedHandler(bool isConnected);
+    public enum ContextType { Button, Tabs }
+    /// <summary>
+    /// The numeric values are explicit, so changing or reusing them changes which alarm a number
+    /// refers to.
+    /// </summary>
+    public enum CraneAndWinchAlarms
+    {
+        ALM_HYD_PWF = 0,
+        ALM_HEAT_WINCH_PWF = 1,
+        ALM_PILOT_PWF = 2,
+        ALM_BASEUNIT_PWF = 3,
+        ALM_HEAT_CAB_PWF = 4,
+        ALM_WINCH_PV_PWF = 5,
+        ALM_TROLLEY_PV_PWF = 6,
+        ALM_CRANE_PV_PWF = 7,
+        ALM_RADIO_FAILURE = 8,
+        ALM_EARTH_FAILURE = 9,
+        ALM_HYD_FAILURE = 10,
+        ALM_EMG_ACTIVE = 11,
+        ALM_HYD_TEMP_HH = 12,
+        ALM_CABLE_LENGTH_SYNC = 13,
+        ALM_MAX_CABLE = 14,
+        ALM_CABLE_ERROR1 = 15,
+        ALM_CABLE_ERROR2 = 16,
+        ALM_HYD_TEMP_H = 17,
+        ALM_COM_CIC = 18,
+        ALM_HYD_TEMP_W = 19,
+        ALM_SYS_EMG_LIFT = 20,
+        ALM_ELU_LIMIT_REACHED = 21,
+        ALM_COMMUNICATION = 22,
+        ALM_OPC_SERVER = 23,
+        ALM_SIMULATOR = 24
+    }
+    public enum CraneAndWinchStatus { NoContact, Contact }
+    public delegate void CraneAndWinchStatusChangedHandler(CraneAndWinchStatusEventArgs craneAndWinchStatus);
+    public enum CraneAndWinchType
+    {
+        Normal = 0,
+        Simulation = 1,
+        Replay = 2
+    }
+    /// <summary>
+    /// Sequential layout with Pack = 1 means there is no padding: the int WindDirection is followed
+    /// directly by doubles. Field order and types must match the native side.
+    /// </summary>
+    [ComVisible(true)]
+    [Guid("2D5F6334-344D-460A-BFF1-C932503558E8")]
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct CurrentEnvironmentValues
+    {
+        public double WindSpeed;
+        public int WindDirection;
+        public double SoundVelocity;
+        public double SoundVelocityAtTransducer;
+        public double SoundVelocityAtTransducerProbe;
+        public double WaterTemperature;
+        public double Salinity;
+        public double Acidity;
+    }
+
+    public enum CursorKey
+    {
+        Enter,
+        Left,
+        Right,
+        Up,
+        Down,
+        Esc
+    }
+
+    public delegate void DataProviderAttributeChanged (object value, string attributeName);
+    /// <summary>
+    /// filetime is a UInt64 timestamp that comes with each value.
+    /// </summary>
+    public delegate void DataProviderValueChanged<T> (T value, UInt64 filetime);
+}

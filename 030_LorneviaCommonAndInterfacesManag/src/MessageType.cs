@@ -1,0 +1,21 @@
+using System;
+
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// Flags: single bits combine; AllFilter is 0xff, covering bits 0x80 and above even though
+    /// unused.
+    /// </summary>
+    [Flags]
+    public enum MessageType
+    {
+        Debug = 0x1,
+        Error = 0x2,
+        SystemAlarm = 0x04,
+        OperationalAlarm = 0x08,
+        Warning = 0x10,
+        Information = 0x20,
+        Maintenance = 0x40,
+        AllFilter = 0xff
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    public enum MorseTokenTypes
+    {
+        MorseDot = 0,
+        MorseDash,
+        MorsePause
+    };
+}

@@ -1,0 +1,4 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    public delegate void OnErrorMessageEventHandler(string message);
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// COM-visible enum; values 0 to 3 are implicit, so inserting members shifts them.
+    /// </summary>
+    [ComVisible(true), Guid("B5E5B2F4-4486-4529-B1CD-EF3DEDAF6FC8")]
+    public enum OperationMode
+    {
+        Inactive = 0,
+        Normal,
+        Replay,
+        Simulation,
+    }
+}

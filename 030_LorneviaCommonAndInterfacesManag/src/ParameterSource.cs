@@ -1,0 +1,11 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    public enum ParameterSource
+    {
+        /// <summary>
+        /// No explicit values; the order defines them.
+        /// </summary>
+        List,
+        Parameter,
+    }
+}

@@ -1,0 +1,11 @@
+namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
+{
+    /// <summary>
+    /// Nautical mile is 0, so it is the default value.
+    /// </summary>
+    public enum enumDistanceUnit
+    {
+        DistanceNauticalMile,
+        DistanceMeter,
+    }
+}

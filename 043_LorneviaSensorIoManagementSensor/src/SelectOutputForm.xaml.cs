@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
+using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.FormsAndControls.CommonWpfForms;
+using Lornevia.SensorIoManagement.SensorMMI.PortManagementControl;
+
+namespace Lornevia.SensorIoManagement.SensorMMI
+{
+    /// <summary>
+    /// Interaction logic for SelectOutputForm.xaml
+    /// </summary>
+    public partial class SelectOutputForm : FormBase2
+    {
+        public SelectOutputForm(IPortProxy ipp, List<OutputProxy> los)
+        {
+            InitializeComponent();
+            // The view model owns the port and output lists; the form only wires its controls to
+            // it.
+            ViewModel = new SelectOutputFormViewModel(ipp, los);
+            formBottomLine.Content = ViewModel;
+
+            // Selection and button events go straight to view model handlers, so this cast
+            // requires ViewModel to stay a SelectOutputFormViewModel.
+            AvailableOutputList.SelectionChanged += new SelectionChangedEventHandler(((SelectOutputFormViewModel)ViewModel).AvOutputList_SelectionChanged);
+            SelectedOutputs.SelectionChanged += new SelectionChangedEventHandler(((SelectOutputFormViewModel)ViewModel).SelectedOutputs_SelectionChanged);
+            buttonAdd.Click += new RoutedEventHandler(((SelectOutputFormViewModel)ViewModel).addToPort_Click);
+            buttonRemove.Click += new RoutedEventHandler(((SelectOutputFormViewModel)ViewModel).removeFromPort_Click);
+        }
+
+    }
+}

@@ -1,0 +1,148 @@
+using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using System;
+using System.Drawing;
+using System.Xml;
+
+namespace Lornevia.ScreenManagement
+{
+    public class NodeSkins
+    {
+        public const string NodeName = "Skins";
+        public const string BackgroundColourAttribute = "backgroundColour";
+        public const string L1BackgroundColourAttribute = "l1BackgroundColour";
+        public const string L2BackgroundColourAttribute = "l2BackgroundColour";
+    }
+
+    public class NodeLevelZero
+    {
+        public const string NodeName = "LevelZero";
+    }
+
+    public class NodeLevelOne
+    {
+        public const string NodeName = "LevelOne";
+    }
+
+    public class NodeLevelTwo
+    {
+        public const string NodeName = "LevelTwo";
+    }
+
+    public class NodeTextSkin
+    {
+        public const string NodeName = "TextSkin";
+        public const string NameAttribute = "name";
+        public const string TextColorAttribute = "textColor";
+        public const string ValueColorAttribute = "valueColor";
+        public const string TitleColorAttribute = "titleColor";
+    }
+
+    public class NodeSkin
+    {
+        public const string NodeName = "Skin";
+        public const string NameAttribute = "name";
+        public const string TextSkinAttribute = "textSkin";
+        public const string MarginAttribute = "margin";
+        public const string StatesAttribute = "states";
+        public const string BitmapAttribute = "bitmap";
+        public const string TransparentColorAttribute = "transparentColor";
+    }
+
+    public class NodeIcon
+    {
+        public const string NodeName = "Icon";
+        public const string NameAttribute = "name";
+        public const string StatesAttribute = "states";
+        public const string BitmapAttribute = "bitmap";
+        public const string TransparentColorAttribute = "transparentColor";
+    }
+
+    public class TextSkin : ITextSkin
+    {
+        private Color[] textColor;
+        private Color[] valueColor;
+        private Color titleColor = Color.Black;
+
+        public TextSkin()
+        {
+        }
+
+        public void Load(XmlNode skinNode)
+        {
+            // Missing attributes leave the arrays null, so every state then falls back to white.
+            // titleColor is never read from XML and always stays black.
+            textColor = GetTextColor(skinNode.Attributes["textColor"]);
+            valueColor = GetTextColor(skinNode.Attributes["valueColor"]);
+        }
+
+        private Color[] GetTextColor(XmlAttribute colorAttribute)
+        {
+            Color[] result = null;
+
+            if (colorAttribute != null)
+            {
+                // Example: 
+                // <TextSkin name="WhiteText" textColor="255,255,255:200,200,200"/>
+                //
+                // The first color in the string is state 0, second color is state 1, etc.
+                //
+                // A color is "rrr,ggg,bbb" where each value is in the range [0:255].
+
+                string[] strColors = colorAttribute.InnerText.Split(new char[] { ':' });
+
+                // Split never returns an empty array, so this check is always true. An empty
+                // attribute yields one empty entry, which makes the conversion below throw.
+                if (strColors.Length > 0)
+                {
+                    result = new Color[strColors.Length];
+                }
+
+                for (int i = 0; i < strColors.Length; i++)
+                {
+                    // Each entry must have at least three comma-separated parts. Fewer parts
+                    // throws IndexOutOfRangeException, and text that is not a number throws
+                    // FormatException.
+                    string[] tmp = strColors[i].Split(new char[] { ',' });
+                    // Values outside 0 to 255 make FromArgb throw ArgumentException. Alpha is
+                    // always 255, so "255,255,255:200,200,200" gives opaque white for state 0 and
+                    // light grey for state 1.
+                    result[i] = Color.FromArgb(Convert.ToInt32(tmp[0]),
+                                               Convert.ToInt32(tmp[1]),
+                                               Convert.ToInt32(tmp[2]));
+                }
+            }
+
+            return result;
+        }
+
+        public Color TextColor(int state)
+        {
+            // States that are negative or past the configured list return white instead of
+            // throwing.
+            if (textColor != null && state >= 0 && state < textColor.Length)
+            {
+                return textColor[state];
+            }
+
+            return Color.White;
+        }
+
+        public Color ValueColor(int state)
+        {
+            if (valueColor != null && state >= 0 && state < valueColor.Length)
+            {
+                return valueColor[state];
+            }
+
+            return Color.White;
+        }
+
+
+        public Color TitleColor(int state)
+        {
+            return titleColor;
+        }
+
+    }
+
+}

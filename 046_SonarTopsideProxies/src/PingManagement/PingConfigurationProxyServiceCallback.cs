@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
+using Lornevia.TopsideApiContracts.PingManagement;
+using Lornevia.WcfUtilities.Client;
+using Lornevia.WcfUtilities.Contracts;
+
+namespace SonarTopsideProxies.PingManagement
+{
+    /// <summary>
+    /// Fans each service notification out to every subscriber registered through AddSubscriber; the
+    /// subscriber list is kept here rather than by the caller.
+    /// </summary>
+    internal class PingConfigurationProxyServiceCallback : ServiceCallbackBase, IPingConfigurationServiceCallback
+    {
+        /// <summary>
+        /// Receive NotifyPingTxConfigurationUpdated from contract
+        /// </summary>
+        public void NotifyPingTxConfigurationUpdated(PingTxConfigurations pingTxConfigurations, string hint)
+        {
+            // Send event on AsyncPool to avoid timing issues.
+            ScheduleAsyncHandlingOfTask(() =>
+            {
+                foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+                    subscriber.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint);
+            });            
+        }
+
+        /// <summary>
+        /// Receive NotifyPingRxConfigurationUpdated from contract
+        /// </summary>
+        public void NotifyPingRxConfigurationUpdated(PingRxConfigurations pingRxConfigurations, string hint)
+        {
+            // The log text is built before dispatch, so a null TvgA or Gain in any entry stops
+            // delivery to every subscriber.
+            string lc = "List of Ping based Rx configurations:";
+            foreach (PingRxConfiguration pr in pingRxConfigurations.PingRxConfiguration)
+            {
+                string lc2 = pr.PingName + " TvgA: " + pr.TvgA.Value + " Gain: " + pr.Gain.Value;
+                lc = lc + "\n  " + lc2;
+            }
+            LogMethodCallInfo(lc);
+            // Subscribers run synchronously on the callback thread in registration order; one that
+            // throws stops the rest from being notified.
+            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
+        }
+
+        /// <summary>
+        /// Receive NotifyTransceiverBasedRxConfigurationUpdated from contract
+        /// </summary>
+        public void NotifyTransceiverBasedRxConfigurationUpdated(TransceiverBasedRxConfigurations transceiversBasedRxConfiguration, string hint)
+        {
+            string lc = "List of Transceiver based Rx configurations:";
+            foreach (TransceiverBasedRxConfiguration tbr in transceiversBasedRxConfiguration.TransceiverBasedRxConfiguration)
+            {
+                // Logs all three TVG terms as A/B/C, for example "T1 Tvg: 1/2/3".
+                string lc2 = tbr.TransceiverName + " Tvg: " + tbr.TvgA.Value + "/" + tbr.TvgB.Value + "/" + tbr.TvgC.Value;
+                lc = lc + "\n  " + lc2;
+            }
+            LogMethodCallInfo(lc);
+            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
+        }
+      
+        public void NotifyFanConfigurationUpdated(ConfigurationData configuration, string hint)
+        {
+            // A null or empty hint is logged as nothing rather than as a blank marker.
+            LogMethodCallInfo(String.Concat("Fan configuration updated:", String.IsNullOrEmpty(hint) ? "" : hint));
+            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyFanConfigurationUpdated(configuration, hint);
+        }
+
+        private List<IPingConfigurationServiceClient> _subscribers = new List<IPingConfigurationServiceClient>();
+        public void AddSubscriber(IPingConfigurationServiceClient subscriber)
+        {           
+            // Duplicates are not checked, so a subscriber added twice is notified twice and must
+            // be removed twice.
+            _subscribers.Add(subscriber);
+        }
+        public void RemoveSubscriber(IPingConfigurationServiceClient subscriber)
+        {                
+            _subscribers.Remove(subscriber);
+        }
+        public int SubscriberCount { get { return _subscribers.Count; } }
+    }
+
+}

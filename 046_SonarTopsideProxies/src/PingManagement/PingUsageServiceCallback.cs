@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
+using Lornevia.TopsideApiContracts.PingManagement;
+using Lornevia.WcfUtilities.Client;
+using Lornevia.WcfUtilities.Contracts;
+
+namespace SonarTopsideProxies.PingManagement
+{
+    /// <summary>
+    /// Logs each usage notification entry by entry and then forwards it unchanged to all
+    /// subscribers.
+    /// </summary>
+    internal class PingUsageServiceCallback : ServiceCallbackBase, IPingUsageConfigurationServiceCallback
+    {
+        /// <summary>
+        /// Receive ProfilingUsageChanged from contract
+        /// </summary>
+        public void NotifyPingProfilingUsageUpdated(Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PingProfilingUsageConfiguration[] pingProfilingUsageConfigurations)
+        {                   
+            // The header and each entry are logged as separate calls, so with concurrent
+            // notifications their lines may interleave.
+            LogMethodCallInfo("List of Ping Profiling usage:");  
+            // A null array or a null BottomProfiling in any entry throws before subscribers are
+            // notified.
+            foreach (Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PingProfilingUsageConfiguration pv in pingProfilingUsageConfigurations)
+            {
+                String lc2 = pv.PingName + " Profiling usage: " + pv.BottomProfiling.Value;
+                LogMethodCallInfo(lc2);                
+            }
+            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations);
+        }
+        public void NotifyPingTrackingUsageUpdated(string[] pingTrackingUsageConfigurations)
+        {
+            LogMethodCallInfo("List of Tracking usage:");
+            foreach (string pv in pingTrackingUsageConfigurations)
+            {
+                String lc2 = " Tracking usage: " + pv;
+                LogMethodCallInfo(lc2);
+            }
+            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations);
+        }
+
+        public void NotifyPingObjectAlarmUsageUpdated(string[] pingObjectAlarmUsageConfigurations)
+        {
+            LogMethodCallInfo("List of Object Alarm usage:");
+            foreach (string pv in pingObjectAlarmUsageConfigurations)
+            {
+                String lc2 = " Object Alarm usage: " + pv;
+                LogMethodCallInfo(lc2);
+            }
+            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+                subscriber.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations);
+        }
+
+        /// <summary>
+        /// Same list rules as the configuration callback: no duplicate check, and notification
+        /// happens synchronously in the order of registration.
+        /// </summary>
+        private List<IPingUsageConfigurationServiceClient> _subscribers = new List<IPingUsageConfigurationServiceClient>();
+        public void AddSubscriber(IPingUsageConfigurationServiceClient subscriber)
+        {
+            _subscribers.Add(subscriber);
+        }
+        public void RemoveSubscriber(IPingUsageConfigurationServiceClient subscriber)
+        {
+            _subscribers.Remove(subscriber);
+        }
+        public int SubscriberCount { get { return _subscribers.Count; } }
+    }
+
+}

@@ -1,0 +1,428 @@
+using System;
+using System.Threading;
+using Lornevia.CommonAndInterfaces.InteropInterfaces;
+using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
+using Lornevia.TopsideApiContracts.PingManagement;
+using Lornevia.WcfUtilities.Intranet;
+using Lornevia.WcfUtilities.Server;
+
+namespace Lornevia.SonarTopsideServices
+{
+    [IntranetServiceBehavior]
+    public class PingModeManagerServices : ServiceBase, IPingAdministrationService, IPingAdministrationServiceClient, IPingConfigurationService, IPingConfigurationServiceClient, IPingUsageConfigurationService, IPingUsageConfigurationServiceClient
+    {
+        private IPingAdministration _pingAdministration;
+        private IPingConfiguration _pingConfiguration;
+        private IPingUsage _pingUsage;
+        private IPingAdministrationServiceCallback _pAsCallback;
+        private IPingConfigurationServiceCallback _pCsCallback;
+        private IPingUsageConfigurationServiceCallback _pUsCallback;
+
+        public PingModeManagerServices()
+        {
+            LogMessage("PingModeManagerServices.CTOR", 0);
+            _pingAdministration = LocateService<IPingAdministration>();
+            _pingConfiguration = LocateService<IPingConfiguration>();
+            _pingUsage = LocateService<IPingUsage>();
+        }
+
+        protected override void OnServiceClosing()
+        {
+            LogMessage("PingModeManagerServices.OnServiceClosing", 0);
+            // Each back-end unsubscribe is attempted only for callbacks this session actually set,
+            // and only while the back-end reference is still held.
+            if (_pAsCallback != null && _pingAdministration != null)
+            {
+                _pingAdministration.UnsubscribePingAdministration((IPingAdministrationServiceClient) this);
+            }
+            if (_pCsCallback != null && _pingConfiguration != null)
+            {
+                _pingConfiguration.UnsubscribePingConfigurationChanges((IPingConfigurationServiceClient) this);
+            }
+            if (_pUsCallback != null && _pingUsage != null)
+            {
+                _pingUsage.UnsubscribePingUsageConfiguration((IPingUsageConfigurationServiceClient) this);
+            }
+
+            // Dropping the references after unsubscribing makes a second close a no-op, since
+            // every check above then sees null.
+            _pingAdministration = null;
+            _pingConfiguration = null;
+            _pingUsage = null;
+
+            _pAsCallback = null;
+            _pCsCallback = null;
+            _pUsCallback = null;
+        }
+
+        #region IPingAdministrationService Members
+
+        public string AddPing(string transceiverName, string pingName)
+        {
+            // The call returns before the ping is added, so the empty string carries no ping
+            // identity and any failure in the worker is not reported to the caller.
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                _pingAdministration.AddPing(transceiverName, pingName);
+            });
+
+            return string.Empty;
+        }
+
+        public bool DeletePing(string pingName)
+        {
+            // Returns true as soon as the work is queued; the result of the deletion itself never
+            // reaches the client.
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                _pingAdministration.DeletePing(pingName);
+            });
+
+            return true;
+        }
+
+        public bool MovePingBack(string pingName)
+        {
+            // Queued moves run on pool threads with no ordering guarantee, so two quick moves may
+            // apply in either order.
+            ThreadPool.QueueUserWorkItem(state => { _pingAdministration.MovePingBack(pingName);} );
+            return true;
+        }
+
+        public bool MovePingForward(string pingName)
+        {
+            ThreadPool.QueueUserWorkItem(state => { _pingAdministration.MovePingForward(pingName); });
+            return true;
+        }
+
+        public TransceiverPingInfo[] GetPingTypes()
+        {
+            return _pingAdministration.GetPingTypes();
+        }
+
+        public string SelectedPingName
+        {
+            get { return _pingConfiguration.SelectedPingName; }
+            set { _pingConfiguration.SelectedPingName = value; }
+        }
+
+        public PingTxDelay[] GetPingTxDelays()
+        {
+            return _pingAdministration.GetPingTxDelays();
+        }
+
+        public string[] DatasetNames
+        {
+            get { return _pingAdministration.DatasetNames; }
+        }
+
+        public string[] FanNames
+        {
+            get { return _pingAdministration.FanNames; }
+        }
+
+        #endregion
+
+        #region Subscription
+
+        public bool SubscribePingAdministration()
+        {
+            if (_pAsCallback == null)
+                _pAsCallback = GetWcfChannel<IPingAdministrationServiceCallback>();
+            // Subscription with the back end happens only once a callback channel exists; a null
+            // channel yields false without touching the back end.
+            return _pAsCallback != null && _pingAdministration.SubscribePingAdministration(this);
+        }
+
+        public bool UnsubscribePingAdministration()
+        {
+            // Clearing the channel first stops notifications to this client even if the back-end
+            // unsubscribe then fails.
+            _pAsCallback = null;
+            return _pingAdministration.UnsubscribePingAdministration(this);
+        }
+
+        #endregion
+
+        #region IPingAdministrationServiceClient Members
+
+        /// <summary>
+        /// Transmit configuration changes fan out to both administration and configuration
+        /// subscribers, so a client holding both callbacks is notified twice.
+        /// </summary>
+        public void NotifyPingTxConfigurationUpdated(PingTxConfigurations pingTxConfigurations, string hint)
+        {
+            // RunMethod wraps the callback with the given log prefix, so one failing client
+            // channel is handled there instead of here.
+            if (_pAsCallback != null)
+                RunMethod(() => _pAsCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
+            if (_pCsCallback != null)
+                RunMethod(() => _pCsCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
+        }
+
+        public void NotifyAvailableFansUpdated(string[] availableFans)
+        {
+            if (_pAsCallback != null)
+                RunMethod(() => _pAsCallback.NotifyAvailableFansUpdated(availableFans), "NotifyAvailableFansUpdated failed: ");
+        }
+
+        public void NotifyTxDelaysUpdated(PingTxDelay[] pingTxDelays)
+        {
+            if (_pAsCallback != null)
+                RunMethod(() => _pAsCallback.NotifyTxDelaysUpdated(pingTxDelays), "NotifyTxDelaysUpdated failed: ");
+        }
+
+        #endregion
+
+        #region IPingConfigurationService Members
+
+        public bool UpdatePingTxConfiguration(PingTxConfigurations pingTxConfigurations, string hint)
+        {
+            // Fire-and-forget: true means only that the update was queued, not that it was
+            // applied.
+            ThreadPool.QueueUserWorkItem(state => { _pingConfiguration.UpdatePingTxConfiguration(pingTxConfigurations, hint); });
+            return true;
+        }
+
+        public PingTxConfigurations GetPingTxConfigurations()
+        {
+            return _pingConfiguration.GetPingTxConfigurations();
+        }
+
+        public bool UpdatePingRxConfiguration(PingRxConfigurations pingRxConfigurations, string hint)
+        {
+            // Receive configuration per ping is not handled here; callers always get false.
+            return false;
+        }
+
+        public PingRxConfigurations GetPingRxConfigurations()
+        {
+            // Always null, so clients must tolerate a missing receive configuration.
+            return null;
+        }
+
+        public bool UpdateTransceiverBasedRxConfiguration(TransceiverBasedRxConfigurations transceiversBasedRxConfiguration, string hint)
+        {
+            ThreadPool.QueueUserWorkItem(state => { _pingConfiguration.UpdateTransceiverBasedRxConfiguration(transceiversBasedRxConfiguration, hint); });
+            return true;
+        }
+
+        public TransceiverBasedRxConfigurations GetTransceiverBasedRxConfiguration()
+        {
+            return _pingConfiguration.GetTransceiverBasedRxConfiguration();
+        }
+
+        public RxConfigurationMode GetCurrentRxConfigurationMode()
+        {
+            return _pingConfiguration.GetCurrentRxConfigurationMode();
+        }
+
+        public ConfigurationData GetFanConfiguration()
+        {
+            // When the configuration object also exposes a provider view, the fan configuration is
+            // built here from the live dataset and the audio bearing parameter instead of the
+            // plain getter.
+            IPingConfigurationProvider pcp = _pingConfiguration as IPingConfigurationProvider;
+            if (pcp != null)
+            {
+                double bearingHcs = 0;
+                Object actualBearingHcs;
+
+                IParameterProviderDN pp = _pingConfiguration as IParameterProviderDN;
+                if (pp != null)
+                {
+                    Object parameterValue;
+                    int status;
+                    // A negative status means the parameter read failed; the bearing then stays 0
+                    // rather than casting an unset value.
+                    pp.GetParameter_r("AudioBearing", out parameterValue, out status);
+                    if (status >= 0)
+                        bearingHcs = (double)parameterValue;
+                }
+                // Despite its name, actualBearingHcs receives the current dataset and is cast to
+                // IPingConfigurationDataset below, so the provider must hand back that type or the
+                // cast throws.
+                pcp.GetCurrentPingConfiguration(out actualBearingHcs);
+
+                return new ConfigurationData { ConfigurationHint = "Any", AudioBearing = bearingHcs }.Initialize((IPingConfigurationDataset)actualBearingHcs);
+            }
+
+            return _pingConfiguration.GetFanConfiguration();
+        }
+
+        public bool SubscribePingConfigurationChanges()
+        {
+            if (_pCsCallback == null)
+                _pCsCallback = GetWcfChannel<IPingConfigurationServiceCallback>();
+            return _pCsCallback != null && _pingConfiguration.SubscribePingConfigurationChanges(this);
+        }
+
+        public bool UnsubscribePingConfigurationChanges()
+        {
+            _pCsCallback = null;
+            return _pingConfiguration.UnsubscribePingConfigurationChanges(this);
+        }
+
+        public void SetBearing(string pingName, double bearingHcs)
+        {
+            // Bearing and tilt setters return before the value is applied; the applied state
+            // arrives later through the fan configuration notification.
+            ThreadPool.QueueUserWorkItem(state =>_pingConfiguration.SetBearing(pingName, bearingHcs));
+        }
+
+        public void SetTilt(string pingName, double tiltHcs)
+        {
+            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetTilt(pingName, tiltHcs));
+        }
+
+        public void SetBearingAndTilt(string pingName, double bearingHcs, double tiltHcs)
+        {
+            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetBearingAndTilt(pingName, bearingHcs, tiltHcs));
+        }
+
+        public void SetAudioBearing(double bearingHcs)
+        {
+            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetAudioBearing(bearingHcs));
+        }
+
+        public void SetAudioTilt(double tiltHcs)
+        {
+            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetAudioTilt(tiltHcs));
+        }
+
+        public string GetStatusText()
+        {
+            return _pingConfiguration.StatusText;
+        }
+
+        #endregion
+
+        #region IPingConfigurationServiceClient Members
+
+        public void NotifyPingRxConfigurationUpdated(PingRxConfigurations pingRxConfigurations, string hint)
+        {
+            // Unlike the RunMethod-based notifications, these rethrow after logging, so a broken
+            // client channel propagates the failure to the caller of the notification.
+            if (_pCsCallback != null)
+            {
+                try
+                {
+                    _pCsCallback.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
+                }
+                catch (Exception e)
+                {
+                    LogMessage("NotifyPingRxConfigurationUpdated failed: " + e.Message, 0);
+                    throw;
+                }
+            }
+        }
+
+        public void NotifyTransceiverBasedRxConfigurationUpdated(TransceiverBasedRxConfigurations transceiversBasedRxConfiguration, string hint)
+        {
+            if (_pCsCallback != null)
+            {
+                try
+                {
+                    _pCsCallback.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
+                }
+                catch (Exception e)
+                {
+                    LogMessage("NotifyTransceiverBasedRxConfigurationUpdated failed: " + e.Message, 0);
+                    throw;
+                }
+            }
+        }
+
+        public void NotifyFanConfigurationUpdated(ConfigurationData configuration, string hint)
+        {
+            if (_pCsCallback != null)
+            {
+                try
+                {
+                    _pCsCallback.NotifyFanConfigurationUpdated(configuration, hint);
+                }
+                catch (Exception e)
+                {
+                    LogMessage("NotifyFanConfigurationUpdated failed: " + e.Message, 0);
+                    throw;
+                }
+            }
+        }
+
+        #endregion
+
+        #region IPingUsageConfigurationService Members
+
+        public bool UpdatePingProfilingUsageConfiguration(PingProfilingUsageConfiguration[] pingProfilingUsageConfigurations)
+        {
+            ThreadPool.QueueUserWorkItem(state => _pingUsage.UpdatePingProfilingUsageConfiguration(pingProfilingUsageConfigurations));
+            return true;
+        }
+
+        public PingProfilingUsageConfiguration[] GetProfilingUsageConfigurations()
+        {
+            return _pingUsage.GetProfilingUsageConfigurations();
+        }
+
+        public string[] DataSet4Tracking
+        {
+            get { return _pingUsage.DataSet4Tracking; }
+            // The assigned array is captured by the queued work and applied later, so a getter
+            // called right after the set may still return the old value.
+            set { ThreadPool.QueueUserWorkItem(state => _pingUsage.DataSet4Tracking = value); }
+        }
+
+        public string[] DataSet4ObjectAlarm
+        {
+            get { return _pingUsage.DataSet4ObjectAlarm; }
+            set { ThreadPool.QueueUserWorkItem(state => _pingUsage.DataSet4ObjectAlarm = value); }
+        }
+
+        public bool SubscribePingUsageConfiguration()
+        {
+            if (_pUsCallback == null)
+                _pUsCallback = GetWcfChannel<IPingUsageConfigurationServiceCallback>();
+            return _pUsCallback != null && _pingUsage.SubscribePingUsageConfiguration(this);
+        }
+
+        public bool UnsubscribePingUsageConfiguration()
+        {
+            _pUsCallback = null;
+            return _pingUsage.UnsubscribePingUsageConfiguration(this);
+        }
+
+        #endregion
+
+        #region IPingUsageConfigurationServiceClient Members
+
+        public void NotifyPingProfilingUsageUpdated(PingProfilingUsageConfiguration[] pingProfilingUsageConfigurations)
+        {
+            if (_pUsCallback != null)
+            {
+                // Only sessions that subscribed to usage configuration hold a channel; others are
+                // skipped silently.
+                RunMethod(() => _pUsCallback.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations), "NotifyPingProfilingUsageUpdated failed: ");
+            }
+        }
+
+        public void NotifyPingTrackingUsageUpdated(string[] pingTrackingUsageConfigurations)
+        {
+            if (_pUsCallback != null)
+            {
+                RunMethod(() => _pUsCallback.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations), "NotifyPingTrackingUsageUpdated failed: ");
+            }
+        }
+
+        public void NotifyPingObjectAlarmUsageUpdated(string[] pingObjectAlarmUsageConfigurations)
+        {
+            if (_pUsCallback != null)
+            {
+                RunMethod(() => _pUsCallback.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations), "NotifyPingObjectAlarmUsageUpdated failed: ");
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
+{
+    /// <summary>
+    /// Describes alarm state
+    /// </summary>
+    public enum AlarmState
+    {
+        /// <summary>
+        /// Alarm state disabled
+        /// </summary>
+        Disabled = 0,
+        /// <summary>
+        /// Alarm state off
+        /// </summary>
+        Off = 1,
+        /// <summary>
+        /// Alarm state on
+        /// </summary>
+        On = 2
+    }
+}

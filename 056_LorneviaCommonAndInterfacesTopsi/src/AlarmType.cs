@@ -1,0 +1,18 @@
+using System;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+                
+namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
+{
+    /// <summary>
+    /// The explicit numbers are the stored and sent values. Keep existing members at their numbers.
+    /// </summary>
+    public enum AlarmType
+    {
+        Track = 0,
+        Bottom = 1,
+        Object = 2,
+        Depth = 3,
+        TowBody = 4,
+        Winch = 5
+    }
+}
