@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+// Several tests change the process's current folder or environment: run them one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lornevia.Tests
+{
+    /// <summary>A temporary folder that is the current folder while the test runs.</summary>
+    public sealed class TempFolder : IDisposable
+    {
+        private readonly string _previous = Environment.CurrentDirectory;
+
+        public TempFolder()
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "lornevia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path);
+            Environment.CurrentDirectory = Path;
+        }
+
+        public string Path { get; }
+
+        public string File(string name)
+        {
+            return System.IO.Path.Combine(Path, name);
+        }
+
+        /// <summary>Runs a program's Main as its command line does and returns its exit code.</summary>
+        public static int RunMain(string assemblyName, params string[] args)
+        {
+            MethodInfo main = Assembly.Load(assemblyName).EntryPoint;
+            object result = main.Invoke(null, new object[] { args });
+            return result is int code ? code : 0;
+        }
+
+        public void Dispose()
+        {
+            Environment.CurrentDirectory = _previous;
+            try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+}
