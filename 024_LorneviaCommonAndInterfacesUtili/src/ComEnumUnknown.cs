@@ -52,7 +52,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             try
             {
                 if (enumerator != null)
-                    enumerator.RemoteNext(1, ref current, ref c);
+                    enumerator.RemoteNext(1, out current, out c);
             }
             catch (Exception e)
             {

@@ -1402,7 +1402,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         #endregion
 
         #region IStorage Implementation: Only some supported.
-        public void LoadFromXmlFile(string file, out string errorDescription, out int result)
+        public void LoadFromXmlFile(string file, ref string errorDescription, ref int result)
         {
             result = _impl.LoadFromXmlFile(file, out errorDescription);
         }
@@ -1410,13 +1410,13 @@ namespace Lornevia.CommonAndInterfaces.Utility
         /// <summary>
         /// The error description is always empty; only the result (0 or -1) reports failure.
         /// </summary>
-        public void SaveToXmlFile(string file, out string errorDescription, out int result)
+        public void SaveToXmlFile(string file, ref string errorDescription, ref int result)
         {
             errorDescription = string.Empty;
             result = _impl.SaveFile(file) ? 0 : -1;
         }
 
-        public void InitializeEmpty(string root, out string errorDescription, out int result)
+        public void InitializeEmpty(string root, ref string errorDescription, ref int result)
         {
             result = _impl.InitializeEmpty(root, out errorDescription);
         }

@@ -26,6 +26,7 @@ namespace RegistryStoreRestore
 
             RegistryBrowser.OutputMessage(output.ToString(), Stop);
 
+            RegistryBrowser.OutputMessage("Begin CommandLineIntepreter", Stop);
             _commandLine = new CommandLineInterpreter(args);
             _registryBrowser = new RegistryBrowser(_commandLine);
             // Run always returns 0, so setup exceptions thrown before it are the only way to end

@@ -16,7 +16,6 @@ namespace RegistryStoreRestore
 
         public CommandLineInterpreter(string[] args)
         {
-            RegistryBrowser.OutputMessage("Begin CommandLineIntepreter", Stop);
             foreach (string arg in args)
             {
                 // Splitting on ':' also splits drive letters, so the parts after the first are

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PhysicalConfiguration;
+using Lornevia.FormsAndControls.CommonWpfControls;
 using IMatrix = Lornevia.CommonAndInterfaces.ManagedInterfaces.IMatrix;
 using IVector3 = Lornevia.CommonAndInterfaces.ManagedInterfaces.IVector3;
 

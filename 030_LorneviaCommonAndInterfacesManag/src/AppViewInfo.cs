@@ -1,5 +1,4 @@
 using System.Windows;
-using Lornevia.AppFrame.ViewData;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {

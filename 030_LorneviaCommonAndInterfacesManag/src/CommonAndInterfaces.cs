@@ -3,46 +3,10 @@ using System.ComponentModel.Composition;
 using System.Data;
 using System.Runtime.InteropServices;
 
-using Lornevia.AppFrame;
-using Lornevia.AppFrame.Telegram;
-using Lornevia.AppFrame.TransceiverInterface;
-using Lornevia.AppFrame.UserControls;
-using Lornevia.AppFrame.Utils;
-using Lornevia.AppFrame.ViewData;
-using Lornevia.AppFrame.ViewData.TargetTracker;
-using Lornevia.AppFrame.ViewData.TargetTracker.TrackerInterface;
-using Lornevia.AppFrame.WCF.ClientInterface;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
-    /// <summary>
-    /// Status for TransceiverManager
-    /// </summary>
-    public enum SaStatus
-    {
-        Disconnected,
-        Connected
-    }
-
-    /// <summary>
-    /// Event Handler for Transceiver Status
-    /// </summary>
-    /// <param name="status"></param>
-    public delegate void SaStatusChangeEvent(Int32 status);
-
-    /// <summary>
-    /// Event Handler for Transceiver relay status
-    /// </summary>
-    /// <param name="relayControlChange"></param>
-    public delegate void SaRelayControlChangeEvent(ISaRelayControlChangeEventArgs relayControlChange);
-
-    /// <summary>
-    /// Event Handler for Transceiver log String
-    /// </summary>
-    /// <param name="logString"></param>
-    public delegate void SaLogEvent(string logString);
-
     public enum ServiceApplicationState
     {
         Starting = 0,

@@ -104,7 +104,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 
 		public static int GetSplitBeamCount(this FanConfig config)
 		{
-			return config.RxBeams.Count(rxBeamConfig => rxBeamConfig.BeamType == TSBeamType.SplitBeam);
+			return config.RxBeams.Count(rxBeamConfig => rxBeamConfig.BeamType == (int)TSBeamType.SplitBeam);
 		}
 
 		/// <summary>

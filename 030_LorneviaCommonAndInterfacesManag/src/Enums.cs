@@ -87,7 +87,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     public enum ChangeType
     {
         PCT_REMOTE = 1,
-        PCT_LOCAL = 2
+        PCT_LOCAL = 2,
+        WithSubscription,
+        Attribute,
+        EthernetGUIChange
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);

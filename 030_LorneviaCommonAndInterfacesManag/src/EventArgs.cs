@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.NavigationAndMotion;
-using Lornevia.CommonAndInterfaces.Utils;
 using System.Windows.Media;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common;
 using System.Collections.Generic;

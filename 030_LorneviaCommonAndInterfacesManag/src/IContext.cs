@@ -4,12 +4,7 @@ using System.Drawing;
 using System.Windows.Controls;
 
 using Lornevia.TopsideApiDataTypes;
-using Lornevia.TopsideApiInterfaces.TraceOutput;
-using Lornevia.TopsideApiInterfaces.Alarms;
-using Lornevia.TopsideApiInterfaces.DispContr;
 using Lornevia.TopsideApiInterfaces.OwnShip;
-using Lornevia.TopsideApiInterfaces.Transceiver;
-using Lornevia.TopsideApiInterfaces.Workspace;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces

@@ -1,4 +1,3 @@
-using Lornevia.TopsideApiInterfaces.TransceiverArray;
 using Lornevia.TopsideApiInterfaces.OwnShip;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces

@@ -1,5 +1,3 @@
-using Lornevia.TopsideApiInterfaces.TraceOutput;
-
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     /// <summary>

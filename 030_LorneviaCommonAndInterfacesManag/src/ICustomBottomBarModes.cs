@@ -2,12 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Lornevia.TopsideApiDataTypes;
-using Lornevia.TopsideApiInterfaces.TraceOutput;
-using Lornevia.TopsideApiInterfaces.Alarms;
-using Lornevia.TopsideApiInterfaces.DispContr;
 using Lornevia.TopsideApiInterfaces.OwnShip;
-using Lornevia.TopsideApiInterfaces.Transceiver;
-using Lornevia.TopsideApiInterfaces.Workspace;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {

@@ -1,6 +1,5 @@
 using System;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
-using Lornevia.TopsideApiDataTypes.KeyboardInterface;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Runtime.InteropServices;
-using Lornevia.TopsideApiDataTypes.PingDataTypes;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {

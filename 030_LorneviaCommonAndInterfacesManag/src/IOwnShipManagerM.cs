@@ -2,7 +2,6 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
   using System;
   using System.Collections.Generic;
-  using VesselInterfaces;
 
   /// <summary>
   /// Managed view of own-ship data: ping info, transducers, environment and sensor events.

@@ -1,7 +1,6 @@
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
 	using System;
-	using Lornevia.TopsideApiDataTypes.PingDataTypes;
 
 	/// <summary>
 	/// Interface for handling optinal ping info controller

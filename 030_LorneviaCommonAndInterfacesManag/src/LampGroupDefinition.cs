@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Lornevia.TopsideApiDataTypes;
+using OnOff = Lornevia.TopsideApiDataTypes.OnOff;
 
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {

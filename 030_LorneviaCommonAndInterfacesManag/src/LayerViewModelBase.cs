@@ -5,7 +5,7 @@ using System.Diagnostics;
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     [DebuggerDisplay("PartName={PartName}, ViewType={ViewType}, ParentViewName={ParentViewName}")]
-    public class LayerViewModelBase : ViewModelBase, ILayerViewModel
+    public class LayerViewModelBase : ViewModelBase, ILayerViewModel, ISkinUser
     {
         private string _parentViewName;
         private ViewType _viewType;

@@ -3,8 +3,8 @@ using System;
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     /// <summary>
-    /// Flags: single bits combine; AllFilter is 0xff, covering bits 0x80 and above even though
-    /// unused.
+    /// Flags: single bits combine; AllFilter is 0xff. ImportantWarning and Critical are logged as a
+    /// warning and an error.
     /// </summary>
     [Flags]
     public enum MessageType
@@ -16,6 +16,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Warning = 0x10,
         Information = 0x20,
         Maintenance = 0x40,
+        ImportantWarning = 0x80,
+        Critical = 0x100,
         AllFilter = 0xff
     }
 }

@@ -13,5 +13,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Normal,
         Replay,
         Simulation,
+
+        // The same modes under the names 024's OperationControlObserver uses.
+        ENoOperations = Inactive,
+        ENormal = Normal,
+        EReplay = Replay,
+        ESimulation = Simulation,
     }
 }

@@ -69,7 +69,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
                     while (!String.IsNullOrEmpty(attributeName) && result == 0)
                     {
                         object val = new object();
-                        p1.GetAttribute_r(attributeName, ref val, out result, out resultInfo);
+                        p1.GetAttribute_r(attributeName, out val, out result, out resultInfo);
                         // An attribute whose value read fails is skipped, but the walk goes on to
                         // the next one.
                         if (result == 0)
@@ -91,7 +91,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
                     while (attributeName != null && attributeName.Length > 0)
                     {
                         object val = new object();
-                        p2.GetAttribute(attributeName, ref val);
+                        p2.GetAttribute(attributeName, out val);
                         // The indexer overwrites, so a duplicate name keeps the last value read.
                         attributes[attributeName] = new ParameterAttribute(attributeName, val);
                         p2.GetNextAttribute(out attributeName);

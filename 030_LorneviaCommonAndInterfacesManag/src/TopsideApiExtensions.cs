@@ -14,11 +14,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         {
             switch (pingMode)
             {
-                case TopsidePingMode.TopsidePingModeSingle:
+                case TopsidePingMode.SinglePing:
                     return Synchroniser.SinglePingString;
-                case TopsidePingMode.TopsidePingModeInterval:
+                case TopsidePingMode.Interval:
                     return Synchroniser.IntervalString;
-                case TopsidePingMode.TopsidePingModeMaximum:
+                case TopsidePingMode.Maximum:
                     return Synchroniser.MaximumString;
                 default:
                     return string.Empty;
@@ -31,11 +31,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         public static TopsidePingMode ToTopsidePingMode(this string str)
         {
             if (str == Synchroniser.SinglePingString)
-                return TopsidePingMode.TopsidePingModeSingle;
+                return TopsidePingMode.SinglePing;
             if (str == Synchroniser.IntervalString)
-                return TopsidePingMode.TopsidePingModeInterval;
+                return TopsidePingMode.Interval;
             if (str == Synchroniser.MaximumString)
-                return TopsidePingMode.TopsidePingModeMaximum;
+                return TopsidePingMode.Maximum;
 
             throw new ArgumentException("Illegal TopsidePingMode string");
         }
@@ -44,11 +44,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         {
             switch (mode)
             {
-                case ReplayerPlayMode.ReplayerPlayModeSingleStep:
+                case ReplayerPlayMode.SingleStep:
                     return "SingleStep";
-                case ReplayerPlayMode.ReplayerPlayModeNormalSpeed:
+                case ReplayerPlayMode.NormalSpeed:
                     return "NormalSpeed";
-                case ReplayerPlayMode.ReplayerPlayModeMaxSpeed:
+                case ReplayerPlayMode.MaxSpeed:
                     return "MaxSpeed";
                 default:
                     // An unknown mode is reported as NormalSpeed, so the result always parses back
@@ -67,11 +67,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
             switch (mode)
             {
                 case "SingleStep":
-                    return ReplayerPlayMode.ReplayerPlayModeSingleStep;
+                    return ReplayerPlayMode.SingleStep;
                 case "NormalSpeed":
-                    return ReplayerPlayMode.ReplayerPlayModeNormalSpeed;
+                    return ReplayerPlayMode.NormalSpeed;
                 case "MaxSpeed":
-                    return ReplayerPlayMode.ReplayerPlayModeMaxSpeed;
+                    return ReplayerPlayMode.MaxSpeed;
                 default:
                     throw new ArgumentException("Illegal ReplayerPlayMode string");
             }
@@ -83,13 +83,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         public static TopsideOperationMode ToTopsideOperationMode(this string str) 
         {
             if (str == SounderOperation.InactiveString)
-                return TopsideOperationMode.TopsideOperationModeInactive;
+                return TopsideOperationMode.Inactive;
             if (str == SounderOperation.NormalString)
-                return TopsideOperationMode.TopsideOperationModeNormal;
+                return TopsideOperationMode.Normal;
             if (str == SounderOperation.ReplayString)
-                return TopsideOperationMode.TopsideOperationModeReplay;
+                return TopsideOperationMode.Replay;
             if (str == SounderOperation.SimulationString)
-                return TopsideOperationMode.TopsideOperationModeSimulation;
+                return TopsideOperationMode.Simulation;
 
             throw new ArgumentException("Illegal TopsideOperationMode string");
         }
@@ -98,13 +98,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         {
             switch (mode)
             {
-                case TopsideOperationMode.TopsideOperationModeInactive:
+                case TopsideOperationMode.Inactive:
                     return SounderOperation.InactiveString;
-                case TopsideOperationMode.TopsideOperationModeNormal:
+                case TopsideOperationMode.Normal:
                     return SounderOperation.NormalString;
-                case TopsideOperationMode.TopsideOperationModeReplay:
+                case TopsideOperationMode.Replay:
                     return SounderOperation.ReplayString;
-                case TopsideOperationMode.TopsideOperationModeSimulation:
+                case TopsideOperationMode.Simulation:
                     return SounderOperation.SimulationString;
                 default:
                     // An unknown mode is written as Inactive, unlike the parse direction, which
@@ -117,9 +117,9 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         {
             switch (playState)
             {
-                case TopsidePlayState.TopsidePlayStateStopped:
+                case TopsidePlayState.Stopped:
                     return SounderOperation.StoppedString;
-                case TopsidePlayState.TopsidePlayStateRunning:
+                case TopsidePlayState.Running:
                     return SounderOperation.RunningString;
                 default:
                     // An unknown play state is written as Stopped.
@@ -130,9 +130,9 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         public static TopsidePlayState ToTopsidePlayState(this string str) 
         {
             if (str == SounderOperation.StoppedString)
-                return TopsidePlayState.TopsidePlayStateStopped;
+                return TopsidePlayState.Stopped;
             if (str == SounderOperation.RunningString)
-                return TopsidePlayState.TopsidePlayStateRunning;
+                return TopsidePlayState.Running;
 
             throw new ArgumentException("Illegal TopsidePlayState string");
         }

@@ -55,7 +55,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces {
         /// <param name="time">When this change happened.</param>
         /// <param name="type">The source of the change (Remote, Local, Automatic or Manual)</param>
         /// <param name="parameter">A reference to the parameter object.</param>
-        public ValueChangeEventArgs(object val, UInt64 time, Lornevia.CommonAndInterfaces.ManagedInterfaces.ChangeType type, object parameter) {
+        public ValueChangeEventArgs(object val, UInt64 time, Lornevia.CommonAndInterfaces.ManagedInterfaces.ChangeType type, object parameter = null) {
             parameterValue = val;
             parameterTime = time;
             changeType = type;

@@ -299,7 +299,7 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
         /// </summary>
         /// <returns></returns>
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool OnLoadConfiguration()
+        protected override bool OnLoadConfiguration()
         {
             if (_listOfSpheres == null)
             {
@@ -359,7 +359,7 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool OnAcquireServices()
+        protected override bool OnAcquireServices()
         {
             if (_warningMsg != null)
             {
@@ -369,19 +369,19 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool OnStart()
+        protected override bool OnStart()
         {
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool OnStop()
+        protected override bool OnStop()
         {
             return true;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        public override bool OnReleaseServices()
+        protected override bool OnReleaseServices()
         {
             return true;
         }

@@ -16,6 +16,10 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// <summary>
         /// Alarm state on
         /// </summary>
-        On = 2
+        On = 2,
+        /// <summary>
+        /// Alarm state silenced
+        /// </summary>
+        Silenced = 3
     }
 }

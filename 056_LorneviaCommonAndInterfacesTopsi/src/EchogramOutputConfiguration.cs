@@ -1,10 +1,51 @@
 using System;
 using System.Runtime.Serialization;
 
-using Lornevia.CommonAndInterfaces.TopsideApiInterfaces.Sounder;
-
 namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
 {
+	/// <summary>
+	/// Class keeping information about an echogram output.
+	/// </summary>
+	[DataContract( Namespace = "http://Lornevia.TopsideApiContracts.SounderOutputManagement" )]
+	public class EchogramOutputConfiguration : SpecificOutputConfigurationBase
+	{
+		/// <summary>
+		/// Get and set the TVG type of the echogram.
+		/// </summary>
+		[DataMember]
+		public string TVG { get; set; }
+		/// <summary>
+		/// Get and set the number of bottom echogram values.
+		/// </summary>
+		[DataMember]
+		public int EchogramBottomCount { get; set; }
+		/// <summary>
+		/// Get and set the number of surface echogram values.
+		/// </summary>
+		[DataMember]
+		public int EchogramSurfaceCount { get; set; }
+		/// <summary>
+		/// Get and set the bottom range in meters.
+		/// </summary>
+		[DataMember]
+		public double RangeBottom { get; set; }
+		/// <summary>
+		/// Get and set the bottom start range in meters.
+		/// </summary>
+		[DataMember]
+		public double RangeBottomStart { get; set; }
+		/// <summary>
+		/// Get and set the surface range in meters.
+		/// </summary>
+		[DataMember]
+		public double RangeSurface { get; set; }
+		/// <summary>
+		/// Get and set the surface start range in meters.
+		/// </summary>
+		[DataMember]
+		public double RangeSurfaceStart { get; set; }
+	}
+
 	/// <summary>
 	/// Class keeping information about an EK 500 output.
 	/// </summary>

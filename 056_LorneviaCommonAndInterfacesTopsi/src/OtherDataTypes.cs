@@ -748,7 +748,8 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common
         CMSTrackSubSurfaceSuspect = 23,
         CMSGeographicalArea = 24,
         CMSBorderLine = 25,
-		LostTowBody = 26
+		LostTowBody = 26,
+        ShipStation = 27
     }
     
     /// <summary>

@@ -60,7 +60,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         /// <summary>
         /// OnLoadConfiguration
         /// </summary>
-        public override bool OnLoadConfiguration()
+        protected override bool OnLoadConfiguration()
         {
             // do nothing for now
             return true;
@@ -69,7 +69,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         /// <summary>
         /// OnAcquireServices
         /// </summary>
-        public override bool OnAcquireServices()
+        protected override bool OnAcquireServices()
         {
             // do nothing for now
             return true;
@@ -77,7 +77,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         /// <summary>
         /// OnStart
         /// </summary>
-        public override bool OnStart()
+        protected override bool OnStart()
         {
             // do nothing for now
             return true;
@@ -85,7 +85,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         /// <summary>
         /// OnStop
         /// </summary>
-        public override bool OnStop()
+        protected override bool OnStop()
         {
             // do nothing for now
             return true;
@@ -93,7 +93,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         /// <summary>
         /// OnReleaseServices
         /// </summary>
-        public override bool OnReleaseServices()
+        protected override bool OnReleaseServices()
         {
             // do nothing for now
             return true;

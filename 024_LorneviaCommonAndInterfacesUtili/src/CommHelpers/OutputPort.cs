@@ -8,6 +8,7 @@ using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.CommonAndInterfaces.Utility.CommHelpers
 {

@@ -32,11 +32,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         }
 
         /// <summary>
-        /// Returns false and leaves undefValue for empty input or when convert throws.
+        /// Returns false and leaves defValue for empty input or when convert throws.
         /// </summary>
-        public static bool Str2Value<T>(string value, out T resVal, T undefValue, Converter<string, T> convert)
+        public static bool Str2Value<T>(string value, out T resVal, T defValue, Converter<string, T> convert)
         {
-            resVal = undefValue;
+            resVal = defValue;
             if (String.IsNullOrEmpty(value))
             {
                 return false;
@@ -49,7 +49,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             }
             catch (Exception)
             {
-                resVal = undefValue;
+                resVal = defValue;
                 return false;
             }
         }

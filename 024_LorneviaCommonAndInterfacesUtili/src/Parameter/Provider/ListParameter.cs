@@ -5,7 +5,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using Lornevia.CommonAndInterfaces.Interop;
-    using Lornevia.CommonAndInterfaces.Utility.Time;
+    using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.Utility.Logging;
 

@@ -6,9 +6,9 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
     using System.Runtime.InteropServices;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.Interop;
+    using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
     using Lornevia.CommonAndInterfaces.InteropInterfaces;
     using Lornevia.CommonAndInterfaces.Utility.Logging;
-    using Lornevia.CommonAndInterfaces.Utility.Time;
 
     /// <summary>
     /// Base for a named setting: holds the value's attributes in a sorted list keyed by name, a

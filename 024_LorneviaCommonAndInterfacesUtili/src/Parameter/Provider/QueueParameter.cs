@@ -5,6 +5,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
     using System.Collections.Generic;
     using System.Runtime.InteropServices;
     using Lornevia.CommonAndInterfaces.Interop;
+    using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
     using Lornevia.CommonAndInterfaces.Utility.Logging;
 
     /// <summary>

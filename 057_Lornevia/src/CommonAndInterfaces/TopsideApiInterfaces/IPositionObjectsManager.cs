@@ -2,6 +2,7 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiInterfaces
 {
     using System;
     using System.Collections.Generic;
+    using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
     using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common;
 
     /// <summary> Interface definition for Position Object Manager </summary>

@@ -7,10 +7,6 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiInterfaces
     /// <param name="positionObjectDataEventArgs"> The Position object data information. </param>
     public delegate void PositionObjectDataEventHandler(IPositionObject positionObjectDataEventArgs);
 
-    /// <summary> Delegate for remove Position object data events. </summary>
-    /// <param name="positionObjectDataEventArgs"> The Position object identifiers to remove. </param>
-    public delegate void RemovePositionObjectDataEventHandler(UInt32[] positionObjectDataEventArgs);
-
     /// <summary> Delegate for the changes of priority target </summary>
     /// <param name="newPriorityTarget"> the new priority target </param>
     public delegate void PriorityTargetChangedEvent(IPositionObject newPriorityTarget);

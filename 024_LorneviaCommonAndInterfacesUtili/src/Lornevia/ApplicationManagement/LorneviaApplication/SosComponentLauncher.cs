@@ -5,6 +5,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.Utility;
     using Lornevia.CommonAndInterfaces.Utility.Logging;
+    using RegistryStoreRestore;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -275,8 +276,8 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
                 _compMgr.ConfigSettingsRootCatalog = configSettingsRootPath;
 
                 // Timing info is on only when a command line is given and "-t" is absent. Passing
-                // "-t" turns it off.
-                bool enabledDetailedStartupTimingInfo = commandLine != null && commandLine.GetCommand("-t") == null;
+                // "-t" (as "-t:1") turns it off.
+                bool enabledDetailedStartupTimingInfo = commandLine != null && string.IsNullOrEmpty(commandLine.GetCommand("-t"));
                 _compMgr.DisplayDetailedStartupTimingInfo = enabledDetailedStartupTimingInfo;
 
                 _compMgr.GlobalParameterStorage = (IHierarchicalParameterStg)_globalStorage;

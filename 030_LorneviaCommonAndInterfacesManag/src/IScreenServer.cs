@@ -1,0 +1,9 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// A screen server, handed to IScreenClient.AddScreenServer.
+    /// </summary>
+    public interface IScreenServer
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// Depth calculator of a towed body view, handed to IPoDManager.SetDepthCalculator.
+    /// </summary>
+    public interface ITowedBodyViewDepthCalculator
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// COM form of a transceiver configuration (IPingConfigurationDatasetU, IBeamFormerServiceProxy).
+    /// </summary>
+    public interface ITransceiverConfigurationU
+    {
+    }
+}

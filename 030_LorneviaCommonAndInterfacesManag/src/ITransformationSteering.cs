@@ -1,0 +1,9 @@
+namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
+{
+    /// <summary>
+    /// Steering part of a view transformation (IHorizontalFanViewTransformation).
+    /// </summary>
+    public interface ITransformationSteering
+    {
+    }
+}

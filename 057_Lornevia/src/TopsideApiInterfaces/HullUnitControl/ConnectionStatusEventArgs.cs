@@ -1,0 +1,11 @@
+using System;
+
+namespace Lornevia.TopsideApiInterfaces.HullUnitControl
+{
+    /// <summary>
+    /// Arguments of IHullUnitControl.ConnectionUpdate.
+    /// </summary>
+    public class ConnectionStatusEventArgs : EventArgs
+    {
+    }
+}
