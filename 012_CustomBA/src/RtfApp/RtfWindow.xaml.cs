@@ -29,7 +29,7 @@ namespace RtfApp
                 // including the placeholder run.
                 var textRange = new TextRange(RichTextBox.Document.ContentStart,
                                               RichTextBox.Document.ContentEnd);
-                using (var fs = new FileStream(filePath, FileMode.OpenOrCreate))
+                using (var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
                 {
                     textRange.Load(fs, DataFormats.Rtf);
                 }
