@@ -209,8 +209,9 @@ namespace Lornevia.ViewManagement.ViewUtilities
             }
             else
             {
-                ActiveViewItemDictionary activeViewItems;
-                _viewsDictionary.TryGetValue(_activeView, out activeViewItems);
+                // Before any view is active there is no view to update.
+                ActiveViewItemDictionary activeViewItems = null;
+                if (_activeView != null) _viewsDictionary.TryGetValue(_activeView, out activeViewItems);
                 ActiveViewItem item;
                 if (activeViewItems != null && activeViewItems.TryGetValue(parameterName, out item))
                 {
