@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Lornevia.CommonAndInterfaces.Interfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.FormsAndControls.CommonWpfControls;
-using Lornevia.FormsAndControls.CommonWpfControls.SampleData;
 
 namespace Lornevia.Calibration.CalibrationEK80
 {

@@ -70,7 +70,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         /// <param name="channel"></param>
         /// <param name="serviceProvider"></param>
         /// <param name="otherObjects"></param>
-        public virtual void Initialize(string channel, IServiceProvider serviceProvider, object[] otherObjects)
+        public virtual void Initialize(string channel, IServiceProvider serviceProvider, params object[] otherObjects)
         {
             _serviceProvider = serviceProvider; // Keep a reference to the services
         }

@@ -124,7 +124,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                     if (visualConrol == null || pane.Equals(visualConrol))
                         continue;
                     var oPaneView = visualConrol as PaneViewBase;
-                    if (oPaneView == null || oPaneView.PaneState != PanState.Docked)
+                    if (oPaneView == null || oPaneView.PaneState != PaneState.Docked)
                         continue;
                     // Width and height are floored at 1 so a pane that has not been laid out yet
                     // (ActualWidth/Height 0) still yields a non-empty rect and can register an

@@ -21,7 +21,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     public delegate void ActiveSourceApplicationChangedHandler(string applicationSourceName);
     public delegate void AdcDepthChangedHandler (AdcDepthEventArgs adcDepth);
     public delegate void AdcStatusChangedHandler(AdcStatusEventArgs adcStatus);
-    public enum AddPosition {  First, Last}
+    /// <summary>
+    /// Where a page goes in its options group; the callers' other names are aliases of the two places.
+    /// </summary>
+    public enum AddPosition {  First, Last, AtTheTop = First, Beginning = First, AtTheBottom = Last, BOTTOM = Last, After = Last }
     public enum AddSiblingPosition { First, Last, Before, After }
     public delegate void AlarmChangedHandler(IAlarmItemInfo[] alarmStatus);
     public enum AngleType { No, Radians, Degrees}

@@ -34,6 +34,20 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         double TransducerOffsetZ { get; }
         double RelativeTransducerHeading { get; }
         double SoundVelocity { get; }
+
+        double TransmitSoundSpeed { get; }
+        double Voltage { get; }
+        int TransmitSectorCount { get; }
+        IDatasetSector[] TransmitSectors { get; }
+        int TransmitChannelCount { get; }
+        ITransmitChannel[] TransmitChannels { get; }
+        IAntennaDescription[] TransmitAntennaDescriptions { get; }
+        double PingStartTime { get; }
+        double PingEndTime { get; }
+        double ProcessingTransducerDepth { get; }
+        IDatasetSector[] ReceiveSectors { get; }
+        int ReceiveChannelCount { get; }
+        IReceiveChannel[] ReceiveChannels { get; }
     }
 
     /// <summary>

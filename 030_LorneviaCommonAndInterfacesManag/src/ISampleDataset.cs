@@ -44,5 +44,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         void GetAngleValuesByBeamName(string theBeamName, out Int16[] angleValues);
         void GetComplexValuesByBeamName(string theBeamName, out float[] amplitudeValues);
 
+        int BeamCount { get; }
+        int[] Int32Array { get; }
+        byte[] ByteArray { get; }
+        Int16[] Int16Array { get; }
+
     }
 }

@@ -19,5 +19,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         ENormal = Normal,
         EReplay = Replay,
         ESimulation = Simulation,
+
+        // The same modes under the names 038's own ship manager uses.
+        Offline = Inactive,
+        Local = Normal,
+        Playback = Simulation,
     }
 }

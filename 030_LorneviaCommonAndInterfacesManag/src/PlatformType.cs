@@ -9,6 +9,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     public enum PlatformType
     {
         Ownship = 0,
-        Sensor = 1
+        Sensor = 1,
+
+        // The same types under the names 038's physical configuration publisher uses.
+        Own_Ship = Ownship,
+        Via_Point = Sensor
     }
 }

@@ -548,12 +548,18 @@ namespace Lornevia.CommonAndInterfaces.Interop
         public static IntPtr AvailableSerialPortsString() { return IntPtr.Zero; }
         public static IntPtr BaudrateString() { return IntPtr.Zero; }
         public static IntPtr BottomAlarmClientString() { return IntPtr.Zero; }
-        public static IntPtr BottomAlarmManagerString() { return IntPtr.Zero; }
-        public static IntPtr BottomAlarmStateString() { return IntPtr.Zero; }
-        public static IntPtr BottomProfileAlarmActivationString() { return IntPtr.Zero; }
+        // The bottom alarm names return their symbol (null here; a test may give it an opaque key).
+        public static sbyte* BottomAlarmManagerStringSymbol;
+        public static IntPtr BottomAlarmManagerString() { return (IntPtr)BottomAlarmManagerStringSymbol; }
+        public static sbyte* BottomAlarmStateStringSymbol;
+        public static IntPtr BottomAlarmStateString() { return (IntPtr)BottomAlarmStateStringSymbol; }
+        public static sbyte* BottomProfileAlarmActivationStringSymbol;
+        public static IntPtr BottomProfileAlarmActivationString() { return (IntPtr)BottomProfileAlarmActivationStringSymbol; }
         public static IntPtr BottomProfileString() { return IntPtr.Zero; }
-        public static IntPtr BottomProfilesAlarmStatusLastPingString() { return IntPtr.Zero; }
-        public static IntPtr BottomProfilesCausingAlarmString() { return IntPtr.Zero; }
+        public static sbyte* BottomProfilesAlarmStatusLastPingStringSymbol;
+        public static IntPtr BottomProfilesAlarmStatusLastPingString() { return (IntPtr)BottomProfilesAlarmStatusLastPingStringSymbol; }
+        public static sbyte* BottomProfilesCausingAlarmStringSymbol;
+        public static IntPtr BottomProfilesCausingAlarmString() { return (IntPtr)BottomProfilesCausingAlarmStringSymbol; }
         public static IntPtr BroadcastAddressString() { return IntPtr.Zero; }
         public static IntPtr COMPortString() { return IntPtr.Zero; }
         public static IntPtr COMSpeedString() { return IntPtr.Zero; }
@@ -573,7 +579,8 @@ namespace Lornevia.CommonAndInterfaces.Interop
         public static IntPtr DopplerNumBinsWindowGap() { return IntPtr.Zero; }
         public static IntPtr DopplerNumScanLinesToAverage() { return IntPtr.Zero; }
         public static IntPtr EnableBroadcastString() { return IntPtr.Zero; }
-        public static IntPtr EnableMessageSoundString() { return IntPtr.Zero; }
+        public static sbyte* EnableMessageSoundStringSymbol;
+        public static IntPtr EnableMessageSoundString() { return (IntPtr)EnableMessageSoundStringSymbol; }
         public static IntPtr EnableObjectMessageSoundString() { return IntPtr.Zero; }
         public static IntPtr EnableTrackMessageSoundString() { return IntPtr.Zero; }
         public static IntPtr EstimatedMRUDelayString() { return IntPtr.Zero; }
@@ -618,7 +625,8 @@ namespace Lornevia.CommonAndInterfaces.Interop
         public static IntPtr PositionObjectsUpdateClientXMLString() { return IntPtr.Zero; }
         public static IntPtr PositionObjectsUpdateManagerXMLString() { return IntPtr.Zero; }
         public static IntPtr PreferedTalkerIDString() { return IntPtr.Zero; }
-        public static IntPtr ProfilesString() { return IntPtr.Zero; }
+        public static sbyte* ProfilesStringSymbol;
+        public static IntPtr ProfilesString() { return (IntPtr)ProfilesStringSymbol; }
         public static IntPtr ProtocolString() { return IntPtr.Zero; }
         public static IntPtr ReceiveModeString() { return IntPtr.Zero; }
         public static IntPtr ReferenceTargetSphereNameDefaultString() { return IntPtr.Zero; }

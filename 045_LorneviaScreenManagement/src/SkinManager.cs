@@ -12,7 +12,7 @@ using Lornevia.CommonAndInterfaces.Interop.GlobalDisplay;
 using Lornevia.CommonAndInterfaces.Interop.PaletteControl;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.WpfResourcesLib;
-using Lornevia.WpfResourcesLib.SkinResources;
+using static Lornevia.WpfResourcesLib.SkinResources;
 
 namespace Lornevia.ScreenManagement
 {
@@ -56,9 +56,9 @@ namespace Lornevia.ScreenManagement
         
         private Dictionary<SkinType, string> _skinTypeToStringConversion = new Dictionary<SkinType, string>()
         {
-            { SkinType.DAY_BLACK,      "FrameDayBlack.xaml" },
-            { SkinType.DAY_WHITE,      "FrameDayWhite.xaml" },
-            { SkinType.DUSK_NIGHT,     "FrameNight.xaml"    },
+            { SkinType.DayBlack,       "FrameDayBlack.xaml" },
+            { SkinType.DayWhite,       "FrameDayWhite.xaml" },
+            { SkinType.Night,          "FrameNight.xaml"    },
         };
 
         /// <summary>
@@ -386,47 +386,47 @@ namespace Lornevia.ScreenManagement
             try
             {
                 string skinNameNonWpf = "DayWhite";
-                var skinType            = SkinType.DAY_WHITE;
+                var skinType            = SkinType.DayWhite;
 
                 var paletteName = args.parameterValue as string;
                 switch (paletteName)
                 {
                     // Several palette names share a skin: every day palette except Day White maps
-                    // to DAY_BLACK, Dusk and both Night palettes map to DUSK_NIGHT, and non-WPF
+                    // to DayBlack, Dusk and both Night palettes map to Night, and non-WPF
                     // builds use the DayBlack assembly for all but Day White.
                     case "Day Black":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DAY_BLACK;
+                        skinType       = SkinType.DayBlack;
                         break;
 
                     case "Bright Day":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DAY_BLACK;
+                        skinType       = SkinType.DayBlack;
                         break;
 
                     case "Day Blue":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DAY_BLACK;
+                        skinType       = SkinType.DayBlack;
                         break;
 
                     case "Day White":
                         skinNameNonWpf = "DayWhite";
-                        skinType       = SkinType.DAY_WHITE;
+                        skinType       = SkinType.DayWhite;
                         break;
 
                     case "Dusk":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DUSK_NIGHT;
+                        skinType       = SkinType.Night;
                         break;
 
                     case "Night":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DUSK_NIGHT;
+                        skinType       = SkinType.Night;
                         break;
 
                     case "Night Unfiltered":
                         skinNameNonWpf = "DayBlack";
-                        skinType       = SkinType.DUSK_NIGHT;
+                        skinType       = SkinType.Night;
                         break;
                 }
 

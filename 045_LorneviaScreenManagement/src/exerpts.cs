@@ -5,58 +5,6 @@ using System.Xml;
 
 namespace Lornevia.ScreenManagement
 {
-    public class NodeSkins
-    {
-        public const string NodeName = "Skins";
-        public const string BackgroundColourAttribute = "backgroundColour";
-        public const string L1BackgroundColourAttribute = "l1BackgroundColour";
-        public const string L2BackgroundColourAttribute = "l2BackgroundColour";
-    }
-
-    public class NodeLevelZero
-    {
-        public const string NodeName = "LevelZero";
-    }
-
-    public class NodeLevelOne
-    {
-        public const string NodeName = "LevelOne";
-    }
-
-    public class NodeLevelTwo
-    {
-        public const string NodeName = "LevelTwo";
-    }
-
-    public class NodeTextSkin
-    {
-        public const string NodeName = "TextSkin";
-        public const string NameAttribute = "name";
-        public const string TextColorAttribute = "textColor";
-        public const string ValueColorAttribute = "valueColor";
-        public const string TitleColorAttribute = "titleColor";
-    }
-
-    public class NodeSkin
-    {
-        public const string NodeName = "Skin";
-        public const string NameAttribute = "name";
-        public const string TextSkinAttribute = "textSkin";
-        public const string MarginAttribute = "margin";
-        public const string StatesAttribute = "states";
-        public const string BitmapAttribute = "bitmap";
-        public const string TransparentColorAttribute = "transparentColor";
-    }
-
-    public class NodeIcon
-    {
-        public const string NodeName = "Icon";
-        public const string NameAttribute = "name";
-        public const string StatesAttribute = "states";
-        public const string BitmapAttribute = "bitmap";
-        public const string TransparentColorAttribute = "transparentColor";
-    }
-
     public class TextSkin : ITextSkin
     {
         private Color[] textColor;

@@ -13,6 +13,13 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         Object = 2,
         Depth = 3,
         TowBody = 4,
-        Winch = 5
+        Winch = 5,
+        // The names the alarm managers use, at the numbers of the members above.
+        TrackAlarm = Track,
+        BottomAlarm = Bottom,
+        ObjectAlarm = Object,
+        BottomDepthAlarm = Depth,
+        CraneAndWinchCable = Winch,
+        BottomProfileAlarm = 6
     }
 }

@@ -52,7 +52,7 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// <summary>
         /// Sample Data
         /// </summary>
-        [DataMember] public short[][] SampleData;
+        [DataMember] public SonarSampleData SampleData;
     }
 
     #endregion // Processing
@@ -216,7 +216,11 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// <summary>
         /// Simulation as opposed to real world going into the system
         /// </summary>
-        Simulation = 3
+        Simulation = 3,
+        /// <summary>
+        /// No operation control present (reported by the WCF services)
+        /// </summary>
+        UNDEFINED = -1
     }
 
 
@@ -238,7 +242,11 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// <summary>
         /// Continous pinging as fast as possible.
         /// </summary>
-        Maximum = 2
+        Maximum = 2,
+        /// <summary>
+        /// No operation control present (reported by the WCF services)
+        /// </summary>
+        NORMAL = 3
     }
 
 
@@ -254,7 +262,11 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// renumber.
         /// </summary>
         Stopped = 0,
-        Running = 1
+        Running = 1,
+        /// <summary>
+        /// No operation control present (reported by the WCF services)
+        /// </summary>
+        PAUSED = 2
     }
 
 
@@ -270,7 +282,11 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// </summary>
         StandAlone = 0,
         Master = 1,
-        Slave = 2
+        Slave = 2,
+        /// <summary>
+        /// No operation control present (reported by the WCF services)
+        /// </summary>
+        NONE = 3
     }
 
 
@@ -1266,7 +1282,9 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PhysicalConfiguration
         ///<summary>MRU</summary>
         MRU,
         ///<summary>Transceiver</summary>
-        Transceiver
+        Transceiver,
+        ///<summary>Transducer</summary>
+        Transducer
     }
 
 

@@ -47,6 +47,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             return this;
         }
 
+        /// <summary>
+        /// Starts with an empty list.
+        /// </summary>
+        public ParameterBase Initialize(string name, string description)
+        {
+            return Initialize(name, description, new T[0]);
+        }
+
         public void NotifyChanged()
         {
             NotifyClients();
