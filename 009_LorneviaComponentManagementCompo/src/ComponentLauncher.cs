@@ -3,7 +3,6 @@ using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
-using Lornevia.ComponentManagement.ComponentManager.ComponentManagerInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using System.Collections;

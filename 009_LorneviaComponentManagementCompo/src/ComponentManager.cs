@@ -138,7 +138,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
             
            try
             {
-                integrator.QueryComponentService(name, ref serviceId, ref integratedComponent);
+                integrator.QueryComponentService(name, ref serviceId, out integratedComponent);
             }
             catch(Exception)
             {

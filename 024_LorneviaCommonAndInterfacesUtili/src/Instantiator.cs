@@ -91,7 +91,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         /// <param name="classNamespace">Namespace of the assembly</param>
         /// <param name="arguments">Constructor arguments to instantiate the object</param>
         /// <returns>An instance of the object if successfull.</returns>
-        public static T CreateInstance<T>(string assemblyFileName, string classNamespace, object[] arguments)
+        public static T CreateInstance<T>(string assemblyFileName, string classNamespace, params object[] arguments)
         {
             try
             {

@@ -247,7 +247,7 @@ namespace Lornevia.FormsAndControls.HelpMgr.HelpMgr
       }
       catch(COMException ex)
       {
-        MsgLog.LogExMessage("COMException in HelpManager.AcquireServices", ex, MessageType.Unknown, true);
+        MsgLog.LogExMessage("COMException in HelpManager.AcquireServices", ex, MessageType.Error, true);
       }
     }
     public void ReleaseServices()

@@ -45,6 +45,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         NoParameterInput = NoInput,
         MANUAL_MODE = NoInput,
         Status_NotAvail = NoInput,
-        Wrong = Invalid
+        Wrong = Invalid,
+        Released = Ok
     }
 }

@@ -7,8 +7,6 @@ using System.Diagnostics;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
-using Lornevia.CommonAndInterfaces.Utility.Settings;
-using Lornevia.CommonAndInterfaces.Utility.Context;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 #endregion

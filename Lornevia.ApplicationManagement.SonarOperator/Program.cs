@@ -1,0 +1,31 @@
+using System;
+using System.Windows;
+using Lornevia.ApplicationManagement.LorneviaApplication;
+using RegistryStoreRestore;
+
+namespace Lornevia.ApplicationManagement.SonarOperator
+{
+    /// <summary>
+    /// The operator program: makes the WPF application, launches the components of its
+    /// configuration (MainFrame, the last of them, shows itself when it starts) and runs the
+    /// application until MainFrame shuts it down.
+    /// </summary>
+    public static class Program
+    {
+        [STAThread]
+        public static int Main(string[] args)
+        {
+            var application = new Application();
+            var applicationArguments = new ApplicationArguments
+            {
+                ApplicationName = "SonarOperator",
+                ConfigurationFile = "SonarOperator.xml",
+                DynamicConfigurationFile = "SonarOperatorDynamic.xml",
+                CommonAppDataFolder = "Lornevia",
+                RootRegistryPath = @"Software\Lornevia\SonarOperator"
+            };
+            var launcher = new SosComponentLauncher(applicationArguments, new CommandLineInterpreter(args));
+            return application.Run();
+        }
+    }
+}
