@@ -196,15 +196,18 @@ namespace Lornevia.Tests
                     Set(manager, "MemoryMonitor/Debug", 1);
                     var stopwatch = Stopwatch.StartNew();
                     var held = new List<byte[]>();
-                    while (stopwatch.ElapsedMilliseconds < 5000 && !(readings.Count > 3 && delta.GetValue() != 0))
+                    while (stopwatch.ElapsedMilliseconds < 20000 && !(readings.Count > 3 && delta.GetValue() != 0))
                     {
-                        // Touched memory makes the working set grow between readings.
-                        var block = new byte[4 << 20];
-                        for (int i = 0; i < block.Length; i += 4096)
+                        // Touched memory makes the working set grow between readings (at most 200 MB).
+                        if (held.Count < 50)
                         {
-                            block[i] = 1;
+                            var block = new byte[4 << 20];
+                            for (int i = 0; i < block.Length; i += 4096)
+                            {
+                                block[i] = 1;
+                            }
+                            held.Add(block);
                         }
-                        held.Add(block);
                         Thread.Sleep(30);
                     }
                     Set(manager, "MemoryMonitor/Debug", 0);

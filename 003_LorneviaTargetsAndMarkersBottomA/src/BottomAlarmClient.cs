@@ -11,6 +11,7 @@ using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
 {

@@ -93,7 +93,21 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         PCT_LOCAL = 2,
         WithSubscription,
         Attribute,
-        EthernetGUIChange
+        EthernetGUIChange,
+        PARAMETER_ERROR,
+        CHANGED_UNSUBSCRIBED,
+        EDIT_ERROR,
+        // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
+        Me = WithSubscription,
+        Self = WithSubscription,
+        UserControl = WithSubscription,
+        OperatorChange = WithSubscription,
+        MainOperation = WithSubscription,
+        Apply = WithSubscription,
+        Stale = WithSubscription,
+        Invalid = WithSubscription,
+        // An attribute change, which carries the Maximum and Minimum attributes.
+        FullCircle = Attribute
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);
