@@ -10,5 +10,15 @@ namespace Lornevia.CommonAndInterfaces.Interop.PaletteControl
         /// Gives the colour of the palette entry as a Win32 COLORREF (red in the low byte).
         /// </summary>
         void GetRgbValues(int index, out int colorRef);
+
+        /// <summary>
+        /// Tells the observer each palette change.
+        /// </summary>
+        void Attach(IPaletteObserver observer);
+
+        /// <summary>
+        /// Fills the table with the palette's colours (COLORREF entries).
+        /// </summary>
+        void GetColorTable(ref int[] colorTable);
     }
 }

@@ -66,6 +66,14 @@ namespace Lornevia.Tests
             {
                 colorRef = index == 0 ? SonargramColor : 0;
             }
+
+            public void Attach(IPaletteObserver observer)
+            {
+            }
+
+            public void GetColorTable(ref int[] colorTable)
+            {
+            }
         }
 
         /// <summary>The run context ComponentManager hands a component: its services by type.</summary>

@@ -55,5 +55,18 @@ namespace Lornevia.CommonAndInterfaces.Utility
             // so a value holding a single quote changes the expression.
             return node.SelectSingleNode("descendant::" + nodeName + "[@" + attributeName + "='" + attributeValue + "']");
         }
+
+        /// <summary>
+        /// The first child of node whose attribute has the value; null when there is none.
+        /// </summary>
+        public static XmlNode FindNodeWithAttribute(XmlNode node, string attributeName, string attributeValue)
+        {
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                if (child.Attributes != null && GetXmlAttribute(child, attributeName) == attributeValue)
+                    return child;
+            }
+            return null;
+        }
     }
 }

@@ -404,6 +404,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Maintenance = 0x40,
         All = 0x7F,
         ExcludedDebug = 0x7E,
+        Info = Information,
     }
 
     [ComVisible(true), Guid("4F52831D-464B-439A-8A20-EAA846DBB946"),
@@ -712,14 +713,14 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     /// Values are distinct powers of two, so they can be combined as a mask, though the enum lacks
     /// the Flags attribute.
     /// </summary>
-    public enum TooltipFlag
+    public enum TooltipFlags
     {
         Range = 1,
         BottomRange = 2,
         Time = 4,
         PingNumber = 8,
         DistanceAbs = 16,
-        ScatterValue = 32,
+        NASC = 32,
         Position = 64,
         BeamDiameter = 128,
         DistanceRel = 256,

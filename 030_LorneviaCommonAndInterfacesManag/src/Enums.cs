@@ -12,7 +12,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         OneStep = 1,
         OneStepUpdate = 2,
         SmallStep = 3,
-        LargeStep = 4
+        LargeStep = 4,
+        // The button states the menu buttons (031) step with.
+        Released,
+        PressedStop,
+        PressedSmall,
+        PressedLarge,
+        PressedFree
     }
 
     public delegate void ActivationChangedEventHandler (bool isActivated);
@@ -27,7 +33,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     public enum AddPosition {  First, Last, AtTheTop = First, Beginning = First, AtTheBottom = Last, BOTTOM = Last, After = Last }
     public enum AddSiblingPosition { First, Last, Before, After }
     public delegate void AlarmChangedHandler(IAlarmItemInfo[] alarmStatus);
-    public enum AngleType { No, Radians, Degrees}
+    public enum AngleType { No, Radians, Degrees, Bearing, UnknownAngle = No, RadAngle = Radians, DegreesAngle = Degrees }
     public delegate void AttributeChangeEventHandler (Object sender, AttributeChangeEventArgs args);
     public enum AutoSearchBearingSource
     {
@@ -97,6 +103,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         PARAMETER_ERROR,
         CHANGED_UNSUBSCRIBED,
         EDIT_ERROR,
+        pull,
+        NoSource,
         // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
         Me = WithSubscription,
         Self = WithSubscription,
@@ -106,8 +114,17 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Apply = WithSubscription,
         Stale = WithSubscription,
         Invalid = WithSubscription,
+        // The names 054's handlers test for a parameter whose subscription has ended.
+        Terminated = CHANGED_UNSUBSCRIBED,
+        Delete = CHANGED_UNSUBSCRIBED,
         // An attribute change, which carries the Maximum and Minimum attributes.
-        FullCircle = Attribute
+        FullCircle = Attribute,
+        SET_ATTRIBUTE = Attribute,
+        // Raised by the menu's plug-in and command-target providers (031) and by the core.
+        OnSubscribe = NoSource + 1,
+        freeRunningChange,
+        Disconnected,
+        DataChanged
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);

@@ -27,6 +27,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     /// </summary>
     List<IComponentRunControl> Environments { get; }
 
+    /// <summary>
+    /// Installs the transducer in own ship (and saves the installation when save is set).
+    /// </summary>
+    void AddTransducer(ITransducer2 transducer, bool save);
+
     #endregion ITransducer
 
     /// <summary>

@@ -46,6 +46,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         MANUAL_MODE = NoInput,
         Status_NotAvail = NoInput,
         Wrong = Invalid,
-        Released = Ok
+        Released = Ok,
+        // The states as the menu values (031) read them, at the core's numbers.
+        Measured = Timeout,
+        Active = Ok,
+        Passive = Degrayed,
+        Erroneous = Invalid
     }
 }

@@ -18,6 +18,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Maintenance = 0x40,
         ImportantWarning = 0x80,
         Critical = 0x100,
+        critical = Critical,
         AllFilter = 0xff
     }
 }

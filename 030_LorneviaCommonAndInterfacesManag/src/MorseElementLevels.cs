@@ -8,6 +8,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         MorseToken = 0,
         MorseSymbol,
         MorseWord,
-        MorseSentence
+        MorseSentence,
+        // The pause levels of 008's Morse dialog, shortest (inside a letter) to longest.
+        LetterLevel = MorseToken,
+        WordLevel = MorseSymbol,
+        SymbolLevel = MorseWord,
+        SentenceLevel = MorseSentence
     };
 }

@@ -4,6 +4,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     {
         MorseDot = 0,
         MorseDash,
-        MorsePause
+        MorsePause,
+        // The names 008's Morse dialog reads.
+        Dot = MorseDot,
+        Dash = MorseDash,
+        Pause = MorsePause
     };
 }

@@ -24,5 +24,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Offline = Inactive,
         Local = Normal,
         Playback = Simulation,
+
+        // The same modes under the names 031's date and time manager uses.
+        MODE_INACTIVE = Inactive,
+        MODE_NORMAL = Normal,
+        MODE_REPLAY = Replay,
+        MODE_SIMULATION = Simulation,
     }
 }

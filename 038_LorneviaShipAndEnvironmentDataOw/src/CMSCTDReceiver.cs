@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.SensorManagement;
-using Lornevia.CommonAndInterfaces.Interop.Notification;
 using Lornevia.CommonAndInterfaces.Interop.NotifySensor;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;

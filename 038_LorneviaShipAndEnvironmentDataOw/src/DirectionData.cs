@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lornevia.ShipAndEnvironmentData.OwnShipManager.Database;
 using Lornevia.CommonAndInterfaces.GeoTransform;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;

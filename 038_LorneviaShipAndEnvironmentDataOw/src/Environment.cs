@@ -14,6 +14,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.BackEnd.Controllers;
 using Lornevia.TopsideApiInterfaces.OwnShip;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 {
@@ -507,7 +508,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             // the out variable set to the enum default, after logging.
             string uiValue = ConfigStg.GetValue(_soundVelocityTransducerSource.Name, _currentSoundVelocityAtTransducerSource.ToString());
             if (Enum.TryParse(uiValue, false, out _currentSoundVelocityAtTransducerSource))
-                _soundVelocityTransducerSource.Set(_currentSoundVelocityAtTransducerSource);
+                _soundVelocityTransducerSource.Set(_currentSoundVelocityAtTransducerSource.ToString());
             else
             {
                 MsgLog.LogErrorMessage("Failed to parse SourceOfSoundVelocityAtTransducerFace string '" + uiValue + "' from config int enum value of type SourceOfSoundVelocityAtTransducerFace");
@@ -515,7 +516,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             SoundVelocityDataSource  = ConfigStg.GetValue("SoundVelocityTransducerTelegram","Auto");
             uiValue = ConfigStg.GetValue(_soundVelocitySource.Name, _currentSoundVelocitySource.ToString());
             if (Enum.TryParse(uiValue, false, out _currentSoundVelocitySource))
-                _soundVelocitySource.Set(_currentSoundVelocitySource);
+                _soundVelocitySource.Set(_currentSoundVelocitySource.ToString());
             else
             {
                 MsgLog.LogErrorMessage("Failed to parse SourceOfSoundVelocity string '" + uiValue + "' from config int enum value of type SourceOfSoundVelocityAtTransducerFace");
@@ -614,7 +615,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
             uiValue = ConfigStg.GetValue(_temperatureSource.Name, _currentTemperatureSource.ToString());
             if (Enum.TryParse(uiValue, false, out _currentTemperatureSource))
-                _temperatureSource.Set(_currentTemperatureSource);
+                _temperatureSource.Set(_currentTemperatureSource.ToString());
             else
             {
                 MsgLog.LogErrorMessage("Failed to parse SourceOfTemperatur string '" + uiValue + "' from config int enum value of type SourceOfSoundVelocityAtTransducerFace");

@@ -532,7 +532,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             return sources;
         }
 
-        public static IEnumerable<ITelegramValue> GetTelegramsListSortedByPriority(
+        public static List<ITelegramValue> GetTelegramsListSortedByPriority(
             ITelegramUsageMap map,
             string parameterName)
         {

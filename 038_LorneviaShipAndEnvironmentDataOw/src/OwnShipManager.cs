@@ -21,7 +21,6 @@ using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PhysicalConfiguration;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.SensorConfigInfos;
-using Lornevia.SSP.TransceiverManagerLib;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;
 using Lornevia.TopsideApiInterfaces.OwnShip;
 
@@ -1312,7 +1311,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         /// <summary>
         /// Rebuilds the transducer to vessel matrix, derives the antenna heading and tilt from it,
-        /// then raises Array2VesselMatrixChanged.
+        /// then raises Array2VesselMatrixChanged. The installation angles are in degrees, the
+        /// matrix helper works in radians, and the antenna heading and pitch are given in degrees.
         /// </summary>
         private void CalculateTransducerMatrix(double alphaX, double alphaY, double alphaZ, double offsetX, double offsetY, double offsetZ)
         {
@@ -1326,9 +1326,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 },
                 Rotation = new Rotation
                 {
-                    AroundX = alphaX,
-                    AroundY = alphaY,
-                    AroundZ = alphaZ
+                    AroundX = Helpers.ToRadians(alphaX),
+                    AroundY = Helpers.ToRadians(alphaY),
+                    AroundZ = Helpers.ToRadians(alphaZ)
                 }
             };
 
@@ -1339,8 +1339,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
             InstallationMatrixHelper.GetTransducerBearingAndTilt(_array2VesselMatrix, out headingAngle, out tiltAngle);
 
-            AntennaHeading = headingAngle;
-            AntennaPitch = tiltAngle;
+            AntennaHeading = Helpers.ToDegrees(headingAngle);
+            AntennaPitch = Helpers.ToDegrees(tiltAngle);
 
             if (Array2VesselMatrixChanged != null)
             {

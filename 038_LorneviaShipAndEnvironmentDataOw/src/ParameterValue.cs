@@ -3,6 +3,7 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 {
@@ -154,9 +155,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 _parameterBase = value;
                 if (_parameterBase != null)
                 {
-                    _parameterBase.SetAttribute(ParameterText.ParamAttributes.InputStatusString, InputStatus);
+                    _parameterBase.SetAttribute("InputStatus", InputStatus);
                     _parameterBase.SetAttribute(ParameterText.ParamAttributes.IsManual, IsManual);
-                    _parameterBase.SetAttribute(ParameterText.ParamAttributes.ManualValue, _manualValue);
+                    _parameterBase.SetAttribute("ManualValue", _manualValue);
                     _parameterBase.AttributeChanged += ParameterBaseAttributeChanged;
                 }
             }

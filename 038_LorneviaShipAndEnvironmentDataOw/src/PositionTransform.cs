@@ -119,14 +119,14 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             // Rotation calculation
             if (Math.Abs(rollRad) > Double.Epsilon)
             {
-                mg = factory.CreateNewRotationMatrix(zeroVector.UnitXVector, rollRad).Multiply(mg);
+                mg = mg.Multiply(factory.CreateNewRotationMatrix(zeroVector.UnitXVector, rollRad));
             }
 
             if (Math.Abs(pitchRad) > Double.Epsilon)
             {
-                // Pitch is multiplied on the left after roll, so the roll is applied to the vector
-                // first.
-                mg = factory.CreateNewRotationMatrix(zeroVector.UnitYVector, pitchRad).Multiply(mg);
+                // Points are row vectors (v * M), so pitch is multiplied on the right after roll,
+                // and the roll is applied to the vector first.
+                mg = mg.Multiply(factory.CreateNewRotationMatrix(zeroVector.UnitYVector, pitchRad));
             }
 
             IVector3 relativeToStart = Vector3.TransformCoordinate(diff, mg);   // Relative position of point to startpoint 

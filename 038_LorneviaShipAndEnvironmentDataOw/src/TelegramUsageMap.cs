@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.InteropInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.SensorManagement;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;

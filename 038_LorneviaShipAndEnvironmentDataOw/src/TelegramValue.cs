@@ -2,11 +2,6 @@ using System;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 {
-  /// <summary>
-  /// Raised with the value object that changed.
-  /// </summary>
-  public delegate void OnTelegramValueChangedEventHandler(ITelegramValue telegramValue);
-
   public class TelegramValue<T> : ITelegramValue<T>
   {
     T _value;

@@ -29,7 +29,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// </summary>
         public Transducer()
         {
-            Mounting = enumTransducerMounting.MOUNT_HULL.ToString();
+            Mounting = enumTransducerMounting.HullMounted.ToString();
         }
 
         public string Name { get; set; }
@@ -337,7 +337,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             // Compared against the enum name string, so Mounting must hold exactly that text for a
             // towed body to be created.
-            if (enumTransducerMounting.MOUNT_TOWED.ToString() == Mounting)
+            if (enumTransducerMounting.Towed.ToString() == Mounting)
             {
                 TowedBody = new TowedBody();
                 //Installation parameter cannot be loaded 

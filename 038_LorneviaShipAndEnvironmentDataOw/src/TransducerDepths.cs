@@ -356,7 +356,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     return _transducer?.Orientation;
                 }
 
-                return enumTransducerOrientation.ORIENTATION_VERT.ToString();
+                return enumTransducerOrientation.Vertical.ToString();
             }
         }
 
@@ -368,7 +368,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 {
                     return _transducer?.Mounting;
                 }
-                return enumTransducerMounting.MOUNT_HULL.ToString();
+                return enumTransducerMounting.HullMounted.ToString();
             }
         }
         public TransducerChannel(ITransducer2 transducer, CommonAndInterfaces.Interop.TransceiverManagement.IChannel channel)
@@ -402,7 +402,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             bool isDropKeelApplied;
             // Non-vertical transducers get no corrections at all, unless the mounting rules below
             // turn some back on.
-            if (Orientation != enumTransducerOrientation.ORIENTATION_VERT.ToString())
+            if (Orientation != enumTransducerOrientation.Vertical.ToString())
             {
                 isWaterLevelApplied = false;
                 isMotionApplied = false;
@@ -415,7 +415,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 isMotionApplied = true;
                 isTransducerOffsetApplied = true;
                 isDropKeelApplied = false;
-                if (Mounting == enumTransducerMounting.MOUNT_DRAUGHT.ToString())
+                if (Mounting == enumTransducerMounting.DropKeel.ToString())
                 {
                     isDropKeelApplied = true;
                 }
@@ -423,7 +423,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
             // Towed and bottom rules come after the orientation rule and override it; towed uses
             // the layback-adjusted Z and ignores motion and drop keel.
-            if (Mounting == enumTransducerMounting.MOUNT_TOWED.ToString())
+            if (Mounting == enumTransducerMounting.Towed.ToString())
             {
                 isWaterLevelApplied = true;
                 isDropKeelApplied = false;
@@ -436,7 +436,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 }
 
             }
-            if (Mounting == enumTransducerMounting.MOUNT_BOTTOM.ToString())
+            if (Mounting == enumTransducerMounting.Subsea.ToString())
             {
                 isWaterLevelApplied = false;
                 isDropKeelApplied = false;
@@ -461,7 +461,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             {
                 // Towed transducers keep the layback value here; the others get the depth below
                 // ship, including drop keel for draught mounting.
-                if (Mounting != enumTransducerMounting.MOUNT_TOWED.ToString())
+                if (Mounting != enumTransducerMounting.Towed.ToString())
                 {
                     _transducer.ZOffsetWithExtraOffset = depthBelowShip;
                 }
@@ -497,7 +497,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 _transducer.ZOffsetWithExtraOffset = _transducer.ZOffset;
                 // Only draught mounting adds the drop keel; all other mountings are reset to the
                 // plain Z offset.
-                if (Mounting == enumTransducerMounting.MOUNT_DRAUGHT.ToString())
+                if (Mounting == enumTransducerMounting.DropKeel.ToString())
                 {
                     _transducer.ZOffsetWithExtraOffset = _transducer.ZOffset + dropKeelValue;
                 }

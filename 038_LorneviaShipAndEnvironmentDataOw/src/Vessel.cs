@@ -8,6 +8,7 @@ using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.TopsideApiInterfaces.OwnShip;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 {

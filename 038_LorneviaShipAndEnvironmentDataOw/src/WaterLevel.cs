@@ -5,6 +5,7 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 {

@@ -10,9 +10,9 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         /// </summary>
         Disabled = 0,
         /// <summary>
-        /// Alarm state off
+        /// Alarm state ok: on guard, not alarming
         /// </summary>
-        Off = 1,
+        Ok = 1,
         /// <summary>
         /// Alarm state on
         /// </summary>

@@ -20,6 +20,7 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
         ObjectAlarm = Object,
         BottomDepthAlarm = Depth,
         CraneAndWinchCable = Winch,
-        BottomProfileAlarm = 6
+        BottomProfileAlarm = 6,
+        Sa = Object
     }
 }

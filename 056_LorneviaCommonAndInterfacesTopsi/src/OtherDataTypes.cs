@@ -1344,7 +1344,17 @@ namespace Lornevia.TopsideApiDataTypes.OnOff
         PcOn,
         BeamformerServiceOn,
         PowerOn,
-        BeamformerOn
+        BeamformerOn,
+        // The names of 008's lamp groups (TruLampGroup) and state rules (TruOnOffStateViewModel).
+        Beamformer = WakeUpOnLan,
+        BeamformerRunning = PcOn,
+        BeamformerServiceConnected = BeamformerServiceOn,
+        TruRackOn = PowerOn,
+        TruRunning = BeamformerOn,
+        RcuCir = PcOn,
+        TransmitReceiveChannel = BeamformerServiceOn,
+        ReceivingUnit = PowerOn,
+        Tramsmit = BeamformerOn
     }
 
     #endregion
@@ -1413,7 +1423,8 @@ namespace Lornevia.TopsideApiDataTypes.OnOff
         Off = 0,
         NotReady = 1,
         BeamFormerContact = 2,
-        Ready = 3
+        Ready = 3,
+        ContactWithBeamformer = BeamFormerContact
     }
 
     /// 
