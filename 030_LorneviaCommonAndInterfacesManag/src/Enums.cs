@@ -103,8 +103,6 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         PARAMETER_ERROR,
         CHANGED_UNSUBSCRIBED,
         EDIT_ERROR,
-        pull,
-        NoSource,
         // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
         Me = WithSubscription,
         Self = WithSubscription,
@@ -114,6 +112,9 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Apply = WithSubscription,
         Stale = WithSubscription,
         Invalid = WithSubscription,
+        // The names 033's and 058's handlers skip: the echo of the form's own SetValue.
+        pull = WithSubscription,
+        NoSource = WithSubscription,
         // The names 054's handlers test for a parameter whose subscription has ended.
         Terminated = CHANGED_UNSUBSCRIBED,
         Delete = CHANGED_UNSUBSCRIBED,

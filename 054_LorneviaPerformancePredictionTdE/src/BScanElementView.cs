@@ -11,10 +11,8 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
-using Lornevia.CommonAndInterfaces.InteropInterfaces.Pipe;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
-using Lornevia.CommonAndInterfaces.Interop.ObjectText;
 
 #endregion Using directives
 
@@ -727,7 +725,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     if (SubscribeTransceiverCookie == 0)
                     {
                         string path = vPath + EKText.TransceiverMgrString + "/" + EKText.TransceiversString;
-                        paramServer.Subscribe_r(path, (object)this, ref SubscribeTransceiverCookie, ref plErr);
+                        paramServer.Subscribe_r(path, (object)this, out SubscribeTransceiverCookie, out plErr);
                     }
                 }
             }
@@ -748,7 +746,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     if (SubscribeTransceiverCookie != 0)
                     {
                         string path = vPath + EKText.TransceiverMgrString + "/" + EKText.TransceiversString;
-                        paramServer.CloseSubscriptionNC_r(path, SubscribeTransceiverCookie, ref plErr);
+                        paramServer.CloseSubscriptionNC_r(path, SubscribeTransceiverCookie, out plErr);
                         // The cookie is cleared so that a later Start subscribes again.
                         SubscribeTransceiverCookie = 0;
                     }

@@ -12,6 +12,7 @@ using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.PerformancePrediction.TdElementInfo
 {
@@ -464,7 +465,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                             string transceiverMgrPath = appRoot +
                                                         EKText.TransceiverMgrString + "/" + EKText.TransceiversString;
 
-                            paramServer.Subscribe_r(transceiverMgrPath, this, ref subscribeTransceiverCookie, ref subscribeFailures);
+                            paramServer.Subscribe_r(transceiverMgrPath, this, out subscribeTransceiverCookie, out subscribeFailures);
                         }
                     
                 }
@@ -492,7 +493,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                         string transceiverMgrPath = appRoot +
                             EKText.TransceiverMgrString + "/" + EKText.TransceiversString;
 
-                        paramServer.CloseSubscriptionNC_r(transceiverMgrPath, subscribeTransceiverCookie, ref closeFailures);
+                        paramServer.CloseSubscriptionNC_r(transceiverMgrPath, subscribeTransceiverCookie, out closeFailures);
                         subscribeTransceiverCookie = 0;
                     }
                 }
@@ -1285,7 +1286,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 g.RotateTransform(-90.0f);
 
                 // The dB form is added only for positive limits.
-                s = (scaleMethodShown == Double2LevelConverter.ScaleMethodType.Logaritmic ? "Logarithmic" : "Linear")
+                s = (scaleMethodShown == Double2LevelConverter.ScaleMethodType.Logarithmic ? "Logarithmic" : "Linear")
                     + " scale from " + scaleMinShown.ToString("g3") + 
                     (scaleMinShown > 0.0 ? " (" + Double2LevelConverter.dB(scaleMinShown).ToString("f2") + " dB)" : "")
                         + " to " + scaleMaxShown.ToString("g3") +
@@ -1304,7 +1305,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
 
                 // This line appears only for the logarithmic scale. For the linear scale,
                 // CalculateDeviation leaves the value at 0 and the element at -1.
-                if (scaleMethod == Double2LevelConverter.ScaleMethodType.Logaritmic)
+                if (scaleMethod == Double2LevelConverter.ScaleMethodType.Logarithmic)
                 {
                     s = "Max. deviation between neighbor elements: " + maximumDeviationValue.ToString("f2") + 
                         "dB. Element " + maximumDeviationElement.ToString();

@@ -133,7 +133,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
         }
 
         /// <summary>
-        /// True while a subscription is open.
+        /// True while a subscription is open, and once a polled value has arrived (until
+        /// Unsubscribe).
         /// </summary>
         public bool IsValid()
         {
@@ -232,6 +233,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
         public void NotifyValueChanged(int lCookie, object vPar, ulong dwlTime, object pIUnkParam)
         {
             lastValue = vPar;
+            valid = true;
             ValueChanged(vPar, dwlTime, pIUnkParam);
             OnValueChangeEvent(new ValueChangeEventArgs(vPar, dwlTime, ChangeType.PCT_REMOTE, pIUnkParam));
         }
