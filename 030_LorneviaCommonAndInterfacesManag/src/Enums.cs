@@ -103,6 +103,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         PARAMETER_ERROR,
         CHANGED_UNSUBSCRIBED,
         EDIT_ERROR,
+        // Raised by the menu's plug-in and command-target providers (031) and by the core.
+        OnSubscribe,
+        freeRunningChange,
+        Disconnected,
+        DataChanged,
         // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
         Me = WithSubscription,
         Self = WithSubscription,
@@ -120,12 +125,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Delete = CHANGED_UNSUBSCRIBED,
         // An attribute change, which carries the Maximum and Minimum attributes.
         FullCircle = Attribute,
-        SET_ATTRIBUTE = Attribute,
-        // Raised by the menu's plug-in and command-target providers (031) and by the core.
-        OnSubscribe = NoSource + 1,
-        freeRunningChange,
-        Disconnected,
-        DataChanged
+        SET_ATTRIBUTE = Attribute
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);

@@ -7,7 +7,7 @@ namespace Lornevia.MenuManagement {
     /// A value shown in the top line, made either from an XML node or from code-supplied fields.
     /// </summary>
     public class TopValueItem : IMenuItemNode {
-        public enum ValueType { Integer, Double };
+        public enum ValueType { Integer, Double, AsciiStringDynamicSet };
 
         public enum UnitType { None, Speed, Latitude, Longitude, Depth };
 
@@ -115,10 +115,13 @@ namespace Lornevia.MenuManagement {
 
         private string ConvertToString(ValueType parameterType) {
             switch (parameterType) {
+                // The type names ButtonParameter parses.
                 case ValueType.Integer:
-                    return "integer"; // Only need lowercase since it is parsed
+                    return MenuXmlText.Integer;
                 case ValueType.Double:
-                    return "double"; // Only need lowercase since it is parsed
+                    return MenuXmlText.Double;
+                case ValueType.AsciiStringDynamicSet:
+                    return MenuXmlText.String;
                 default: // Should never end  up here
                     return "";
             }

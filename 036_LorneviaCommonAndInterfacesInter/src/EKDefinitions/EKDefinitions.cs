@@ -89,6 +89,10 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
     public static class EKMessages
     {
         /// <summary>
+        /// The COM success result the persistence calls return.
+        /// </summary>
+        public static int S_OK { get { return 0; } }
+        /// <summary>
         /// Each message number is the private base 1096 plus an offset. For example, 1096 + 5 =
         /// 1101 and 1096 + 84 = 1180. Two messages must never share an offset.
         /// </summary>

@@ -7,5 +7,8 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
     {
         DistanceNauticalMile,
         DistanceMeter,
+        // The calculation interval form's names (its unit list in this order).
+        NmUnit = DistanceNauticalMile,
+        meterUnit = DistanceMeter,
     }
 }

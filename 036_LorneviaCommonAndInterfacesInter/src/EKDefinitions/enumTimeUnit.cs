@@ -8,5 +8,10 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         TimeHour,
         TimeMinute,
         TimeSecond,
+        // The calculation interval form's names: the positions of its unit list, whose scale
+        // factors are those of hours, minutes and seconds.
+        MinuteUnit = TimeHour,
+        SecondUnit = TimeMinute,
+        MilisecondsUnit = TimeSecond,
     }
 }

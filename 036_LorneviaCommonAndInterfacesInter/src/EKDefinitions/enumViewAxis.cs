@@ -14,5 +14,14 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         AxisSurfaceChannel,
         AxisBottomChannel,
         AxisAdvanceSpeed,
+        // The calculation manager's and its interval form's names.
+        axisPingNumber = AxisPing,
+        axisVesselDistance = AxisDistance,
+        axisTime = AxisTime,
+        axisGridChannel1 = AxisSurfaceChannel,
+        axisGridChannel2 = AxisBottomChannel,
+        PING_NUMBER = AxisPing,
+        DISTANCE = AxisDistance,
+        TIME = AxisTime,
     }
 }

@@ -1,0 +1,10 @@
+namespace Lornevia.CommonAndInterfaces.Interop.ScreenManagement
+{
+    /// <summary>
+    /// How the display grid is set.
+    /// </summary>
+    public enum enumGridSetting
+    {
+        GridSettingSameAsPingLogInterval,
+    }
+}

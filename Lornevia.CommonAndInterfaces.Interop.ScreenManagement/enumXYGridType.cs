@@ -1,0 +1,10 @@
+namespace Lornevia.CommonAndInterfaces.Interop.ScreenManagement
+{
+    /// <summary>
+    /// What the display grid follows.
+    /// </summary>
+    public enum enumXYGridType
+    {
+        XYGridApplProcessingSettings,
+    }
+}
