@@ -120,6 +120,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         // The names 033's and 058's handlers skip: the echo of the form's own SetValue.
         pull = WithSubscription,
         NoSource = WithSubscription,
+        // The name 043's handlers test for the read-back of the page's own SetValue.
+        ControlReadback = WithSubscription,
         // The names 054's handlers test for a parameter whose subscription has ended.
         Terminated = CHANGED_UNSUBSCRIBED,
         Delete = CHANGED_UNSUBSCRIBED,

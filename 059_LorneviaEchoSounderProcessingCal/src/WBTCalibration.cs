@@ -7,7 +7,7 @@ namespace Lornevia.EchoSounderProcessing.Calibration
 	/// <summary>
 	/// WBT Calibration
 	/// </summary>
-	public class WBTCalibration : IWBTCalibration, IDisposable
+	public partial class WBTCalibration : IWBTCalibration, IDisposable
 	{
 		private unsafe WBTCalibrationLib* _wbtCalibrationLib;
 
