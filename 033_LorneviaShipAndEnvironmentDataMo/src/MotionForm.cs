@@ -238,6 +238,34 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 			serverApplicationPrefix = bstrServerApplication;
 		}
 
+		/// <summary>
+		/// p is an object array: item 0 is the service host and item 1 is optional state storage for
+		/// the window position. Every exception is swallowed, as in Activate.
+		/// </summary>
+		public void Initialize(object p)
+		{
+			try
+			{
+				object[] handle = p as object[];
+
+				ServiceLocator locator = new ServiceLocator(handle[0]);
+
+				integrator = locator.LocateService(typeof(IComponentIntegrator)) as IComponentIntegrator;
+				ParameterServer = locator.LocateService(typeof(IParameterServer)) as IParameterServer;
+				helpManager = locator.LocateService(typeof(IHelpMgr)) as IHelpMgr;
+
+				if (handle.Length > 1)
+				{
+					stateStorage = handle[1] as IStructuredParameterStorage2;
+				}
+
+				InitializeParameters(ParameterServer);
+			}
+			catch (Exception)
+			{
+			}
+		}
+
 		public uint Activate(int lModeless)
 		{
 			try

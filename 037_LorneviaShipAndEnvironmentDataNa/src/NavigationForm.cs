@@ -660,7 +660,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
             if (null != i2)
             {
                Object objGlobalConfig = null;
-               i2.GetGlobalConfiguration(ref objGlobalConfig);
+               i2.GetGlobalConfiguration(out objGlobalConfig);
                IStructuredParameterStorage tempIParamStg = objGlobalConfig as IStructuredParameterStorage;
                if (null != tempIParamStg)
                {

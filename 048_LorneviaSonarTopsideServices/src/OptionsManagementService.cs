@@ -1,7 +1,6 @@
 using System.ServiceModel;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
-using Lornevia.CommonAndInterfaces.TopsideApiInterfaces.EventArguments;
 using Lornevia.TopsideApiContracts.OptionsManagement;
 using Lornevia.WcfUtilities;
 using Lornevia.WcfUtilities.Intranet;
@@ -68,6 +67,18 @@ namespace Lornevia.SonarTopsideServices
         public string MarketSegment
         {
             get { return _optionsManager.MarketSegment; }
+        }
+
+        #endregion
+
+        #region IOptionProvider Members
+
+        /// <summary>
+        /// Passes the options manager's call on to the client.
+        /// </summary>
+        public void VerifyOptionState()
+        {
+            RunMethod(() => _oPsCallback.VerifyOptionState(), "VerifyOptionState failed: ");
         }
 
         #endregion

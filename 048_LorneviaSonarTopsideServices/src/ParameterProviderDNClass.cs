@@ -14,7 +14,7 @@ namespace Lornevia.SonarTopsideServices
     public class ParameterProviderDNClass : IDataUpdateSubscriber
     {
         private int _subscriptionCookie;
-        private IParameterProviderDN _parameterProvider;
+        private ISonarTransceiver _parameterProvider;
         private IDataUpdateSubscriber _subscriber;
 
         public ParameterProviderDNClass(IDataUpdateSubscriber subscriber, ISonarTransceiver sonarTransceiver)
@@ -27,7 +27,7 @@ namespace Lornevia.SonarTopsideServices
                 throw new ArgumentNullException("IParameterProviderDN", "Invalid ParameterProvider !");
             }
 
-            _parameterProvider = paramProvider;
+            _parameterProvider = sonarTransceiver;
             _subscriber = subscriber;
 
             // The returned cookie identifies this registration and is the only handle Terminate
@@ -85,6 +85,11 @@ namespace Lornevia.SonarTopsideServices
                 }
             }
 
+            _subscriber.NotifyNewParameterValue(value);
+        }
+
+        void IDataUpdateSubscriber.NotifyNewParameterValue(ParameterValue value)
+        {
             _subscriber.NotifyNewParameterValue(value);
         }
 

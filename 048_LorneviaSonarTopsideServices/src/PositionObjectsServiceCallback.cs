@@ -125,7 +125,7 @@ namespace Lornevia.SonarTopsideServices
 
             if (positionObjectDataEventArgs.Type != null)
             {
-                updatedPosobject.Type = (uint) positionObjectDataEventArgs.Type;
+                updatedPosobject.Type = (PositionObjectType) positionObjectDataEventArgs.Type;
             }
             if (positionObjectDataEventArgs.ReusableIdentifier != null)
             {
@@ -149,11 +149,11 @@ namespace Lornevia.SonarTopsideServices
             }
             if (positionObjectDataEventArgs.Priority != null)
             {
-                updatedPosobject.Priority = (uint) positionObjectDataEventArgs.Priority;
+                updatedPosobject.Priority = (bool) positionObjectDataEventArgs.Priority;
             }
             if (positionObjectDataEventArgs.Time != null)
             {
-                updatedPosobject.Time = (double) positionObjectDataEventArgs.Time;
+                updatedPosobject.Time = (ulong) positionObjectDataEventArgs.Time;
             }
             if (positionObjectDataEventArgs.IsManual != null)
             {
@@ -173,7 +173,7 @@ namespace Lornevia.SonarTopsideServices
             }
             if (positionObjectDataEventArgs.TrackState != null)
             {
-				updatedPosobject.TrackState = (uint)positionObjectDataEventArgs.TrackState;
+				updatedPosobject.TrackState = (PositionObjectTrackState)positionObjectDataEventArgs.TrackState;
             }
             if (positionObjectDataEventArgs.SinkRate != null)
             {
@@ -181,11 +181,11 @@ namespace Lornevia.SonarTopsideServices
             }
             if (positionObjectDataEventArgs.AlarmState != null)
             {
-				updatedPosobject.AlarmState = (uint)positionObjectDataEventArgs.AlarmState;
+				updatedPosobject.AlarmState = positionObjectDataEventArgs.AlarmState.Value;
             }
             if (positionObjectDataEventArgs.AlarmSound != null)
             {
-				updatedPosobject.AlarmSound = (uint)positionObjectDataEventArgs.AlarmSound;
+				updatedPosobject.AlarmSound = (bool)positionObjectDataEventArgs.AlarmSound;
             }
             if (positionObjectDataEventArgs.Range != null)
             {

@@ -383,6 +383,35 @@ namespace Lornevia.EquipmentManagement.Trawl
 
         #region IFormControl Members
         /// <summary>
+        /// p is an object array: item 0 is the service host and item 1 is optional state storage
+        /// for the window position. Exceptions are swallowed, as in Activate.
+        /// </summary>
+        /// <param name="p"></param>
+        public void Initialize(object p)
+        {
+            try
+            {
+                object[] handle = p as object[];
+
+                ServiceLocator locator = new ServiceLocator(handle[0]);
+
+                integrator = locator.LocateService(typeof(IComponentIntegrator)) as IComponentIntegrator;
+                ParameterServer = locator.LocateService(typeof(IParameterServer)) as IParameterServer;
+                helpManager = locator.LocateService(typeof(IHelpMgr)) as IHelpMgr;
+
+                if (handle.Length > 1)
+                {
+                    stateStorage = handle[1] as IStructuredParameterStorage2;
+                }
+
+                InitializeParameters(ParameterServer);
+            }
+            catch (Exception /*Thrown away*/)
+            {
+            }
+        }
+
+        /// <summary>
         /// Activate
         /// </summary>
         /// <param name="lModeless"></param>
@@ -607,7 +636,7 @@ namespace Lornevia.EquipmentManagement.Trawl
         {
             // Operation mode is a bit set. Any replay bit disables sensor and port selection,
             // while the manual values stay usable.
-            OperationModes currentOpMode = (OperationModes)operationMode.GetValue();
+            uint currentOpMode = (uint)operationMode.GetValue();
             bool isReplayer = (currentOpMode & OperationModes.OM_REPLAY) != 0;
             this.groupBoxTrawl.Enabled = !isReplayer;
         }

@@ -6,7 +6,6 @@ namespace Lornevia.CommonAndInterfaces.Interop.DebugManager
 	// note does not, and shoud not, include the ID-number in the guid !
 	#region interface
 	[Guid( "34BB9DEE-4BA7-11D2-AC3E-0020AFDE78D0" )]
-	[TypeIdentifier()]
 	
 	[ComImportAttribute()]
 	public interface IDebugManager {

@@ -1,0 +1,82 @@
+using System;
+
+namespace Lornevia.WcfUtilities
+{
+    /// <summary>
+    /// Module-wide settings of the WCF utilities: the service provider that services and proxies
+    /// locate their backends through, and the loggers their messages go to.
+    /// </summary>
+    public static class WcfUtilitiesModule
+    {
+        /// <summary>
+        /// The integrator of the hosting component; ServiceBase.LocateService asks it.
+        /// </summary>
+        public static IServiceProvider ServiceProvider { get; set; }
+
+        /// <summary>
+        /// Debug messages: source, message, message level.
+        /// </summary>
+        public static Action<string, string, int> DebugMsgLogger { get; set; }
+
+        /// <summary>
+        /// Warnings: source, message, message identifier.
+        /// </summary>
+        public static Action<string, string, string> WarningMsgLogger { get; set; }
+
+        /// <summary>
+        /// Errors: source, message, message identifier.
+        /// </summary>
+        public static Action<string, string, string> ErrorMsgLogger { get; set; }
+
+        /// <summary>
+        /// Writes a debug message through DebugMsgLogger when one is set.
+        /// </summary>
+        internal static void LogDebug(string source, string message, int messageLevel)
+        {
+            DebugMsgLogger?.Invoke(source, message, messageLevel);
+        }
+
+        /// <summary>
+        /// The binding of every service and proxy: net.tcp without transport security.
+        /// </summary>
+        internal static System.ServiceModel.NetTcpBinding CreateBinding()
+        {
+            return new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None);
+        }
+
+        /// <summary>
+        /// The address of the service directory at a base address "host:port".
+        /// </summary>
+        internal static Uri CreateDirectoryUri(string baseAddress)
+        {
+            return new Uri("net.tcp://" + baseAddress + "/ServiceDirectory");
+        }
+
+        /// <summary>
+        /// Asks the service directory at the base address for the endpoint address of a contract.
+        /// </summary>
+        internal static Uri ResolveEndpointUri(string baseAddress, Type contract)
+        {
+            var factory = new System.ServiceModel.ChannelFactory<Contracts.IServiceDirectory>(CreateBinding(),
+                new System.ServiceModel.EndpointAddress(CreateDirectoryUri(baseAddress)));
+            string address;
+            try
+            {
+                Contracts.IServiceDirectory directory = factory.CreateChannel();
+                address = directory.GetServiceAddress(contract.FullName);
+                ((System.ServiceModel.ICommunicationObject)directory).Close();
+                factory.Close();
+            }
+            catch (Exception)
+            {
+                factory.Abort();
+                throw;
+            }
+            if (address == null)
+            {
+                throw new System.ServiceModel.EndpointNotFoundException("No service for " + contract.FullName + " at " + baseAddress);
+            }
+            return new Uri(address);
+        }
+    }
+}
