@@ -30,6 +30,10 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         public string IndexUnit { get; set; }
         public string ValueUnit { get; set; }
         public string NameId { get; set; }
+        /// <summary> Points after this index are drawn as invalid; -1: all are valid </summary>
+        public int ValidPoints { get; set; } = -1;
+        /// <summary> Colour number the plot draws the curve with </summary>
+        public int PreferredColor { get; set; }
     }
 
     /// <summary>

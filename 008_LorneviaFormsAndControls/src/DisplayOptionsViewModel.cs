@@ -10,6 +10,7 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.TopsideApiInterfaces.OwnShip;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls
 {

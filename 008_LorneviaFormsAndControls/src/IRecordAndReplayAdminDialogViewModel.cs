@@ -1,12 +1,7 @@
 using System.Collections;
 using System.Windows;
-using Lornevia.CommonControlsLib;
-using Lornevia.CommonTexts.CommonTextsResources.Dialog;
-using Lornevia.CommonTexts.CommonTextsResources.OwnShip;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
-using Lornevia.FormsAndControls.CommonWpfControls.GeneralDialog;
 using Lornevia.FormsAndControls.CommonWpfForms.Properties;
-using StateManagerLib;
 
 namespace Lornevia.FormsAndControls
 {
@@ -40,7 +35,7 @@ namespace Lornevia.FormsAndControls
         bool ButtonUpEnabled { get; set; }
         bool ButtonDownEnabled { get; set; }
 
-        RecordAndReplayAdminDialogViewModel.IFileListEntry SelectedFile { get; set; }
+        IFileListEntry SelectedFile { get; set; }
         /// <summary>
         /// Paired with SelectedFile; both describe the current selection.
         /// </summary>

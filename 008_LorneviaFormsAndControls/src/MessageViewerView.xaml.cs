@@ -11,7 +11,6 @@ namespace Lornevia.FormsAndControls
     using Lornevia.CommonAndInterfaces.Utility;
     using Lornevia.CommonAndInterfaces.Utility.Logging;
     using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
-    using Lornevia.CommonAndInterfaces.Utility.Threading;
     using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 
     /// <summary>

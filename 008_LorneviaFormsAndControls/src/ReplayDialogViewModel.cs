@@ -10,7 +10,6 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.Utility.Threading;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;

@@ -46,6 +46,15 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
             set { if (ViewModel != null) ViewModel.LaunchInfo = value; }
         }
 
+        /// <summary>
+        /// The Help button of the view model's bottom line.
+        /// </summary>
+        public Visibility HelpButtonVisibility
+        {
+            get { var viewModel = ViewModel as FormViewModel; return viewModel != null ? viewModel.HelpButtonVisibility : Visibility.Collapsed; }
+            set { var viewModel = ViewModel as FormViewModel; if (viewModel != null) viewModel.HelpButtonVisibility = value; }
+        }
+
         public WindowStartupLocation StartupLocation
         {
             get { return WindowStartupLocation; }
@@ -85,7 +94,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         /// Activates the view model (restoring position and size) and shows the window: modeless
         /// returns null at once, modal returns the dialog result. False when the view model refuses.
         /// </summary>
-        public bool? Show(Window owner, bool modeless)
+        public bool? Show(Window owner, bool modeless = false)
         {
             if (ViewModel != null && !ViewModel.Activate(modeless))
                 return false;

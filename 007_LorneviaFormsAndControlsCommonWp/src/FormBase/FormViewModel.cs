@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Input;
 using System.Xml;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.Interop.HelpManagement;
@@ -56,6 +57,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         private string _applyButtonName = "Apply";
         private string _cancelButtonName = "Cancel";
         private string _helpId = string.Empty;
+        private Cursor _okButtonCursor;
 
         #region Services
 
@@ -144,7 +146,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
 
         public void Apply()
         {
-            AcceptChanges();
+            AcceptChangesWithCursor();
             Raise(OnApply);
         }
 
@@ -154,8 +156,26 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         public void OK()
         {
             Raise(OnOk);
-            if (AcceptChanges())
+            if (AcceptChangesWithCursor())
                 Close();
+        }
+
+        /// <summary>
+        /// The changes are accepted under AcceptCursor, when one is set.
+        /// </summary>
+        private bool AcceptChangesWithCursor()
+        {
+            if (AcceptCursor == null)
+                return AcceptChanges();
+            Mouse.OverrideCursor = AcceptCursor;
+            try
+            {
+                return AcceptChanges();
+            }
+            finally
+            {
+                Mouse.OverrideCursor = null;
+            }
         }
 
         public void Extra()
@@ -315,6 +335,16 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         public Visibility ApplyButtonVisibility { get { return _applyButtonVisibility; } set { _applyButtonVisibility = value; Notify("ApplyButtonVisibility"); } }
         public Visibility CancelButtonVisibility { get { return _cancelButtonVisibility; } set { _cancelButtonVisibility = value; Notify("CancelButtonVisibility"); } }
         public Visibility HelpButtonVisibility { get { return _helpButtonVisibility; } set { _helpButtonVisibility = value; Notify("HelpButtonVisibility"); } }
+
+        /// <summary>
+        /// The mouse cursor while OK or Apply accepts the changes (none: unchanged).
+        /// </summary>
+        public Cursor AcceptCursor { get; set; }
+
+        /// <summary>
+        /// The cursor over the OK button.
+        /// </summary>
+        public Cursor OkButtonCursor { get { return _okButtonCursor; } set { _okButtonCursor = value; Notify("OkButtonCursor"); } }
 
         public bool OkIsDefault { get { return _okIsDefault; } set { _okIsDefault = value; Notify("OkIsDefault"); } }
         public bool ExtraIsDefault { get { return _extraIsDefault; } set { _extraIsDefault = value; Notify("ExtraIsDefault"); } }

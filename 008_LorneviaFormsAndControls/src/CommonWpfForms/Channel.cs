@@ -9,7 +9,7 @@ using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using System;
 using System.Windows;
 using Lornevia.FormsAndControls.CommonWpfForms.Properties;
-using Lornevia.Utility;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms
 {
@@ -639,7 +639,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
                 // A wide beam type from the unit turns wide mode on even when the stored name
                 // lacks "Wide".
-                if (BeamType == (int)enumBeamType.BEAM_WIDE)
+                if (BeamType == (int)enumBeamType.BeamTypeSplit3CW)
                     TransducerWideMode = true;
 
                 data = null;
@@ -665,7 +665,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
             // A GPT on split beam is treated as carrying this licence; a readonly field can still
             // be set inside the constructor.
-            if (tr.Type == EKText.GPTString && BeamType == (int)enumBeamType.BEAM_SPLIT)
+            if (tr.Type == EKText.GPTString && BeamType == (int)enumBeamType.BeamTypeSplit)
             {
                 _licenseType = enumLicenseType.LICENSE_LORNEVIA_PA;
             }
@@ -873,7 +873,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                         gptBeamType = 0;
                     else if (transducerDescription.TransducerType.ToUpper() == "SPLIT4" &&
                              _licenseType == enumLicenseType.LICENSE_LORNEVIA_PA)
-                        gptBeamType = (int)enumBeamType.BEAM_SPLIT;
+                        gptBeamType = (int)enumBeamType.BeamTypeSplit;
                     else if (transducerDescription.TransducerType.ToUpper().Contains("SPLIT3") &&
                              _licenseType == enumLicenseType.LICENSE_TOPAS_PA)
                         gptBeamType = 17;
@@ -1017,8 +1017,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             {
                 if (licenseType == enumLicenseType.LICENSE_LORNEVIA_PA)
                 {
-                    LicenseSinglebeam = (int)enumBeamType.BEAM_SPLIT;
-                    LicenseSplit = (int)enumBeamType.BEAM_WIDE;
+                    LicenseSinglebeam = (int)enumBeamType.BeamTypeSplit;
+                    LicenseSplit = (int)enumBeamType.BeamTypeSplit3CW;
                     LicenseLorneviaPA = 65;
                     LicenseTopasPA = 0;
                 }

@@ -10,6 +10,7 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using System;
 using System.Windows;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms
 {

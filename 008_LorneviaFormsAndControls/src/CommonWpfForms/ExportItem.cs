@@ -1,9 +1,7 @@
 using System.IO;
 using System.Linq;
-using Lornevia.Display;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
-using Lornevia.CommonAndInterfaces.Utility.Parameter.App;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms

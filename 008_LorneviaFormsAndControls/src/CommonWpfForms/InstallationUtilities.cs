@@ -4,9 +4,7 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.Utility.BaseClasses;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.Gmf.ConfigSettings.Transceiver;
 using IHierarchicalParameterStg = Lornevia.CommonAndInterfaces.ManagedInterfaces.IHierarchicalParameterStg;
 using IHierarchicalParameterStg2 = Lornevia.CommonAndInterfaces.ManagedInterfaces.IHierarchicalParameterStg2;
 

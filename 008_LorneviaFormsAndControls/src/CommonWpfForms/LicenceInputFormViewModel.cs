@@ -94,15 +94,13 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 			int inputCharacter = 0;
 			string parsedLicence = "";
 			inputString = inputString.ToUpper();
-			// The run search stops one character short of the end, so a hex run that starts on the
-			// very last character is not appended.
-			while (inputCharacter < (inputString.Length - 1))
+			while (inputCharacter < inputString.Length)
 			{
 				while (inputCharacter < inputString.Length && !HexCharacters.Contains(inputString[inputCharacter]))
 				{
 					inputCharacter++;
 				}
-				if (inputCharacter < (inputString.Length - 1))
+				if (inputCharacter < inputString.Length)
 				{
 					int startPos = inputCharacter;
 
@@ -115,15 +113,9 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 					parsedLicence = parsedLicence + inputString.Substring(startPos, length);
 				}
 			}
-			// OK is enabled only when exactly 35 hex digits are found. The first digit is then
-			// dropped, leaving 34. Any other count returns the joined digits unchanged, with OK
-			// disabled.
-			OkIsEnabled = false;
-			if (parsedLicence.Length == 35)
-			{
-				parsedLicence = parsedLicence.Substring(1, 34);
-				OkIsEnabled = true;
-			}
+			// OK is enabled only when exactly 35 hex digits are found; the joined digits are
+			// returned either way.
+			OkIsEnabled = parsedLicence.Length == 35;
 			return parsedLicence;
 		}
 		#endregion

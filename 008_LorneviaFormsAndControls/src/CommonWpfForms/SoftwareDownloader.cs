@@ -2,7 +2,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.Utility.BaseClasses;
 using Lornevia.FormsAndControls.CommonWpfForms.TransceiverInstallation.ProgressForm;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using GalaSoft.MvvmLight.Command;
+using RelayCommand = Lornevia.CommonAndInterfaces.ManagedInterfaces.RelayCommand;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;

@@ -1,5 +1,6 @@
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms
 {
@@ -37,6 +38,19 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             YRotation = 0d;
             ZRotation = 0d;
             Orientation = ParameterText.General.NoneString;
+        }
+
+        /// <summary>
+        /// Takes the installation offset and rotation of the transducer.
+        /// </summary>
+        public void SetInstallationParameters(Vector1 offset, Vector1 alpha)
+        {
+            XOffset = offset.X;
+            YOffset = offset.Y;
+            ZOffset = offset.Z;
+            XRotation = alpha.X;
+            YRotation = alpha.Y;
+            ZRotation = alpha.Z;
         }
     }
 }

@@ -181,12 +181,12 @@ namespace Lornevia.MenuManagement.BottomBar
                 if (_useEchogramModes)
                 {
                     _parameterServer.Subscribe_r(
-                      "WindowManager/ModeControl/SelectedMode", this, ref _modeCookie, ref status);
+                      "WindowManager/ModeControl/SelectedMode", this, out _modeCookie, out status);
                 }
 
                 if (_useViewManager)
                 {
-                    _parameterServer.Subscribe_r("WindowManager/ViewManager/ActiveViewController/ColorThreshold", this, ref _colorThresholdCookie, ref status);
+                    _parameterServer.Subscribe_r("WindowManager/ViewManager/ActiveViewController/ColorThreshold", this, out _colorThresholdCookie, out status);
                 }
             }
 

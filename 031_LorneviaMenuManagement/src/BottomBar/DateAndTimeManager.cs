@@ -9,7 +9,6 @@ using Lornevia.MenuManagement.Properties;
 
 using IPingInfoController = Lornevia.CommonAndInterfaces.ManagedInterfaces.IPingInfoController;
 using IWorkspaceDataModel = Lornevia.CommonAndInterfaces.ManagedInterfaces.IWorkspaceDataModel;
-using IInstrumentManagement = Lornevia.CommonAndInterfaces.ManagedInterfaces.IInstrumentManagement;
 using PingInfoEventArgs = Lornevia.CommonAndInterfaces.ManagedInterfaces.PingInfoEventArgs;
 using OperationMode = Lornevia.CommonAndInterfaces.ManagedInterfaces.OperationMode;
 using OperationEventArgs = Lornevia.CommonAndInterfaces.ManagedInterfaces.OperationEventArgs;

@@ -102,6 +102,35 @@ namespace Lornevia.MenuManagement.BottomBar
         /// Always reports menu items. Assignments are ignored.
         /// </summary>
         public bool HasMenuItems { get { return true; } set { } }
+
+        /// <summary>
+        /// This control is driven only through Load; the component run-control members are not
+        /// supported.
+        /// </summary>
+        public bool LoadConfiguration(IHierarchicalParameterStg stg)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool AcquireServices(IServiceProvider integrator)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool Start()
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool Stop()
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool ReleaseServices()
+        {
+            throw new NotSupportedException();
+        }
         #endregion
 
         #region ILanguageManager

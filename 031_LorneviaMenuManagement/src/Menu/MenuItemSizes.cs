@@ -1,4 +1,5 @@
 using System.Windows;
+using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 
 // ReSharper disable once CheckNamespace
 namespace Lornevia.MenuManagement.Menu
@@ -7,12 +8,12 @@ namespace Lornevia.MenuManagement.Menu
   /// Title position and the title, value and unit heights, fixed at construction and copied into an
   /// item by LoadData.
   /// </summary>
-  public class MenuItemSizes
+  public class MenuItemSizes : IMenuItemSizes
   {
-    public VerticalAlignment TitlePosition { get; }
-    public double TitleHeight { get; }
-    public double ValueHeight { get; }
-    public double UnitHeight { get; }
+    public VerticalAlignment TitlePosition { get; set; }
+    public double TitleHeight { get; set; }
+    public double ValueHeight { get; set; }
+    public double UnitHeight { get; set; }
 
     public MenuItemSizes(VerticalAlignment titlePosition, double titleHeight, double valueHeight, double unitHeight)
     {

@@ -11,7 +11,6 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 
-using Lornevia.MenuManagement.MenuUtility;
 using Lornevia.MenuManagement.MenuValue;
 
 namespace Lornevia.MenuManagement.MenuParameters
@@ -219,6 +218,53 @@ namespace Lornevia.MenuManagement.MenuParameters
         public string Name
         {
             get { return _name; }
+        }
+
+        /// <summary>
+        /// Opens the dialog that the Button's Dialog node names (class "type" from the assembly at
+        /// "path"), initialized with the service provider and the state storage. A single-run dialog
+        /// that is still open is brought back instead. A Dialog node that holds a Parameter runs that
+        /// parameter's command.
+        /// </summary>
+        public void LaunchDialog(IParamStg stateStorage)
+        {
+            if (!_isDialog)
+            {
+                if (_parameter != null)
+                    _parameter.DoCommand();
+                else if (_menuDisplayValue != null)
+                    _menuDisplayValue.DoCommand();
+                return;
+            }
+
+            bool moduleRunning = false;
+            if (_runSingle && _dialog != null)
+            {
+                var window = _dialog as Window;
+                if (window != null && !WindowHelper.IsDisposed(window))
+                    RestartForm(window, ref moduleRunning);
+                else
+                    RestartForm(_dialog as System.Windows.Forms.Control, ref moduleRunning);
+                if (moduleRunning)
+                    return;
+            }
+
+            _dialog = Instantiator.CreateInstance<object>(_fileName, _dialogType);
+            var serviceProvider = _locator != null ? _locator.LocateService(typeof(IServiceProvider)) : _serviceProvider;
+            var initObject = new[] { serviceProvider, stateStorage as IHierarchicalParameterStg };
+
+            var form2 = _dialog as IForm2;
+            if (form2 != null)
+            {
+                var formWindow = _dialog as Window;
+                if (formWindow != null)
+                    formWindow.Closed += Form2Closed;
+                StartForm(form2, initObject);
+            }
+            else if (!StartForm(_dialog as IForm, initObject))
+            {
+                StartForm(_dialog as IFormControl, initObject);
+            }
         }
 
         /// <summary>

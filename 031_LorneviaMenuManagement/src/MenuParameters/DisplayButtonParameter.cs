@@ -7,6 +7,7 @@ using System.Linq;
 using System.Xml;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.Interop;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
@@ -1058,6 +1059,14 @@ namespace Lornevia.MenuManagement.MenuParameters
         /// <summary>
         /// See IDisplayControlParameter
         /// </summary>
+        /// <summary>
+        /// The unit shown beside the value, empty without an engineering unit.
+        /// </summary>
+        public string DisplayUnit
+        {
+            get { return Unit != null ? Unit.DisplayUnit(Unit.Unit) : ""; }
+        }
+
         public IEditField EditField
         {
             set { _editField = value; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using Lornevia.CommonAndInterfaces.Interop;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 

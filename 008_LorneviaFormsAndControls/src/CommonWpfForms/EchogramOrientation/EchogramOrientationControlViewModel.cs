@@ -7,7 +7,6 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EchogramOrientation
     using CommonAndInterfaces.Utility.Parameter.User;
     using CommonWpfControls.FormBase;
     using LanguageManagement.LanguageTexts.Properties;
-    using TopsideApiInterfaces.ViewManagement;
 
     /// <summary>
     /// Sets the echogram orientation.

@@ -5,6 +5,8 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
+using EKDefinitions = Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 
 #endregion
 

@@ -10,7 +10,6 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Forms;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
-using Lornevia.FormsAndControls.CommonWpfControls.Utilities;
 using GalaSoft.MvvmLight.Command;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms

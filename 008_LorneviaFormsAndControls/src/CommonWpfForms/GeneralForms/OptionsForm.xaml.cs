@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
-using Lornevia.CommonAndInterfaces.PresentationServices;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Forms;
 

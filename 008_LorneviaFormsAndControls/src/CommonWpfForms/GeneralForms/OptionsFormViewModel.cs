@@ -251,7 +251,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
         private static IHierarchicalParameterStg2 GetControlStorage(MenuItemViewModel selectedMenuItemViewModel, IHierarchicalParameterStg2 storage)
         {
             IHierarchicalParameterStg2 lookupStorage = null;
-            IHierarchicalParameterStg2[] subStorages = storage.GetSubStoragesByName("UserControl");
+            IEnumerable<IHierarchicalParameterStg2> subStorages = storage.GetSubStoragesByName("UserControl");
             if (subStorages != null)
             {
                 foreach (IHierarchicalParameterStg2 subStorage in subStorages)

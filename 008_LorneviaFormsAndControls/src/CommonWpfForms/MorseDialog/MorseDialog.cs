@@ -11,6 +11,8 @@ using System.ComponentModel.Composition;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
+using RelayCommand = Lornevia.CommonAndInterfaces.ManagedInterfaces.RelayCommand;
 
 namespace Lornevia.FormsAndControls.CommonWpfForms.MorseDialog
 {

@@ -2,7 +2,6 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.PhysicalConfiguration
 {
     using System;
     using System.Windows;
-    using Lornevia.CommonAndInterfaces.CommonViewsAndData;
     using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.Utility.Parameter.User;

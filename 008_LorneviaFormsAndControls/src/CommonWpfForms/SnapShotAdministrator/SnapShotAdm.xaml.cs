@@ -177,7 +177,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
                     folderParameterString = serverApplicationPrefix + "/" + mainFramePath + "SnapShotFolder";
                     // The returned cookie is what NotifyValueChanged compares against to recognise
                     // folder updates.
-                    parameterServer.Subscribe_r(folderParameterString, this as IParameterSubscriber2, out folderCookie, ref existingValue); // Snapshot folder
+                    parameterServer.Subscribe_r(folderParameterString, this as IParameterSubscriber2, out folderCookie, out existingValue); // Snapshot folder
                 }
                 // Advice registers this control for OnLanguageChanged. LoadTexts runs immediately
                 // so the captions match the current language without waiting for a change.

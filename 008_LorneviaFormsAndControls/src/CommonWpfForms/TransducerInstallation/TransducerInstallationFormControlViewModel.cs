@@ -15,6 +15,7 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.LanguageManagement;
 using Lornevia.LanguageManagement.LanguageTexts;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 
 #endregion
@@ -1300,19 +1301,19 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.TransducerInstallation
                     // no case are left out of the list.
                     switch ((enumTransducerMounting)element)
                     {
-                        case enumTransducerMounting.hullMounted:
+                        case enumTransducerMounting.HullMounted:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerHullMounted_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerMounting.towed:
+                        case enumTransducerMounting.Towed:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerTowed_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerMounting.dropKeel:
+                        case enumTransducerMounting.DropKeel:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerDropKeel_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerMounting.subSea:
+                        case enumTransducerMounting.Subsea:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerSubsea_Generic, Type = element.ToString() });
                             break;
                     }
@@ -1338,19 +1339,19 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.TransducerInstallation
                     // are left out.
                     switch ((enumTransducerOrientation)element)
                     {
-                        case enumTransducerOrientation.portSide:
+                        case enumTransducerOrientation.Port:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerOrientationPort_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerOrientation.starboardSide:
+                        case enumTransducerOrientation.Starboard:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerOrientationStarboard_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerOrientation.vertical:
+                        case enumTransducerOrientation.Vertical:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerOrientationVertical_Generic, Type = element.ToString() });
                             break;
 
-                        case enumTransducerOrientation.horizontal:
+                        case enumTransducerOrientation.Horizontal:
                             newList.Add(new ComboBoxItemType { Name = Lornevia.LanguageManagement.LanguageTexts.Properties.Resources.TransducerOrientationHorizontal_Generic, Type = element.ToString() });
                             break;
                     }

@@ -36,7 +36,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.Units
                 object subObjects = null;
                 if (_globalDisplay != null)
                 {
-                    _globalDisplay.EnumSubObjects(ref subObjects);
+                    _globalDisplay.EnumSubObjects(out subObjects);
                 }
                 // When the global display service is missing, subObjects stays null and the list
                 // is left as it was.

@@ -1,0 +1,9 @@
+namespace Lornevia.MenuManagement.MenuParameters
+{
+    /// <summary>
+    /// A bool menu value.
+    /// </summary>
+    public interface IBoolMenuValue : IMenuValue<bool>
+    {
+    }
+}
