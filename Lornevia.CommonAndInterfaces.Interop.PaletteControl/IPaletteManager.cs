@@ -16,6 +16,8 @@ namespace Lornevia.CommonAndInterfaces.Interop.PaletteControl
         /// </summary>
         void Attach(IPaletteObserver observer);
 
+        void Detach(IPaletteObserver observer);
+
         /// <summary>
         /// Fills the table with the palette's colours (COLORREF entries).
         /// </summary>

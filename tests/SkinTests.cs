@@ -71,6 +71,10 @@ namespace Lornevia.Tests
             {
             }
 
+            public void Detach(IPaletteObserver observer)
+            {
+            }
+
             public void GetColorTable(ref int[] colorTable)
             {
             }

@@ -420,6 +420,14 @@ namespace Lornevia.CommonAndInterfaces.Utility
 
         public IStructuredParameterStorageDN RAWSTG { get { return _stg; } }
 
+        /// <summary>
+        /// The sub-storages of the current key as XML text, indented by indent.
+        /// </summary>
+        public string SubStgs2XML(string indent)
+        {
+            return StructuredStorage.HierarchicalParameterUtils.SubStgs2XML(this, indent);
+        }
+
         public XmlNode GetNode(string name)
         {
             return null;

@@ -519,6 +519,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         NotAvailableYet = 1,
         CalculationError = 2,
         ResposeOk = 3,
+        // The names 041's Svf history uses: disabled, no response yet (or none in the last data)
+        // and responses present.
+        StandardDisabled = TurnedOff,
+        Waiting = NotAvailableYet,
+        NoData = NotAvailableYet,
+        WithData = ResposeOk,
+        Ok = ResposeOk,
     }
 
     public struct StructTargetDetectionSettings

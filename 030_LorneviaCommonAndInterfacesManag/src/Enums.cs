@@ -108,6 +108,12 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         freeRunningChange,
         Disconnected,
         DataChanged,
+        // The kinds 050's output forms test for: a change of one element of a list parameter and a
+        // number value change.
+        Element,
+        Number,
+        // The name 050's output forms test for an edit made here.
+        CurrentUser = WithSubscription,
         // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
         Me = WithSubscription,
         Self = WithSubscription,
@@ -122,12 +128,34 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         NoSource = WithSubscription,
         // The name 043's handlers test for the read-back of the page's own SetValue.
         ControlReadback = WithSubscription,
+        // The names 027's handlers test: an edit made here, and a value the server sends (a
+        // change, a load with its attributes).
+        Local = WithSubscription,
+        Remote = PCT_REMOTE,
+        Changed = PCT_REMOTE,
+        load = PCT_REMOTE,
+        // The names 041's view models test for: an edit made here and a value from the server.
+        Value = WithSubscription,
+        FromTopside = PCT_REMOTE,
+        // The names 015's ping dialogs test for: an edit made here and a value the server sends.
+        ValueSetByUser = WithSubscription,
+        UserChanged = WithSubscription,
+        PreMultiset = WithSubscription,
+        ValueSet = PCT_REMOTE,
         // The names 054's handlers test for a parameter whose subscription has ended.
         Terminated = CHANGED_UNSUBSCRIBED,
         Delete = CHANGED_UNSUBSCRIBED,
         // An attribute change, which carries the Maximum and Minimum attributes.
         FullCircle = Attribute,
-        SET_ATTRIBUTE = Attribute
+        SET_ATTRIBUTE = Attribute,
+        // The names 063's forms test for: a value from the source (on subscribing or written
+        // there), an edit made here, and an attribute update.
+        Initial = PCT_REMOTE,
+        Initialized = PCT_REMOTE,
+        Subscribed = PCT_REMOTE,
+        DirectWrite = PCT_REMOTE,
+        UserTemporary = WithSubscription,
+        Updated = Attribute
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);
@@ -136,7 +164,11 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     {
         StatusOK = 0,
         StatusWarning = 1,
-        StatusError = 2
+        StatusError = 2,
+        // The names 015's ping dialog switches on.
+        OK = StatusOK,
+        Warning = StatusWarning,
+        Error = StatusError
     }
     public delegate void ConfigurePane(IPaneViewBase pane);
     public delegate void ConnectedChangedHandler(bool isConnected);

@@ -545,6 +545,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 		{
 			PingNumber = pingNumber;
 		}
+
+		/// <summary>
+		/// An axis change (041 sets AxisChanged and IntervalAxis): ping number 0.
+		/// </summary>
+		public LogIntervalEventArgs()
+		{
+		}
 	}
 }
 

@@ -7,6 +7,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         /// </summary>
         BackgroundLayer,
         DepthLayer,
-        ZoomView
+        ZoomView,
+        // The name 041's background layer channel uses.
+        Background = BackgroundLayer
     }
 }

@@ -1408,7 +1408,11 @@ namespace Lornevia.TopsideApiDataTypes.OnOff
         /// <summary>
         /// The TRU system is NOT ready/complete - One or more TRUs are in the 'NotReady' state.
         /// </summary>
-        NotReady = 1
+        NotReady = 1,
+        /// <summary>
+        /// The operator program is up: its main window shows and the operator can work.
+        /// </summary>
+        Active = 2
     }
 
     /// 

@@ -10,6 +10,7 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes
     [KnownType(typeof(EchogramOutputConfiguration))]
     [KnownType(typeof(EK500OutputConfiguration))]
     [KnownType(typeof(AuditOutputConfiguration))]
+    [KnownType(typeof(DepthOutputConfiguration))]
     public class SpecificOutputConfigurationBase
     {
         /// <summary>

@@ -1033,13 +1033,13 @@ namespace Lornevia.ScreenManagement.WindowManager
                 _systemCursor.ResetSystemCursor();
             }
 
-            int result;
+            int result = 0;
             var parameterServer = this.LocateService<IParameterServerDN>();
             if (null != parameterServer)
             {
                 // Sets the operation mode through the parameter server before shutting down; the
                 // number is passed as it stands.
-                parameterServer.SetParameterNC_r("Local/OperationControl/OperationMode", 32768, out result);
+                parameterServer.SetParameterNC_r("Local/OperationControl/OperationMode", 32768, ref result);
             }
 
             var powerOffForm = new XmlDocument();
@@ -1180,7 +1180,7 @@ namespace Lornevia.ScreenManagement.WindowManager
             if (_rootConfiguration.GetBoolValue("ReplaceSystemCursor", false))
             {
                 _systemCursor = new SystemCursor();
-                _systemCursor.SetSystemCursor(SystemCursor.SkinType.Lornevia);
+                _systemCursor.SetSystemCursor(SystemCursor.SkinType.White);
             }
 
             // EK60/EK80/ES60/ES70 specific configuration

@@ -6,7 +6,6 @@ using System.IO;
 using System.Reflection;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Microsoft.ComponentModel.Composition.Hosting;
 
 namespace Lornevia.ScreenManagement.WindowManager
 {
@@ -42,11 +41,8 @@ namespace Lornevia.ScreenManagement.WindowManager
                 throw;
             }
 
-            // The factory provider must know the container it serves, yet the container needs the
-            // provider first, so the source is set after construction.
-            var exportFactory = new ExportFactoryProvider();
-            _container = new CompositionContainer(catalog,exportFactory);
-            exportFactory.SourceProvider = _container;
+            // The container serves ExportFactory<T> imports (021's resolver services) itself.
+            _container = new CompositionContainer(catalog);
 
             // The MEF Integrator component needs acess to the bootstraper in order to 
             // trigger the Recomposition of the MEF tree when new components (plug-ins) are added at run-time.

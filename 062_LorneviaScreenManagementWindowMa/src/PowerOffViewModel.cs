@@ -4,7 +4,6 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
-using Lornevia.FormsAndControls.CommonWpfControls.Controls;
 
 namespace Lornevia.ScreenManagement.WindowManager
 {

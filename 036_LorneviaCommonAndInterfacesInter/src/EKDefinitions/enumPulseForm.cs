@@ -10,5 +10,9 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         HFM,
         UserDefined,
         Ricker,
+        // The names 041 uses: narrowband (CW) and broadband (FM sweep).
+        PT_NB = CW,
+        FM = LFM,
+        PulseFormBB = LFM,
     }
 }

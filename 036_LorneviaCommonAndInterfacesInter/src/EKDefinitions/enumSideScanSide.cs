@@ -7,5 +7,12 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
     {
         PortSide,
         StarboardSide,
+        // The echogram's (063) names of the two sides.
+        ScanSidePort = PortSide,
+        ScanSideStarboard = StarboardSide,
+        eSss_Port = PortSide,
+        enumSideScanSideRight = StarboardSide,
+        sideScanSideAthwartship = PortSide,
+        sideScanSideAlongship = StarboardSide,
     }
 }

@@ -33,6 +33,11 @@ namespace Lornevia.CommonAndInterfaces.Interop.ParameterText
             public static sbyte* LanguageString;
         }
 
+        public static class RegionManager
+        {
+            public static sbyte* TargetData;
+        }
+
         public static class MenuControl
         {
             public static sbyte* ColorScaleDialogString;

@@ -34,7 +34,7 @@ namespace Lornevia.ScreenManagement.WindowManager.FunctionKeys
 
         #region MEF Import
 
-        [Import(typeof(IExternCommandController))]
+        [Import(typeof(IExternCommandController), AllowDefault = true)]
         // ReSharper disable once UnusedAutoPropertyAccessor.Local
         public IExternCommandController ExternCommandController { get; set; }
         

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Composition;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
-using TsUtility.ExportAndImport;
 
 namespace Lornevia.ScreenManagement.WindowManager.Replay_Line
 {

@@ -381,6 +381,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             return _parameterValue.ToString(CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The value in the given format, as the echogram writes it into its subscription commands.
+        /// </summary>
+        public string ToString(string format, IFormatProvider provider)
+        {
+            return _parameterValue.ToString(format, provider);
+        }
+
         public Double MaxValue
         {
             get { return _maxValue; }

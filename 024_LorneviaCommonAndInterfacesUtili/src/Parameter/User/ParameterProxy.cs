@@ -277,7 +277,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
             OnStateChangeEvent();
         }
 
-        private void OnAttributeChangeEvent(AttributeChangeEventArgs e)
+        protected void OnAttributeChangeEvent(AttributeChangeEventArgs e)
         {
             Control form = ParentForm;
             if (form != null && form.InvokeRequired)
