@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Data;
 using System.Windows.Forms;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;

@@ -5,6 +5,7 @@ using System.Globalization;
 
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.Interop.RegionManagement;
 using Lornevia.CommonAndInterfaces.Interop.ScreenManagement;
 using Lornevia.CommonAndInterfaces.Interop.SurveyManagement;
@@ -14,7 +15,6 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
 
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.Utility.Version;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
@@ -213,7 +213,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 if (Integrator is IComponentIntegrator2)
                 {
                     IComponentIntegrator2 integrator2 = (IComponentIntegrator2)this.Integrator;
-                    integrator2.GetGlobalConfiguration(ref cfgObj);
+                    integrator2.GetGlobalConfiguration(out cfgObj);
                     if (cfgObj is IStructuredParameterStorage)
                     {
                         IStructuredParameterStorage ips = (IStructuredParameterStorage)cfgObj;

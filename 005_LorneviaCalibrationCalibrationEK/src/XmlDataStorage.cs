@@ -1,3 +1,4 @@
+using Lornevia.CommonAndInterfaces.Interfaces;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;

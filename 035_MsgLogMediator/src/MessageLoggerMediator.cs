@@ -1,4 +1,3 @@
-using MsgLog.Api;
 using MsgLog.Producer.Logger;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;

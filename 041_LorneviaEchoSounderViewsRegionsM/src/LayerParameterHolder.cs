@@ -34,6 +34,36 @@ namespace Lornevia.EchoSounderViews.RegionsManager
         private readonly StringParameter _maxTsLastInterval = new StringParameter();
         private readonly DoubleParameter _maxTsIntervalDepth = new DoubleParameter();
 
+        /// <summary>
+        /// The holder's component name, under which its parameters are found.
+        /// </summary>
+        public string Name
+        {
+            get { return ComponentName; }
+            set { ComponentName = value; }
+        }
+
+        /// <summary>
+        /// The parameters registered here, by name.
+        /// </summary>
+        private Dictionary<string, IParameterDN> parameters
+        {
+            get
+            {
+                var byName = new Dictionary<string, IParameterDN>();
+                string name;
+                int result;
+                for (GetFirstParameter_r(out name, out result); result == 0; GetNextParameter_r(out name, out result))
+                {
+                    object parameter;
+                    int found;
+                    FindParameter_r(name, out parameter, out found);
+                    byName[name] = (IParameterDN)parameter;
+                }
+                return byName;
+            }
+        }
+
         #region Constructors
 
         /// <summary>

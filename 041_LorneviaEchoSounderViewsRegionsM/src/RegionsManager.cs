@@ -9,12 +9,12 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Utility.MathFunctions;
 using Lornevia.CommonAndInterfaces.Utility.Parameter;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer;
 using Lornevia.EchoSounderViews.RegionsManager.DepthLayer;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.RegionsManager
 {

@@ -16,6 +16,8 @@ using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.EchoSounderViews.WpfEchogram.Forms;
 using Lornevia.EchoSounderViews.WpfEchogram.Helpers;
 using EKText = Lornevia.CommonAndInterfaces.Interop.EKDefinitions.EKText;
+using EKDefinitions = Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.WpfEchogram
 {
@@ -123,6 +125,11 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
         #endregion Private memebers
 
         #region Constructor
+        /// <summary>
+        /// The screen opacity the form was given.
+        /// </summary>
+        public ScreenOpacity ScreenOpacity { get; private set; }
+
         /// <summary>
         /// Converter test harness constructor
         /// </summary>
@@ -262,7 +269,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             var wmdir = @"WindowManager/" + ParameterText.ScreenManagement2.ModeControlString + @"/" + channelId + @"/" + viewName + @"/";
             // ReSharper disable once SuggestVarOrType_Elsewhere
             int err = 0;
-            foreach (var parameter in _parameterSet.Parameters)
+            foreach (IParameterProxy parameter in _parameterSet.Parameters)
             {
                 if (parameter.HasChanged())
                 {
@@ -993,7 +1000,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             try
             {
                 UpdateParameters();
-                foreach (var ip in _parameterSet.Parameters)
+                foreach (IParameterProxy ip in _parameterSet.Parameters)
                 {
                     // Once the apply to all flag itself has changed, every parameter in the set is
                     // sent, not only the edited ones.

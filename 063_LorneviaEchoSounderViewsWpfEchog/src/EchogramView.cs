@@ -17,28 +17,22 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
-using Lornevia.CommonAndInterfaces.Interop.EKDefinitions.Classification;
 using Lornevia.CommonAndInterfaces.Interop.OptionsDefines;
 using Lornevia.CommonAndInterfaces.Interop.PaletteControl;
 using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
-using Lornevia.CommonAndInterfaces.Interop.Rendering;
 using Lornevia.CommonAndInterfaces.Interop.ScreenManagement;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;
-using Lornevia.CommonAndInterfaces.Interop.Plotting;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
-using Lornevia.CommonAndInterfaces.ManagedInterfaces.Logging;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Utility.MenuManagement;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer;
 using Lornevia.EchoSounderViews.RegionsManager.DepthLayers;
-using Lornevia.EchoSounderViews.WpfEchogram.Annotations;
 using Lornevia.EchoSounderViews.WpfEchogram.Echogram;
 using Lornevia.EchoSounderViews.WpfEchogram.Helpers;
 using Lornevia.EchoSounderViews.WpfEchogram.Markers;
@@ -46,9 +40,8 @@ using Lornevia.EchoSounderViews.WpfEchogram.Properties;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.SsdParameters.DefinitionClasses.HardwareManagement;
-using Lornevia.TransceiverManagementLib;
 using MenuManagementNS = Lornevia.MenuManagement;
-using MenuUtilities;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.WpfEchogram
 {
@@ -2662,7 +2655,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             background.A = 255;
 
             Int32 ee = 0;
-            _paletteManager.GetRgbValues(ColorValue.ColorWhiteSmooth, ref ee);
+            _paletteManager.GetRgbValues(ColorValue.ColorWhiteSmooth, out ee);
             // Side scan replaces the background with ColorWhiteSmooth from the palette manager.
             if (_dataSubscriber.EchogramType == EKText.SideScanString)
             {

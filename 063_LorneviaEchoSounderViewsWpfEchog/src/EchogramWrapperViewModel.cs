@@ -19,6 +19,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
     using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces.GlobalStringRepository;
     using Lornevia.EchoSounderViews.WpfEchogram.Echogram;
+    using Utility.Configuration;
 
     [Export(typeof(ILayerViewModel))]
     [ExportViewModel("EchogramWrapperViewModel")]

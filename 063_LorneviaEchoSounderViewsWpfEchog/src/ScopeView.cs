@@ -20,6 +20,7 @@ using Lornevia.EchoSounderViews.WpfEchogram.Properties;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
 using Lornevia.CommonAndInterfaces.Interop.GlobalDisplay;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.WpfEchogram
 {
@@ -820,7 +821,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             wpfColor.A = 0xff;
             int color = 0;
             // Side-scan views use palette entry 254 as their background instead.
-            _paletteManager.GetRgbValues(254, ref color);
+            _paletteManager.GetRgbValues(254, out color);
             if (_echogramType == EKText.SideScanString)
             {
                 wpfColor.R = (byte)(color & 0xff);

@@ -9,6 +9,8 @@ namespace Lornevia.LanguageManagement.LanguageTexts.Properties
 
         public static string DeleteTransducerText { get { return "Delete the transducer "; } }
 
+        public static string BottomDepth_Generic { get { return "Bottom depth"; } }
+
         public static string DeleteTransducerText2 { get { return "Delete transducer"; } }
 
         public static string Downwards { get { return "Downwards"; } }
@@ -68,5 +70,93 @@ namespace Lornevia.LanguageManagement.LanguageTexts.Properties
         public static string DropKeel_Generic { get { return "Drop keel"; } }
 
         public static string EchoDepth_Generic { get { return "Echo depth"; } }
+
+        public static string AuditString { get { return "Audit"; } }
+
+        public static string BottomDetectionLower_Generic { get { return "Bottom detection lower"; } }
+
+        public static string BottomDetectionUpper_Generic { get { return "Bottom detection upper"; } }
+
+        public static string ChannelName_Generic { get { return "Channel name"; } }
+
+        public static string Channel_Generic { get { return "Channel"; } }
+
+        public static string Channels_Generic { get { return "Channels"; } }
+
+        public static string CopyrightLormemex { get { return "Copyright Lormemex"; } }
+
+        public static string CustomName_Generic { get { return "Custom name"; } }
+
+        public static string Datagram_Generic { get { return "Datagram"; } }
+
+        public static string DepthOutput_Generic { get { return "Depth output"; } }
+
+        public static string Empty_Generic { get { return ""; } }
+
+        public static string Environment_Generic { get { return "Environment"; } }
+
+        public static string FileOverwriteMessage { get { return "The file exists already. Overwrite it?"; } }
+
+        public static string Installation_Generic { get { return "Installation"; } }
+
+        public static string Model_Generic { get { return "Model"; } }
+
+        public static string Mounting_Generic { get { return "Mounting"; } }
+
+        public static string None { get { return "None"; } }
+
+        public static string OffsetXYZ_Generic { get { return "Offset X/Y/Z"; } }
+
+        public static string Orientation_Generic { get { return "Orientation"; } }
+
+        public static string Port_Generic_AsInInputPort { get { return "Port"; } }
+
+        public static string PulseLength_Generic { get { return "Pulse length"; } }
+
+        public static string Range_Generic { get { return "Range"; } }
+
+        public static string Salinity_Generic { get { return "Salinity"; } }
+
+        public static string Sensor_Generic { get { return "Sensor"; } }
+
+        public static string Sensors_Generic { get { return "Sensors"; } }
+
+        public static string SerialNumber_Generic { get { return "Serial number"; } }
+
+        public static string SoundVelocity_Generic { get { return "Sound velocity"; } }
+
+        public static string TalkerID_InNMEAprotocol { get { return "Talker ID"; } }
+
+        public static string TransducerDepth_Generic { get { return "Transducer depth"; } }
+
+        public static string Transducer_Generic { get { return "Transducer"; } }
+
+        public static string Transducers_Generic { get { return "Transducers"; } }
+
+        public static string Transmitpower { get { return "Transmit power"; } }
+
+        public static string TvgType_Generic { get { return "TVG type"; } }
+
+        public static string Type_Generic { get { return "Type"; } }
+
+        public static string Surface { get { return "Surface"; } }
+
+        public static string Pelagic { get { return "Pelagic"; } }
+
+        public static string Bottom_Generic { get { return "Bottom"; } }
+
+        public static string StartSurface_Generic { get { return "Start re Surface"; } }
+
+        public static string NewLayerDialog { get { return "New Layer"; } }
+
+        public static string LayerPropertiesDialog { get { return "Layer Properties"; } }
+
+        public static string CalculationIntervalFormViewModel_SliderViewSection_Full_view { get { return "Full view"; } }
+
+        public static string CalculationIntervalFormViewModel_SliderViewSection__1_2_view { get { return "1/2 view"; } }
+
+        public static string CalculationIntervalFormViewModel_SliderViewSection__1_4_view { get { return "1/4 view"; } }
+
+        public static string CalculationIntervalFormViewModel_SliderViewSection__1_8_view { get { return "1/8 view"; } }
     }
 }

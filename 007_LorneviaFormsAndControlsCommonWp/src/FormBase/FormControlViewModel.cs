@@ -72,6 +72,12 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         /// </summary>
         public ParameterProxySet ParameterSet { get; private set; }
 
+        /// <summary>
+        /// The page's own storage, when its host gives one (015's ping dialog and 049's output
+        /// pages read it); null otherwise.
+        /// </summary>
+        public IHierarchicalParameterStg ParamStorage { get; set; }
+
         #endregion Properties
 
         public event ChangesEventHandler OnChanges;
@@ -193,10 +199,13 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         }
 
         /// <summary>
-        /// The changes are taken over: HasChanges goes back to false.
+        /// The changes are taken over: the page's changed parameters are sent to the server and
+        /// HasChanges goes back to false.
         /// </summary>
         public virtual bool OnAcceptChanges()
         {
+            if (ParameterSet != null)
+                ParameterSet.AcceptChanges();
             HasChanges = false;
             return true;
         }

@@ -69,7 +69,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         /// <summary>
         /// The form's parameters; subclasses fill and subscribe it in InitializeParameters.
         /// </summary>
-        public ParameterProxySet ParameterSet { get; private set; }
+        public ParameterProxySet ParameterSet { get; protected set; }
 
         #endregion Services
 

@@ -50,12 +50,15 @@ namespace MsgLog.Producer.Internal
         {
             if (disposing && _workerThread != null)
             {
-                // Waits at most one second for the thread before disposing the events it waits on.
+                // Waits at most one second for the thread. The events it waits on are disposed only
+                // once it has ended; a thread still in its callback sees terminate on its next wait.
                 _terminateThread.Set();
-                _workerThread.Join(1000);
+                if (_workerThread.Join(1000))
+                {
+                    _terminateThread.Dispose();
+                    _newTrigerEvent.Dispose();
+                }
                 _workerThread = null;
-                _terminateThread.Dispose();
-                _newTrigerEvent.Dispose();
             }
         }
         #endregion

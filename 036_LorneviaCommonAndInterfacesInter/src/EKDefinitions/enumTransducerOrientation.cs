@@ -9,5 +9,9 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         Port,
         Starboard,
         Horizontal,
+        // The side-scan and bottom-looking orientations that 050 and 063 tell apart by name.
+        BottomSideScan,
+        UpperSideScan,
+        Bottom,
     }
 }

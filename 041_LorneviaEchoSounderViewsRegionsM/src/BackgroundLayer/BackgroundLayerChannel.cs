@@ -3,7 +3,7 @@ using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
-using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider.Interface;
+using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.EchoSounderViews.RegionsManager.IntegrationControl;
 
 using DisplayParameter = Lornevia.CommonAndInterfaces.InteropInterfaces.IParameterDN;

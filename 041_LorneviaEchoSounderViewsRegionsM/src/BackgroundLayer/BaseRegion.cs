@@ -1216,7 +1216,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                     correction += "," + GetTSParameterString();
                     try
                     {
-                        ProcessingMgr.OpenSubscription(correction, this, ref _singleTargetExCookie);
+                        ProcessingMgr.OpenSubscription(correction, this, out _singleTargetExCookie);
                     }
                     catch (COMException)
                     {
@@ -1306,7 +1306,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                 {
                     // ProcessingMgr is not checked here and must be set. Only COM and argument
                     // exceptions are caught, and the cookie then stays 0.
-                    ProcessingMgr.OpenSubscription(correction, this, ref _singleTargetCookie);
+                    ProcessingMgr.OpenSubscription(correction, this, out _singleTargetCookie);
                 }
                 catch (COMException)
                 {
@@ -1436,7 +1436,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
 
                 try
                 {
-                    ProcessingMgr.OpenSubscription(correction, this, ref _integrationSVfCookie);
+                    ProcessingMgr.OpenSubscription(correction, this, out _integrationSVfCookie);
                 }
                 catch (COMException e)
                 {
@@ -1587,7 +1587,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
 
                 try
                 {
-                    ProcessingMgr.OpenSubscription(correction, this, ref _noiseSpectrumCookie);
+                    ProcessingMgr.OpenSubscription(correction, this, out _noiseSpectrumCookie);
                 }
                 catch (COMException e)
                 {

@@ -94,7 +94,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                 {
                     // The publisher fills the cookie by ref; later changes and the close are
                     // skipped while it is still 0.
-                    _processingMgr.OpenSubscription(subscriptionString, this, ref _integrationSVfCookie);
+                    _processingMgr.OpenSubscription(subscriptionString, this, out _integrationSVfCookie);
                     return true;
                 }
                 catch (COMException ex)

@@ -4,14 +4,12 @@ using System.Linq;
 using System.Threading;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer;
-using Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer.Parameters;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using System.Runtime.InteropServices;
 using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Utility.ParameterController;
 
 namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
 {
@@ -545,7 +543,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
                             + EKText.StateString + "=" + EKText.StartString;
                         try
                         {
-                            processingMgr.OpenSubscription(subscription, this, ref _integrationLineCookie);
+                            processingMgr.OpenSubscription(subscription, this, out _integrationLineCookie);
                             // A failed open leaves the cookie at 0. Later range, margin and
                             // threshold changes are then skipped by ChangeDataSubscription, and a
                             // later call can try to open again.

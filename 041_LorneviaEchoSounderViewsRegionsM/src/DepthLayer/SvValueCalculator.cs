@@ -7,8 +7,6 @@ using System.Runtime.InteropServices;
 using Lornevia.CommonAndInterfaces;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
-using Lornevia.CommonAndInterfaces.Interop.Echogram;
-using Lornevia.CommonAndInterfaces.Interop.LineManager;
 using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
@@ -381,7 +379,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
                     {
                         // The publisher writes the cookie through ref. A value of zero afterwards
                         // means no subscription exists, and later changes are skipped.
-                        _processingMgr.OpenSubscription(subscription, this, ref _subscriptionCookie);
+                        _processingMgr.OpenSubscription(subscription, this, out _subscriptionCookie);
 
                         if (_subscriptionCookie == 0)
                         {

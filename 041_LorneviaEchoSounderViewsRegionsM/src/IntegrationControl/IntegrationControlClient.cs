@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
-using Lornevia.CommonAndInterfaces.Utility.Parameter.Cache;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Interop;

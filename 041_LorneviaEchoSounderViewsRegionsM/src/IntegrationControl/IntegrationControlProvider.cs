@@ -6,6 +6,7 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.Projects.SmfIntegration.Multifrequency;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.RegionsManager.IntegrationControl
 {

@@ -13,6 +13,8 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.LanguageManagement.LanguageTexts.Properties;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
+using LanguageTexts = Lornevia.LanguageManagement.LanguageTexts;
 
 namespace Lornevia.EchoSounderViews.RegionsManager.LayerDialogs
 {

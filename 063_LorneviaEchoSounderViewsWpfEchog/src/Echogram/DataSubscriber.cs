@@ -876,7 +876,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 if (OwnShip != null && OwnShip.IsTransducerConfigurationAvailable())
                 {
                     var transducer = OwnShip.GetTransducer(_channelId);
-                    if (transducer != null && (transducer.Orientation == enumTransducerOrientation.Port.ToString() || transducer.Orientation == enumTransducerOrientation.Star.ToString()))
+                    if (transducer != null && (transducer.Orientation == enumTransducerOrientation.Port.ToString() || transducer.Orientation == enumTransducerOrientation.Starboard.ToString()))
                     {
                         if (echogramType != EKText.SideScanString)
                         {
@@ -1177,7 +1177,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
         /// Start. change must end with a comma, and null simply adds nothing. Biomass is
         /// recalculated even when no integration subscription is open.
         /// </summary>
-        internal void RestartIntegration(string change)
+        internal void RestartIntegration(string change = null)
         {
             IFormatProvider formatEng = CultureInfo.InvariantCulture;
             if (_integrationLineCookie != 0 && (_processingMgr != null))

@@ -215,11 +215,11 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
 				ITransducer2 trans = OwnShip.GetTransducer(_parent.ChannelWindow.ChannelId);
 				if (trans != null)
 				{
-					if (trans.Orientation == Interop.EKDefinitions.enumTransducerOrientation.portSideScan.ToString())
+					if (trans.Orientation == Interop.EKDefinitions.enumTransducerOrientation.Port.ToString())
 					{
 						_sideScanSide.Set(0);
 					}
-					if (trans.Orientation == Interop.EKDefinitions.enumTransducerOrientation.stbdSideScan.ToString())
+					if (trans.Orientation == Interop.EKDefinitions.enumTransducerOrientation.Starboard.ToString())
 					{
 						_sideScanSide.Set(1);
 					}
@@ -401,7 +401,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
 							double lat = 0;
 							double lon = 0;
 							var ship = OwnShip as TopsideApiInterfaces.OwnShip.IOwnShipConfiguration;
-							ship?.GetPositionForTransducer(_parent.ChannelWindow.ChannelId, currentPingData.PingTime, ref lat, ref lon);
+							ship?.GetPositionForTransducer(_parent.ChannelWindow.ChannelId, currentPingData.PingTime, out lat, out lon);
 							currentPingData.SetPosition(lon, lat);
 							currentPingData.PulseLength = _pulseLengthProxy.GetValue();
 							// Integration may not begin above 3 m below the transducer depth. With
@@ -435,7 +435,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
 					// FindScroll returns how many pixels this ping advances the display along the
 					// selected horizontal axis. It can return 0 when the ping does not move the
 					// display, for example with distance axis and no sailed distance.
-					int res = _dataContainer.FindScroll(HorizontalAxis, currentPingData.LogDistance,
+					int res = _dataContainer.FindScroll((Interop.EKDefinitions.enumViewAxis)HorizontalAxis, currentPingData.LogDistance,
 						currentPingData.PingTime);
 					currentPingData.PingWidth = res;
                     _NextaccumulatedPingWidth += res;
@@ -694,7 +694,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
         /// </summary>
         private void AcceptPing(PingInfo newPing)
         {
-            int accepted = _dataContainer.FindScroll(HorizontalAxis, newPing.LogDistance, newPing.PingTime);
+            int accepted = _dataContainer.FindScroll((Interop.EKDefinitions.enumViewAxis)HorizontalAxis, newPing.LogDistance, newPing.PingTime);
             newPing.PingWidth = accepted;
             _accumulatedPingWidth += accepted;
 
@@ -809,7 +809,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
             double lat = 0;
 			double lon = 0;
 			var ship = OwnShip as TopsideApiInterfaces.OwnShip.IOwnShipConfiguration;
-			ship?.GetPositionForTransducer(_parent.ChannelWindow.ChannelId, current.PingTime, ref lon, ref lat);
+			ship?.GetPositionForTransducer(_parent.ChannelWindow.ChannelId, current.PingTime, out lon, out lat);
 			current.SetPosition(lat, lon);
 			current.PulseLength = _pulseLengthProxy.GetValue();
 			double bottom = (double)(OwnShip?.GetTransducerDepthBelowSurface(_parent.ChannelWindow.ChannelId, audio.Time, true) ?? 0); 
@@ -892,7 +892,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
 		/// </summary>
 		public void RecalculateBuffer(int width)
 		{
-			_dataContainer.RecalculateBuffer(HorizontalAxis, width);
+			_dataContainer.RecalculateBuffer((Interop.EKDefinitions.enumViewAxis)HorizontalAxis, width);
 			RecalculateViewBiomass();
 		}
 

@@ -274,7 +274,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
             axisPen.DashStyle = new DashStyle(new double[] { 1, 3 }, 0);
             // The pen built above is never used. Scale lines, trawl lines and annotation markers
             // all share one DrawingContext, which is closed only once, after annotations.
-            if (Grand.ShowRangeScale == TernaryEnum.Select)
+            if (Grand.ShowRangeScale == Visibility.Visible)
             {
                 DrawScaleLines(drawingContext, historyBitmap);
             }

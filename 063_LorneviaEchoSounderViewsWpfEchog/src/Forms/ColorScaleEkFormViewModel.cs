@@ -219,7 +219,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Forms
             _colorScaleMinTVG40.ValueChangeEvent += ColorScaleMinTVG40_ValueChangeEvent;
             _colorScaleMinNoTVG.ValueChangeEvent += ColorScaleMinNoTVG_ValueChangeEvent;
 
-            _parameterProxySet.Subscribe(ActiveDataSource);
+            _parameterProxySet.Subscribe(FormViewModel.ServerApplicationPrefix);
 
 
 

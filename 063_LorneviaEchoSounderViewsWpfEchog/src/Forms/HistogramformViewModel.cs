@@ -13,6 +13,7 @@ using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 
 using EKText = Lornevia.CommonAndInterfaces.Interop.EKDefinitions.EKText;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.WpfEchogram.Forms
 {

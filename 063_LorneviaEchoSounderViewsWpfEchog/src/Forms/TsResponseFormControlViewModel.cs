@@ -1,7 +1,6 @@
 using System.Linq;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.Forms.Utility;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 
 namespace Lornevia.EchoSounderViews.WpfEchogram.Forms {

@@ -10,6 +10,7 @@ using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.Interop.ScreenManagement;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews
 {
@@ -85,7 +86,7 @@ namespace Lornevia.EchoSounderViews
 
                 // The default view name is replaced only when an echogram was found.
                 if (_echogram != null) // Set up echogram name
-                    ViewName = _echogram.Name;
+                    ViewName = ((IComponentInfo)_echogram).Name;
 
                 // Initialize echogram parameters
                 InitializeParameters();

@@ -1,0 +1,9 @@
+namespace MsgLog.Producer.Logger
+{
+    /// <summary>
+    /// An application's logger to the message log service.
+    /// </summary>
+    public interface IMessageLogger
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace MsgLog.Producer.Logger
+{
+    /// <summary>
+    /// Tells that a message was added to an IMessageQueue.
+    /// </summary>
+    public class MessageAddedEventArgs : EventArgs
+    {
+    }
+}
