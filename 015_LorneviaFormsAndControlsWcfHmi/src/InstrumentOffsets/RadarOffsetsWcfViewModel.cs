@@ -9,7 +9,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
     public class RadarOffsetsWcfViewModel : InstrumentOffsetsViewModel
     {
         public RadarOffsetsWcfViewModel(IFormService formService)
-            : base(formService, new OffsetWcfDataModel(OffsetEquipmentType.RadarAnt))
+            : base(formService, new OffsetWcfDataModel(OffsetEquipmentType.Radar))
         {
             Title = "Radar";
         }

@@ -9,6 +9,8 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.FormsAndControls.CommonWpfControls;
+using Interop = Lornevia.CommonAndInterfaces.Interop;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 
 
@@ -27,7 +29,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 
         public override void OnReleaseServices()
         {
-            base.ReleaseServices();
+            base.OnReleaseServices();
         }
 
 

@@ -14,6 +14,8 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
+using GlobalStringRepository = Lornevia.CommonAndInterfaces.ManagedInterfaces.GlobalStringRepository;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 {

@@ -15,6 +15,8 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Interop;
+using GlobalStringRepository = Lornevia.CommonAndInterfaces.ManagedInterfaces.GlobalStringRepository;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 using System.Xml;
 

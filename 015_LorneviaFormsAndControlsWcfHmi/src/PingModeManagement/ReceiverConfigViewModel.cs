@@ -7,6 +7,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
+using GlobalStringRepository = Lornevia.CommonAndInterfaces.ManagedInterfaces.GlobalStringRepository;
 
 namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 {

@@ -43,9 +43,6 @@ namespace Lornevia.RemotingServices.RemoteClientMMI.RemoteForms
             _availableIPs.ValueChangeEvent += availableIPs_ValueChangeEvent;
             _serverBrowseLocalIp.ValueChangeEvent += serverBrowseLocalIP_ValueChangeEvent;
             _serverBrowsePort.ValueChangeEvent += serverBrowsePort_ValueChangeEvent;
-            // The local address handler is attached twice here, so each change to the local IP
-            // runs it twice.
-            _serverBrowseLocalIp.ValueChangeEvent += serverBrowseLocalIP_ValueChangeEvent;
 
         }
 
