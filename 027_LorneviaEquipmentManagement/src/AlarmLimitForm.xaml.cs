@@ -289,7 +289,7 @@ namespace Lornevia.EquipmentManagement
             {
                 XmlStructuredStorage parameters = XmlStructuredStorage.CreateFromString(sensorStateXmlString);
                 int pmRet;
-                uint merr;
+                int merr;
 
                 /* Run through each sensor */
                 foreach (SensorValueAlarmControl sensorRow in SensorValueList)

@@ -253,9 +253,9 @@ namespace Lornevia.EquipmentManagement
       {
         int hr = 0;
         // One hr is shared, so its value after these calls reflects only the last close.
-        parameterServer.CloseSubscriptionNC_r(this.sensorLibStringParameter, this.sensorLibStringCookie, ref hr);
-        parameterServer.CloseSubscriptionNC_r(this.sensorStateStringParameter, this.sensorStateStringCookie, ref hr);
-        parameterServer.CloseSubscriptionNC_r(this.maxNoOfSensorValuesParameter, this.maxNoOfSensorValuesCookie, ref hr);
+        parameterServer.CloseSubscriptionNC_r(this.sensorLibStringParameter, this.sensorLibStringCookie, out hr);
+        parameterServer.CloseSubscriptionNC_r(this.sensorStateStringParameter, this.sensorStateStringCookie, out hr);
+        parameterServer.CloseSubscriptionNC_r(this.maxNoOfSensorValuesParameter, this.maxNoOfSensorValuesCookie, out hr);
       }
     }
 
@@ -272,12 +272,12 @@ namespace Lornevia.EquipmentManagement
           FishingGearManagerPath + EKText.SensorLibraryFileXMLString;
         // Each cookie identifies its parameter in ValueChanged. Whichever notification arrives
         // first is loaded using the cap and range known at that moment.
-        parameterServer.Subscribe_r(this.sensorLibStringParameter, this, ref this.sensorLibStringCookie, ref hr);
+        parameterServer.Subscribe_r(this.sensorLibStringParameter, this, out this.sensorLibStringCookie, out hr);
         maxNoOfSensorValuesParameter = this.serverApplicationPrefix + "/" + FishingGearManagerPath + EKText.MaxSensorsString;
-        parameterServer.Subscribe_r(this.maxNoOfSensorValuesParameter, this, ref this.maxNoOfSensorValuesCookie, ref hr);
+        parameterServer.Subscribe_r(this.maxNoOfSensorValuesParameter, this, out this.maxNoOfSensorValuesCookie, out hr);
         sensorStateStringParameter = this.serverApplicationPrefix + "/" +
           FishingGearManagerPath + EKText.SensorStateXMLString;
-        parameterServer.Subscribe_r(this.sensorStateStringParameter, this, ref this.sensorStateStringCookie, ref hr);
+        parameterServer.Subscribe_r(this.sensorStateStringParameter, this, out this.sensorStateStringCookie, out hr);
       }
     }
 

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using MenuUtilities.ViewModelUtilities;
 using Lornevia.CommonAndInterfaces.Interop;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
-using Lornevia.CommonAndInterfaces.Manual;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
@@ -175,12 +174,12 @@ namespace Lornevia.EquipmentManagement
 
         internal void reset_Click(object sender, RoutedEventArgs e)
         {
-            int videoServiceRes;
+            int videoServiceRes = 0;
             // Writes true to the sensor timer reset parameter directly on the server, outside
             // ParameterSet, so it takes effect at once without Apply. The result code is not
             // checked.
             ParameterServer.SetParameterNC_r(ServerApplicationPrefix + "/" + EKText.FishingGearManagerString + "/" + EKText.SensorNumber4TimeResetString,
-                true, out videoServiceRes);
+                true, ref videoServiceRes);
         }
         public WpfStringParameter InterferenceFilter
         {

@@ -361,6 +361,21 @@ namespace Lornevia.EquipmentManagement
         public event PropertyChangedEventHandler PropertyChanged;
 
         #region "IComponent interface"
+        public bool LoadConfiguration(IHierarchicalParameterStg stg)
+        {
+            return true;
+        }
+
+        public bool Start()
+        {
+            return true;
+        }
+
+        public bool Stop()
+        {
+            return true;
+        }
+
         public bool AcquireServices(IServiceProvider integrator)
         {
             if (integrator != null)

@@ -721,6 +721,21 @@ namespace Lornevia.EquipmentManagement
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public bool LoadConfiguration(IHierarchicalParameterStg stg)
+        {
+            return true;
+        }
+
+        public bool Start()
+        {
+            return true;
+        }
+
+        public bool Stop()
+        {
+            return true;
+        }
+
         public bool AcquireServices(IServiceProvider integrator)
         {
             if (integrator != null)

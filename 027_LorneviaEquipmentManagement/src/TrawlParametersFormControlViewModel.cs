@@ -1,15 +1,8 @@
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
-using Lornevia.CommonAndInterfaces.Interop.CommScheduler;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.Interop.NotifySensor;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
-using Lornevia.CommunicationInterfacesLib;
-using Lornevia.CommunicationInterfacesLib.Managed;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
-using Lornevia.FormsAndControls.CommonWpfControls.UserControlManagement;
-using Lornevia.FormsAndControls.CommonWpfControls.UserInterfaces;
-using Lornevia.ProtocolInterfacesLib;
-using Lornevia.UtilityLib;
 
 
 namespace Lornevia.EquipmentManagement

@@ -98,7 +98,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                     try
                     {
                         object userInterface = null;
-                        portManager.GetHWPortProperties(port, ref _currentCommPort, ref userInterface);
+                        portManager.GetHWPortProperties(port, out _currentCommPort, out userInterface);
                         IDebugComponent3 comm = (_currentCommPort as IDebugComponent3);
                         if (comm != null)
                         {

@@ -6,7 +6,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Interop.Communication;
-using Utility = Lornevia.CommonAndInterfaces.Utility.Utility;
+using Lornevia.CommonAndInterfaces.Interop.NotifyCommunication;
 
 namespace Lornevia.SensorIoManagement.SensorMMI
 {
@@ -14,10 +14,11 @@ namespace Lornevia.SensorIoManagement.SensorMMI
     /// Subscribes to the port named by the InputPort parameter so incoming data can be resent on
     /// OutputPort.
     /// </summary>
-    public class Reflector : ParameterProviderComponent
+    public class Reflector : ParameterProviderComponent, ICommNotify
     {
         private IHWPortManager portManager;
         private ICommProcess inCommProcess;
+        private ICommProcess outCommProcess;
 
         private StringParameter inputPort = new StringParameter();
         private StringParameter outputPort = new StringParameter();
@@ -25,6 +26,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
         public Reflector()
         {
             ComponentName = "Reflector";
+            InitializeParameters();
         }
 
         protected override bool OnAcquireServices()
@@ -45,6 +47,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             CleanupParameters();
 
             portManager = null;
+            outCommProcess = null;
 
             return true;
         }
@@ -77,7 +80,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                 {
                     object commProcess = null;
                     object ui = null;
-                    portManager.GetHWPortProperties((string)(object)args.Value, ref commProcess, ref ui);
+                    portManager.GetHWPortProperties((string)(object)args.Value, out commProcess, out ui);
                     inCommProcess = commProcess as ICommProcess;
                     ui = null; // Just in case.
                     // Subscription is only possible when the port's process implements
@@ -88,6 +91,29 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                         subscriber.Subscribe(this);
                     }
                 }
+            }
+            else if (args.Name == outputPort.Name)
+            {
+                outCommProcess = null;
+                if ((string)(object)args.Value != "None" && portManager != null)
+                {
+                    object commProcess;
+                    object ui;
+                    portManager.GetHWPortProperties((string)(object)args.Value, out commProcess, out ui);
+                    outCommProcess = commProcess as ICommProcess;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Data received on the input port is sent on as it came to the output port, if one is set.
+        /// </summary>
+        public void DataReceived(ref byte pData, int nLength)
+        {
+            ICommProcess output = outCommProcess;
+            if (output != null)
+            {
+                output.Send(ref pData, nLength);
             }
         }
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
-using Lornevia.FormsAndControls.CommonWpfForms;
 using Lornevia.SensorIoManagement.SensorMMI.PortManagementControl;
 
 namespace Lornevia.SensorIoManagement.SensorMMI

@@ -5,7 +5,6 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Utility.Parameter.Common;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.Utility;
 

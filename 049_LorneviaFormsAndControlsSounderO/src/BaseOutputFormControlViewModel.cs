@@ -258,7 +258,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         /// </summary>
         protected void InitializeChannels()
         {
-            var transceiverManager = ServiceProvider.GetService(typeof(TransceiverManagementLib.ITransceiverManager)) as TransceiverManagementLib.ITransceiverManager;
+            var transceiverManager = ServiceProvider.GetService(typeof(Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.ITransceiverManager)) as Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.ITransceiverManager;
             if (transceiverManager != null)
             {
                 object regChannels;
@@ -272,7 +272,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
                     var channels = new List<Channel>();
                     foreach (var channelObj in regs)
                     {
-                        var channel = channelObj as TransceiverManagementLib.IChannel;
+                        var channel = channelObj as Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.IChannel;
 
                         if (channel != null)
                         {

@@ -1,6 +1,4 @@
 using System;
-using Lornevia.FDM;
-using LorneviaFDMTools;
 
 namespace Lornevia.DataOutputManagement
 {

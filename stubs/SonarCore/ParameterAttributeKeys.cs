@@ -1,7 +1,7 @@
 // Stand-in for the native core's text module as far as the parameter attribute keys go (a host): the
 // parameters of every component key their attributes by the names in CommonTexts.ParamAttributes (036),
 // which the core's module fills in. Those texts are the core's and are not known here; the stand-in gives
-// each key that is still unset a distinct opaque value ("#<n>", no text), so that the keys stay apart.
+// each key that is still unset a distinct opaque value ("@<n>", no text), so that the keys stay apart.
 using System;
 using System.Reflection;
 using System.Reflection.Emit;
@@ -25,7 +25,7 @@ namespace Lornevia.SonarCoreStandIns
                     il.Emit(OpCodes.Ldarg_0);
                     il.Emit(OpCodes.Stsfld, fields[i]);
                     il.Emit(OpCodes.Ret);
-                    ((Action<IntPtr>)setter.CreateDelegate(typeof(Action<IntPtr>)))(Marshal.StringToHGlobalAnsi("#" + i));
+                    ((Action<IntPtr>)setter.CreateDelegate(typeof(Action<IntPtr>)))(Marshal.StringToHGlobalAnsi("@" + i));
                 }
             }
         }

@@ -8,6 +8,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
     using System.Windows;
 
     using Lornevia.CommonAndInterfaces.Interop;
+    using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
     using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
@@ -16,7 +17,6 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
     using Lornevia.FormsAndControls.CommonWpfControls;
     using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
     using Lornevia.LanguageManagement.LanguageTexts;
-    using Lornevia.SensorIoManagement.SensorMMI.Annotation;
     using Lornevia.TopsideApiInterfaces.OwnShip;
 
     #endregion

@@ -12,7 +12,6 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
-using Lornevia.CommonAndInterfaces.Utility.ServiceProvider.Generic;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.SensorIoManagement.SensorMMI.Properties;
 
@@ -69,7 +68,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
             if (obj != null)
             {
                 Guid portManagerGuid = typeof(IHWPortManager).GUID;
-                obj.QueryService(ref portManagerGuid, ref objectService);
+                obj.QueryService(ref portManagerGuid, out objectService);
             }
 
             var portManager = objectService as IParameterProvider;
@@ -106,7 +105,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
                                     object value = null;
                                     int result2 = 0;
 
-                                    hwPort.GetParameter_r(SensorControlParam.PortNoString, ref value, ref result2);
+                                    hwPort.GetParameter_r(SensorControlParam.PortNoString, out value, out result2);
 
                                     // Verify that run through, (only one instance that exists, any other will be skipped)
                                     if (result2 >= 0)

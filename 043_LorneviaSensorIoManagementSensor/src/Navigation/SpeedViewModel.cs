@@ -1,11 +1,7 @@
 using System.Windows;
-using Lornevia.CommonAndInterfaces.Interop.DefaultInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
-using Lornevia.FormsAndControls.CommonWpfControls.UI.Control;
-using Lornevia.SensorIoManagement.SensorMMI.Common.Logic.Generic;
-using Lornevia.SensorIoManagement.SensorMMI.Common.Logic.Sensors;
 using Lornevia.SensorIoManagement.SensorMMI.Properties;
 
 namespace Lornevia.SensorIoManagement.SensorMMI.Navigation

@@ -10,7 +10,6 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
-using Lornevia.CommonAndInterfaces.InteropInstantiationHelper;
 using Lornevia.CommonAndInterfaces.Interop.HelpManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 
@@ -332,6 +331,36 @@ namespace Lornevia.DataOutputManagement.Output
 			serverApplicationPrefix = bstrServerApplication;
 		}
 	
+
+		/// <summary>
+		/// p is an object array: item 0 is the service provider, item 1 (optional) the state
+		/// storage for the window position. Locates the services and subscribes the form's
+		/// parameters; every exception is swallowed, as in Activate.
+		/// </summary>
+		public void Initialize(object p)
+		{
+			try
+			{
+				object[] handle = p as object[];
+
+				ServiceLocator locator = new ServiceLocator(handle[0]);
+
+				integrator = locator.LocateService(typeof(IComponentIntegrator)) as IComponentIntegrator;
+				parameterServer = locator.LocateService(typeof(IParameterServerDN)) as IParameterServerDN;
+				helpManager = locator.LocateService(typeof(IHelpMgr)) as IHelpMgr;
+
+				if (handle.Length > 1)
+				{
+					stateStorage = handle[1] as IStructuredParameterStorage2;
+				}
+
+				InitializeParameters(parameterServer);
+			}
+			catch (Exception)
+			{
+				System.Diagnostics.Debug.WriteLine("Exception caught in EthernetOutputForm::Initialize");
+			}
+		}
 
 		/// <summary>
 		/// Activates the form

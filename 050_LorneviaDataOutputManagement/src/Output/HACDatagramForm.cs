@@ -215,6 +215,41 @@ namespace Lornevia.DataOutputManagement.Output
 
         #region IFormControl Members
         /// <summary>
+        /// p is an object array whose item 0 is the service provider. Locates the services, finds
+        /// the sounder output manager (whose HAC output the range dialogs set up) and subscribes to
+        /// the stored HAC settings, which NotifyValueChanged shows in the check boxes.
+        /// </summary>
+        public void Initialize(object p)
+        {
+            try
+            {
+                object[] handle = p as object[];
+                CommonAndInterfaces.Utility.ServiceLocator locator = new CommonAndInterfaces.Utility.ServiceLocator(handle[0]);
+                integrator = locator.LocateService(typeof(IComponentIntegrator)) as IComponentIntegrator;
+                parameterServer = locator.LocateService(typeof(IParameterServerDN)) as IParameterServerDN;
+                helpManager = locator.LocateService(typeof(CommonAndInterfaces.Interop.HelpManagement.IHelpMgr)) as CommonAndInterfaces.Interop.HelpManagement.IHelpMgr;
+                _sounderOutputManager = locator.LocateService(typeof(ISounderOutputManager)) as SounderOutputManager;
+
+                if (parameterServer != null)
+                {
+                    int result;
+                    string parent = serverApplicationPrefix + "/" + EKText.SounderOutputManagerString + "/" + EKText.HACOutputString + "/";
+                    parameterServer.Subscribe_r(parent + EKText.SaveEchoTraceDatagramString, this, out saveEchoTraceDatagramCookie, out result);
+                    parameterServer.Subscribe_r(parent + EKText.SavePositionTupleString, this, out savePositionTupleCookie, out result);
+                    parameterServer.Subscribe_r(parent + EKText.SaveSampleDataAngleDatagramString, this, out saveSampleDataAngleDatagramCookie, out result);
+                    parameterServer.Subscribe_r(parent + EKText.SaveSampleDataPowerDatagramString, this, out saveSampleDataPowerDatagramCookie, out result);
+                    parameterServer.Subscribe_r(parent + EKText.SaveSampleDataSvDatagramString, this, out saveSampleDataSvDatagramCookie, out result);
+                    parameterServer.Subscribe_r(parent + EKText.SaveSampleDataSpDatagramString, this, out saveSampleDataSpDatagramCookie, out result);
+                    parameterServer.Subscribe_r(serverApplicationPrefix + "/" + EKText.SounderStorageManagerString + "/" + EKText.SaveHACString, this, out saveHACCookie, out result);
+                }
+            }
+            catch (Exception ex)
+            {
+                MsgLog.LogDebugMessage(ex.ToString());
+            }
+        }
+
+        /// <summary>
         /// lModeless is not read, so the form is always shown modally. The method returns 0 even
         /// when ShowDialog throws; the full exception text is logged.
         /// </summary>
@@ -347,12 +382,12 @@ namespace Lornevia.DataOutputManagement.Output
                 if (parameterServer != null)
                 {
                     parent = serverApplicationPrefix + "/" + EKText.SounderOutputManagerString + "/" + EKText.HACOutputString + "/";
-                    parameterServer.SetParameter_r(parent + EKText.SaveEchoTraceDatagramString, checkBoxEchoTrace.Checked, new UnknownWrapper(this), ref saveEchoTraceDatagramCookie, ref tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SavePositionTupleString, checkBoxPosition.Checked, new UnknownWrapper(this), ref savePositionTupleCookie, ref tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataAngleDatagramString, checkBoxSampleDataAngle.Checked, new UnknownWrapper(this), ref saveSampleDataAngleDatagramCookie, ref tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataPowerDatagramString, checkBoxSampleDataPower.Checked, new UnknownWrapper(this), ref saveSampleDataPowerDatagramCookie, ref tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSvDatagramString, checkBoxSampleDataSv.Checked, new UnknownWrapper(this), ref saveSampleDataSvDatagramCookie, ref tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSpDatagramString, checkBoxSampleDataSp.Checked, new UnknownWrapper(this), ref saveSampleDataSpDatagramCookie, ref tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveEchoTraceDatagramString, checkBoxEchoTrace.Checked, new UnknownWrapper(this), out saveEchoTraceDatagramCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SavePositionTupleString, checkBoxPosition.Checked, new UnknownWrapper(this), out savePositionTupleCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataAngleDatagramString, checkBoxSampleDataAngle.Checked, new UnknownWrapper(this), out saveSampleDataAngleDatagramCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataPowerDatagramString, checkBoxSampleDataPower.Checked, new UnknownWrapper(this), out saveSampleDataPowerDatagramCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSvDatagramString, checkBoxSampleDataSv.Checked, new UnknownWrapper(this), out saveSampleDataSvDatagramCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSpDatagramString, checkBoxSampleDataSp.Checked, new UnknownWrapper(this), out saveSampleDataSpDatagramCookie, out tmpCookie);
                 }
             }
             catch (Exception ex)

@@ -7,27 +7,23 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.CommHelpers;
-using Lornevia.CommonAndInterfaces.Utility.General;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Utility.Messaging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
-using Lornevia.CommonAndInterfaces.Utility.Serialization;
-using Lornevia.CommonAndInterfaces.Utility.Serialization.BackwardCompatibility;
-using Lornevia.CommonAndInterfaces.Utility.Typeconverters;
 using Lornevia.DataOutputManagement.SounderOutputMgr.Properties;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.LanguageManagement.LanguageTexts;
 using System.Reflection;
 using System.Windows.Data;
 using Lornevia.DataOutputManagement.Output;
+using Lornevia.SensorIoManagement.SensorMMI;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
-using Lornevia.CommonAndInterfaces.Interop.CommTypes;
 
 namespace Lornevia.DataOutputManagement.Output
 {

@@ -235,6 +235,39 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
         {
         }
 
+        /// <summary>
+        /// Locates the services the datagrams are made from and registers with the options
+        /// manager, which verifies the output licence (allowEOutput) through VerifyOptionState.
+        /// </summary>
+        public void AcquireServices(object pUnkRunContext)
+        {
+            try
+            {
+                ServiceLocator locator = new ServiceLocator(pUnkRunContext);
+                this.integrator = locator.LocateService(typeof(IComponentIntegrator)) as IComponentIntegrator;
+                this.parameterServer = locator.LocateService(typeof(IParameterServerDN)) as IParameterServerDN;
+                this.processedDataServer = locator.LocateService(typeof(IProcessingManager)) as IProcessedDataPublisher;
+                this.transceiverDataServer = locator.LocateService(typeof(ITransceiverManager)) as IProcessedDataPublisher;
+                this.ownShip = locator.LocateService(typeof(IOwnShipSubscription)) as IOwnShipSubscription;
+                this.sounderStorageManager = locator.LocateService(typeof(ISounderStorageManager)) as ISounderStorageManager;
+                this.transceiverManager = locator.LocateService(typeof(ITransceiverManager)) as ITransceiverManager;
+                this.ownShipManagerTransducerDepth = locator.LocateService(typeof(IOwnShipManagerM)) as IOwnShipTransducerDepth;
+                this.optionManager = locator.LocateService(typeof(IOptionsManager)) as IOptionsManager;
+                if (this.optionManager != null)
+                {
+                    this.optionManager.RegisterOptionProvider(this);
+                }
+                if ((int)this.debug != 0)
+                {
+                    MsgLog.LogDebugMessage("EthernetOutput.AcquireServices");
+                }
+            }
+            catch (Exception exception)
+            {
+                MsgLog.LogDebugMessage("EthernetOutput Exception in AcquireServices: " + exception.Message);
+            }
+        }
+
         public void ReleaseServices()
         {
             if (this.optionManager != null)
@@ -269,12 +302,12 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 this.SetParameter_r(this.saveSampleDataSpDatagram.Name, stg.GetBoolValue(this.saveSampleDataSpDatagram.Name, false), out result);
                 this.SetParameter_r(this.saveVesselLogDatagram.Name, stg.GetBoolValue(this.saveVesselLogDatagram.Name, false), out result);
                 this.SetParameter_r(this.enableEK500EthernetOutput.Name, stg.GetBoolValue(this.enableEK500EthernetOutput.Name, false), out result);
-                this.SetParameter_r(this.rangeSurface.Name, stg.GetLongValue(this.rangeSurface.Name, 500L), out result);
-                this.SetParameter_r(this.rangeSurfaceStart.Name, stg.GetLongValue(this.rangeSurfaceStart.Name, 0L), out result);
-                this.SetParameter_r(this.rangeBottom.Name, stg.GetLongValue(this.rangeBottom.Name, 15L), out result);
-                this.SetParameter_r(this.rangeBottomStart.Name, stg.GetLongValue(this.rangeBottomStart.Name, -10L), out result);
-                this.SetParameter_r(this.echogramSurfaceCount.Name, stg.GetLongValue(this.echogramSurfaceCount.Name, 500L), out result);
-                this.SetParameter_r(this.echogramBottomCount.Name, stg.GetLongValue(this.echogramBottomCount.Name, 150L), out result);
+                this.SetParameter_r(this.rangeSurface.Name, stg.GetLongValue(this.rangeSurface.Name, 500), out result);
+                this.SetParameter_r(this.rangeSurfaceStart.Name, stg.GetLongValue(this.rangeSurfaceStart.Name, 0), out result);
+                this.SetParameter_r(this.rangeBottom.Name, stg.GetLongValue(this.rangeBottom.Name, 15), out result);
+                this.SetParameter_r(this.rangeBottomStart.Name, stg.GetLongValue(this.rangeBottomStart.Name, -10), out result);
+                this.SetParameter_r(this.echogramSurfaceCount.Name, stg.GetLongValue(this.echogramSurfaceCount.Name, 500), out result);
+                this.SetParameter_r(this.echogramBottomCount.Name, stg.GetLongValue(this.echogramBottomCount.Name, 150), out result);
                 this.SetParameter_r(this.echogramTVG.Name, stg.GetStrValue(this.echogramTVG.Name, EKText.SvString), out result);
                 this.SetParameter_r(this.echoTraceMinEchoLength.Name, stg.GetDoubleValue(this.echoTraceMinEchoLength.Name, EKDefaults.MinEchoLengthDefault), out result);
                 this.SetParameter_r(this.echoTraceMaxEchoLength.Name, stg.GetDoubleValue(this.echoTraceMaxEchoLength.Name, EKDefaults.MaxEchoLengthDefault), out result);
@@ -284,11 +317,11 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 this.SetParameter_r(this.echoTraceMinSpacing.Name, stg.GetDoubleValue(this.echoTraceMinSpacing.Name, EKDefaults.MinSpacingDefault), out result);
                 // The network settings are set directly, bypassing SetParameter_r, so loading them
                 // opens no subscriptions. Their stored defaults are port 2020 and loopback.
-                this.destPort.Set(stg.GetLongValue(this.destPort.Name, 0x7e4L));
+                this.destPort.Set(stg.GetLongValue(this.destPort.Name, 0x7e4));
                 this.destIPAddress.Set(stg.GetStrValue(this.destIPAddress.Name, IPAddress.Loopback.ToString()));
                 // The current local address is the default, so a missing stored value keeps it.
                 this.localIPAddress.Set(stg.GetStrValue(this.localIPAddress.Name, (string)this.localIPAddress));
-                this.communicationMode.Set(stg.GetLongValue(this.communicationMode.Name, 1L));
+                this.communicationMode.Set(stg.GetLongValue(this.communicationMode.Name, 1));
             }
             catch (Exception ex)
             {
@@ -1275,7 +1308,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     }
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString;
                     // The Channels value arrives through NotifyValueChanged with this cookie.
-                    this.parameterServer.GetParameter_r(paramPath + "/" + EKText.ChannelsString, this, out this.channelsCookie, out result);
+                    this.parameterServer.GetParameter_r(paramPath + "/" + EKText.ChannelsString, this, ref this.channelsCookie, ref result);
                 }
                 if ((int)this.debug != 0)
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.IO;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
-using Lornevia.CommonAndInterfaces.Interop.EKTypes;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
@@ -448,6 +447,31 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
 
         public void LoadConfiguration(object pUnkConfigManager)
         {
+        }
+
+        /// <summary>
+        /// Locates the parameter server, the processed-data publisher, the own-ship, sounder
+        /// storage and transceiver managers that the HAC recording reads from.
+        /// </summary>
+        public void AcquireServices(object pUnkRunContext)
+        {
+            try
+            {
+                ServiceLocator locator = new ServiceLocator(pUnkRunContext);
+                integrator = locator.LocateService(typeof(IComponentIntegrator2)) as IComponentIntegrator2;
+                parameterServer = locator.LocateService(typeof(IParameterServerDN)) as IParameterServerDN;
+                processedDataServer = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.Interop.ProcessingManagement.IProcessingManager)) as Lornevia.CommonAndInterfaces.Interop.ProcessingManagement.IProcessedDataPublisher;
+                ownShip = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.Interop.OwnShip.IOwnShipSubscription)) as Lornevia.CommonAndInterfaces.Interop.OwnShip.IOwnShipSubscription;
+                sounderStorageManager = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.Interop.SounderStorageManagement.ISounderStorageManager)) as Lornevia.CommonAndInterfaces.Interop.SounderStorageManagement.ISounderStorageManager;
+                transceiverManager = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.ITransceiverManager)) as Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.ITransceiverManager;
+                ownShipManagerTransducerDepth = locator.LocateService(typeof(IOwnShipManagerM)) as IOwnShipTransducerDepth;
+                if (debug)
+                    MsgLog.LogDebugMessage("HACOutput.AcquireServices");
+            }
+            catch (Exception exception)
+            {
+                MsgLog.LogDebugMessage("HACOutput Exception in AcquireServices: " + exception.Message);
+            }
         }
 
         public void ReleaseServices()
@@ -1168,7 +1192,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             int tmpCookie = 0;
             if (parameterServer != null)
             {
-                parameterServer.Subscribe_r(subsPath, this, ref cookie, ref tmpCookie);
+                parameterServer.Subscribe_r(subsPath, this, out cookie, out tmpCookie);
 
                 // A negative status means the subscription failed. The cookie is left as the
                 // server returned it.
@@ -1305,7 +1329,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         string datasubscriptionBottom = EKText.BottomdetectionString + "," + EKText.ChannelIDString + "=" + channel.id;
                         if (channel.bottomDetectionCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(datasubscriptionBottom, this, ref channel.bottomDetectionCookie);
+                            processedDataServer.OpenSubscription(datasubscriptionBottom, this, out channel.bottomDetectionCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + datasubscriptionBottom);
                         }
@@ -1339,7 +1363,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         dataSubscriptionSample += EKText.RangeStartString + "=" + (int)rangeSurfaceStart;
                         if (channel.sampleDataAngleCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, ref channel.sampleDataAngleCookie);
+                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, out channel.sampleDataAngleCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + dataSubscriptionSample);
                         }
@@ -1370,7 +1394,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         dataSubscriptionSample += EKText.RangeStartString + "=" + (int)rangeSurfaceStart;
                         if (channel.sampleDataPowerCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, ref channel.sampleDataPowerCookie);
+                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, out channel.sampleDataPowerCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + dataSubscriptionSample);
                         }
@@ -1401,7 +1425,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         dataSubscriptionSample += EKText.RangeStartString + "=" + (int)rangeSurfaceStart;
                         if (channel.sampleDataSvCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, ref channel.sampleDataSvCookie);
+                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, out channel.sampleDataSvCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + dataSubscriptionSample);
                         }
@@ -1432,7 +1456,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         dataSubscriptionSample += EKText.RangeStartString + "=" + (int)rangeSurfaceStart;
                         if (channel.sampleDataSpCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, ref channel.sampleDataSpCookie);
+                            processedDataServer.OpenSubscription(dataSubscriptionSample, this, out channel.sampleDataSpCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + dataSubscriptionSample);
                         }
@@ -1474,7 +1498,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         dataSubscriptionEchoT += "Format=HAC";
                         if (channel.echoTraceCookie == 0)
                         {
-                            processedDataServer.OpenSubscription(dataSubscriptionEchoT, this, ref channel.echoTraceCookie);
+                            processedDataServer.OpenSubscription(dataSubscriptionEchoT, this, out channel.echoTraceCookie);
                             if (debug)
                                 MsgLog.LogDebugMessage("HACOutput opened subscription: " + dataSubscriptionEchoT);
                         }

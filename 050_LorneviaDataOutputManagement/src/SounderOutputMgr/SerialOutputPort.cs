@@ -338,7 +338,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 if (this.paramServer != null)
                 {
                     string parameterName = this.dataSource + "/" + Lornevia.CommonAndInterfaces.Interop.EKDefinitions.EKText.TransceiverMgrString + "/" + Lornevia.CommonAndInterfaces.Interop.EKDefinitions.EKText.ChannelsString;
-                    this.paramServer.Subscribe_r(parameterName, this, ref this.channelCookie, ref result);
+                    this.paramServer.Subscribe_r(parameterName, this, out this.channelCookie, out result);
                     if ((this.channelCookie == 0) || (result < 0))
                     {
                         MsgLog.LogDebugMessage("SerialOutputPort: Subscription on " + parameterName + "failed. Returned " + result);
@@ -931,7 +931,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             {
                 MsgLog.LogDebugMessage("Depth subscription already exists");
             }
-            this.processingMgr.OpenSubscription(subscription, this, ref this.depthCookie);
+            this.processingMgr.OpenSubscription(subscription, this, out this.depthCookie);
             IHWPortManager manager = this.loc.LocateService(typeof(IHWPortManager)) as IHWPortManager;
             if (((manager != null) && (this.depthCookie > 0)) && (this.commProcess == null))
             {
@@ -980,7 +980,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
         {
             int result = 0;
             string parameterName = this.dataSource + @"/WindowManager/" + Lornevia.CommonAndInterfaces.Interop.ParameterText.ScreenManagement2.ModeControlString + @"/" + channel + @"/" + Lornevia.CommonAndInterfaces.Interop.ParameterText.ScreenManagement2.UpperEchogramString + "/PingBiomass";
-            this.paramServer.Subscribe_r(parameterName, this, ref this.biomassCookie, ref result);
+            this.paramServer.Subscribe_r(parameterName, this, out this.biomassCookie, out result);
             if ((this.biomassCookie == 0) || (result < 0))
             {
                 if (this.biomassSubscribeEfforts < 1)

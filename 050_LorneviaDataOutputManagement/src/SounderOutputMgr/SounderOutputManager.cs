@@ -6,17 +6,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
-using EK80.RawData.Interfaces;
-using Lornevia.CommonAndInterfaces.ChannelReadyService;
-using Lornevia.CommonAndInterfaces.ChannelSelectedService.Contracts;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
-using Lornevia.CommonAndInterfaces.ModeSwitchService.Contracts;
-using Lornevia.CommonAndInterfaces.Options;
-using Lornevia.CommonAndInterfaces.SelectedChannelService.Contracts;
-using Lornevia.CommonAndInterfaces.ShowEchogramOnMCU;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
@@ -25,6 +19,7 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors;
 using Lornevia.DataOutputManagement.SounderOutputMgr.OutputBaseClasses;
+using Lornevia.SensorIoManagement.SensorMMI;
 
 namespace Lornevia.DataOutputManagement.SounderOutputMgr
 {
@@ -320,6 +315,57 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
 
         private void PortListManagerOnPortListChanged(object sender, EventArgs e)
         {
+        }
+
+        /// <summary>
+        /// Makes the port list the outputs choose from, hands the run context to every sub-object,
+        /// joins the operation mode, follows raw-data recording and the channel list, and asks for
+        /// the views' channel notifications.
+        /// </summary>
+        public void AcquireServices(object pUnkRunContext)
+        {
+            try
+            {
+                var serviceLocator = new ServiceLocator(pUnkRunContext);
+                MsgLog.Initialize(serviceLocator.LocateService(typeof(IStatusMessageSink3)));
+                if (debug)
+                {
+                    MsgLog.LogDebugMessage("SounderOutputManager.AcquireServices");
+                }
+                _parameterServer = serviceLocator.LocateService(typeof(IParameterServerDN)) as IParameterServerDN;
+
+                PortListManager = new PortListManager(pUnkRunContext as IServiceProvider);
+                PortListManager.PortListChanged += PortListManagerOnPortListChanged;
+
+                foreach (var o in _subObjects)
+                {
+                    var subObject = o as IObjectRunControl;
+                    subObject.AcquireServices(pUnkRunContext);
+                }
+
+                _operationControl = serviceLocator.LocateService(typeof(IOperationControlPublisher)) as IOperationControlPublisher;
+                if (_operationControl != null) _operationControl.SubscribeMode(this, 0, 0);
+
+                if (_parameterServer != null)
+                {
+                    int result;
+                    _parameterServer.Subscribe_r(EKText.SounderStorageManagerString + "/" + EKText.SaveRawDataString, this, out _rawDataRecordingCookie, out result);
+                }
+
+                OpenListOfChannelsSubscription(pUnkRunContext);
+
+                _modeControl = serviceLocator.LocateService(typeof(IModeControl)) as IModeControl;
+                if (_modeControl != null)
+                {
+                    _modeControl.SubscribeToChannelNotifications(this);
+                }
+            }
+            catch (Exception exception)
+            {
+                var sb = new StringBuilder("Catched execption: ");
+                sb.Append(exception);
+                System.Diagnostics.Trace.WriteLine(this, sb.ToString());
+            }
         }
 
         public void ReleaseServices()

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
@@ -162,7 +163,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 foreach (IBaseOutput listOfOutputDestination in ListOfOutputDestinations)
                 {
                     // A missing configuration maps to 0 and is then treated as not an audit file.
-                    if ((int)EnumOutputDestination.AuditFile ==
+                    if ((int)EnumOutputDestination.File ==
                         (int)(listOfOutputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                     {
                         if (listOfOutputDestination is IAuditOutputCollectors auditOutputCollectors)
@@ -236,7 +237,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
                 foreach (var outputDestination in ListOfOutputDestinations)
                 {
-                    if ((int)EnumOutputDestination.AuditFile ==
+                    if ((int)EnumOutputDestination.File ==
                         (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                     {
                         outputDestination.OpenSubscriptions();
@@ -261,7 +262,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 foreach (var outputDestination in ListOfOutputDestinations)
                 {
-                    if ((int)EnumOutputDestination.AuditFile ==
+                    if ((int)EnumOutputDestination.File ==
                         (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                     {
                         if (outputDestination is IAuditOutputSubscription auditOutputWithSubscription &&
@@ -319,7 +320,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 _recordingStarted = false;
                 foreach (var outputDestination in ListOfOutputDestinations)
                 {
-                    if ((int)EnumOutputDestination.AuditFile ==
+                    if ((int)EnumOutputDestination.File ==
                         (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                     {
                         if (outputDestination is IAuditOutputSubscription auditOutputWithSubscription &&
@@ -351,7 +352,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 {
                     foreach (var outputDestination in ListOfOutputDestinations)
                     {
-                        if ((int)EnumOutputDestination.AuditFile ==
+                        if ((int)EnumOutputDestination.File ==
                             (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                         {
                             if (outputDestination is IAuditDataOutputMaker auditDataOutputMaker)
@@ -380,7 +381,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 {
                     foreach (var outputDestination in ListOfOutputDestinations)
                     {
-                        if ((int)EnumOutputDestination.AuditFile ==
+                        if ((int)EnumOutputDestination.File ==
                             (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                         {
                             if (outputDestination is IAuditDataOutputMaker auditDataOutputMaker)
@@ -407,7 +408,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 {
                     foreach (var outputDestination in ListOfOutputDestinations)
                     {
-                        if ((int)EnumOutputDestination.AuditFile ==
+                        if ((int)EnumOutputDestination.File ==
                             (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                         {
                             if (outputDestination is IAuditDataOutputMaker auditDataOutputMaker)
@@ -434,7 +435,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 {
                     foreach (var outputDestination in ListOfOutputDestinations)
                     {
-                        if ((int)EnumOutputDestination.AuditFile ==
+                        if ((int)EnumOutputDestination.File ==
                             (int)(outputDestination.BaseOutputConfiguration?.OutputDestination ?? 0))
                         {
                             if (outputDestination is IAuditDataOutputMaker auditDataOutputMaker)

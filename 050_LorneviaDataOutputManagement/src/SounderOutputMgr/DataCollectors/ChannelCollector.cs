@@ -9,6 +9,7 @@ using System.Threading;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
@@ -362,7 +363,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 }
 
                 // Getting Transducer Offset from OwnShipManagement
-                IList<ITransducer2> transducers = _ownShipManager.Transducers;
+                IList<ITransducer2> transducers = _ownShipManager.Transducers.OfType<ITransducer2>().ToList();
                 foreach (var transducer in transducers)
                 {
                     if (transducer.Name != _transducerName) continue;

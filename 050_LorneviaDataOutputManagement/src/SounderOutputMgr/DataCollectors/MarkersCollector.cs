@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Lornevia.CommonAndInterfaces.DataCollecting.PingDataTypes;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommunicationInterfaces.CommunicationInterfaces.OutputInterfaces;
 using Lornevia.DataOutputManagement.SounderOutputMgr.OutputBaseClasses;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers;
 

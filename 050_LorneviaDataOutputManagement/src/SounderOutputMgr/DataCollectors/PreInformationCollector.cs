@@ -7,6 +7,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.DataOutputManagement.SounderOutputMgr.OutputBaseClasses;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using GlobalStringRepository = Lornevia.CommonAndInterfaces.ManagedInterfaces.GlobalStringRepository;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 

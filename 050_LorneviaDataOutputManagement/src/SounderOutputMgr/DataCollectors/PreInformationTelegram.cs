@@ -52,7 +52,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                         // Source levels are written only if at least one non-passive transceiver
                         // has a voltage-amplitude product above 1. Otherwise every ping reports
                         // -100.
-                        if (!hasActiveTransmission && trans.TransmissionMode != EnumTransmissionMode.PASSIVE && ping.TxVoltage * ping.TxAmplitude > 1)
+                        if (!hasActiveTransmission && (EnumTransmissionMode)trans.TransmissionMode != EnumTransmissionMode.PASSIVE && ping.TxVoltage * ping.TxAmplitude > 1)
                             hasActiveTransmission = true;
                         NoOfPings++;
                     }
@@ -90,7 +90,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                         Insert_uint8(ref dest, ref runningIndex, (byte)ping.PulseForm);
                         Insert_f32(ref dest, ref runningIndex, (float)ping.PulseDuration);
                         Insert_f32(ref dest, ref runningIndex, (float)ping.Frequency);
-                        double bWidthEquivalent = ping.PulseForm != EnumPulseForm.CW ? ping.ActualBeamBandWidthRx : 0;
+                        double bWidthEquivalent = (EnumPulseForm)ping.PulseForm != EnumPulseForm.CW ? ping.ActualBeamBandWidthRx : 0;
                         Insert_f32(ref dest, ref runningIndex, (float)bWidthEquivalent);
                         double sl = -100;
                         if (hasActiveTransmission)

@@ -11,11 +11,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
     using Lornevia.CommonAndInterfaces.InteropInterfaces.SensorManagement;
     using Lornevia.CommonAndInterfaces.Interop;
     using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
-    using Lornevia.CommonAndInterfaces.Interop.Enums;
-    using Lornevia.CommonAndInterfaces.Interop.Interfaces;
     using Lornevia.CommonAndInterfaces.Interop.NotifyCommunication;
     using Lornevia.CommonAndInterfaces.Interop.Protocol;
-    using Lornevia.CommonAndInterfaces.Interop.SounderDefinitions;
     using Lornevia.CommonAndInterfaces.ManagedInterfaces;
     using Lornevia.CommonAndInterfaces.Utility;
     using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
@@ -100,7 +97,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 dataOutput = new XYZOutput();
             }
-            else if(outputTypeString == EnumOutputType.RAW.ToString())
+            else if(outputTypeString == EnumOutputType.EA400.ToString())
             {
                 dataOutput = new EA400Raw();
             }
@@ -108,10 +105,10 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 dataOutput = new EchogramOutput();
             }
-            else if(outputTypeString == EnumOutputType.WCD.ToString())
+            else if(outputTypeString == EnumOutputType.EK500.ToString())
             {
                 dataOutput = new EK500Output();
-            } else if (outputTypeString == EnumOutputType.SilasNew.ToString())
+            } else if (outputTypeString == EnumOutputType.Silas.ToString())
             {
                 dataOutput = new SilasRaw();
             }
@@ -178,7 +175,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             // Disconnect subscriptions that are not Time preview
             foreach (IBaseOutput dest in ListOfOutputDestinations)
             {
-                if (dest.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.FILE)
+                if (dest.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.File)
                 {
                     dest.CloseSubscriptions();
                     // Special case for radiacs NMEA, and two channels
@@ -246,7 +243,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 {
                     // File outputs only get pings while recording. Network outputs get every ping.
                     if (_recordingStarted ||
-                        (outputDest.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.NETWORK))
+                        (outputDest.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.Port))
                     {
                         // A true return means this destination must be stopped. failedDest and
                         // pingTimeList are collected across all destinations for the clean-up
@@ -335,13 +332,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             foreach (IBaseOutput dest in ListOfOutputDestinations)
             {
                 BaseOutputConfiguration fconfig = dest.BaseOutputConfiguration;
-                if (_recordingStarted || (fconfig.OutputDestination == EnumOutputDestination.NETWORK))
+                if (_recordingStarted || (fconfig.OutputDestination == EnumOutputDestination.Port))
                 {
                     // All output definitions have these functions for subscription.
                     dest.OpenSubscriptions();
 
                     // Special case for raw and silas, who need annotation and NMEA
-                    if (fconfig.OutputTypeName == EnumOutputType.RAW.ToString() || fconfig.OutputTypeName == EnumOutputType.SilasNew.ToString())
+                    if (fconfig.OutputTypeName == EnumOutputType.EA400.ToString() || fconfig.OutputTypeName == EnumOutputType.Silas.ToString())
                     {
                         OpenAnnotationSubscriptions();
                         OpenNMEASubscription();
@@ -363,7 +360,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         {
             BaseOutputConfiguration fconfig = iBaseOutput.BaseOutputConfiguration;
             if (fconfig == null) return;
-            if (fconfig.OutputTypeName != EnumOutputType.RAW.ToString())
+            if (fconfig.OutputTypeName != EnumOutputType.EA400.ToString())
             {
                 return;
             }
@@ -377,13 +374,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             // receiving data. Only non-file ones keep the shared subscriptions open. A destination
             // with no configuration is counted as still needing them.
             var listOfOutputDestinations = !stopRecording ? 
-                ListOfOutputDestinations.FindAll(dest => dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.RAW.ToString() ||
-                                                      dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.SilasNew.ToString()) :
+                ListOfOutputDestinations.FindAll(dest => dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.EA400.ToString() ||
+                                                      dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.Silas.ToString()) :
                 ListOfOutputDestinations.FindAll(dest => { 
-                    if (dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.RAW.ToString() || 
-                        dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.SilasNew.ToString())
+                    if (dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.EA400.ToString() || 
+                        dest.BaseOutputConfiguration?.OutputTypeName == EnumOutputType.Silas.ToString())
                     {
-                        return dest.BaseOutputConfiguration is BaseOutputConfiguration outputConfiguration ? outputConfiguration.OutputDestination != EnumOutputDestination.FILE : true;
+                        return dest.BaseOutputConfiguration is BaseOutputConfiguration outputConfiguration ? outputConfiguration.OutputDestination != EnumOutputDestination.File : true;
                     } 
                     return false;});
             if (listOfOutputDestinations.Count <= 0)
@@ -615,7 +612,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                             // written to file outputs while recording. Network outputs always get
                             // it.
                             if (_recordingStarted ||
-                                (iBaseOutput.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.NETWORK))
+                                (iBaseOutput.BaseOutputConfiguration.OutputDestination == EnumOutputDestination.Port))
                             {
                                 if (!iBaseOutput.Output.WriteBufferToOutput(buf, timeTagValue, true))
                                 {

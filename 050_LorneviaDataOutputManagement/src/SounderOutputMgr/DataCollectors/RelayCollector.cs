@@ -80,7 +80,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             // Each NmeaGll output removed changes the list of ports to relay to, so the port
             // parameter is rebuilt from the remaining NmeaGll outputs before the early return
             // below.
-            if (EnumRelayType.NmeaGll.ToString() == currentConfiguration.OutputTypeName)
+            if (EnumRelayType.Navigation.ToString() == currentConfiguration.OutputTypeName)
             {
                 SetupRelayNMEAPort();
             }
@@ -98,13 +98,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 return;
             }
 
-            if (EnumRelayType.Motion.ToString() == currentConfiguration.OutputTypeName)
+            if (EnumRelayType.MotionSensor.ToString() == currentConfiguration.OutputTypeName)
             {
                 CloseMotionSubscriptions();
                 return;
             }
 
-            if (EnumRelayType.NmeaGll.ToString() == currentConfiguration.OutputTypeName)
+            if (EnumRelayType.Navigation.ToString() == currentConfiguration.OutputTypeName)
             {
                 CloseRelayNMEASubscriptions();
                 return;
@@ -143,11 +143,11 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 OpenAnnotationSubscriptions();
             }
-            else if (EnumRelayType.Motion.ToString() == baseConfiguration.OutputTypeName)
+            else if (EnumRelayType.MotionSensor.ToString() == baseConfiguration.OutputTypeName)
             {
                 OpenMotionSubscriptions();
             }
-            else if (EnumRelayType.NmeaGll.ToString() == baseConfiguration.OutputTypeName)
+            else if (EnumRelayType.Navigation.ToString() == baseConfiguration.OutputTypeName)
             {
                 OpenRelayNMEASubscriptions();
             }
@@ -360,7 +360,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 return;
             }
 
-            SendBufferToOutput(Encoding.ASCII.GetBytes(line), args.parameterTime, EnumRelayType.NmeaGll.ToString());
+            SendBufferToOutput(Encoding.ASCII.GetBytes(line), args.parameterTime, EnumRelayType.Navigation.ToString());
         }
 
         private void LatitudeParameterValueChangeEvent(object sender, ValueChangeEventArgs args)
@@ -380,7 +380,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             string sTmp = dateTime.ToString("HHmmssff");
             str += sTmp;
             str += ",";
-            str += Helper.Position2String(currentPositionDegrees.Latitude, currentPositionDegrees.Longitude, "0000.0000", "0000.0000");
+            str += EthernetOutput.Position2String(currentPositionDegrees.Latitude, currentPositionDegrees.Longitude, "0000.0000", "0000.0000");
             return str;
         }
 
@@ -450,7 +450,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 return;
             }
 
-            SendBufferToOutput(buffer1, args.parameterTime, EnumRelayType.Motion.ToString());
+            SendBufferToOutput(buffer1, args.parameterTime, EnumRelayType.MotionSensor.ToString());
         }
 
         private void CloseMotionSubscriptions()
@@ -538,7 +538,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 BaseOutputConfiguration configuration = baseOutput.BaseOutputConfiguration;
                 if (configuration != null)
                 {
-                    if (configuration.OutputTypeName == EnumRelayType.NmeaGll.ToString())
+                    if (configuration.OutputTypeName == EnumRelayType.Navigation.ToString())
                     {
                         if (!string.IsNullOrEmpty(relayNMEAOutputPortListParameter))
                         {

@@ -128,7 +128,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
     /// Audit report output: a report is emitted only when a changed setting is also enabled in the
     /// configuration. Per-ping depth output is not produced here.
     /// </summary>
-    public class AuditOutput : BaseOutput, IAuditOutputCollectors, IAuditOutputSubscription
+    public class AuditOutput : BaseOutput, IAuditDataOutputMaker, IAuditOutputCollectors, IAuditOutputSubscription
     {
         protected AuditOutputConfiguration AuditOutputConfiguration => (AuditOutputConfiguration)SpecificOutputConfiguration;
 
@@ -155,37 +155,37 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             // order from 0; out of order, it throws or shifts entries.
             var channelParameters = new List<AuditParameter>();
             channelParameters.Insert((int)ChannelParameterType.ChannelName, new AuditParameter { Enable = 1, Localisation = Resources.ChannelName_Generic });
-            channelParameters.Insert((int)ChannelParameterType.TransducerDepth, new AuditParameter { Enable = 1, Localisation = Resources.TransducerDepth_Generic });
-            channelParameters.Insert((int)ChannelParameterType.TransmitPower, new AuditParameter { Enable = 1, Localisation = Resources.Transmitpower });
-            channelParameters.Insert((int)ChannelParameterType.PulseLength, new AuditParameter { Enable = 1, Localisation = Resources.PulseLength_Generic });
-            channelParameters.Insert((int)ChannelParameterType.BottomDetectorUpper, new AuditParameter { Enable = 1, Localisation = Resources.BottomDetectionUpper_Generic });
-            channelParameters.Insert((int)ChannelParameterType.BottomDetectorLower, new AuditParameter { Enable = 1, Localisation = Resources.BottomDetectionLower_Generic });
-            channelParameters.Insert((int)ChannelParameterType.Range, new AuditParameter { Enable = 1, Localisation = Resources.Range_Generic });
-            channelParameters.Insert((int)ChannelParameterType.Tvg, new AuditParameter { Enable = 1, Localisation = Resources.TvgType_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelTransducerDepth, new AuditParameter { Enable = 1, Localisation = Resources.TransducerDepth_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelTransmitPower, new AuditParameter { Enable = 1, Localisation = Resources.Transmitpower });
+            channelParameters.Insert((int)ChannelParameterType.ChannelPulseLength, new AuditParameter { Enable = 1, Localisation = Resources.PulseLength_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelBottomDetectionUpper, new AuditParameter { Enable = 1, Localisation = Resources.BottomDetectionUpper_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelBottomDetectionLower, new AuditParameter { Enable = 1, Localisation = Resources.BottomDetectionLower_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelRange, new AuditParameter { Enable = 1, Localisation = Resources.Range_Generic });
+            channelParameters.Insert((int)ChannelParameterType.ChannelTvg, new AuditParameter { Enable = 1, Localisation = Resources.TvgType_Generic });
             AuditOutputConfiguration.ChannelParameters = channelParameters.ToArray();
 
             var transducerParameters = new List<AuditParameter>();
-            transducerParameters.Insert((int)TransducerParameterType.Model, new AuditParameter { Enable = 1, Localisation = Resources.Model_Generic });
-            transducerParameters.Insert((int)TransducerParameterType.Serial, new AuditParameter { Enable = 1, Localisation = Resources.SerialNumber_Generic });
-            transducerParameters.Insert((int)TransducerParameterType.CustomName, new AuditParameter { Enable = 1, Localisation = Resources.CustomName_Generic });
-            transducerParameters.Insert((int)TransducerParameterType.Mounting, new AuditParameter { Enable = 1, Localisation = Resources.Mounting_Generic });
-            transducerParameters.Insert((int)TransducerParameterType.Orientation, new AuditParameter { Enable = 1, Localisation = Resources.Orientation_Generic });
-            transducerParameters.Insert((int)TransducerParameterType.OffsetXYZ, new AuditParameter { Enable = 1, Localisation = Resources.OffsetXYZ_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerModel, new AuditParameter { Enable = 1, Localisation = Resources.Model_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerSerialNumber, new AuditParameter { Enable = 1, Localisation = Resources.SerialNumber_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerCustomName, new AuditParameter { Enable = 1, Localisation = Resources.CustomName_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerMounting, new AuditParameter { Enable = 1, Localisation = Resources.Mounting_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerOrientation, new AuditParameter { Enable = 1, Localisation = Resources.Orientation_Generic });
+            transducerParameters.Insert((int)TransducerParameterType.TransducerOffset, new AuditParameter { Enable = 1, Localisation = Resources.OffsetXYZ_Generic });
             AuditOutputConfiguration.TransducerParameters = transducerParameters.ToArray();
 
             var sensorParameters = new List<AuditParameter>();
-            sensorParameters.Insert((int)SensorParameterType.Type, new AuditParameter { Enable = 1, Localisation = Resources.Type_Generic });
-            sensorParameters.Insert((int)SensorParameterType.Port, new AuditParameter { Enable = 1, Localisation = Resources.Port_Generic_AsInInputPort });
-            sensorParameters.Insert((int)SensorParameterType.CustomName, new AuditParameter { Enable = 1, Localisation = Resources.CustomName_Generic });
-            sensorParameters.Insert((int)SensorParameterType.Datagram, new AuditParameter { Enable = 1, Localisation = Resources.Datagram_Generic });
-            sensorParameters.Insert((int)SensorParameterType.Talker, new AuditParameter { Enable = 1, Localisation = Resources.TalkerID_InNMEAprotocol });
-            sensorParameters.Insert((int)SensorParameterType.Offset, new AuditParameter { Enable = 1, Localisation = Resources.OffsetXYZ_Generic });
+            sensorParameters.Insert((int)SensorParameterType.SensorType, new AuditParameter { Enable = 1, Localisation = Resources.Type_Generic });
+            sensorParameters.Insert((int)SensorParameterType.SensorPort, new AuditParameter { Enable = 1, Localisation = Resources.Port_Generic_AsInInputPort });
+            sensorParameters.Insert((int)SensorParameterType.SensorCustomName, new AuditParameter { Enable = 1, Localisation = Resources.CustomName_Generic });
+            sensorParameters.Insert((int)SensorParameterType.SensorDatagram, new AuditParameter { Enable = 1, Localisation = Resources.Datagram_Generic });
+            sensorParameters.Insert((int)SensorParameterType.SensorTalker, new AuditParameter { Enable = 1, Localisation = Resources.TalkerID_InNMEAprotocol });
+            sensorParameters.Insert((int)SensorParameterType.SensorOffset, new AuditParameter { Enable = 1, Localisation = Resources.OffsetXYZ_Generic });
             AuditOutputConfiguration.SensorParameters = sensorParameters.ToArray();
 
             var environmentParameters = new List<AuditParameter>();
-            environmentParameters.Insert((int)EnvironmentParameterType.SoundVelocity, new AuditParameter { Enable = 1, Localisation = Resources.SoundVelocity_Generic });
-            environmentParameters.Insert((int)EnvironmentParameterType.Temperature, new AuditParameter { Enable = 1, Localisation = Resources.Temperature_Generic });
-            environmentParameters.Insert((int)EnvironmentParameterType.Salinity, new AuditParameter { Enable = 1, Localisation = Resources.Salinity_Generic });
+            environmentParameters.Insert((int)EnvironmentParameterType.EnvironmentSoundVelocity, new AuditParameter { Enable = 1, Localisation = Resources.SoundVelocity_Generic });
+            environmentParameters.Insert((int)EnvironmentParameterType.EnvironmentTemperature, new AuditParameter { Enable = 1, Localisation = Resources.Temperature_Generic });
+            environmentParameters.Insert((int)EnvironmentParameterType.EnvironmentSalinity, new AuditParameter { Enable = 1, Localisation = Resources.Salinity_Generic });
             AuditOutputConfiguration.EnvironmentParameters = environmentParameters.ToArray();
 
             // No ping collector is used, and the output need not wait for position or heading.
@@ -437,37 +437,37 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.TransducerDepthValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.TransducerDepth].Enable))
+                    if (Updatable(channel.TransducerDepthValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelTransducerDepth].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.TransmitPowerValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.TransmitPower].Enable))
+                    if (Updatable(channel.TransmitPowerValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelTransmitPower].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.PulseLengthValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.PulseLength].Enable))
+                    if (Updatable(channel.PulseLengthValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelPulseLength].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.BottomDetectorUpperValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.BottomDetectorUpper].Enable))
+                    if (Updatable(channel.BottomDetectorUpperValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelBottomDetectionUpper].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.BottomDetectorLowerValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.BottomDetectorLower].Enable))
+                    if (Updatable(channel.BottomDetectorLowerValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelBottomDetectionLower].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.RangeValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.Range].Enable))
+                    if (Updatable(channel.RangeValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelRange].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(channel.TvgValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.Tvg].Enable))
+                    if (Updatable(channel.TvgValueChanged, AuditOutputConfiguration.ChannelParameters[(int)ChannelParameterType.ChannelTvg].Enable))
                     {
                         retVal = true;
                         break;
@@ -484,32 +484,32 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             {
                 foreach (var sensor in eventArgs.Sensors)
                 {
-                    if (Updatable(sensor.TypeChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.Type].Enable))
+                    if (Updatable(sensor.TypeChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorType].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(sensor.PortChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.Port].Enable))
+                    if (Updatable(sensor.PortChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorPort].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(sensor.CustomNameChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.CustomName].Enable))
+                    if (Updatable(sensor.CustomNameChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorCustomName].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(sensor.DatagramChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.Datagram].Enable))
+                    if (Updatable(sensor.DatagramChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorDatagram].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(sensor.TalkerChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.Talker].Enable))
+                    if (Updatable(sensor.TalkerChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorTalker].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(sensor.OffsetChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.Offset].Enable))
+                    if (Updatable(sensor.OffsetChanged, AuditOutputConfiguration.SensorParameters[(int)SensorParameterType.SensorOffset].Enable))
                     {
                         retVal = true;
                         break;
@@ -526,32 +526,32 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             {
                 foreach (var transducer in eventArgs.Transducers)
                 {
-                    if (Updatable(transducer.ModelChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.Model].Enable))
+                    if (Updatable(transducer.ModelChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerModel].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(transducer.SerialNumberChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.Serial].Enable))
+                    if (Updatable(transducer.SerialNumberChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerSerialNumber].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(transducer.CustomNameChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.CustomName].Enable))
+                    if (Updatable(transducer.CustomNameChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerCustomName].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(transducer.MountingChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.Mounting].Enable))
+                    if (Updatable(transducer.MountingChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerMounting].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(transducer.OrientationChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.Orientation].Enable))
+                    if (Updatable(transducer.OrientationChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerOrientation].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(transducer.OffsetChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.OffsetXYZ].Enable))
+                    if (Updatable(transducer.OffsetChanged, AuditOutputConfiguration.TransducerParameters[(int)TransducerParameterType.TransducerOffset].Enable))
                     {
                         retVal = true;
                         break;
@@ -568,17 +568,17 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             {
                 foreach (var environment in eventArgs.Environments)
                 {
-                    if (Updatable(environment.SoundVelocityChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.SoundVelocity].Enable))
+                    if (Updatable(environment.SoundVelocityChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.EnvironmentSoundVelocity].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(environment.TemperatureChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.Temperature].Enable))
+                    if (Updatable(environment.TemperatureChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.EnvironmentTemperature].Enable))
                     {
                         retVal = true;
                         break;
                     }
-                    if (Updatable(environment.SalinityChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.Salinity].Enable))
+                    if (Updatable(environment.SalinityChanged, AuditOutputConfiguration.EnvironmentParameters[(int)EnvironmentParameterType.EnvironmentSalinity].Enable))
                     {
                         retVal = true;
                         break;

@@ -1,5 +1,4 @@
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
-using Lornevia.DataOutputManagement.SounderOutputMgr.PingUtilities;
 
 namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
 {

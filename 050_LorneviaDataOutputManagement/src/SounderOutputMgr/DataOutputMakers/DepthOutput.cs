@@ -95,13 +95,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
 
         public byte[] MakeInitData(string filename)
         {
-            ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
+            BaseCollector.ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
             return null;
         }
 
         public byte[] MakeTerminationData(EnumTerminationMode closingMode)
         {
-            ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
+            BaseCollector.ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
             return null;
         }
 
@@ -250,7 +250,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             }
             catch (Exception ex)
             {
-                ShowExceptionMessage(GetType().Name, MethodInfo.GetCurrentMethod().Name, ex);
+                BaseCollector.ShowExceptionMessage(GetType().Name, MethodInfo.GetCurrentMethod().Name, ex);
             }
         }
         /// <summary>
@@ -268,7 +268,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             }
             catch (Exception ex)
             {
-                ShowExceptionMessage(GetType().Name, MethodInfo.GetCurrentMethod().Name, ex);
+                BaseCollector.ShowExceptionMessage(GetType().Name, MethodInfo.GetCurrentMethod().Name, ex);
             }
         }
         #endregion SaveLoadState

@@ -28,9 +28,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
         #region EA400Raw
         public EA400Raw()
         {
-            OutputTypeName = EnumOutputType.EA400_RAW.ToString();
+            OutputTypeName = EnumOutputType.EA400.ToString();
 
-            FileExtension = EnumOutputType.EA400_RAW.ToString();
+            FileExtension = EnumOutputType.EA400.ToString();
             UseChannelInName = false;
         }
         #endregion

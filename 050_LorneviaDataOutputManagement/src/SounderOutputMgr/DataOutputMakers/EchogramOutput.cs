@@ -177,7 +177,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             }
             // Ethernet output is prefixed with the payload length as a 4-byte int in platform byte
             // order. Example: a 1000-byte payload becomes 1004 bytes.
-            if (OutputDestination == EnumOutputDestination.Ethernet)
+            if (OutputDestination == EnumOutputDestination.Port)
             {
                 byte[] length = BitConverter.GetBytes(echogramData.Length);
                 byte[] combined = new byte[length.Length + echogramData.Length];

@@ -11,8 +11,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
     {
         public SilasRaw()
         {
-            OutputTypeName = EnumOutputType.SilasRaw.ToString();
-            FileExtension = EnumOutputType.SilasRaw.ToString();
+            OutputTypeName = EnumOutputType.Silas.ToString();
+            FileExtension = EnumOutputType.Silas.ToString();
         }
         
         protected override byte[] GetSampleData(ChannelInfo channelInfo)

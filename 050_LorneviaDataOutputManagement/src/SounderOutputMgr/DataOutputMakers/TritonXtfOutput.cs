@@ -23,8 +23,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
 
         public TritonXtfOutput() : base()
         {
-            OutputTypeName    = EnumOutputType.UNKNOWN.ToString();
-            FileExtension     = EnumOutputType.UNKNOWN.ToString();
+            OutputTypeName    = EnumOutputType.XTF.ToString();
+            FileExtension     = EnumOutputType.XTF.ToString();
             // Both flags are set so pings are held back until position and heading are known,
             // which matches the navigation check in MakeOutPutData.
             MustWaitForPosition = true;

@@ -17,8 +17,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
     {
         public XYZOutput()
         {
-            OutputTypeName = EnumOutputType.PositionDepth.ToString();
-            FileExtension = EnumOutputType.PositionDepth.ToString();
+            OutputTypeName = EnumOutputType.XYZ.ToString();
+            FileExtension = EnumOutputType.XYZ.ToString();
             MustWaitForPosition = true;
         }
 
@@ -41,12 +41,12 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
         }
         public byte[] MakeInitData(String filename)
         {
-            ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
+            BaseCollector.ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
             return null;
         }
         public byte[] MakeTerminationData(EnumTerminationMode closingMode)
         {
-            ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
+            BaseCollector.ShowDebugMessage(Debug, GetType().Name, MethodBase.GetCurrentMethod().Name);
             return null;
         }
 
