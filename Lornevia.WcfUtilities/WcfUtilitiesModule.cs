@@ -37,11 +37,13 @@ namespace Lornevia.WcfUtilities
         }
 
         /// <summary>
-        /// The binding of every service and proxy: net.tcp without transport security.
+        /// The binding of every service and proxy: net.tcp without transport security. A call
+        /// times out after five seconds: under Mono a call to a server that has gone away does not
+        /// fail but waits for the send timeout.
         /// </summary>
         internal static System.ServiceModel.NetTcpBinding CreateBinding()
         {
-            return new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None);
+            return new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None) { SendTimeout = TimeSpan.FromSeconds(5) };
         }
 
         /// <summary>
@@ -62,15 +64,13 @@ namespace Lornevia.WcfUtilities
             string address;
             try
             {
-                Contracts.IServiceDirectory directory = factory.CreateChannel();
-                address = directory.GetServiceAddress(contract.FullName);
-                ((System.ServiceModel.ICommunicationObject)directory).Close();
-                factory.Close();
+                address = factory.CreateChannel().GetServiceAddress(contract.FullName);
             }
-            catch (Exception)
+            finally
             {
+                // The answer is in: the channel is aborted, because closing a net.tcp session
+                // channel under Mono waits about ten seconds.
                 factory.Abort();
-                throw;
             }
             if (address == null)
             {

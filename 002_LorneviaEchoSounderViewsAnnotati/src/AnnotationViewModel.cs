@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using GalaSoft.MvvmLight.Command;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
@@ -8,6 +9,7 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.SensorIoManagement.SensorMMI;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.EchoSounderViews.Annotation
 {
@@ -243,14 +245,14 @@ namespace Lornevia.EchoSounderViews.Annotation
         }
 
         /// <summary>
-        /// A Value change refreshes the allowed range from the parameter's Minimum and Maximum
+        /// A User change (a value from the server) refreshes the allowed range from the parameter's Minimum and Maximum
         /// attributes before the UI is told to re-read the counter. This keeps the bound range in
         /// place when the value is shown. Any other change type only marks the form as having
         /// unsaved changes.
         /// </summary>
         private void EventCounterValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 // The attributes are cast straight to int, so they must be present and boxed as
                 // int. A missing key or another type throws here.
@@ -265,12 +267,12 @@ namespace Lornevia.EchoSounderViews.Annotation
         }
 
         /// <summary>
-        /// The handlers below share one pattern. A Value change re-notifies the matching bindable
+        /// The handlers below share one pattern. A User change re-notifies the matching bindable
         /// property, and any other change type sets HasChanges.
         /// </summary>
         private void EventCounterDecreaseValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterDecrease");
             }
@@ -282,7 +284,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterAddNumberValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterAddNumber");
             }
@@ -294,7 +296,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterAddTimeValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterAddTime");
             }
@@ -306,7 +308,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterAddPositionValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterAddPosition");
             }
@@ -318,7 +320,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterAddDistanceValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterAddDistance");
             }
@@ -330,7 +332,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterAddTextValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterAddText");
             }
@@ -342,7 +344,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void EventCounterTextValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("EventCounterText");
             }
@@ -354,7 +356,7 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         private void TimerActiveValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 OnPropertyChanged("TimerActive");
             }
@@ -366,11 +368,11 @@ namespace Lornevia.EchoSounderViews.Annotation
 
         /// <summary>
         /// Like the event counter, the interval range comes from the parameter's Minimum and
-        /// Maximum attributes on each Value change.
+        /// Maximum attributes on each User change.
         /// </summary>
         private void TimerIntervalValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
-            if (args.changeType == ChangeType.Value)
+            if (args.changeType == ChangeType.User)
             {
                 TimerIntervalMinimum = (int)args.Attributes["Minimum"].Value;
                 TimerIntervalMaximum = (int)args.Attributes["Maximum"].Value;
@@ -406,7 +408,7 @@ namespace Lornevia.EchoSounderViews.Annotation
         }
 
         /// <summary>
-        /// This is 1700 until the first Value change of the counter parameter supplies the real
+        /// This is 1700 until the first User change of the counter parameter supplies the real
         /// maximum.
         /// </summary>
         public double EventMaximum

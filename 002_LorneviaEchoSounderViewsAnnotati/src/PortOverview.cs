@@ -9,6 +9,7 @@ using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 #endregion
 
 namespace Lornevia.EchoSounderViews.Annotation {

@@ -9,7 +9,6 @@ using Lornevia.SensorIoManagement.PortSetup;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
-using Lornevia.CommonAndInterfaces.Interop.IntLib;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Text;
 
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.CommonAndInterfaces.Interop.IntLib;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 
 using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;

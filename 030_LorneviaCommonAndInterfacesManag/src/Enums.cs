@@ -145,6 +145,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         // The names 054's handlers test for a parameter whose subscription has ended.
         Terminated = CHANGED_UNSUBSCRIBED,
         Delete = CHANGED_UNSUBSCRIBED,
+        // The name 006's and 051's handlers skip: a parameter that has been removed.
+        Remove = CHANGED_UNSUBSCRIBED,
         // An attribute change, which carries the Maximum and Minimum attributes.
         FullCircle = Attribute,
         SET_ATTRIBUTE = Attribute,
@@ -155,7 +157,13 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         Subscribed = PCT_REMOTE,
         DirectWrite = PCT_REMOTE,
         UserTemporary = WithSubscription,
-        Updated = Attribute
+        Updated = Attribute,
+        // The names 002's and 049's handlers test for a value the server sends, and 049's for an
+        // edit made here.
+        User = PCT_REMOTE,
+        IndividualParameterValueSet = PCT_REMOTE,
+        ValueChanged = PCT_REMOTE,
+        Applied = WithSubscription
     }
     public delegate void ChangesEventHandler(bool hasChanges);
     public delegate void ClosePane(IPaneViewBase pane);

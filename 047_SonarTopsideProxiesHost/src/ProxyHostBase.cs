@@ -9,6 +9,9 @@ using Lornevia.WcfUtilities;
 
 namespace SonarTopsideProxiesHost
 {
+    // The message-log client API's namespace MsgLog (StatusMsgPublisherProxyHost) would hide this class.
+    using MsgLog = Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog;
+
     /// <summary>
     /// An abstract base class containing functionality for a class that host proxies to sonar services.
     /// Uses Template Method Design Pattern for DoOpenProxies, DoCloseProxies and DoQueryServiceByIid.

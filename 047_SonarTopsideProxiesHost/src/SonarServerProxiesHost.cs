@@ -29,6 +29,8 @@ namespace SonarTopsideProxiesHost
             _proxyManager = new ProxyManager();
             Add(_topsideServerBaseAddress.Initialize("TopsideBaseAddress",
                 "Base address of sonar topside server, i.e localhost:8733, 203.0.113.21:12345", "localhost:8733"));
+            Add(_discoveryScope.Initialize("DiscoveryScope",
+                "Scope of the discoverable sonar services, the server's DiscoveryScope; empty means the machine name", ""));
         }
 
         public event EventHandler<EventArgs> SingleProxyDisconnected
@@ -95,6 +97,8 @@ namespace SonarTopsideProxiesHost
 
         protected override void DoCloseProxies()
         {
+            // Discovery stops first, so an online announcement cannot open proxies after the stop.
+            _discoveryController?.Dispose();
             _proxyManager.CloseProxies();
         }
 

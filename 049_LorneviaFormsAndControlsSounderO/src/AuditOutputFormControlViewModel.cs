@@ -44,11 +44,11 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         {
             // Type names are compared against the enum member names as strings. Any other name
             // keeps whatever ChildViewModelName was set before, which is not always HTML.
-            if (newOutput.OutputTypeName == EnumAuditOutputType.OUTPUT_HTML.ToString())
+            if (newOutput.OutputTypeName == EnumAuditOutputType.HTML.ToString())
             {
                 ChildViewModelName = typeof(HtmlAuditElementViewModel).FullName;
             }
-            else if (newOutput.OutputTypeName == EnumAuditOutputType.OUTPUT_CSV.ToString())
+            else if (newOutput.OutputTypeName == EnumAuditOutputType.CSV.ToString())
             {
                 ChildViewModelName = typeof(CsvAuditElementViewModel).FullName;
             }

@@ -561,7 +561,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             ShowOneChannel = System.Windows.Visibility.Collapsed;
             DepthParametersOn = System.Windows.Visibility.Collapsed;
             FileConfigurationVisible = System.Windows.Visibility.Visible;
-            OutputDestination = EnumOutputDestination.FILE;
+            OutputDestination = EnumOutputDestination.File;
             ChangePortAllowed = true;
             GroupVisible = System.Windows.Visibility.Visible;
             // IsChangeAllowed starts false, but the checkboxes start unlocked. OnAcquireServices

@@ -32,7 +32,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         /// </summary>
         protected override void CheckOutputType(string outputTypeName)
         {
-            if (outputTypeName == EnumDepthTelegramType.DepthAndSounderSampleDepth.ToString()) // Sounder sample para
+            if (outputTypeName == "DepthAndSounderSampleDepth") // Sounder sample para
             {
                 ShowOneChannel = Visibility.Collapsed;
                 GroupVisible = Visibility.Collapsed;

@@ -8,6 +8,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using EKText = Lornevia.CommonAndInterfaces.Interop.EKDefinitions.EKText;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
 namespace Lornevia.FormsAndControls.SounderOutputHmi
 {

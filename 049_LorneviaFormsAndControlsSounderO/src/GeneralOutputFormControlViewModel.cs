@@ -14,6 +14,8 @@ using Lornevia.CommonAndInterfaces.Utility.CommHelpers;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.LanguageManagement.LanguageTexts;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
+using Lornevia.SensorIoManagement.SensorMMI;
 
 #endregion
 

@@ -2,6 +2,7 @@
 
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.LanguageManagement.LanguageTexts;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
 
 #endregion
 

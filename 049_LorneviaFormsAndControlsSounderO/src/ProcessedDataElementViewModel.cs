@@ -4,6 +4,7 @@ using System.Windows;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.LanguageManagement.LanguageTexts;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
 
 #endregion
 
@@ -25,7 +26,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             PortConfigurationVisible = Visibility.Collapsed;
             ChangePortAllowed = false;                                  //Ports edited in Port Overview
             GroupVisible = Visibility.Visible;
-            OutputDestination = EnumOutputDestination.Net;
+            OutputDestination = EnumOutputDestination.Port;
             HasChanges = false;
         }
 
@@ -43,14 +44,14 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             GroupVisible = Visibility.Collapsed;
 
             //Show Vertical Channel?
-            if ((outputTypeName == EnumOutputType.NMEA.ToString()) || (outputTypeName == EnumOutputType.ASCII.ToString()) ||
-                 (outputTypeName == EnumOutputType.KSSD.ToString()) || (outputTypeName == EnumOutputType.XML.ToString()) ||
-                 (outputTypeName == EnumOutputType.JSON.ToString()))
+            if ((outputTypeName == "NMEA") || (outputTypeName == "ASCII") ||
+                 (outputTypeName == "KSSD") || (outputTypeName == "XML") ||
+                 (outputTypeName == "JSON"))
             {
                 // KSSD gets the single-channel picker but not the vertical-channel prompt. For
                 // KSSD, SelectChannelText keeps whatever value it already had.
-                if ((outputTypeName == EnumOutputType.NMEA.ToString()) || (outputTypeName == EnumOutputType.XML.ToString()) ||
-                    (outputTypeName == EnumOutputType.JSON.ToString()))
+                if ((outputTypeName == "NMEA") || (outputTypeName == "XML") ||
+                    (outputTypeName == "JSON"))
                 {
                     SelectChannelText = Properties.Resources.SelectVerticalChannelMessage;
                 }
@@ -60,7 +61,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
 
             // PortConfigurationVisible is never reset in this method, so after XML or JSON it
             // stays visible when another type is picked.
-            if ((outputTypeName == EnumOutputType.XML.ToString()) || (outputTypeName == EnumOutputType.JSON.ToString()))
+            if ((outputTypeName == "XML") || (outputTypeName == "JSON"))
             {
                 PortConfigurationVisible = Visibility.Visible;
             }

@@ -2,6 +2,7 @@
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.LanguageManagement.LanguageTexts;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
 
 #endregion
 
@@ -36,7 +37,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         {
             // Dereferences newOutput before the base null check, so a null output throws here
             // instead of returning false.
-            if (newOutput.OutputTypeName == EnumOutputType.ECHOGRAM.ToString())
+            if (newOutput.OutputTypeName == EnumOutputType.Echogram.ToString())
             {
                 ChildViewModelName = "Lornevia.FormsAndControls.SounderOutputHmi.EchogramElementViewModel";
             }

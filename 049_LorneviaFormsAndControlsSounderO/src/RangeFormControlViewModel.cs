@@ -8,6 +8,8 @@ using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.LanguageManagement.LanguageTexts;
+using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
 
 #endregion
 

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.LanguageManagement.LanguageTexts;
+using Properties = Lornevia.LanguageManagement.LanguageTexts.Properties;
 
 #endregion
 

@@ -11,7 +11,6 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces.RemoteCommandManagement;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
-using Lornevia.CommonAndInterfaces.Interop.UserParameters;
 using ParameterSet = Lornevia.CommonAndInterfaces.Utility.Parameter.User.ParameterSet;
 using StateChangeEventHandler = Lornevia.CommonAndInterfaces.ManagedInterfaces.StateChangeEventHandler;
 

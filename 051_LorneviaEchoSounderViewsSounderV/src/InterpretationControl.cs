@@ -15,6 +15,7 @@ using Lornevia.CommonAndInterfaces.Interop.SurveyManagement;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using ISpecies = Lornevia.CommonAndInterfaces.Interop.SurveyManagement.ISpecies;
 
 namespace Lornevia.EchoSounderViews.SounderViewForms
 {

@@ -53,6 +53,56 @@ namespace Lornevia.LanguageManagement.LanguageTexts.Properties
 
         public static string Annotation_Generic { get { return "Annotation"; } }
 
+        public static string Annotations_Generic { get { return "Annotations"; } }
+
+        public static string ManualAnnotation_Generic { get { return "Manual annotation"; } }
+
+        public static string AuditOutput_Generic { get { return "Audit output"; } }
+
+        public static string SelectChannel { get { return "Select channel"; } }
+
+        public static string SelectVerticalChannelMessage { get { return "Select a vertical channel"; } }
+
+        public static string Power_Short { get { return "Sp"; } }
+
+        public static string Power_Generic { get { return "Power"; } }
+
+        public static string Scatter_Volume_short { get { return "Sv"; } }
+
+        public static string School_Generic { get { return "School"; } }
+
+        public static string Scatter_Short { get { return "Sa"; } }
+
+        public static string Fish_Generic { get { return "Fish"; } }
+
+        public static string Target_Strength_Short { get { return "TS"; } }
+
+        public static string Targets_Generic { get { return "Targets"; } }
+
+        public static string TargetsAndScatter_Short { get { return "TS/Sv"; } }
+
+        public static string TargetMix { get { return "Target mix"; } }
+
+        public static string RangeBottom { get { return "Range bottom"; } }
+
+        public static string RangeSurface { get { return "Range surface"; } }
+
+        public static string Configuration_Generic { get { return "Configuration"; } }
+
+        public static string InvalidSettingsMessage { get { return "Invalid settings"; } }
+
+        public static string Markers_Generic { get { return "Markers"; } }
+
+        public static string ProcessedDataOutput_Generic { get { return "Processed data output"; } }
+
+        public static string StartRelativeSurface { get { return "Start relative surface"; } }
+
+        public static string StartRelativeBottom { get { return "Start relative bottom"; } }
+
+        public static string Range { get { return "Range"; } }
+
+        public static string RelayOutput_Generic { get { return "Relay output"; } }
+
         public static string RemoteControl { get { return "Remote control"; } }
 
         public static string Temperature_Generic { get { return "Temperature"; } }

@@ -8,7 +8,8 @@ using Lornevia.WcfUtilities.Intranet;
 namespace Lornevia.WcfUtilities.Client
 {
     /// <summary>
-    /// Creates every [ServiceProxyBehavior] class of the given proxy libraries, connects each to
+    /// Creates every [ServiceProxyBehavior] class of the given proxy libraries (a class that derives
+    /// from an abstract one so marked counts too), connects each to
     /// the server's base address and tells when one of them loses its server.
     /// </summary>
     public class ProxyManager
@@ -46,7 +47,7 @@ namespace Lornevia.WcfUtilities.Client
                     Log("Failed to load proxy library " + proxyDll + ": " + e.Message, 0);
                     continue;
                 }
-                foreach (Type proxyType in assembly.GetTypes().Where(t => t.IsDefined(typeof(ServiceProxyBehaviorAttribute), false)))
+                foreach (Type proxyType in assembly.GetTypes().Where(t => !t.IsAbstract && t.IsDefined(typeof(ServiceProxyBehaviorAttribute), true)))
                 {
                     try
                     {

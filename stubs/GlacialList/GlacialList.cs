@@ -150,7 +150,11 @@ namespace GlacialComponents.Controls
 
         public int Count => _items.Count;
 
-        public GLItem this[int index] => _items[index];
+        public GLItem this[int index]
+        {
+            get { return _items[index]; }
+            set { _items[index] = value; }
+        }
 
         /// <summary> Adds a row whose first cell shows text. </summary>
         public GLItem Add(string text)

@@ -48,5 +48,8 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         MEMVIEW_AXIS_DATETIME = AxisTime,
         MEMVIEW_AXIS_NAUT_MILES = AxisPingCompress,
         MEMVIEW_AXIS_TIME = AxisAdvanceSpeed,
+        // The interpretation control's (051) names of the ping axes: the ping index and the ping count.
+        PING_INDEX = AxisPing,
+        ABSOLUTE_PING_NUMBER = AxisPingCompress,
     }
 }

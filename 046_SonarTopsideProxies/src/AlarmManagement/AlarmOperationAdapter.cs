@@ -47,8 +47,8 @@ namespace SonarTopsideProxies.AlarmManagement
                 }
                 catch (Exception)
                 {
-                    // A failed call reads as Unknown rather than throwing to the caller.
-                    return AlarmState.Unknown;
+                    // A failed call reads as Disabled rather than throwing to the caller.
+                    return AlarmState.Disabled;
                 }
             }
             set

@@ -100,12 +100,12 @@ namespace SonarTopsideProxies.CATA
         {
             get
             {
-                var dataConverters = new CataControlDataConverters();
+                var dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 return dataConverters.Convert2TrackerSettings(Service.TrackerSettings);
             }
             set
             {
-                var dataConverters = new CataControlDataConverters();
+                var dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 // The setter returns at once and the service call runs on a pool thread. A failure
                 // there is not caught, and on .NET Framework an unhandled exception on a pool
                 // thread ends the process. Two quick sets may also reach the service in either
@@ -152,12 +152,12 @@ namespace SonarTopsideProxies.CATA
         {
             get
             {
-                var dataConverters = new CataControlDataConverters();
+                var dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 return dataConverters.Convert2ObjectAlarmSettings(Service.ObjectAlarmSettings);
             }
             set
             {
-                var dataConverters = new CataControlDataConverters();
+                var dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 // Same fire-and-forget pattern as the tracker settings setter: no ordering, no
                 // error reporting to the caller.
                 ThreadPool.QueueUserWorkItem(state =>
@@ -214,7 +214,7 @@ namespace SonarTopsideProxies.CATA
             foreach (var subscriber in _trackerSettingsSubscribers.ToArray())
             {
                 // A fresh conversion per subscriber gives each one its own struct instance.
-                CataControlDataConverters dataConverters = new CataControlDataConverters();
+                Lornevia.SonarTopsideServices.CataControlDataConverters dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 subscriber.NotifyTrackerSettingsUpdated(dataConverters.Convert2TrackerSettings(trackerSettings));
             }
         }
@@ -223,7 +223,7 @@ namespace SonarTopsideProxies.CATA
         {
             foreach (var subscriber in _objectAlarmSettingsSubscribers.ToArray())
             {
-                CataControlDataConverters dataConverters = new CataControlDataConverters();
+                Lornevia.SonarTopsideServices.CataControlDataConverters dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 subscriber.NotifyObjectAlarmSettingsUpdated(dataConverters.Convert2ObjectAlarmSettings(objectAlarmSettings));
             }
         }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Lornevia.WcfUtilities.Client;
-using Lornevia.Utility;
-using Lornevia.Utility.FileBased;
 
 using Lornevia.TopsideApiContracts.PingManagement ;
 

@@ -542,12 +542,12 @@ namespace SonarTopsideProxies.SensorManagement
 
         public int GetMessageCount(out int status)
         {
-            // Set before the call so status is 1 if the service throws; the server may overwrite
-            // it through ref.
+            // Set before the call so status is 1 if the service throws; the server's answer
+            // overwrites it.
             status = 1;
             try
             {
-              return this.Service.GetMessageCount(ref status);
+              return this.Service.GetMessageCount(out status);
             }
             catch (Exception  ex)
             {
