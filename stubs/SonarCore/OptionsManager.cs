@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
+using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
@@ -152,12 +153,12 @@ namespace Lornevia.SonarCoreStandIns
 
         public void EnumLicences(out object ppIUnkEnum)
         {
-            ppIUnkEnum = new ObjectEnum(new object[0]);
+            ppIUnkEnum = new ObjectEnumerator(new object[0]);
         }
 
         public void EnumOptions(out object ppIUnkEnum)
         {
-            ppIUnkEnum = new ObjectEnum(new object[0]);
+            ppIUnkEnum = new ObjectEnumerator(new object[0]);
         }
 
         public int GetSerialNumber(string licence)

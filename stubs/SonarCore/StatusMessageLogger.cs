@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
+using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 
 namespace Lornevia.SonarCoreStandIns
@@ -105,7 +106,7 @@ namespace Lornevia.SonarCoreStandIns
 
         public void EnumMessages(uint messageTypes, string filter, out object enumMessages)
         {
-            enumMessages = new ObjectEnum(Select(messageTypes, filter).ToArray());
+            enumMessages = new ObjectEnumerator(Select(messageTypes, filter).ToArray());
         }
 
         /// <summary>

@@ -243,7 +243,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         {
             lock (parameters)
             {
-                enumerator = new ParameterEnumerator(parameters.ToArray());
+                enumerator = new ObjectEnumerator(parameters.ToArray());
             }
             result = 0;
         }
@@ -330,50 +330,6 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         public void GetErrorInformation(out string info)
         {
             info = errorInformation;
-        }
-
-        /// <summary>
-        /// Hands out one parameter object per RemoteNext call.
-        /// </summary>
-        private class ParameterEnumerator : IEnumUnknown
-        {
-            private readonly object[] items;
-            private int index;
-
-            public ParameterEnumerator(object[] items)
-            {
-                this.items = items;
-            }
-
-            public void RemoteNext(uint celt, out object rgelt, out uint pceltFetched)
-            {
-                if (celt > 0 && index < items.Length)
-                {
-                    rgelt = items[index];
-                    index++;
-                    pceltFetched = 1;
-                    return;
-                }
-                rgelt = null;
-                pceltFetched = 0;
-            }
-
-            public void Skip(uint celt)
-            {
-                index = (int)Math.Min((long)index + celt, items.Length);
-            }
-
-            public void Reset()
-            {
-                index = 0;
-            }
-
-            public void Clone(out IEnumUnknown ppenum)
-            {
-                ParameterEnumerator clone = new ParameterEnumerator(items);
-                clone.index = index;
-                ppenum = clone;
-            }
         }
     }
 }

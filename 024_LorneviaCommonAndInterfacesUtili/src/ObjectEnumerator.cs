@@ -1,18 +1,18 @@
-// Stand-in for the native sonar core (a host): the COM enumerator its services hand out.
 using System;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 
-namespace Lornevia.SonarCoreStandIns
+namespace Lornevia.CommonAndInterfaces.Utility
 {
     /// <summary>
-    /// Hands out the given objects one per RemoteNext call.
+    /// Hands out the given objects one per RemoteNext call: the IEnumUnknown that providers and
+    /// services hand to callers (ComEnumUnknown reads it).
     /// </summary>
-    internal class ObjectEnum : IEnumUnknown
+    public class ObjectEnumerator : IEnumUnknown
     {
         private readonly object[] items;
         private int index;
 
-        public ObjectEnum(object[] items)
+        public ObjectEnumerator(object[] items)
         {
             this.items = items;
         }
@@ -42,7 +42,7 @@ namespace Lornevia.SonarCoreStandIns
 
         public void Clone(out IEnumUnknown ppenum)
         {
-            ObjectEnum clone = new ObjectEnum(items);
+            ObjectEnumerator clone = new ObjectEnumerator(items);
             clone.index = index;
             ppenum = clone;
         }
