@@ -26,26 +26,9 @@ namespace Lornevia.Tests
         /// The parameter attribute names come from the native text table, whose symbols stay null here;
         /// as in ParameterTests, each symbol the parameters read gets a distinct opaque key (no text).
         /// </summary>
-        static unsafe CalibrationFilterTests()
+        static CalibrationFilterTests()
         {
-            if (CommonTexts.ParamAttributes.Name == null)
-            {
-                CommonTexts.ParamAttributes.Name = Key(1);
-                CommonTexts.ParamAttributes.Description = Key(2);
-                CommonTexts.ParamAttributes.Status = Key(3);
-                CommonTexts.ParamAttributes.AccessLevel = Key(4);
-                CommonTexts.ParamAttributes.Type = Key(5);
-                CommonTexts.ParamAttributes.LockedString = Key(6);
-                CommonTexts.ParamAttributes.Minimum = Key(7);
-                CommonTexts.ParamAttributes.Maximum = Key(8);
-                CommonTexts.ParamAttributes.Default = Key(9);
-                CommonTexts.ParamAttributes.Precision = Key(10);
-            }
-        }
-
-        private static unsafe sbyte* Key(int index)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi("#" + index);
+            ParameterServerTests.SetAttributeKeys();
         }
 
         /// <summary>A sphere manager configured with the sphere file ConfigSettings\Spheres.xml under the folder.</summary>

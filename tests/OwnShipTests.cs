@@ -26,19 +26,7 @@ namespace Lornevia.Tests
         /// </summary>
         static unsafe OwnShipTests()
         {
-            if (CommonTexts.ParamAttributes.Name == null)
-            {
-                CommonTexts.ParamAttributes.Name = Key(1);
-                CommonTexts.ParamAttributes.Description = Key(2);
-                CommonTexts.ParamAttributes.Status = Key(3);
-                CommonTexts.ParamAttributes.AccessLevel = Key(4);
-                CommonTexts.ParamAttributes.Type = Key(5);
-                CommonTexts.ParamAttributes.LockedString = Key(6);
-                CommonTexts.ParamAttributes.Minimum = Key(7);
-                CommonTexts.ParamAttributes.Maximum = Key(8);
-                CommonTexts.ParamAttributes.Default = Key(9);
-                CommonTexts.ParamAttributes.Precision = Key(10);
-            }
+            ParameterServerTests.SetAttributeKeys();
             // The own ship's parameter values also carry these.
             if (CommonTexts.ParamAttributes.IsManual == null)
             {
