@@ -223,7 +223,7 @@ namespace Lornevia.Tests
         }
 
         /// <summary> A symbol another test has keyed already keeps its key. </summary>
-        private static unsafe void Key(ref sbyte* symbol, string key)
+        internal static unsafe void Key(ref sbyte* symbol, string key)
         {
             if (symbol == null)
             {

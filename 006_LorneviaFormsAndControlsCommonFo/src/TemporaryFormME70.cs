@@ -127,14 +127,14 @@ namespace Lornevia.FormsAndControls.CommonForms
 		}
 
 		/// <summary>
-		/// Loads the assembly from the application bin path and creates the named type. A type that
+		/// Loads the assembly from below the application root path and creates the named type. A type that
 		/// is missing, or that is not an IFormControl, opens nothing and reports nothing.
 		/// </summary>
 		private void OpenDialog(string assembly, string typeName)
 		{
 			// This is plain concatenation, so the assembly argument must carry its own leading
 			// backslash.
-			string assemblyFile = ApplicationProperties.ApplicationBinPath + assembly;
+			string assemblyFile = ApplicationProperties.ApplicationRootPath + assembly;
 			Assembly a = Assembly.LoadFrom(assemblyFile);
 				
 			IFormControl soundSpeedProfileForm = a.CreateInstance(typeName) as IFormControl;

@@ -65,13 +65,13 @@ namespace Lornevia.FormsAndControls.CommonForms
         }
 
         /// <summary>
-        /// Loads the library from the application bin path and shows the named form through
-        /// IFormControl. LoadFrom throws if the file is absent. A type that is not found, or does
-        /// not implement IFormControl, opens nothing.
+        /// Loads the library from the bin folder below the application root and shows the named
+        /// form through IFormControl. LoadFrom throws if the file is absent. A type that is not
+        /// found, or does not implement IFormControl, opens nothing.
         /// </summary>
         private void OpenDialog(string assembly, string typeName)
         {
-            string appPath = Lornevia.CommonAndInterfaces.Utility.ApplicationProperties.ApplicationBinPath;
+            string appPath = Lornevia.CommonAndInterfaces.Utility.ApplicationProperties.ApplicationRootPath;
             string fullAssemblyName = appPath + assembly;
             Assembly testAssembly = Assembly.LoadFrom(fullAssemblyName);
 

@@ -42,9 +42,13 @@ namespace Lornevia.SonarCoreStandIns
             return true;
         }
 
+        /// <summary>
+        /// A new provider verifies its option state at once (and so finds its options off).
+        /// </summary>
         public void RegisterOptionProvider(IOptionProvider providerID)
         {
             providers.Add(providerID);
+            providerID.VerifyOptionState();
         }
 
         public void UnRegisterOptionProvider(IOptionProvider providerID)

@@ -3,6 +3,7 @@
 //   Type="SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.ParameterServer"
 //   Type="SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.StatusMessageLogger"
 //   Type="SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.OptionsManager"
+using System.Collections;
 using System.Threading;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
@@ -11,11 +12,11 @@ namespace Lornevia.SonarCoreStandIns
 {
     /// <summary>
     /// Parameters of the local application's components, addressed as "[Local/]Component/Name".
-    /// The component is found by name among the integrator's components (and their children for
-    /// longer paths); its IParameterProviderDN holds the parameter, keeps the value and notifies
-    /// the subscribers. A new subscriber, and a poll, get the current value at once (a
-    /// subscription stays open when that value cannot be read). Result -1: no provider for the
-    /// path.
+    /// The component is found by name among the integrator's components (and their children or
+    /// sub-objects for longer paths); its IParameterProviderDN holds the parameter, keeps the
+    /// value and notifies the subscribers. A new subscriber, and a poll, get the current value at
+    /// once (a subscription stays open when that value cannot be read). Result -1: no provider
+    /// for the path.
     /// </summary>
     public class ParameterServer : CoreComponent, IParameterServer, IParameterServerDN
     {
@@ -61,6 +62,10 @@ namespace Lornevia.SonarCoreStandIns
                 IComponentInfo info = node as IComponentInfo;
                 slash = rest.IndexOf('/');
                 object child = (info != null && slash > 0) ? info.GetChildByName(rest.Substring(0, slash)) : null;
+                if (child == null && slash > 0)
+                {
+                    child = SubObject(node as IObjectInfo, rest.Substring(0, slash));
+                }
                 if (child == null)
                 {
                     break;
@@ -70,6 +75,28 @@ namespace Lornevia.SonarCoreStandIns
             }
             parameterName = rest;
             return node as IParameterProviderDN;
+        }
+
+        /// <summary>
+        /// The sub-object of that name among those the object lists (IObjectInfo.EnumSubObjects);
+        /// null if none.
+        /// </summary>
+        private static object SubObject(IObjectInfo info, string name)
+        {
+            object subObjects = null;
+            if (info != null)
+            {
+                info.EnumSubObjects(out subObjects);
+            }
+            foreach (object subObject in (subObjects as IEnumerable) ?? new object[0])
+            {
+                IObjectInfo subInfo = subObject as IObjectInfo;
+                if (subInfo != null && subInfo.Name == name)
+                {
+                    return subObject;
+                }
+            }
+            return null;
         }
 
         /// <summary>

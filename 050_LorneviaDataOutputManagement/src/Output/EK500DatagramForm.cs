@@ -84,6 +84,7 @@ namespace Lornevia.DataOutputManagement.Output
                 var datagramSwitch = new GUIIntParameter();
                 paramSet.Add(datagramSwitch.Initialize(path + datagram.Key));
                 datagramSwitch.Attach(checkBox);
+                checkBox.CheckedChanged += (sender, e) => { if (datagramSwitch.HasChanged()) datagramSwitch.AcceptChanges(); };
                 datagramSwitches.Add(datagramSwitch);
             }
             paramSet.Subscribe(serverApplicationPrefix);

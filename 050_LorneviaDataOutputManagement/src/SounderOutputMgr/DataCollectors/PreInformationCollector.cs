@@ -323,8 +323,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         /// <param name="bstrFiles"></param>
         public override void StartOperation(bool bReplay, string bstrFiles)
         {
-            // The state is set to 1 only for replay; a live start leaves the state as it was.
-            if (bReplay && _preInformationTelegram != null)
+            // The state is set to 1 when the sounder starts pinging live; a replay leaves it as it was.
+            if (!bReplay && _preInformationTelegram != null)
             {
                 _preInformationTelegram.SonarState = 1;
             }

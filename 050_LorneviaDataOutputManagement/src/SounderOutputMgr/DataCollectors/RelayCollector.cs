@@ -707,8 +707,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 return null;
             }
 
-            // The checksum is an XOR over every character of the string, including the leading '$'
-            // and the trailing '*', so it is computed only after "*" has been added.
+            // The checksum is an XOR over the characters between the leading '$' and the '*', as
+            // in the other NMEA telegrams.
             string str = "$SDMTW,";
             DateTime dateTime = DateTime.FromFileTime((long)time).ToUniversalTime();
             string sTmp = dateTime.ToString("HHmmssff");
@@ -716,7 +716,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             str += ",";
             str += temperature.ToString("F2", CultureInfo.InvariantCulture);
             str += ",C*";
-            str += GetCheckSum(str).ToString("X2");
+            str += GetCheckSum(str.Substring(1, str.Length - 2)).ToString("X2");
             return str;
         }
         #endregion

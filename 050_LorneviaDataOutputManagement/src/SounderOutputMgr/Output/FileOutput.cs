@@ -242,8 +242,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
                     var fileMessage = $"{fn}";
                     // Modal prompt on the calling thread while the lock is held, so other writers
                     // wait for the answer.
-                    var response = MessageBox.Show(Resources.FileOverwriteMessage + " " + fileMessage, "", MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
-                    if (response == MessageBoxResult.Yes)
+                    if (AskToOverwrite(fileMessage))
                     {
                         _fs = new FileStream(fn, FileMode.Create);
                         _overwriteFile = true;
@@ -267,6 +266,16 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
                 BaseCollector.ShowExceptionMessage(GetType().Name + @": " + fn, MethodBase.GetCurrentMethod().Name, ex);
             }
             return true;
+        }
+
+        /// <summary>
+        /// The WPF message box is asked in a method of its own, so a new file is written where WPF
+        /// is not loaded (Mono) as long as no file of that name exists.
+        /// </summary>
+        private static bool AskToOverwrite(string fileMessage)
+        {
+            var response = MessageBox.Show(Resources.FileOverwriteMessage + " " + fileMessage, "", MessageBoxButton.YesNo, MessageBoxImage.Exclamation);
+            return response == MessageBoxResult.Yes;
         }
 
         /// <summary>
