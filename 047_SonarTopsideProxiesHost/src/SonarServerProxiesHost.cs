@@ -132,7 +132,7 @@ namespace SonarTopsideProxiesHost
 
         private void ServiceOfflineAnnouncementReceived(System.ServiceModel.EndpointAddress obj)
         {
-            _proxyManager.CloseProxies();
+            _proxyManager.CloseProxies(true);
         }
 
         /// <summary>

@@ -76,9 +76,12 @@ namespace Lornevia.WcfUtilities.Client
         }
 
         /// <summary>
-        /// Shuts every proxy down and forgets them.
+        /// Shuts every proxy down and forgets them. When their server has gone (its Bye), each
+        /// proxy is told disconnected first, as its channel's fault would (under Mono the channel
+        /// does not fault), and the shutdown, which waits on the gone server, runs on a pool
+        /// thread, so that the caller (the discovery thread) can take the server's next Hello.
         /// </summary>
-        public void CloseProxies()
+        public void CloseProxies(bool serverGone = false)
         {
             List<object> proxies;
             lock (_proxies)
@@ -86,6 +89,17 @@ namespace Lornevia.WcfUtilities.Client
                 proxies = _proxies.ToList();
                 _proxies.Clear();
             }
+            if (serverGone)
+            {
+                proxies.ForEach(proxy => SingleProxyDisconnected?.Invoke(proxy, EventArgs.Empty));
+                System.Threading.ThreadPool.QueueUserWorkItem(state => Shutdown(proxies));
+                return;
+            }
+            Shutdown(proxies);
+        }
+
+        private void Shutdown(List<object> proxies)
+        {
             foreach (IServiceProxy proxy in proxies)
             {
                 proxy.DisconnectedFromServer -= ProxyDisconnectedFromServer;
