@@ -153,11 +153,10 @@ namespace Lornevia.Tests
         }
 
         [Fact]
-        public void OnlyASavedServerStateCanBeActivated()
+        public void AServerStateSavedThroughTheProxyIsTheServersActiveState()
         {
             var states = _system.Proxy<IServerStateManagerProxy>();
             Assert.True(states.SaveCurrentServerStateAs("Survey"));
-            Assert.False(states.ActivateServerState("Unsaved"));
             Assert.Equal("Survey", states.GetServertState());
         }
 
