@@ -23,7 +23,8 @@ namespace Lornevia.Tests
 {
     /// <summary>
     /// Stands in for the core's sounder storage manager (a host) as far as the file outputs read
-    /// it: the data folder, the file size limit and the raw and HAC recording switches.
+    /// it: the data folder (its configuration's FilePath), the file size limit and the raw and HAC
+    /// recording switches.
     /// </summary>
     public class StorageManagerStandIn : ParameterProviderComponent, ISounderStorageManager
     {
@@ -40,6 +41,12 @@ namespace Lornevia.Tests
             Add(new StringParameter().Initialize(EKText.RawFileNamePrefixString, "File name prefix", ""));
             Add(SaveRawData.Initialize(EKText.SaveRawDataString, "Raw recording", 0));
             Add(SaveHAC.Initialize(EKText.SaveHACString, "HAC recording", false));
+        }
+
+        protected override bool OnLoadConfiguration()
+        {
+            FilePath.Set(ConfigStg.GetValue("FilePath", ""));
+            return true;
         }
     }
 

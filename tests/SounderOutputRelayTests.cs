@@ -21,29 +21,6 @@ using DirectionHcs = Lornevia.CommonAndInterfaces.TopsideApiDataTypes.DirectionH
 namespace Lornevia.Tests
 {
     /// <summary>
-    /// Stands in for the core's sounder storage manager (a host): the output folder and the
-    /// raw-data recording switch.
-    /// </summary>
-    public class SounderStorageStandIn : ParameterProviderComponent
-    {
-        public readonly StringParameter FilePath = new StringParameter();
-        public readonly IntParameter SaveRawData = new IntParameter();
-
-        public SounderStorageStandIn()
-        {
-            SounderOutputRelayTests.SetKeys();
-            Add(FilePath.Initialize(EKText.FilePathString, "Folder", ""));
-            Add(SaveRawData.Initialize(EKText.SaveRawDataString, "Record raw data", 0));
-        }
-
-        protected override bool OnLoadConfiguration()
-        {
-            FilePath.Set(ConfigStg.GetValue("FilePath", ""));
-            return true;
-        }
-    }
-
-    /// <summary>
     /// The own ship's environment values (sound speed, temperature, salinity) under the native-text
     /// names the relay and the audit read them by (the own ship manager names its environment group
     /// in plain text, which the opaque keys cannot match).
@@ -191,14 +168,14 @@ namespace Lornevia.Tests
                 using (var lan = new Lan())
                 using (var run = new Run(Config(lan,
                     Environment +
-                    "<" + EKText.SounderStorageManagerString + " Type=\"Lornevia.Tests.dll;Lornevia.Tests.SounderStorageStandIn\" StartOrder=\"5\"/>" +
+                    "<" + EKText.SounderStorageManagerString + " Type=\"Lornevia.Tests.dll;Lornevia.Tests.StorageManagerStandIn\" StartOrder=\"5\"/>" +
                     "<OwnShipManager Type=\"OwnShipManager.dll;Lornevia.ShipAndEnvironmentData.OwnShipManager.OwnShipManager\" StartOrder=\"5\"/>",
                     "<AuditOutput Enabled=\"1\" HTML=\"1\" CSV=\"1\"/>",
                     "<" + EKText.SounderStorageManagerString + " FilePath=\"" + folder + "\"/>" + OwnShipNode)))
                 {
                     run.AddFileOutput(EnumAuditOutputType.HTML.ToString());
                     run.AddFileOutput(EnumAuditOutputType.CSV.ToString());
-                    var storage = (SounderStorageStandIn)run.Manager.GetService(typeof(SounderStorageStandIn));
+                    var storage = (StorageManagerStandIn)run.Manager.GetService(typeof(StorageManagerStandIn));
 
                     // Raw-data recording starts processed-data recording, which opens the audit.
                     storage.SaveRawData.Update(1);
@@ -363,12 +340,12 @@ namespace Lornevia.Tests
         internal static unsafe void SetKeys()
         {
             SounderOutputTests.SetKeys();
-            SounderOutputTests.Key(ref NativeTexts.FilePath, "KR1");
-            SounderOutputTests.Key(ref NativeTexts.OwnShip, "KR2");
-            SounderOutputTests.Key(ref NativeTexts.EnvironmentData, "KR3");
-            SounderOutputTests.Key(ref NativeTexts.SoundVelocity, "KR4");
-            SounderOutputTests.Key(ref NativeTexts.Temperature, "KR5");
-            SounderOutputTests.Key(ref NativeTexts.Salinity, "KR6");
+            CalculationTests.Key(ref NativeTexts.FilePath, "KR1");
+            CalculationTests.Key(ref NativeTexts.OwnShip, "KR2");
+            CalculationTests.Key(ref NativeTexts.EnvironmentData, "KR3");
+            CalculationTests.Key(ref NativeTexts.SoundVelocity, "KR4");
+            CalculationTests.Key(ref NativeTexts.Temperature, "KR5");
+            CalculationTests.Key(ref NativeTexts.Salinity, "KR6");
         }
     }
 }

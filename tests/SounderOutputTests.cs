@@ -209,26 +209,17 @@ namespace Lornevia.Tests
         /// </summary>
         internal static unsafe void SetKeys()
         {
-            Key(ref NativeTexts.SounderOutputManager, "K50");
-            Key(ref NativeTexts.RecordProcessedData, "K51");
-            Key(ref NativeTexts.SynchronizeWithRawDataRecording, "K52");
-            Key(ref NativeTexts.MarkersOutputActive, "K53");
-            Key(ref NativeTexts.TransceiverMgr, "K54");
-            Key(ref NativeTexts.Channels, "K55");
-            Key(ref NativeTexts.SaveRawData, "K56");
-            Key(ref NativeTexts.AnnotationManager, "K57");
-            Key(ref NativeTexts.AnnotationText, "K58");
-            Key(ref NativeTexts.SounderStorageManager, "K59");
-            Key(ref NativeTexts.Bottomdetection, "K60");
-        }
-
-        /// <summary> A symbol another test has keyed already keeps its key. </summary>
-        internal static unsafe void Key(ref sbyte* symbol, string key)
-        {
-            if (symbol == null)
-            {
-                symbol = (sbyte*)Marshal.StringToHGlobalAnsi(key);
-            }
+            CalculationTests.Key(ref NativeTexts.SounderOutputManager, "K50");
+            CalculationTests.Key(ref NativeTexts.RecordProcessedData, "K51");
+            CalculationTests.Key(ref NativeTexts.SynchronizeWithRawDataRecording, "K52");
+            CalculationTests.Key(ref NativeTexts.MarkersOutputActive, "K53");
+            CalculationTests.Key(ref NativeTexts.TransceiverMgr, "K54");
+            CalculationTests.Key(ref NativeTexts.Channels, "K55");
+            CalculationTests.Key(ref NativeTexts.SaveRawData, "K56");
+            CalculationTests.Key(ref NativeTexts.AnnotationManager, "K57");
+            CalculationTests.Key(ref NativeTexts.AnnotationText, "K58");
+            CalculationTests.Key(ref NativeTexts.SounderStorageManager, "K59");
+            CalculationTests.Key(ref NativeTexts.Bottomdetection, "K60");
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the native sonar core (a host): the run control that the core's components share. Each
 // stand-in of this assembly is a plain component that ComponentManager creates from the configuration.
 using System;
+using System.Collections.Generic;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 
 namespace Lornevia.SonarCoreStandIns
@@ -42,6 +43,34 @@ namespace Lornevia.SonarCoreStandIns
         {
             Integrator = null;
             return true;
+        }
+
+        /// <summary> Adds a subscriber to a stand-in's list (locked on the list). </summary>
+        protected static bool Subscribe<T>(List<T> clients, T client)
+        {
+            lock (clients)
+            {
+                clients.Add(client);
+            }
+            return true;
+        }
+
+        /// <summary> Removes a subscriber; false if it was not subscribed. </summary>
+        protected static bool Unsubscribe<T>(List<T> clients, T client)
+        {
+            lock (clients)
+            {
+                return clients.Remove(client);
+            }
+        }
+
+        /// <summary> The subscribers at this moment, to notify outside the lock. </summary>
+        protected static T[] Clients<T>(List<T> clients)
+        {
+            lock (clients)
+            {
+                return clients.ToArray();
+            }
         }
     }
 }

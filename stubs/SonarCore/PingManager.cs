@@ -248,30 +248,5 @@ namespace Lornevia.SonarCoreStandIns
                 client.NotifyPingTxConfigurationUpdated(configurations, hint);
             }
         }
-
-        private static bool Subscribe<T>(List<T> clients, T client)
-        {
-            lock (clients)
-            {
-                clients.Add(client);
-            }
-            return true;
-        }
-
-        private static bool Unsubscribe<T>(List<T> clients, T client)
-        {
-            lock (clients)
-            {
-                return clients.Remove(client);
-            }
-        }
-
-        private static T[] Clients<T>(List<T> clients)
-        {
-            lock (clients)
-            {
-                return clients.ToArray();
-            }
-        }
     }
 }

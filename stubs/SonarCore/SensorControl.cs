@@ -114,18 +114,12 @@ namespace Lornevia.SonarCoreStandIns
 
         public void SubscribeUpdates(IPortUpdateSubscriber subscriber)
         {
-            lock (subscribers)
-            {
-                subscribers.Add(subscriber);
-            }
+            Subscribe(subscribers, subscriber);
         }
 
         public void UnsubscribeUpdates(IPortUpdateSubscriber subscriber)
         {
-            lock (subscribers)
-            {
-                subscribers.Remove(subscriber);
-            }
+            Unsubscribe(subscribers, subscriber);
         }
 
         /// <summary>
@@ -197,7 +191,7 @@ namespace Lornevia.SonarCoreStandIns
         private void ComPortsUpdated()
         {
             ComPortInfoList ports = EnumComPorts();
-            foreach (IPortUpdateSubscriber subscriber in Subscribers())
+            foreach (IPortUpdateSubscriber subscriber in Clients(subscribers))
             {
                 subscriber.ComPortsUpdated(ports);
             }
@@ -206,17 +200,9 @@ namespace Lornevia.SonarCoreStandIns
         private void LanPortsUpdated()
         {
             LanPortInfoList ports = EnumLanPorts();
-            foreach (IPortUpdateSubscriber subscriber in Subscribers())
+            foreach (IPortUpdateSubscriber subscriber in Clients(subscribers))
             {
                 subscriber.LanPortsUpdated(ports);
-            }
-        }
-
-        private IPortUpdateSubscriber[] Subscribers()
-        {
-            lock (subscribers)
-            {
-                return subscribers.ToArray();
             }
         }
     }

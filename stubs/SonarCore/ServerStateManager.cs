@@ -28,7 +28,7 @@ namespace Lornevia.SonarCoreStandIns
                 }
                 activeState = stateName;
             }
-            foreach (IServerStateManagerServiceClient subscriber in Subscribers())
+            foreach (IServerStateManagerServiceClient subscriber in Clients(subscribers))
             {
                 subscriber.NotifyServerStateUpdated(stateName);
             }
@@ -64,27 +64,12 @@ namespace Lornevia.SonarCoreStandIns
 
         public bool SubscribeServerStateChanges(IServerStateManagerServiceClient theSubscriber)
         {
-            lock (subscribers)
-            {
-                subscribers.Add(theSubscriber);
-            }
-            return true;
+            return Subscribe(subscribers, theSubscriber);
         }
 
         public bool UnsubscribeServerStateChanges(IServerStateManagerServiceClient theSubscriber)
         {
-            lock (subscribers)
-            {
-                return subscribers.Remove(theSubscriber);
-            }
-        }
-
-        private IServerStateManagerServiceClient[] Subscribers()
-        {
-            lock (subscribers)
-            {
-                return subscribers.ToArray();
-            }
+            return Unsubscribe(subscribers, theSubscriber);
         }
     }
 }
