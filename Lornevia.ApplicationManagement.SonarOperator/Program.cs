@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Lornevia.ApplicationManagement.LorneviaApplication;
+using Lornevia.CommonAndInterfaces.Utility;
 using RegistryStoreRestore;
 
 namespace Lornevia.ApplicationManagement.SonarOperator
@@ -25,6 +26,9 @@ namespace Lornevia.ApplicationManagement.SonarOperator
                 RootRegistryPath = @"Software\Lornevia\SonarOperator"
             };
             var launcher = new SosComponentLauncher(applicationArguments, new CommandLineInterpreter(args));
+            // The components' state, which the core's state manager would load: none is saved, so each
+            // component (MainFrame's form launcher among them) starts from an empty state.
+            launcher.LoadState(XmlStructuredStorage.CreateEmpty());
             return application.Run();
         }
     }

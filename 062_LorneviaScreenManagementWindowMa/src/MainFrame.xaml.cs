@@ -2023,8 +2023,9 @@ namespace Lornevia.ScreenManagement.WindowManager
                 else
                 {
                     _rootState = new ParamStg(pUnkStateContext);
-                    // Fix the replay line
-                    if (null != replayLine && null != _rootState)
+                    // Fix the replay line; without MEF's player control it has no view model of its own
+                    // (it inherits the window's DataContext)
+                    if (replayLine.DataContext is ReplayLineViewModel && null != _rootState)
                     {
                         var ms = _rootState.OpenKey("MenuSystem") as IParamStg;
                         if (null != ms)

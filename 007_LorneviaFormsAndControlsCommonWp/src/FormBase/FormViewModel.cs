@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Xml;
@@ -141,7 +142,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
         {
             var helpManager = ServiceProvider != null ? ServiceProvider.GetService(typeof(IHelpMgr)) as IHelpMgr : null;
             if (helpManager != null)
-                helpManager.ShowHelp(this, HelpId);
+                helpManager.ShowHelp(Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.DataContext == this), HelpId);
         }
 
         public void Apply()

@@ -59,12 +59,20 @@ namespace Lornevia.CommonAndInterfaces.Utility.Forms_and_Control_utilities
         /// </summary>
         public static void LaunchLorneviaForm(Window owner, XmlDocument formDocument, IHierarchicalParameterStg storage, bool modeless, object[] objects, bool topmost)
         {
+            LaunchLorneviaForm(_serviceProvider, owner, formDocument, storage, modeless, objects, topmost);
+        }
+
+        /// <summary>
+        /// The same with the given services (those of the form that launches it).
+        /// </summary>
+        public static void LaunchLorneviaForm(IServiceProvider serviceProvider, Window owner, XmlDocument formDocument, IHierarchicalParameterStg storage, bool modeless, object[] objects, bool topmost)
+        {
             var form = Instantiator.CreateInstance<IForm2>(FullPath(LorneviaFormAssembly), LorneviaFormType);
             if (form == null)
                 return;
             XmlNode controlNode = formDocument.DocumentElement;
             form.LoadMenuConfig(controlNode);
-            form.Initialize(_serviceProvider, storage ?? StorageOf(XmlUtilities.GetXmlAttribute(controlNode, "namespace")), objects);
+            form.Initialize(serviceProvider, storage ?? StorageOf(XmlUtilities.GetXmlAttribute(controlNode, "namespace")), objects);
             var window = form as Window;
             if (window != null)
                 window.Topmost = topmost;

@@ -109,6 +109,11 @@ namespace Lornevia.MenuManagement.Menu
             }
         }
 
+        /// <summary>
+        /// The menu's width (IMenuSystem): MenuWidth, which the main frame's pinned menu column takes
+        /// </summary>
+        double IMenuSystem.Width { get { return MenuWidth; } }
+
         public double MenuWidth
         {
             get { return _menuWidth; }

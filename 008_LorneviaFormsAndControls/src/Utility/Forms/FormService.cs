@@ -91,7 +91,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Forms
         }
 
         /// <summary>
-        /// Shows the UserControl node in the generic form, owned by this form's window.
+        /// Shows the UserControl node in the generic form with the frame's services, owned by this form's window.
         /// </summary>
         public bool LaunchForm(XmlNode userControlXmlNode, IHierarchicalParameterStg parameterStorage, bool modeless, object[] objects)
         {
@@ -101,7 +101,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Forms
             }
             var formDocument = new XmlDocument();
             formDocument.AppendChild(formDocument.ImportNode(userControlXmlNode, true));
-            FormLauncher.LaunchLorneviaForm(ParentWindow, formDocument, parameterStorage, modeless, objects, false);
+            var frame = FrameViewModel as FormViewModel;
+            FormLauncher.LaunchLorneviaForm(frame != null ? frame.ServiceProvider : null, ParentWindow, formDocument, parameterStorage, modeless, objects, false);
             return true;
         }
     }

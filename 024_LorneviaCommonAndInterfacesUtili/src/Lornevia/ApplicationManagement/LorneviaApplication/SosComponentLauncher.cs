@@ -339,6 +339,18 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             return null;
         }
 
+        /// <summary>
+        /// Loads the launched components' state, as the core's state manager does: the component
+        /// manager's launcher (IPersistStateDN) hands each component the key named after it.
+        /// </summary>
+        /// <param name="stateContext">The state storage (IStructuredParameterStorageDN).</param>
+        public void LoadState(object stateContext)
+        {
+            int result;
+            var launcherState = (_compMgr as IServiceProvider)?.GetService(typeof(IComponentIntegrator)) as IPersistStateDN;
+            launcherState?.LoadState_r(stateContext, 0, null, out result);
+        }
+
         private void CheckErrorsDuringStartup(List<string> errorsList)
         {
             if (errorsList == null) return;
