@@ -1,7 +1,7 @@
 // Stand-in for the native sonar core's global display control (a host): its palette manager, as far as the
 // operator code reads it: the selected palette (parameter PaletteManager/SelectedPalette, which the skin
 // manager follows) and the background colour of that palette (sonargram colour 0 of the "Palette" unit).
-// The palettes and their background colours (Win32 COLORREF, hex) come from the configuration node:
+// The palettes and their background colours (hex Win32 COLORREF, red in the low byte) come from the configuration node:
 //   <GlobalDisplayCtrl SelectedPalette="Day Black"><Palette Name="Day Black" Background="000000"/></GlobalDisplayCtrl>
 // The core's engineering units, colour tables and palette observers are not held.
 using System.Collections.Generic;
