@@ -407,7 +407,7 @@ namespace Lornevia.Tests
         /// The element and attribute names come from the native text table, a host: the symbols
         /// the report and the calibration file use get distinct opaque keys (no text).
         /// </summary>
-        private static unsafe void SetKeys()
+        internal static unsafe void SetKeys()
         {
             CalculationTests.Key(ref NativeTexts.AbsorptionCoefficient, "E1");
             CalculationTests.Key(ref NativeTexts.Acidity, "E2");
