@@ -6,11 +6,11 @@ namespace Lornevia.CommonAndInterfaces.Interop.OutputShared
     public class EchoIntegrationOutputConstants
     {
         /// <summary>
-        /// Which part of the sA is read.
+        /// Which part of the sA is read; the interpretation form (051) asks for the total as 16.
         /// </summary>
         public enum SA_CATEGORY
         {
-            TOTAL
+            TOTAL = 16
         }
     }
 }

@@ -6,6 +6,10 @@ namespace Lornevia.CommonAndInterfaces.Interop.RegionManagement
     public enum RegionType
     {
         LAYER,
-        SCHOOL_BOX
+        SCHOOL_BOX,
+        // The interpretation form's (051) names: a layer, a school box, and a region not yet interpreted.
+        Layer = LAYER,
+        School = SCHOOL_BOX,
+        Uninterpreted
     }
 }

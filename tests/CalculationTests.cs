@@ -124,7 +124,7 @@ namespace Lornevia.Tests
             "</ApplicationConfiguration>";
         }
 
-        private sealed class Launched
+        internal sealed class Launched
         {
             public ComponentManager Manager;
             public PingSourceStandIn Pings;
@@ -174,7 +174,7 @@ namespace Lornevia.Tests
             }
         }
 
-        private static void WithLaunchedCalculation(Action<Launched> test)
+        internal static void WithLaunchedCalculation(Action<Launched> test)
         {
             SetKeys();
             MsgLog.Initialize(null);
@@ -212,7 +212,7 @@ namespace Lornevia.Tests
             return (int)value;
         }
 
-        private static T Control<T>(object form, string name)
+        internal static T Control<T>(object form, string name)
         {
             for (Type type = form.GetType(); type != null; type = type.BaseType)
             {

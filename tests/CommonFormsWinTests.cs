@@ -13,6 +13,7 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
+using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderViews.SounderViewForms;
 using Lornevia.FormsAndControls.CommonForms;
@@ -46,6 +47,9 @@ namespace Lornevia.Tests
         public CommonFormsScreenStandIn()
         {
             Int("Sector", 0);
+            ParameterBase channelWindow = new StringParameter().Initialize("ChannelWindow", "ChannelWindow", "");
+            channelWindow.AddAttribute("ValueList", "38 kHz;200 kHz");
+            Add(channelWindow);
         }
     }
 
@@ -145,7 +149,7 @@ namespace Lornevia.Tests
             "</Components></ApplicationConfiguration>";
         }
 
-        private static void WithLaunchedCore(Action<ComponentManager> test)
+        internal static void WithLaunchedCore(Action<ComponentManager> test)
         {
             SetKeys();
             MsgLog.Initialize(null);
@@ -165,18 +169,18 @@ namespace Lornevia.Tests
             }
         }
 
-        private static T Get<T>(ComponentManager manager)
+        internal static T Get<T>(ComponentManager manager)
         {
             return (T)manager.GetService(typeof(T));
         }
 
-        private static void Open(Form form, ComponentManager manager)
+        internal static void Open(Form form, ComponentManager manager)
         {
             ((IFormControl)form).Initialize(new object[] { manager });
             SensorFormsTests.Show(form);
         }
 
-        private static void Ok(Form form)
+        internal static void Ok(Form form)
         {
             SensorFormsTests.Control<Button>(form, "ButtonOk").PerformClick();
             Application.DoEvents();

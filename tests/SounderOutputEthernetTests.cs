@@ -412,25 +412,44 @@ namespace Lornevia.Tests
             });
         }
 
-        /// <summary> The serial output dialog lists the configured line; a new talker ID reaches its port on OK. </summary>
+        private static string[] TalkerIds(ComponentManager manager)
+        {
+            object ports;
+            Output<SerialOutput>(manager).EnumSubObjects(out ports);
+            return ((System.Collections.ArrayList)ports).Cast<SerialOutputPort>().Select(port => (string)port.GetParameter("TalkerID")).ToArray();
+        }
+
+        /// <summary>
+        /// The serial output dialog lists the configured line; a line added (talker ID "SD") and a
+        /// changed talker ID reach their ports on OK, and a line removed leaves the output.
+        /// </summary>
         [Fact]
-        public void TheSerialOutputDialogSetsTheLinesTalkerIdOnOk()
+        public void TheSerialOutputDialogAddsChangesAndRemovesLinesOnOk()
         {
             WithCore(DialogConfig(), manager =>
             {
                 var form = new SerialOutputForm2();
                 ((IFormControl)form).Initialize(new object[] { manager });
                 SensorFormsTests.Show(form);
-                var line = SensorFormsTests.Control<GlacialComponents.Controls.GlacialList>(form, "glacialList1").Items[0];
-                Assert.Equal("L00", line.Text);
+                var list = SensorFormsTests.Control<GlacialComponents.Controls.GlacialList>(form, "glacialList1");
+                Assert.Equal("L00", list.Items[0].Text);
 
-                ((TextBox)line.SubItems[3].Control).Text = "GP";
+                ((TextBox)list.Items[0].SubItems[3].Control).Text = "GP";
+                SensorFormsTests.Control<Button>(form, "buttonAdd").PerformClick();
+                Assert.Equal(2, list.Items.Count);
                 SensorFormsTests.Control<Button>(form, "ButtonOk").PerformClick();
                 Application.DoEvents();
+                Assert.Equal(new[] { "GP", "SD" }, TalkerIds(manager));
 
-                object ports;
-                Output<SerialOutput>(manager).EnumSubObjects(out ports);
-                Assert.Equal("GP", ((SerialOutputPort)((System.Collections.ArrayList)ports)[0]).GetParameter("TalkerID"));
+                form = new SerialOutputForm2();
+                ((IFormControl)form).Initialize(new object[] { manager });
+                SensorFormsTests.Show(form);
+                list = SensorFormsTests.Control<GlacialComponents.Controls.GlacialList>(form, "glacialList1");
+                list.Items[0].Selected = true;
+                SensorFormsTests.Control<Button>(form, "buttonRemove").PerformClick();
+                SensorFormsTests.Control<Button>(form, "ButtonOk").PerformClick();
+                Application.DoEvents();
+                Assert.Equal(new[] { "SD" }, TalkerIds(manager));
             });
         }
     }

@@ -40,9 +40,9 @@ namespace Lornevia.CommonAndInterfaces.Utility
         protected object Integrator { get; private set; }
 
         /// <summary>
-        /// The parameter server, found through the integrator.
+        /// The parameter server, found through the integrator (a dialog may locate its own).
         /// </summary>
-        protected object ParameterServer { get; private set; }
+        protected object ParameterServer { get; set; }
 
         /// <summary>
         /// The help topic that the Help button shows.

@@ -102,16 +102,16 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         EthernetGUIChange,
         PARAMETER_ERROR,
         CHANGED_UNSUBSCRIBED,
-        EDIT_ERROR,
         // Raised by the menu's plug-in and command-target providers (031) and by the core.
         OnSubscribe,
         freeRunningChange,
         Disconnected,
         DataChanged,
-        // The kinds 050's output forms test for: a change of one element of a list parameter and a
-        // number value change.
-        Element,
+        // The kind 050's output forms test for a number value change.
         Number,
+        // The names 006's port forms and 050's line output list test for an edit made here.
+        EDIT_ERROR = WithSubscription,
+        Element = WithSubscription,
         // The name 050's output forms test for an edit made here.
         CurrentUser = WithSubscription,
         // The names 008's handlers test for an edit made here: a local SetValue raises WithSubscription.
@@ -145,8 +145,9 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         // The names 054's handlers test for a parameter whose subscription has ended.
         Terminated = CHANGED_UNSUBSCRIBED,
         Delete = CHANGED_UNSUBSCRIBED,
-        // The name 006's and 051's handlers skip: a parameter that has been removed.
+        // The names 006's and 051's handlers skip: a parameter that has been removed.
         Remove = CHANGED_UNSUBSCRIBED,
+        TransducerDeleted = CHANGED_UNSUBSCRIBED,
         // An attribute change, which carries the Maximum and Minimum attributes.
         FullCircle = Attribute,
         SET_ATTRIBUTE = Attribute,

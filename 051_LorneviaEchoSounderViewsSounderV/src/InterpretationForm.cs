@@ -17,6 +17,7 @@ using Lornevia.CommonAndInterfaces.Interop.ScreenManagement;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using System.Resources;
 using GlacialComponents.Controls;
+using ISpecies = Lornevia.CommonAndInterfaces.Interop.SurveyManagement.ISpecies;
 
 namespace Lornevia.EchoSounderViews.SounderViewForms
 {
@@ -618,7 +619,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 			double sa = 0;
 			// totalSa must be set before GetAssignmentData runs, because the relValue setter turns
 			// percentages into absolute sA using owner.totalSa.
-			currentRegion.GetSaValue(ref sa, 0, 0, 16);
+			currentRegion.GetSaValue(ref sa, 0, 0, (Lornevia.CommonAndInterfaces.Interop.OutputShared.EchoIntegrationOutputConstants.SA_CATEGORY)16);
 			totalSa = sa;
 			labelTatalsA.Text = totalSa.ToString("f0");
 			double dBegin = 0.0, dEnd = 0.0;

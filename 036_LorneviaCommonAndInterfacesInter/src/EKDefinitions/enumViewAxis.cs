@@ -51,5 +51,10 @@ namespace Lornevia.CommonAndInterfaces.Interop.EKDefinitions
         // The interpretation control's (051) names of the ping axes: the ping index and the ping count.
         PING_INDEX = AxisPing,
         ABSOLUTE_PING_NUMBER = AxisPingCompress,
+        // The interpretation form's (051) names of the same axes.
+        enumEVAxisPingTime = TIME,
+        enumEVAxisPingIndex = PING_INDEX,
+        enumEVAxisPingNumber = ABSOLUTE_PING_NUMBER,
+        enumEVAxisDistance = DISTANCE,
     }
 }

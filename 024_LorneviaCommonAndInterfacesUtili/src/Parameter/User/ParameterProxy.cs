@@ -27,6 +27,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
         private string subscribedPath;
         private bool valid;
         private object lastValue;
+        private object lastParameter;
 
         public ParameterProxy()
         {
@@ -233,6 +234,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
         public void NotifyValueChanged(int lCookie, object vPar, ulong dwlTime, object pIUnkParam)
         {
             lastValue = vPar;
+            lastParameter = pIUnkParam;
             valid = true;
             ValueChanged(vPar, dwlTime, pIUnkParam);
             OnValueChangeEvent(new ValueChangeEventArgs(vPar, dwlTime, ChangeType.PCT_REMOTE, pIUnkParam));
@@ -265,10 +267,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
 
         /// <summary>
         /// Raises ValueChangeEvent and then StateChangeEvent, since a value change can change
-        /// HasChanged.
+        /// HasChanged. A local change carries the attributes of the parameter the server sent last.
         /// </summary>
         protected void RaiseValueChanged(ValueChangeEventArgs e)
         {
+            if (e.parameterObject == null)
+            {
+                e.parameterObject = lastParameter;
+            }
             ValueChangeEventHandler handler = ValueChangeEvent;
             if (handler != null)
             {
