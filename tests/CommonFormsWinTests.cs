@@ -186,19 +186,29 @@ namespace Lornevia.Tests
             Application.DoEvents();
         }
 
-        /// <summary> A serial port is Ascii protocol for the sound velocity sensor: OK sets the protocol, then the port. </summary>
+        /// <summary>
+        /// A serial port is Ascii protocol for the sound velocity sensor: OK sets the protocol, then the port. A port
+        /// without a protocol (None) is free: the sensor that names it keeps it, unasked.
+        /// </summary>
         [Fact]
         public void SoundVelocityPortOkSetsTheSerialPortToAsciiAndSelectsIt()
         {
             WithLaunchedCore(manager =>
             {
                 var io = Get<CommonFormsSensorIoStandIn>(manager);
+                var sensors = Get<FormsSensorIoStandIn>(manager);
+                sensors.SetParameter(EKText.SensorProviderString + "/GPS/PortNo", "Serial Port 1");
+                sensors.Changed.Clear();
                 var form = new SoundVelocityPort();
                 Open(form, manager);
 
                 SensorFormsTests.Choose(SensorFormsTests.Control<ComboBox>(form, "comboBoxSoundVelocityPort"), "Serial Port 1");
-                Ok(form);
+                using (WinFormsDialogTests.MessageBoxOk())
+                {
+                    Ok(form);
+                }
 
+                Assert.Empty(sensors.Changed);
                 Assert.Equal(new[] { "HWPortManager/Serial Port 1/Protocol=Ascii", "Sensors/AML/PortNo=Serial Port 1" }, io.Changed);
             });
         }

@@ -19,7 +19,7 @@ namespace Lornevia.Tests
     public class WinFormsDialogTests
     {
         /// <summary> Presses OK on each message box that opens while the timer runs. </summary>
-        private static Timer MessageBoxOk()
+        internal static Timer MessageBoxOk()
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
