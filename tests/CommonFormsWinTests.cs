@@ -13,6 +13,7 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
+using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderViews.SounderViewForms;
 using Lornevia.FormsAndControls.CommonForms;
@@ -46,6 +47,9 @@ namespace Lornevia.Tests
         public CommonFormsScreenStandIn()
         {
             Int("Sector", 0);
+            ParameterBase channelWindow = new StringParameter().Initialize("ChannelWindow", "ChannelWindow", "");
+            channelWindow.AddAttribute("ValueList", "38 kHz;200 kHz");
+            Add(channelWindow);
         }
     }
 
@@ -145,7 +149,7 @@ namespace Lornevia.Tests
             "</Components></ApplicationConfiguration>";
         }
 
-        private static void WithLaunchedCore(Action<ComponentManager> test)
+        internal static void WithLaunchedCore(Action<ComponentManager> test)
         {
             SetKeys();
             MsgLog.Initialize(null);
@@ -165,36 +169,46 @@ namespace Lornevia.Tests
             }
         }
 
-        private static T Get<T>(ComponentManager manager)
+        internal static T Get<T>(ComponentManager manager)
         {
             return (T)manager.GetService(typeof(T));
         }
 
-        private static void Open(Form form, ComponentManager manager)
+        internal static void Open(Form form, ComponentManager manager)
         {
             ((IFormControl)form).Initialize(new object[] { manager });
             SensorFormsTests.Show(form);
         }
 
-        private static void Ok(Form form)
+        internal static void Ok(Form form)
         {
             SensorFormsTests.Control<Button>(form, "ButtonOk").PerformClick();
             Application.DoEvents();
         }
 
-        /// <summary> A serial port is Ascii protocol for the sound velocity sensor: OK sets the protocol, then the port. </summary>
+        /// <summary>
+        /// A serial port is Ascii protocol for the sound velocity sensor: OK sets the protocol, then the port. A port
+        /// without a protocol (None) is free: the sensor that names it keeps it, unasked.
+        /// </summary>
         [Fact]
         public void SoundVelocityPortOkSetsTheSerialPortToAsciiAndSelectsIt()
         {
             WithLaunchedCore(manager =>
             {
                 var io = Get<CommonFormsSensorIoStandIn>(manager);
+                var sensors = Get<FormsSensorIoStandIn>(manager);
+                sensors.SetParameter(EKText.SensorProviderString + "/GPS/PortNo", "Serial Port 1");
+                sensors.Changed.Clear();
                 var form = new SoundVelocityPort();
                 Open(form, manager);
 
                 SensorFormsTests.Choose(SensorFormsTests.Control<ComboBox>(form, "comboBoxSoundVelocityPort"), "Serial Port 1");
-                Ok(form);
+                using (WinFormsDialogTests.MessageBoxOk())
+                {
+                    Ok(form);
+                }
 
+                Assert.Empty(sensors.Changed);
                 Assert.Equal(new[] { "HWPortManager/Serial Port 1/Protocol=Ascii", "Sensors/AML/PortNo=Serial Port 1" }, io.Changed);
             });
         }
