@@ -49,7 +49,7 @@ namespace Lornevia.Tests
                 doc.SelectSingleNode("SOS/MenuControl/LevelOne").ChildNodes.Cast<XmlNode>().Select(n => n.Name).ToArray());
             Assert.Equal("WindowManager/ScreenBrightness",
                 doc.SelectSingleNode("SOS/MenuControl/LevelOne/MenuItem/Button/Parameter/@name").Value);
-            Assert.Equal(new[] { "Display", "Setup" },
+            Assert.Equal(new[] { "Operation", "Display", "Setup" },
                 doc.SelectNodes("SOS/MenuControl/LevelOne/LevelTwo/Tab/@name").Cast<XmlNode>().Select(n => n.Value).ToArray());
             Assert.Equal("TransceiverMgr/PingTime", doc.SelectSingleNode("SOS/TopLine/Value/Parameter/@name").Value);
             Assert.Equal("0.027", doc.SelectSingleNode("SOS/BottomLine/@height").Value);
@@ -72,7 +72,7 @@ namespace Lornevia.Tests
             var menu = new PartialMenu("MenuES80.dll", "MenuSMSBaseXML.dll", "MenuBaseXML.dll", "MenuESBaseXML.dll");
             menu.LoadMenu();
 
-            Assert.Equal(new[] { "Tab", "IncludeXML", "IncludeXML" },
+            Assert.Equal(new[] { "Tab", "Tab", "IncludeXML", "IncludeXML" },
                 menu.SelectSingleNode("SOS/MenuControl/LevelOne/LevelTwo").ChildNodes.Cast<XmlNode>().Select(n => n.Name).ToArray());
             Assert.Equal("MenuEK80", menu.SelectSingleNode("//LevelTwo/IncludeXML[1]/@assembly").Value);
             Assert.NotNull(menu.SelectSingleNode("SOS/TopLine"));
