@@ -6,5 +6,7 @@ namespace Lornevia.CommonAndInterfaces.Interop.Communication
     public interface ICommDataSubscription
     {
         void Subscribe(object subscriber);
+
+        void UnSubscribe(object subscriber);
     }
 }

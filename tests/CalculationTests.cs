@@ -785,7 +785,7 @@ namespace Lornevia.Tests
         /// A pelagic layer from 10 m, 40 m deep, added as the layer dialog adds it, with a channel
         /// started for one transceiver channel as the echogram starts it.
         /// </summary>
-        private static void WithLayerChannel(Action<ComponentManager, ProcessedDataPublisherStandIn, IDepthLayer, DepthLayerChannel> test)
+        internal static void WithLayerChannel(Action<ComponentManager, ProcessedDataPublisherStandIn, IDepthLayer, DepthLayerChannel> test)
         {
             SetKeys();
             MsgLog.Initialize(null);

@@ -172,7 +172,7 @@ namespace Lornevia.Tests
             }
         }
 
-        private sealed class Target : ISingleTargetData
+        internal sealed class Target : ISingleTargetData
         {
             public ulong RawTime { get; set; }
             public string PingTime { get { return ""; } }
@@ -200,7 +200,7 @@ namespace Lornevia.Tests
         }
 
         // FM target, 81 points at 1 kHz from 90 to 170 kHz, the sphere's TS shifted by offset
-        private static Target FmTarget(double offset)
+        internal static Target FmTarget(double offset)
         {
             float[] response = Enumerable.Range(0, 81).Select(i => (float)(SphereTs(90000.0 + 1000.0 * i) + offset)).ToArray();
             return new Target { FrequencyResponseAvailable = true, FrequencyMin = 90000.0f, FrequencyMax = 170000.0f,
@@ -229,9 +229,10 @@ namespace Lornevia.Tests
                 Assert.Equal(Enumerable.Range(0, 9).Select(i => 10 * i).ToArray(), results.Select(r => r.FrequencyIndex).ToArray());
                 Assert.Equal(100000.0, results[1].Frequency, 3);
 
-                // Beam compensation is the native library's (0 here): the mean TS error is -2 dB, so the
-                // gain is adjusted by -1 dB, with sqrt(2/3) dB RMS error around the mean.
-                Assert.All(results, r => Assert.Equal(-1.0, r.GainAdjust, 4));
+                // The on-axis targets get the beam compensation of the offsets (0.024 dB): the mean TS
+                // error is -1.976 dB, so the gain is adjusted by -0.988 dB, with sqrt(2/3) dB RMS error
+                // around the mean.
+                Assert.All(results, r => Assert.Equal(-0.98799, r.GainAdjust, 4));
                 Assert.All(results, r => Assert.Equal(Math.Sqrt(2.0 / 3.0), r.TsRmsError, 4));
                 Assert.Equal(7.1, results[4].AthwartBeamwidth);
                 Assert.Equal(100, progress.Reported.Last());

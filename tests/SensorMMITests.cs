@@ -17,10 +17,10 @@ namespace Lornevia.Tests
     /// </summary>
     public class SensorMMITests
     {
-        private const int InputLocal = 56101;
-        private const int InputRemote = 56102;
-        private const int OutputLocal = 56103;
-        private const int OutputRemote = 56104;
+        internal const int InputLocal = 56101;
+        internal const int InputRemote = 56102;
+        internal const int OutputLocal = 56103;
+        internal const int OutputRemote = 56104;
 
         private static string Config()
         {
@@ -39,7 +39,7 @@ namespace Lornevia.Tests
             "</ApplicationConfiguration>";
         }
 
-        private static void WithReflector(Action<IParameterServerDN> test)
+        internal static void WithReflector(Action<IParameterServerDN> test)
         {
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
@@ -58,7 +58,7 @@ namespace Lornevia.Tests
             }
         }
 
-        private static void Set(IParameterServerDN server, string name, object value)
+        internal static void Set(IParameterServerDN server, string name, object value)
         {
             int result = 0;
             server.SetParameterNC_r("Reflector/" + name, value, ref result);
@@ -68,7 +68,7 @@ namespace Lornevia.Tests
         /// <summary>
         /// The next datagram on the listener, or null when none comes within two seconds.
         /// </summary>
-        private static string Receive(UdpClient listener)
+        internal static string Receive(UdpClient listener)
         {
             listener.Client.ReceiveTimeout = 2000;
             try

@@ -106,11 +106,11 @@ namespace Lornevia.Tests
     /// </summary>
     public class SounderOutputFileTests
     {
-        private const ulong PingTime = 131000000000000000UL;
+        internal const ulong PingTime = 131000000000000000UL;
 
         /// <summary> One ping of 16-bit sample data as the processing manager publishes it </summary>
         [StructLayout(LayoutKind.Sequential, Pack = 1)]
-        private struct SamplePing
+        internal struct SamplePing
         {
             public ulong Time;
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 500)]
@@ -190,7 +190,7 @@ namespace Lornevia.Tests
         /// Launches the configuration, points the storage manager at a temporary folder and lets
         /// the test run against the launched components.
         /// </summary>
-        private static void Run(string outputs, Action<ComponentManager, StorageManagerStandIn, PingTransceiverStandIn, ProcessedDataPublisherStandIn> test)
+        internal static void Run(string outputs, Action<ComponentManager, StorageManagerStandIn, PingTransceiverStandIn, ProcessedDataPublisherStandIn> test)
         {
             SetKeys();
             MsgLog.Initialize(null);

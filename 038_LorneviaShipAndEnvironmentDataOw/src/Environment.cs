@@ -990,12 +990,12 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             // R is the conductivity ratio. Conductivity is scaled by 1000 and divided by 42914.0,
             // and the temperature polynomial is the reference-water term. The temperature defaults
-            // to 15.
+            // to 15. cl is the temperature correction, PSS-78's delta S.
             double R = Math.Sqrt((1000 * conductivity) / 42914.0 /
                        (0.6766097 + temperature * (0.0200564 +
                        temperature * (0.0001104259 + temperature * (-6.9698e-7 + temperature * 1.0031e-9)))));
-            double cl = 0.0005 + R * (-0.0056 +
-                        R * (-0.0066 + R * (-0.0375 + R * (0.0636 + R * -0.0144))));
+            double cl = (temperature - 15) / (1 + 0.0162 * (temperature - 15)) * (0.0005 + R * (-0.0056 +
+                        R * (-0.0066 + R * (-0.0375 + R * (0.0636 + R * -0.0144)))));
             double salinity = 0.008 + R * (-0.1692 + R * (25.3851 +
                               R * (14.0941 + R * (-7.0261 + R * 2.7081)))) + cl;
             return salinity;
@@ -1030,10 +1030,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         public void UpdateActiveProfileFromDecoder(IProfileData decoder)
         {
-            // Setting lists directly on _activeProfile does not touch _soundVelocityProfile, so
-            // the travel-time cache is not refreshed here.
+            // Setting the profile array refreshes the travel-time cache used by the depth correction.
             if (_activeProfile == null) return;
             _activeProfile.UpdateFromDecoder(decoder);
+            _soundVelocityProfile.Set(_activeProfile.SoundSpeedProfile);
             if (ConfigStg != null)
                 ConfigStg.SetValue("CurrentSVPFile", _activeProfile.ProfileName);
             _soundSpeedProfileDiscarded = false;

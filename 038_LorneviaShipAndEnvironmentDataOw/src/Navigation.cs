@@ -394,11 +394,12 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 )
             {
                 // Timestamps are set before values, so listeners that read the timestamp on a
-                // value change see the ping time.
+                // value change see the ping time; longitude before latitude, so listeners to the
+                // latitude read the new longitude.
                 _latitudeDegParameterValue.Timestamp = pingInfo.PingTime;
                 _longitudeDegParameterValue.Timestamp = pingInfo.PingTime;
-                _latitudeDegParameterValue.Value = pingInfo.Latitude;
                 _longitudeDegParameterValue.Value = pingInfo.Longitude;
+                _latitudeDegParameterValue.Value = pingInfo.Latitude;
                 _latitudeDegParameterValue.InputStatus = InputStatus.ParameterOk;
                 _longitudeDegParameterValue.InputStatus = InputStatus.ParameterOk;
             }
@@ -1466,10 +1467,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             get { return _latitudeDegParameterValue.IsManual; }
             set
             {
+                _longitudeDegParameterValue.IsManual = value;
                 _latitudeDegParameterValue.IsManual = value;
 
-                // Only latitude carries the manual position flag. IsManualSurfacePosition reads it
-                // back from latitude alone.
+                // IsManualSurfacePosition reads the flag back from latitude alone.
                 if (IsManualSurfacePositionChanged != null)
                 {
                     IsManualSurfacePositionChanged(value);

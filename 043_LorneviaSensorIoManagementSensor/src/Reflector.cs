@@ -67,10 +67,11 @@ namespace Lornevia.SensorIoManagement.SensorMMI
         {
             if (args.Name == inputPort.Name)
             {
-                // Drops the reference to the previous input port before any new subscription is
-                // made.
+                // Unsubscribes from the previous input port and drops it before any new
+                // subscription is made.
                 if (inCommProcess != null)
                 {
+                    (inCommProcess as ICommDataSubscription)?.UnSubscribe(this);
                     inCommProcess = null;
                 }
                 // args.Value is the proposed value, so the subscription is made before the change

@@ -7,10 +7,12 @@ namespace Lornevia.EchoSounderProcessing.Calibration
 	public partial class WBTCalibration
 	{
 		/// <summary>
-		/// Calibration against the given sphere with the given pulse form; progress goes to the observer.
+		/// Calibration against the given sphere with the given pulse form; progress goes to the observer
+		/// and to the native library, which Dispose releases.
 		/// </summary>
-		public WBTCalibration(ISphere calibrationSphere, int pulseForm, ICalculationProgressObserver observer, double transducerDepth)
+		public unsafe WBTCalibration(ISphere calibrationSphere, int pulseForm, ICalculationProgressObserver observer, double transducerDepth)
 		{
+			_wbtCalibrationLib = Module1.@new(96u);
 			_calibrationSphere = calibrationSphere;
 			_pulseForm = pulseForm;
 			_observer = observer;
@@ -115,12 +117,22 @@ namespace Lornevia.EchoSounderProcessing.Calibration
 					results.Add(result);
 				}
 
+				int progress = (p + 1) * 100 / frequencyPoints.Count;
+				SetCalibrationProgress(progress);
 				if (_observer != null)
 				{
-					_observer.NotifyCalculationProgressObserver((p + 1) * 100 / frequencyPoints.Count);
+					_observer.NotifyCalculationProgressObserver(progress);
 				}
 			}
 			return results;
+		}
+
+		private unsafe void SetCalibrationProgress(int progress)
+		{
+			if (_wbtCalibrationLib != null)
+			{
+				Module1.SetCalibrationProgress(_wbtCalibrationLib, progress);
+			}
 		}
 
 		/// <summary>

@@ -89,6 +89,14 @@ namespace Lornevia.SonarCoreStandIns
             }
         }
 
+        public void UnSubscribe(object subscriber)
+        {
+            lock (subscribers)
+            {
+                subscribers.Remove(subscriber as ICommNotify);
+            }
+        }
+
         public void Send(ref byte pData, int nsize)
         {
             var data = new byte[nsize];

@@ -1738,7 +1738,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
         /// Event handler for changes in Sv threshold in depth layer
         /// </summary>
         ///
-        protected void DepthLayerOnSvThresholdChanged(object sender, SvThresholdEventArgs svThresholdEventArgs)
+        protected virtual void DepthLayerOnSvThresholdChanged(object sender, SvThresholdEventArgs svThresholdEventArgs)
         {
             ChangeSvfWBTSubscription(EKText.SvThresholdString + "=" + svThresholdEventArgs.SvThreshold.ToString(CultureInfo.InvariantCulture));
         }

@@ -35,6 +35,8 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
             DepthLayer.SvBinOverlapChanged += DepthLayer_SvBinOverlapChanged;
 
             SVValueCalculator.BottomMargin = DepthLayer.LayerProperties.BottomMargin;
+            BiomassIntegrator.BottomMargin = DepthLayer.LayerProperties.BottomMargin;
+            BiomassIntegrator.SvThreshold = DepthLayer.LayerProperties.SvThreshold;
         }
 
 
@@ -215,7 +217,14 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
         public override void DepthLayerOnBottomMarginChanged(object sender, BottomMarginEventArgs bottomMarginEventArgs)
         {
             SVValueCalculator.BottomMargin = bottomMarginEventArgs.BottomMargin;
+            BiomassIntegrator.BottomMargin = bottomMarginEventArgs.BottomMargin;
             base.DepthLayerOnBottomMarginChanged(sender, bottomMarginEventArgs);
+        }
+
+        protected override void DepthLayerOnSvThresholdChanged(object sender, SvThresholdEventArgs svThresholdEventArgs)
+        {
+            BiomassIntegrator.SvThreshold = svThresholdEventArgs.SvThreshold;
+            base.DepthLayerOnSvThresholdChanged(sender, svThresholdEventArgs);
         }
 
         public RangeHistory RangeHistory

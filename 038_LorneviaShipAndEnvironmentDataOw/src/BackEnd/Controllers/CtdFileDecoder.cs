@@ -69,7 +69,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.BackEnd.Controllers
             {
                 column.Clear();
             }
-            ProfileName = Path.GetFileName(filename);
+            ProfileName = filename;
             LaunchDate = LaunchTime = Latitude = Longitude = Memo = string.Empty;
 
             try
