@@ -13,6 +13,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.TargetsAndMarkers.AlarmManager;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 
@@ -31,7 +32,7 @@ namespace Lornevia.Tests
 
         static BottomAlarmManagerStandIn()
         {
-            AlarmTests.SetKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         public BottomAlarmManagerStandIn()
@@ -73,7 +74,7 @@ namespace Lornevia.Tests
 
         static CraneAndWinchControllerStandIn()
         {
-            AlarmTests.SetKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         public CraneAndWinchControllerStandIn()
@@ -166,9 +167,9 @@ namespace Lornevia.Tests
         private const int StateOff = (int)EnBottomAlarmState.enBottomAlarmStateNotActive;
         private const int StateOn = (int)EnBottomAlarmState.enBottomAlarmStateOn;
 
-        /// <summary> The opaque key of the bottom alarm manager's name, its component name too </summary>
-        private const string ManagerKey = "K21";
-        private const string SonarKey = "K30";
+        /// <summary> The bottom alarm manager's name (an opaque key of the core stand-in), its component name too </summary>
+        private static string ManagerKey => ParameterText.BottomProfiling.BottomAlarmManagerString;
+        private static string SonarKey => ParameterText.OptionsManagerProductGroupIds.ProductGroupSonarString;
 
         /// <summary>
         /// The core's stand-ins, the two stand-ins above (the bottom alarm manager under the given
@@ -191,32 +192,6 @@ namespace Lornevia.Tests
             "</ApplicationConfiguration>";
         }
 
-        /// <summary>
-        /// The parameter names and the product group come from the native text tables, a host,
-        /// whose symbols stay null here: the symbols these components read get distinct opaque
-        /// keys (no text). The attribute keys are the parameter server stand-in's.
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            if (Module1.BottomAlarmManagerStringSymbol == null)
-            {
-                Module1.BottomAlarmManagerStringSymbol = Key(ManagerKey);
-                Module1.ProfilesStringSymbol = Key("K22");
-                Module1.BottomProfilesAlarmStatusLastPingStringSymbol = Key("K23");
-                Module1.BottomAlarmStateStringSymbol = Key("K24");
-                Module1.EnableMessageSoundStringSymbol = Key("K25");
-                Module1.BottomProfileAlarmActivationStringSymbol = Key("K26");
-                Module1.BottomProfilesCausingAlarmStringSymbol = Key("K27");
-                NativeTexts.ProductGroupSonar = Key(SonarKey);
-                NativeTexts.ProductGroupEchosounder = Key("K31");
-            }
-        }
-
-        private static unsafe sbyte* Key(string key)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi(key);
-        }
-
         private static Tuple<string, double, double> Profile(string id, double range, double depth)
         {
             return Tuple.Create(id, range, depth);
@@ -224,12 +199,13 @@ namespace Lornevia.Tests
 
         private static void WithLaunchedAlarms(Action<ComponentManager, BottomAlarmManagerStandIn, IParameterServerDN, LogClient> test)
         {
+            ParameterAttributeKeys.Supply();
             WithLaunchedAlarms(ManagerKey, test);
         }
 
         private static void WithLaunchedAlarms(string managerName, Action<ComponentManager, BottomAlarmManagerStandIn, IParameterServerDN, LogClient> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             string productGroup = ApplicationProperties.ProductGroupId;
             ApplicationProperties.ProductGroupId = SonarKey;
             MsgLog.Initialize(null);

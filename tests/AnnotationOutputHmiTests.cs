@@ -26,7 +26,7 @@ namespace Lornevia.Tests
 
             public string GetString(string key)
             {
-                if (key == null)
+                if (key == Lornevia.CommonAndInterfaces.Interop.ParameterText.General.NoneString)
                     return "None";
                 if (key == "SerialPort")
                     return "Serial port";
@@ -54,6 +54,7 @@ namespace Lornevia.Tests
         [Fact]
         public void PortListIsTranslatedAndTheChosenTextStoresTheRawPort()
         {
+            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
             var overview = new PortOverview();
             overview.Initialize(new ServerWithTexts());
             bool changed = false;

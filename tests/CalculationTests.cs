@@ -20,6 +20,7 @@ using Lornevia.EchoSounderViews.RegionsManager.DepthLayer;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderProcessing.CalculationMgr;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -35,7 +36,7 @@ namespace Lornevia.Tests
 
         public PingSourceStandIn()
         {
-            CalculationTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(PingNumber.Initialize(EKText.PingNumberString, "Ping number", 0));
             Add(VesselDistance.Initialize(EKText.VesselDistanceString, "Sailed distance [nmi]", 0.0, 0.0, 100000.0, 0.0));
         }
@@ -74,41 +75,6 @@ namespace Lornevia.Tests
     public class CalculationTests
     {
         private const ulong Second = 10000000;
-
-        /// <summary>
-        /// The component and parameter names come from the native text table, a host, whose
-        /// symbols stay null here: the symbols the calculation manager reads get distinct opaque
-        /// keys (no text).
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            Key(ref NativeTexts.CalculationManager, "C40");
-            Key(ref NativeTexts.TransceiverMgr, "C41");
-            Key(ref NativeTexts.HorizontalAxis, "C42");
-            Key(ref NativeTexts.DistanceSpan, "C43");
-            Key(ref NativeTexts.PingSpan, "C44");
-            Key(ref NativeTexts.TimeSpan, "C45");
-            Key(ref NativeTexts.DistanceIntervalUnit, "C46");
-            Key(ref NativeTexts.TimeIntervalUnit, "C47");
-            Key(ref NativeTexts.GridSetting, "C48");
-            Key(ref NativeTexts.PelagicChannelThickness, "C49");
-            Key(ref NativeTexts.BottomChannelThickness, "C50");
-            Key(ref NativeTexts.PelagicChannelMax, "C51");
-            Key(ref NativeTexts.BottomChannelMax, "C52");
-            Key(ref NativeTexts.DisplayGrid, "C53");
-            Key(ref NativeTexts.VesselDistance, "C54");
-            Key(ref NativeTexts.PingNumber, "C55");
-            Key(ref NativeTexts.CurrentPingPosition, "C56");
-        }
-
-        /// <summary> Gives a symbol still unset (by another test) its opaque key </summary>
-        internal static unsafe void Key(ref sbyte* symbol, string key)
-        {
-            if (symbol == null)
-            {
-                symbol = (sbyte*)Marshal.StringToHGlobalAnsi(key);
-            }
-        }
 
         private static string Config()
         {
@@ -176,7 +142,7 @@ namespace Lornevia.Tests
 
         private static void WithLaunchedCalculation(Action<Launched> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = System.IO.Path.GetTempPath();
@@ -403,53 +369,6 @@ namespace Lornevia.Tests
             }
         }
 
-        /// <summary>
-        /// The element and attribute names come from the native text table, a host: the symbols
-        /// the report and the calibration file use get distinct opaque keys (no text).
-        /// </summary>
-        private static unsafe void SetKeys()
-        {
-            CalculationTests.Key(ref NativeTexts.AbsorptionCoefficient, "E1");
-            CalculationTests.Key(ref NativeTexts.Acidity, "E2");
-            CalculationTests.Key(ref NativeTexts.AngleOffsetAlongship, "E3");
-            CalculationTests.Key(ref NativeTexts.AngleOffsetAthwartship, "E4");
-            CalculationTests.Key(ref NativeTexts.AngleSensitivityAlongship, "E5");
-            CalculationTests.Key(ref NativeTexts.AngleSensitivityAthwartship, "E6");
-            CalculationTests.Key(ref NativeTexts.BeamType, "E7");
-            CalculationTests.Key(ref NativeTexts.BeamWidthAlongship, "E8");
-            CalculationTests.Key(ref NativeTexts.BeamWidthAthwartship, "E9");
-            CalculationTests.Key(ref NativeTexts.EnvironmentData, "E10");
-            CalculationTests.Key(ref NativeTexts.EquivalentBeamAngle, "E11");
-            CalculationTests.Key(ref NativeTexts.FrequencyEnd, "E12");
-            CalculationTests.Key(ref NativeTexts.FrequencyStart, "E13");
-            CalculationTests.Key(ref NativeTexts.Frequency, "E14");
-            CalculationTests.Key(ref NativeTexts.Gain, "E15");
-            CalculationTests.Key(ref NativeTexts.Impedance, "E16");
-            CalculationTests.Key(ref NativeTexts.MainOperation, "E17");
-            CalculationTests.Key(ref NativeTexts.MaxEchoLength, "E18");
-            CalculationTests.Key(ref NativeTexts.MaxGainCompensation, "E19");
-            CalculationTests.Key(ref NativeTexts.MaxPhaseDeviation, "E20");
-            CalculationTests.Key(ref NativeTexts.MaxSweepPhaseDeviation, "E21");
-            CalculationTests.Key(ref NativeTexts.MinEchoLength, "E22");
-            CalculationTests.Key(ref NativeTexts.MinSpacing, "E23");
-            CalculationTests.Key(ref NativeTexts.MinTSValue, "E24");
-            CalculationTests.Key(ref NativeTexts.Phase, "E25");
-            CalculationTests.Key(ref NativeTexts.PulseForm, "E26");
-            CalculationTests.Key(ref NativeTexts.PulseLength, "E27");
-            CalculationTests.Key(ref NativeTexts.RangeStart, "E28");
-            CalculationTests.Key(ref NativeTexts.Range, "E29");
-            CalculationTests.Key(ref NativeTexts.SaCorrection, "E30");
-            CalculationTests.Key(ref NativeTexts.Salinity, "E31");
-            CalculationTests.Key(ref NativeTexts.SampleInterval, "E32");
-            CalculationTests.Key(ref NativeTexts.SoundVelocity, "E33");
-            CalculationTests.Key(ref NativeTexts.Temperature, "E34");
-            CalculationTests.Key(ref NativeTexts.TransducerName, "E35");
-            CalculationTests.Key(ref NativeTexts.Transducer, "E36");
-            CalculationTests.Key(ref NativeTexts.TransmitPower, "E37");
-            CalculationTests.Key(ref NativeTexts.WBTDistanceAfterTracePeak, "E38");
-            CalculationTests.Key(ref NativeTexts.WBTDistanceBeforeTracePeak, "E39");
-        }
-
         /// <summary> A broadband calibration of a 90-160 kHz channel against a 38.1 mm sphere </summary>
         private static CalibrationParameters Parameters()
         {
@@ -538,7 +457,7 @@ namespace Lornevia.Tests
         [Fact]
         public void TheCalibrationReportHoldsTheSettingsTheHitsAndTheNewGains()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             using (var folder = new TempFolder())
             {
                 var viewModel = new CalibrationViewModel();
@@ -578,7 +497,7 @@ namespace Lornevia.Tests
         [Fact]
         public void AResultsOnlySaveReplacesTheResultsAndKeepsTheHits()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             using (var folder = new TempFolder())
             {
                 var storage = new XmlDataStorage(new CalibrationViewModel());
@@ -614,7 +533,7 @@ namespace Lornevia.Tests
         [Fact]
         public void TheCalibrationFileTakesTheNewGainsOfTheTransducer()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             using (var folder = new TempFolder())
             {
                 string f = EKText.FrequencyString, g = EKText.GainString, n = EKText.TransducerNameString;
@@ -712,60 +631,6 @@ namespace Lornevia.Tests
     {
         private const ulong Second = 10000000;
 
-        /// <summary>
-        /// The layer and subscription texts come from the native text table, a host: the symbols
-        /// the regions read get distinct opaque keys (no text).
-        /// </summary>
-        private static unsafe void SetKeys()
-        {
-            CalculationTests.SetKeys();
-            CalculationTests.Key(ref NativeTexts.Bottom, "R1");
-            CalculationTests.Key(ref NativeTexts.ChannelID, "R2");
-            CalculationTests.Key(ref NativeTexts.EchoDistribution, "R3");
-            CalculationTests.Key(ref NativeTexts.FirstPingInView, "R4");
-            CalculationTests.Key(ref NativeTexts.Integration, "R5");
-            CalculationTests.Key(ref NativeTexts.IntegrationChirp, "R6");
-            CalculationTests.Key(ref NativeTexts.LayerType, "R7");
-            CalculationTests.Key(ref NativeTexts.MainOperation, "R8");
-            CalculationTests.Key(ref NativeTexts.Margin, "R9");
-            CalculationTests.Key(ref NativeTexts.MaxEchoLength, "R10");
-            CalculationTests.Key(ref NativeTexts.MaxGainCompensation, "R11");
-            CalculationTests.Key(ref NativeTexts.MaxPhaseDeviation, "R12");
-            CalculationTests.Key(ref NativeTexts.MaxSweepPhaseDeviation, "R13");
-            CalculationTests.Key(ref NativeTexts.MinEchoLength, "R14");
-            CalculationTests.Key(ref NativeTexts.MinSpacing, "R15");
-            CalculationTests.Key(ref NativeTexts.MinTSValue, "R16");
-            CalculationTests.Key(ref NativeTexts.NoiseSpectrum, "R17");
-            CalculationTests.Key(ref NativeTexts.Pelagic, "R18");
-            CalculationTests.Key(ref NativeTexts.PulseForm, "R19");
-            CalculationTests.Key(ref NativeTexts.Range, "R20");
-            CalculationTests.Key(ref NativeTexts.RangeAfterTarget, "R21");
-            CalculationTests.Key(ref NativeTexts.RangeBeforeTarget, "R22");
-            CalculationTests.Key(ref NativeTexts.RangeStart, "R23");
-            CalculationTests.Key(ref NativeTexts.SampleDataType, "R24");
-            CalculationTests.Key(ref NativeTexts.Sampledata, "R25");
-            CalculationTests.Key(ref NativeTexts.SingleTargets, "R26");
-            CalculationTests.Key(ref NativeTexts.SounderOperationControl, "R27");
-            CalculationTests.Key(ref NativeTexts.Start, "R28");
-            CalculationTests.Key(ref NativeTexts.State, "R29");
-            CalculationTests.Key(ref NativeTexts.Stop, "R30");
-            CalculationTests.Key(ref NativeTexts.Surface, "R31");
-            CalculationTests.Key(ref NativeTexts.SvBinOverlap, "R32");
-            CalculationTests.Key(ref NativeTexts.SvThreshold, "R33");
-            CalculationTests.Key(ref NativeTexts.TSDetection, "R34");
-            CalculationTests.Key(ref NativeTexts.TSDetectionChirp, "R35");
-            CalculationTests.Key(ref NativeTexts.TSHistogramPercent, "R36");
-            CalculationTests.Key(ref NativeTexts.TSHistogramResolution, "R37");
-            CalculationTests.Key(ref NativeTexts.TSLowerLimit, "R38");
-            CalculationTests.Key(ref NativeTexts.TSUpperLimit, "R39");
-            CalculationTests.Key(ref NativeTexts.Trawl, "R40");
-            CalculationTests.Key(ref NativeTexts.Update, "R41");
-            CalculationTests.Key(ref NativeTexts.UpdateAccumulate, "R42");
-            CalculationTests.Key(ref NativeTexts.UpdateLastPing, "R43");
-            CalculationTests.Key(ref NativeTexts.UpdatePing, "R44");
-            CalculationTests.Key(ref NativeTexts.Sv, "R45");
-        }
-
         private static string Config()
         {
             return
@@ -787,7 +652,7 @@ namespace Lornevia.Tests
         /// </summary>
         private static void WithLayerChannel(Action<ComponentManager, ProcessedDataPublisherStandIn, IDepthLayer, DepthLayerChannel> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = System.IO.Path.GetTempPath();

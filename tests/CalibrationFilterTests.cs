@@ -11,6 +11,7 @@ using Lornevia.EchoSounderProcessing.Calibration;
 using Lornevia.EchoSounderProcessing.SphereCalculationsMgr;
 using Lornevia.EchoSounderProcessing.WBTFilterMgr;
 using Lornevia.EchoSounderProcessing.WBTFilterMgr.IppWrappers;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -28,7 +29,7 @@ namespace Lornevia.Tests
         /// </summary>
         static CalibrationFilterTests()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>A sphere manager configured with the sphere file ConfigSettings\Spheres.xml under the folder.</summary>

@@ -19,6 +19,7 @@ using Lornevia.FormsAndControls.CommonWpfForms.FishSelect;
 using Lornevia.FormsAndControls.CommonWpfForms.HullUnit;
 using Lornevia.FormsAndControls.CommonWpfForms.Units;
 using Lornevia.TopsideApiInterfaces.HullUnitControl;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -305,24 +306,10 @@ namespace Lornevia.Tests
             Assert.False(InstallationUtilities.IsSameTransceiver(first, string.Empty));
         }
 
-        /// <summary>
-        /// The species name's attributes come from the native text table, a host: opaque keys here
-        /// (no text), as ParameterServerTests gives the other attributes.
-        /// </summary>
-        private static unsafe void SetValueListKeys()
-        {
-            ParameterServerTests.SetAttributeKeys();
-            if (CommonTexts.ParamAttributes.ValueList == null)
-            {
-                CommonTexts.ParamAttributes.ValueList = (sbyte*)Marshal.StringToHGlobalAnsi("#11");
-                CommonTexts.ParamAttributes.Namespace = (sbyte*)Marshal.StringToHGlobalAnsi("#12");
-            }
-        }
-
         [Fact]
         public void FishSpeciesSelectionSetsTheCurrentConversionsAndFollowsTheOffset()
         {
-            SetValueListKeys();
+            ParameterAttributeKeys.Supply();
             var fish = new FishSpecies();
             Assert.Equal(-62.0, (double)fish.GetParameter("CurrentConversion"));
 

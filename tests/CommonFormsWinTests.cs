@@ -16,6 +16,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderViews.SounderViewForms;
 using Lornevia.FormsAndControls.CommonForms;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 using SurveySpecies = Lornevia.CommonAndInterfaces.Interop.SurveyManagement.ISpecies;
 
@@ -111,24 +112,6 @@ namespace Lornevia.Tests
     /// </summary>
     public class CommonFormsWinTests
     {
-        private static unsafe void SetKeys()
-        {
-            SensorFormsTests.SetKeys();
-            if (NativeTexts.SurveyManager == null)
-            {
-                NativeTexts.SurveyManager = Key("V1");
-                NativeTexts.CurrentChannel = Key("V2");
-                NativeTexts.HorizontalAxis = Key("V3");
-                NativeTexts.RegionManager = Key("V4");
-                NativeTexts.RegionListChange = Key("V5");
-                NativeTexts.SpeciesSortOrder = Key("V6");
-            }
-        }
-
-        private static unsafe sbyte* Key(string key)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi(key);
-        }
 
         private static string Config()
         {
@@ -147,7 +130,7 @@ namespace Lornevia.Tests
 
         private static void WithLaunchedCore(Action<ComponentManager> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = Path.GetTempPath();

@@ -11,6 +11,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EquipmentManagement;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -44,75 +45,6 @@ namespace Lornevia.Tests
             {
                 return Raised.ConvertAll(m => ((IStatusMessage3)m).MsgIdentifier);
             }
-        }
-
-        /// <summary>
-        /// The native text symbols the manager, its sensors and values read; the table is a host
-        /// whose symbols stay null here, so they get distinct opaque keys (no text).
-        /// </summary>
-        private static unsafe void SetKeys()
-        {
-            if (NativeTexts.FishingGearManager == null) NativeTexts.FishingGearManager = Key("FG0");
-            if (NativeTexts.FishingGearType == null) NativeTexts.FishingGearType = Key("FG1");
-            if (NativeTexts.SensorLibraryFileName == null) NativeTexts.SensorLibraryFileName = Key("FG2");
-            if (NativeTexts.SensorLibraryFileXML == null) NativeTexts.SensorLibraryFileXML = Key("FG3");
-            if (NativeTexts.MaxSensors == null) NativeTexts.MaxSensors = Key("FG4");
-            if (NativeTexts.SensorStateXML == null) NativeTexts.SensorStateXML = Key("FG5");
-            if (NativeTexts.SensorList == null) NativeTexts.SensorList = Key("FG6");
-            if (NativeTexts.SensorNumber == null) NativeTexts.SensorNumber = Key("FG7");
-            if (NativeTexts.SensorValueList == null) NativeTexts.SensorValueList = Key("FG8");
-            if (NativeTexts.SensorNo == null) NativeTexts.SensorNo = Key("FG9");
-            if (NativeTexts.DataUpdateRate == null) NativeTexts.DataUpdateRate = Key("FG10");
-            if (NativeTexts.SensorNameUser == null) NativeTexts.SensorNameUser = Key("FG11");
-            if (NativeTexts.SensorName == null) NativeTexts.SensorName = Key("FG12");
-            if (NativeTexts.LabelID == null) NativeTexts.LabelID = Key("FG13");
-            if (NativeTexts.DerivedSensorValueType == null) NativeTexts.DerivedSensorValueType = Key("FG14");
-            if (NativeTexts.SensorViewVisible == null) NativeTexts.SensorViewVisible = Key("FG15");
-            if (NativeTexts.SensorAlive == null) NativeTexts.SensorAlive = Key("FG16");
-            if (NativeTexts.ConnectionSensorIDs == null) NativeTexts.ConnectionSensorIDs = Key("FG17");
-            if (NativeTexts.SensorType == null) NativeTexts.SensorType = Key("FG18");
-            if (NativeTexts.SensorValueName == null) NativeTexts.SensorValueName = Key("FG19");
-            if (NativeTexts.InstallationSide == null) NativeTexts.InstallationSide = Key("FG20");
-            if (NativeTexts.MeasurementNo == null) NativeTexts.MeasurementNo = Key("FG21");
-            if (NativeTexts.Channel == null) NativeTexts.Channel = Key("FG22");
-            if (NativeTexts.Offset == null) NativeTexts.Offset = Key("FG23");
-            if (NativeTexts.SensorValue == null) NativeTexts.SensorValue = Key("FG24");
-            if (NativeTexts.HistoryValues == null) NativeTexts.HistoryValues = Key("FG25");
-            if (NativeTexts.Quality == null) NativeTexts.Quality = Key("FG26");
-            if (NativeTexts.HistoryQualities == null) NativeTexts.HistoryQualities = Key("FG27");
-            if (NativeTexts.Interference == null) NativeTexts.Interference = Key("FG28");
-            if (NativeTexts.SignalLevel == null) NativeTexts.SignalLevel = Key("FG29");
-            if (NativeTexts.NoiseLevel == null) NativeTexts.NoiseLevel = Key("FG30");
-            if (NativeTexts.GainValue == null) NativeTexts.GainValue = Key("FG31");
-            if (NativeTexts.Cable == null) NativeTexts.Cable = Key("FG32");
-            if (NativeTexts.Error == null) NativeTexts.Error = Key("FG33");
-            if (NativeTexts.HistoryFileTime == null) NativeTexts.HistoryFileTime = Key("FG34");
-            if (NativeTexts.RateValue == null) NativeTexts.RateValue = Key("FG35");
-            if (NativeTexts.HistoryRateValues == null) NativeTexts.HistoryRateValues = Key("FG36");
-            if (NativeTexts.MaximumRange == null) NativeTexts.MaximumRange = Key("FG37");
-            if (NativeTexts.Unit == null) NativeTexts.Unit = Key("FG38");
-            if (NativeTexts.StateTime == null) NativeTexts.StateTime = Key("FG39");
-            if (NativeTexts.Analog == null) NativeTexts.Analog = Key("FG40");
-            if (NativeTexts.Digital == null) NativeTexts.Digital = Key("FG41");
-            if (NativeTexts.SensorGroupType == null) NativeTexts.SensorGroupType = Key("FG42");
-            if (NativeTexts.MaxRange == null) NativeTexts.MaxRange = Key("FG43");
-            if (NativeTexts.MeasurementUnit == null) NativeTexts.MeasurementUnit = Key("FG44");
-            if (NativeTexts.MeasurementType == null) NativeTexts.MeasurementType = Key("FG45");
-            if (NativeTexts.Calibration == null) NativeTexts.Calibration = Key("FG46");
-            if (NativeTexts.MaxQueueSize == null) NativeTexts.MaxQueueSize = Key("FG47");
-            if (NativeTexts.MinAvailableMemoryLimitMb == null) NativeTexts.MinAvailableMemoryLimitMb = Key("FG48");
-            if (NativeTexts.AlarmLimitHi == null) NativeTexts.AlarmLimitHi = Key("FG49");
-            if (NativeTexts.AlarmLimitLo == null) NativeTexts.AlarmLimitLo = Key("FG50");
-            if (NativeTexts.AlarmAudio == null) NativeTexts.AlarmAudio = Key("FG51");
-            if (NativeTexts.AlarmMessage == null) NativeTexts.AlarmMessage = Key("FG52");
-            if (NativeTexts.ExtSensorVal == null) NativeTexts.ExtSensorVal = Key("FG53");
-            if (NativeTexts.SensorValueNone == null) NativeTexts.SensorValueNone = Key("FG54");
-            if (NativeTexts.ManualValue == null) NativeTexts.ManualValue = Key("FG55");
-        }
-
-        private static unsafe sbyte* Key(string key)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi(key);
         }
 
         private static string Library()
@@ -185,7 +117,7 @@ namespace Lornevia.Tests
 
         private static void WithManager(Action<IFishingGearMgr, LogClient, IParameterServerDN> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             using (var folder = new TempFolder())
             {
                 string libraryFile = folder.File("FishingGearSensorLibrary.xml");

@@ -10,6 +10,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.ComponentManagement.ComponentManager;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -37,7 +38,7 @@ namespace Lornevia.Tests
 
         static MonitorTests()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>

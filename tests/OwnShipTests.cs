@@ -9,6 +9,7 @@ using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.BackEnd.Controllers;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 using Environment = Lornevia.ShipAndEnvironmentData.OwnShipManager.Environment;
 
@@ -26,25 +27,7 @@ namespace Lornevia.Tests
         /// </summary>
         static unsafe OwnShipTests()
         {
-            ParameterServerTests.SetAttributeKeys();
-            // The own ship's parameter values also carry these.
-            if (CommonTexts.ParamAttributes.IsManual == null)
-            {
-                CommonTexts.ParamAttributes.IsManual = Key(3802);
-            }
-            if (CommonTexts.ParamAttributes.ElementCount == null)
-            {
-                CommonTexts.ParamAttributes.ElementCount = Key(3804);
-            }
-            if (CommonTexts.ParamAttributes.ValueList == null)
-            {
-                CommonTexts.ParamAttributes.ValueList = Key(3805);
-            }
-        }
-
-        private static unsafe sbyte* Key(int index)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi("#" + index);
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary> FILETIME ticks of 2026-01-01 00:00 UTC </summary>

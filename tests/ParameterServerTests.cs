@@ -11,6 +11,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.ComponentManagement.ComponentManager;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -30,7 +31,7 @@ namespace Lornevia.Tests
 
         static SounderTestProvider()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         public SounderTestProvider()
@@ -88,32 +89,6 @@ namespace Lornevia.Tests
             "</Components>" +
             "<OptionsManager ProductName=\"Sounder\" ProductGroupId=\"Group1\" MarketSegment=\"Fishery\"/>" +
             "</ApplicationConfiguration>";
-
-        /// <summary>
-        /// The attribute names come from the native text table, a host, whose symbols stay null
-        /// here: each symbol the parameters read gets a distinct opaque key (no text).
-        /// </summary>
-        internal static unsafe void SetAttributeKeys()
-        {
-            if (CommonTexts.ParamAttributes.Name == null)
-            {
-                CommonTexts.ParamAttributes.Name = Key(1);
-                CommonTexts.ParamAttributes.Description = Key(2);
-                CommonTexts.ParamAttributes.Status = Key(3);
-                CommonTexts.ParamAttributes.AccessLevel = Key(4);
-                CommonTexts.ParamAttributes.Type = Key(5);
-                CommonTexts.ParamAttributes.LockedString = Key(6);
-                CommonTexts.ParamAttributes.Minimum = Key(7);
-                CommonTexts.ParamAttributes.Maximum = Key(8);
-                CommonTexts.ParamAttributes.Default = Key(9);
-                CommonTexts.ParamAttributes.Precision = Key(10);
-            }
-        }
-
-        private static unsafe sbyte* Key(int index)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi("#" + index);
-        }
 
         private static void WithLaunchedCore(Action<ComponentManager> test)
         {

@@ -6,6 +6,7 @@ using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -21,7 +22,7 @@ namespace Lornevia.Tests
         /// </summary>
         static ParameterTests()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>

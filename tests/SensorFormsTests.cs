@@ -16,6 +16,7 @@ using Lornevia.EquipmentManagement.Trawl;
 using Lornevia.SensorIoManagement.PortSetup;
 using Lornevia.ShipAndEnvironmentData.Motion;
 using Lornevia.ShipAndEnvironmentData.Navigation;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -30,8 +31,8 @@ namespace Lornevia.Tests
 
         static FormsProviderStandIn()
         {
-            ParameterServerTests.SetAttributeKeys();
-            SensorFormsTests.SetKeys();
+            ParameterAttributeKeys.Supply();
+            ParameterAttributeKeys.Supply();
         }
 
         public FormsProviderStandIn()
@@ -137,35 +138,6 @@ namespace Lornevia.Tests
     /// </summary>
     public class SensorFormsTests
     {
-        private const string SioKey = "W1";
-        private const string OperationKey = "W4";
-        private const string StabilisationManagerKey = "W6";
-
-        /// <summary>
-        /// The parameter names come from the native text tables, a host, whose symbols stay null
-        /// here: the symbols these dialogs read get distinct opaque keys (no text).
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            if (NativeTexts.SensorIOControl == null)
-            {
-                NativeTexts.SensorIOControl = Key(SioKey);
-                NativeTexts.PortProvider = Key("W2");
-                NativeTexts.SensorProvider = Key("W3");
-                NativeTexts.SounderOperationControl = Key(OperationKey);
-                NativeTexts.OperationMode = Key("W5");
-                NativeTexts.SensorDataSubscriptionManager = Key(StabilisationManagerKey);
-                NativeTexts.Stabilisation = Key("W7");
-                NativeTexts.MotionBinary = Key("W8");
-                NativeTexts.MotionAscii = Key("W9");
-            }
-        }
-
-        private static unsafe sbyte* Key(string key)
-        {
-            return (sbyte*)Marshal.StringToHGlobalAnsi(key);
-        }
-
         private static string Config()
         {
             return
@@ -182,7 +154,7 @@ namespace Lornevia.Tests
 
         internal static void WithLaunchedCore(Action<ComponentManager> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = System.IO.Path.GetTempPath();
@@ -250,7 +222,7 @@ namespace Lornevia.Tests
                 Choose(Control<ComboBox>(form, "comboBoxBaudRate"), "9600");
                 Control<Button>(form, "OK").PerformClick();
 
-                Assert.Equal(new[] { "W2/Serial Port 1/Baudrate=9600" }, io.Changed);
+                Assert.Equal(new[] { EKText.PortProviderString + "/Serial Port 1/Baudrate=9600" }, io.Changed);
                 Assert.Equal(DialogResult.OK, form.DialogResult);
             });
         }
@@ -269,7 +241,7 @@ namespace Lornevia.Tests
                 Control<TextBox>(form, "textBoxRemotePort").Text = "5002";
                 Control<Button>(form, "OK").PerformClick();
 
-                Assert.Equal(new[] { "W2/Lan Port 1/RemotePort=5002" }, io.Changed);
+                Assert.Equal(new[] { EKText.PortProviderString + "/Lan Port 1/RemotePort=5002" }, io.Changed);
             });
         }
 
@@ -294,7 +266,7 @@ namespace Lornevia.Tests
 
                 Control<Button>(form, "ButtonOk").PerformClick();
 
-                Assert.Equal(new[] { "W2/Execute_DeleteSerialPort=Serial Port 1" }, io.Changed);
+                Assert.Equal(new[] { EKText.PortProviderString + "/Execute_DeleteSerialPort=Serial Port 1" }, io.Changed);
             });
         }
 
@@ -313,7 +285,7 @@ namespace Lornevia.Tests
                 Control<TextBox>(form, "textBoxHeadingTalker").Text = "HC";
                 Control<Button>(form, "OK").PerformClick();
 
-                Assert.Equal(new[] { "W3/Gyro/PreferedTalkerID=HC" }, io.Changed);
+                Assert.Equal(new[] { EKText.SensorProviderString + "/Gyro/PreferedTalkerID=HC" }, io.Changed);
             });
         }
 
@@ -334,9 +306,9 @@ namespace Lornevia.Tests
                 Assert.Equal("Lornevia EM3000", Control<ComboBox>(form, "comboBoxMotionProtocol").Text);
                 Control<Button>(form, "OK").PerformClick();
 
-                Assert.Contains("W2/Serial Port 1/Protocol=EM3000", io.Changed);
-                Assert.Contains("W3/W8/PortNo=Serial Port 1", io.Changed);
-                Assert.Equal(new[] { "W7=W8" }, stabilisation.Changed);
+                Assert.Contains(EKText.PortProviderString + "/Serial Port 1/Protocol=EM3000", io.Changed);
+                Assert.Contains(EKText.SensorProviderString + "/" + EKText.MotionBinaryString + "/PortNo=Serial Port 1", io.Changed);
+                Assert.Equal(new[] { EKText.StabilisationString + "=" + EKText.MotionBinaryString }, stabilisation.Changed);
             });
         }
 

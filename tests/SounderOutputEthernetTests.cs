@@ -16,6 +16,7 @@ using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.DataOutputManagement.Output;
 using Lornevia.DataOutputManagement.SounderOutputMgr;
 using Lornevia.FormsAndControls.CommonForms;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -32,7 +33,7 @@ namespace Lornevia.Tests
 
         public EthernetTransceiverStandIn()
         {
-            SounderOutputEthernetTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(new DoubleParameter().Initialize("CH1/" + EKText.FrequencyString, "Frequency", 38000.0, 0.0, 1000000.0, 38000.0));
             Add(Heave.Initialize(EKText.HeaveString, "Heave", 0.0, -100.0, 100.0, 0.0));
             Add(Roll.Initialize(EKText.RollString, "Roll", 0.0, -180.0, 180.0, 0.0));
@@ -50,7 +51,7 @@ namespace Lornevia.Tests
 
         public EthernetOwnShipStandIn()
         {
-            SounderOutputEthernetTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(Latitude.Initialize(EKText.LatitudeString, "Latitude", 0.0, -90.0, 90.0, 0.0));
             Add(Longitude.Initialize(EKText.LongitudeString, "Longitude", 0.0, -180.0, 180.0, 0.0));
         }
@@ -68,39 +69,7 @@ namespace Lornevia.Tests
         /// <summary> The configurations name components by their keys. </summary>
         static SounderOutputEthernetTests()
         {
-            SetKeys();
-        }
-
-        /// <summary>
-        /// The parameter and component names come from the native text tables, a host: the symbols
-        /// these tests need get distinct opaque keys (no text).
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            SounderOutputTests.SetKeys();
-            CalculationTests.Key(ref NativeTexts.EthernetOutput, "EX1");
-            CalculationTests.Key(ref NativeTexts.EnableEK500EthernetOutput, "EX2");
-            CalculationTests.Key(ref NativeTexts.SaveDepthDatagram, "EX3");
-            CalculationTests.Key(ref NativeTexts.SaveParameterDatagram, "EX4");
-            CalculationTests.Key(ref NativeTexts.SaveSampleDataSvDatagram, "EX5");
-            CalculationTests.Key(ref NativeTexts.SaveMotionSensorDatagram, "EX6");
-            CalculationTests.Key(ref NativeTexts.SaveNavigationDatagram, "EX7");
-            CalculationTests.Key(ref NativeTexts.DestPort, "EX8");
-            CalculationTests.Key(ref NativeTexts.DestIPAddress, "EX9");
-            CalculationTests.Key(ref NativeTexts.ReinitializeCommunication, "EX10");
-            CalculationTests.Key(ref NativeTexts.ChannelID, "EX11");
-            CalculationTests.Key(ref NativeTexts.Sampledata, "EX12");
-            CalculationTests.Key(ref NativeTexts.Frequency, "EX13");
-            CalculationTests.Key(ref NativeTexts.Heave, "EX14");
-            CalculationTests.Key(ref NativeTexts.Roll, "EX15");
-            CalculationTests.Key(ref NativeTexts.Pitch, "EX16");
-            CalculationTests.Key(ref NativeTexts.OwnShip, "EX17");
-            CalculationTests.Key(ref NativeTexts.Latitude, "EX18");
-            CalculationTests.Key(ref NativeTexts.Longitude, "EX19");
-            CalculationTests.Key(ref NativeTexts.HACOutput, "EX20");
-            CalculationTests.Key(ref NativeTexts.SavePositionTuple, "EX21");
-            CalculationTests.Key(ref NativeTexts.DepthOutput, "EX22");
-            CalculationTests.Key(ref NativeTexts.DepthTelegramFormat, "EX23");
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.DataOutputManagement.SounderOutputMgr;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -34,7 +35,7 @@ namespace Lornevia.Tests
 
         public StorageManagerStandIn()
         {
-            SounderOutputFileTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(FilePath.Initialize(EKText.FilePathString, "Data folder", ""));
             Add(new IntParameter().Initialize(EKText.RawFileMaxSizeString, "Max file size [bytes]", 0));
             Add(new StringParameter().Initialize(EKText.RawFileNameString, "Raw file name", ""));
@@ -61,7 +62,7 @@ namespace Lornevia.Tests
 
         public PingTransceiverStandIn()
         {
-            SounderOutputFileTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(PingNumber.Initialize(EKText.PingNumberString, "Ping number", 0));
         }
 
@@ -117,51 +118,6 @@ namespace Lornevia.Tests
             public short[] Samples;
         }
 
-        internal static unsafe void SetKeys()
-        {
-            SounderOutputTests.SetKeys();
-            CalculationTests.Key(ref NativeTexts.SaveHAC, "F1");
-            CalculationTests.Key(ref NativeTexts.FilePath, "F2");
-            CalculationTests.Key(ref NativeTexts.RawFileMaxSize, "F3");
-            CalculationTests.Key(ref NativeTexts.RawFileName, "F4");
-            CalculationTests.Key(ref NativeTexts.RawFileNamePrefix, "F5");
-            CalculationTests.Key(ref NativeTexts.HACOutput, "F6");
-            CalculationTests.Key(ref NativeTexts.SaveSampleDataSvDatagram, "F7");
-            CalculationTests.Key(ref NativeTexts.SaveSampleDataPowerDatagram, "F8");
-            CalculationTests.Key(ref NativeTexts.SaveSampleDataAngleDatagram, "F9");
-            CalculationTests.Key(ref NativeTexts.SaveSampleDataSpDatagram, "F10");
-            CalculationTests.Key(ref NativeTexts.SaveEchoTraceDatagram, "F11");
-            CalculationTests.Key(ref NativeTexts.SavePositionTuple, "F12");
-            CalculationTests.Key(ref NativeTexts.RangeSurface, "F13");
-            CalculationTests.Key(ref NativeTexts.RangeSurfaceStart, "F14");
-            CalculationTests.Key(ref NativeTexts.MinEchoLength, "F15");
-            CalculationTests.Key(ref NativeTexts.MaxEchoLength, "F16");
-            CalculationTests.Key(ref NativeTexts.MinTSValue, "F17");
-            CalculationTests.Key(ref NativeTexts.MaxPhaseDeviation, "F18");
-            CalculationTests.Key(ref NativeTexts.MaxGainCompensation, "F19");
-            CalculationTests.Key(ref NativeTexts.MinSpacing, "F20");
-            CalculationTests.Key(ref NativeTexts.HACFileMaxSize, "F21");
-            CalculationTests.Key(ref NativeTexts.Sampledata, "F22");
-            CalculationTests.Key(ref NativeTexts.SampleDataType, "F23");
-            CalculationTests.Key(ref NativeTexts.ChannelID, "F24");
-            CalculationTests.Key(ref NativeTexts.Sv, "F25");
-            CalculationTests.Key(ref NativeTexts.PingNumber, "F26");
-            CalculationTests.Key(ref NativeTexts.Echogram, "F27");
-            CalculationTests.Key(ref NativeTexts.OwnShip, "F28");
-            CalculationTests.Key(ref NativeTexts.PositionLat, "F29");
-            CalculationTests.Key(ref NativeTexts.PositionLong, "F30");
-            CalculationTests.Key(ref NativeTexts.Heading, "F31");
-            CalculationTests.Key(ref NativeTexts.TransducerName, "F32");
-            CalculationTests.Key(ref NativeTexts.Surface, "F33");
-            CalculationTests.Key(ref NativeTexts.SideScan, "F34");
-            CalculationTests.Key(ref NativeTexts.Frequency, "F35");
-            CalculationTests.Key(ref NativeTexts.Gain, "F36");
-            CalculationTests.Key(ref NativeTexts.SampleInterval, "F37");
-            CalculationTests.Key(ref NativeTexts.PulseLength, "F38");
-            CalculationTests.Key(ref NativeTexts.AbsorptionCoefficient, "F39");
-            CalculationTests.Key(ref NativeTexts.Power, "F40");
-        }
-
         private static string Config(string outputs)
         {
             return
@@ -192,7 +148,7 @@ namespace Lornevia.Tests
         /// </summary>
         private static void Run(string outputs, Action<ComponentManager, StorageManagerStandIn, PingTransceiverStandIn, ProcessedDataPublisherStandIn> test)
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             using (var folder = new TempFolder())
             {

@@ -15,6 +15,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 using DirectionHcs = Lornevia.CommonAndInterfaces.TopsideApiDataTypes.DirectionHcs;
 
@@ -33,7 +34,7 @@ namespace Lornevia.Tests
 
         public EnvironmentStandIn()
         {
-            SounderOutputRelayTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             string group = EKText.EnvironmentDataString + "/";
             Add(SoundVelocity.Initialize(group + EKText.SoundVelocityString, "Sound speed", 1500.0));
             Add(Temperature.Initialize(group + EKText.TemperatureString, "Temperature", 10.0));
@@ -122,7 +123,7 @@ namespace Lornevia.Tests
     {
         static SounderOutputRelayTests()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         [Fact]
@@ -333,19 +334,5 @@ namespace Lornevia.Tests
             "</ApplicationConfiguration>";
         }
 
-        /// <summary>
-        /// The symbols of the native text table (a host) that these outputs read get distinct
-        /// opaque keys, as in SounderOutputTests.SetKeys (no text).
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            SounderOutputTests.SetKeys();
-            CalculationTests.Key(ref NativeTexts.FilePath, "KR1");
-            CalculationTests.Key(ref NativeTexts.OwnShip, "KR2");
-            CalculationTests.Key(ref NativeTexts.EnvironmentData, "KR3");
-            CalculationTests.Key(ref NativeTexts.SoundVelocity, "KR4");
-            CalculationTests.Key(ref NativeTexts.Temperature, "KR5");
-            CalculationTests.Key(ref NativeTexts.Salinity, "KR6");
-        }
     }
 }

@@ -18,6 +18,7 @@ using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.DataOutputManagement.SounderOutputMgr;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors;
 using Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -32,7 +33,7 @@ namespace Lornevia.Tests
 
         public TransceiverChannelsStandIn()
         {
-            SounderOutputTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             Add(Channels.Initialize(EKText.ChannelsString, "Channels"));
         }
     }
@@ -71,7 +72,7 @@ namespace Lornevia.Tests
         [Fact]
         public void AnOutputDestinationIsAddedToItsCollectorAndRemovedAgain()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = System.IO.Path.GetTempPath();
@@ -111,7 +112,7 @@ namespace Lornevia.Tests
         [Fact]
         public void ADepthTelegramOfEachPingGoesOutOnTheLanPort()
         {
-            SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             using (var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
             {
@@ -203,23 +204,5 @@ namespace Lornevia.Tests
             "</SounderOutputManager>" +
             "</ApplicationConfiguration>";
 
-        /// <summary>
-        /// The parameter names come from the native text tables, a host, whose symbols stay null
-        /// here: the ones the output manager reads get distinct opaque keys (no text).
-        /// </summary>
-        internal static unsafe void SetKeys()
-        {
-            CalculationTests.Key(ref NativeTexts.SounderOutputManager, "K50");
-            CalculationTests.Key(ref NativeTexts.RecordProcessedData, "K51");
-            CalculationTests.Key(ref NativeTexts.SynchronizeWithRawDataRecording, "K52");
-            CalculationTests.Key(ref NativeTexts.MarkersOutputActive, "K53");
-            CalculationTests.Key(ref NativeTexts.TransceiverMgr, "K54");
-            CalculationTests.Key(ref NativeTexts.Channels, "K55");
-            CalculationTests.Key(ref NativeTexts.SaveRawData, "K56");
-            CalculationTests.Key(ref NativeTexts.AnnotationManager, "K57");
-            CalculationTests.Key(ref NativeTexts.AnnotationText, "K58");
-            CalculationTests.Key(ref NativeTexts.SounderStorageManager, "K59");
-            CalculationTests.Key(ref NativeTexts.Bottomdetection, "K60");
-        }
     }
 }

@@ -19,6 +19,7 @@ using SonarTopsideProxies.DataOutputManagement;
 using SonarTopsideProxies.Ownship;
 using SonarTopsideProxies.SounderOutputManagement;
 using IServiceProxy = Lornevia.WcfUtilities.Intranet.IServiceProxy;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -36,7 +37,7 @@ namespace Lornevia.Tests
 
         public WcfCallsServer()
         {
-            SounderOutputTests.SetKeys();
+            ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -9,6 +9,7 @@ using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.TopsideApiInterfaces.PositionObject;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -35,7 +36,7 @@ namespace Lornevia.Tests
 
         static WcfCoreSystem()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets;
 using Lornevia.RemotingServices.RemoteClientMMI.RemoteForms;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -34,7 +35,7 @@ namespace Lornevia.Tests
 
         static OwnShipOffsetsTestProvider()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         public OwnShipOffsetsTestProvider()
@@ -71,7 +72,7 @@ namespace Lornevia.Tests
 
         static RemotingTestProvider()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         public RemotingTestProvider()
@@ -145,12 +146,12 @@ namespace Lornevia.Tests
         }
 
         /// <summary>
-        /// The remote command dispatcher's name comes from the native text table, a host: its
-        /// symbol gets an opaque key, under which the test provider is launched.
+        /// The remote command dispatcher's name comes from the native text table, a host: the core
+        /// stand-in gives it an opaque key, under which the test provider is launched.
         /// </summary>
-        private static unsafe string RemotingComponents()
+        private static string RemotingComponents()
         {
-            CalculationTests.Key(ref NativeTexts.RemoteCommandDispatcher, "R1");
+            ParameterAttributeKeys.Supply();
             return "<" + EKText.RemoteCommandDispatcherString + " Type=\"Lornevia.Tests.dll;Lornevia.Tests.RemotingTestProvider\" StartOrder=\"10\"/>";
         }
 

@@ -15,6 +15,7 @@ using Lornevia.TopsideApiContracts.ApplicationManagement;
 using Lornevia.TopsideApiContracts.OptionsManagement;
 using Lornevia.WcfUtilities.Contracts;
 using Lornevia.WcfUtilities.Discovery;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -77,7 +78,7 @@ namespace Lornevia.Tests
 
         static WcfHostingTests()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.TopsideApiInterfaces.OwnShip;
 using IServiceProxy = Lornevia.WcfUtilities.Intranet.IServiceProxy;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -49,7 +50,7 @@ namespace Lornevia.Tests
 
         static WcfProxiesTests()
         {
-            ParameterServerTests.SetAttributeKeys();
+            ParameterAttributeKeys.Supply();
         }
 
         private static int FreePort()
