@@ -103,7 +103,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             try
             {                
-                ResetMotionValues();
+                ResetAndAddMotionEventHandlers();
             }
             catch (Exception ex)
             {
