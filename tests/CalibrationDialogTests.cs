@@ -49,8 +49,7 @@ namespace Lornevia.Tests
         [Fact]
         public void TheCalibrationPageCalibratesTheCollectedTargetsIntoTheReportAndTheCalibrationFile()
         {
-            ParameterServerTests.SetAttributeKeys();
-            CalibrationEK80Tests.SetKeys();
+            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
             using (var folder = new TempFolder())
             using (var spheres = new SphereCalculationsManager())
             {

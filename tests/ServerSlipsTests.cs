@@ -113,7 +113,7 @@ namespace Lornevia.Tests
         /// <summary> The own-ship manager launched on the configuration storage, shut down after the test </summary>
         private static void WithOwnShip(IHierarchicalParameterStg configuration, Action<IOwnShipManagerM> test)
         {
-            SounderOutputFileTests.SetKeys();
+            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = Path.GetTempPath();
