@@ -15,8 +15,12 @@
 //   DBT, DBS: depth [m]    DPT: depth [m], offset [m]
 //   PSXN,23 (motion): roll, pitch, heading [deg], heave [m]
 // as a double array; any other sentence as its fields as they stand and the sentence itself (an object
-// array; a PSIMP trawl-sensor telegram without its kind field, as the fishing gear reads it). A sentence
-// whose checksum is wrong is dropped.
+// array). A PSIMP trawl-sensor telegram goes without its kind field, as the fishing gear reads it, told
+// by its field count: a data telegram (16 fields: time, date, sensor type, unit, sensor, measurement,
+// channel, value, rate, quality, interference, signal and noise level, gain, cable, error) and a
+// definition telegram (sensor, update rate, then the types, channels and offsets of 6 or 10
+// measurements) with their numbers parsed (int or double; an empty field null). A sentence whose
+// checksum is wrong is dropped.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -39,6 +43,14 @@ namespace Lornevia.SonarCoreStandIns
         private readonly Dictionary<string, PortReader> readers = new Dictionary<string, PortReader>();
         private readonly Dictionary<int, Subscription> subscriptions = new Dictionary<int, Subscription>();
         private int lastId;
+
+        // The field types of the trawl-sensor telegrams by field count: 's' text, 'i' int, 'd' double.
+        private static readonly Dictionary<int, string> TrawlLayouts = new Dictionary<int, string>
+        {
+            { 16, "ssssiiiddiiddiii" },
+            { 20, "is" + new string('s', 6) + new string('i', 6) + new string('d', 6) },
+            { 32, "is" + new string('s', 10) + new string('i', 10) + new string('d', 10) }
+        };
 
         public override bool LoadConfiguration(IHierarchicalParameterStg stg)
         {
@@ -201,10 +213,29 @@ namespace Lornevia.SonarCoreStandIns
                         ? Numbers(Number(fields, 1), Number(fields, 2), Number(fields, 3), Number(fields, 4))
                         : null;
                 case "PSIMP":
-                    return fields.Skip(1).Concat(new[] { sentence }).Cast<object>().ToArray();
+                    return Trawl(fields.Skip(1).ToArray(), sentence);
                 default:
                     return fields.Concat(new[] { sentence }).Cast<object>().ToArray();
             }
+        }
+
+        /// <summary>
+        /// A trawl-sensor telegram's fields typed by its layout (as they stand for a count of no
+        /// layout) and the sentence last.
+        /// </summary>
+        private static object[] Trawl(string[] fields, string sentence)
+        {
+            string layout;
+            TrawlLayouts.TryGetValue(fields.Length, out layout);
+            return fields.Select((field, i) =>
+            {
+                if (layout == null || layout[i] == 's')
+                {
+                    return field;
+                }
+                double? number = Number(fields, i);
+                return !number.HasValue ? null : layout[i] == 'i' ? (object)(int)number.Value : number.Value;
+            }).Concat(new object[] { sentence }).ToArray();
         }
 
         private static double[] Numbers(params double?[] values)
