@@ -20,45 +20,6 @@ using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
 namespace Lornevia.Tests
 {
     /// <summary>
-    /// Stands in for the core's bottom alarm manager module (a host): publishes the available
-    /// profiles, the vertical alarm limit and, per ping, the alarm status of the profiles whose
-    /// bottom depth is inside the limit ("Ping:n;id:0:range:depth:point;...").
-    /// </summary>
-    public class BottomAlarmManagerStandIn : ParameterProviderComponent, IBottomAlarmManager
-    {
-        public readonly StringParameter Profiles = new StringParameter();
-        public readonly StringParameter Status = new StringParameter();
-        public readonly DoubleParameter VerticalAlarmLimit = new DoubleParameter();
-
-        static BottomAlarmManagerStandIn()
-        {
-            ParameterAttributeKeys.Supply();
-        }
-
-        public BottomAlarmManagerStandIn()
-        {
-            Add(Profiles.Initialize(ParameterText.BottomProfiling.ProfilesString, "Profiles", ""));
-            Add(Status.Initialize(ParameterText.BottomProfiling.BottomProfilesAlarmStatusLastPingString, "Status", ""));
-            Add(VerticalAlarmLimit.Initialize("VerticalAlarmLimit", "Vertical limit", 0.0, 0.0, 1000.0, 0.0));
-        }
-
-        /// <summary> One ping: each profile as (id, range, bottom depth) </summary>
-        public void Ping(ulong pingNo, params Tuple<string, double, double>[] profiles)
-        {
-            string status = "Ping:" + pingNo;
-            foreach (var profile in profiles)
-            {
-                if (profile.Item3 < VerticalAlarmLimit.Value)
-                {
-                    status += ";" + profile.Item1 + ":0:" + profile.Item2.ToString(CultureInfo.InvariantCulture) + ":" +
-                              profile.Item3.ToString(CultureInfo.InvariantCulture) + ":1";
-                }
-            }
-            Status.Update(status);
-        }
-    }
-
-    /// <summary>
     /// Stands in for the crane and winch controller (not in the tree): publishes the cable
     /// parameters the winch alarm operation follows, the alarm ones in its sub component
     /// AlarmMonitor.
@@ -126,7 +87,8 @@ namespace Lornevia.Tests
 
     /// <summary>
     /// The alarm manager (001) and the bottom alarm client (003) launched by ComponentManager with
-    /// the core's stand-ins (stubs/SonarCore) and the two stand-ins above.
+    /// the core's stand-ins (stubs/SonarCore, its bottom alarm module with the profiles PV1 and PV2)
+    /// and the crane and winch controller stand-in above.
     /// </summary>
     public class AlarmTests
     {
@@ -172,8 +134,8 @@ namespace Lornevia.Tests
         private static string SonarKey => ParameterText.OptionsManagerProductGroupIds.ProductGroupSonarString;
 
         /// <summary>
-        /// The core's stand-ins, the two stand-ins above (the bottom alarm manager under the given
-        /// component name), the bottom alarm client and the alarm manager.
+        /// The core's stand-ins (the bottom alarm module under the given component name), the stand-in
+        /// above, the bottom alarm client and the alarm manager.
         /// </summary>
         private static string Config(string managerName)
         {
@@ -182,12 +144,13 @@ namespace Lornevia.Tests
             "<StatusMessageLogger Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.StatusMessageLogger\" StartOrder=\"0\"/>" +
             "<ParameterServer Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.ParameterServer\" StartOrder=\"1\"/>" +
             "<OptionsManager Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.OptionsManager\" StartOrder=\"2\"/>" +
-            "<" + managerName + " Type=\"Lornevia.Tests.dll;Lornevia.Tests.BottomAlarmManagerStandIn\" StartOrder=\"10\"/>" +
+            "<" + managerName + " Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.BottomAlarmManager\" StartOrder=\"10\"/>" +
             "<CraneAndWinchController Type=\"Lornevia.Tests.dll;Lornevia.Tests.CraneAndWinchControllerStandIn\" StartOrder=\"10\"/>" +
             "<BottomAlarmClient Type=\"BottomAlarmManager.dll;Lornevia.TargetsAndMarkers.BottomAlarmManager.BottomAlarmClient\" StartOrder=\"20\"/>" +
             "<AlarmManager Type=\"AlarmManager.dll;Lornevia.TargetsAndMarkers.AlarmManager.AlarmManager\" StartOrder=\"30\"/>" +
             "</Components>" +
-            "<" + managerName + "/><CraneAndWinchController/><BottomAlarmClient/><AlarmManager/>" +
+            "<" + managerName + " VerticalAlarmLimit=\"50\"><Profile Name=\"PV1\"/><Profile Name=\"PV2\"/></" + managerName + ">" +
+            "<CraneAndWinchController/><BottomAlarmClient/><AlarmManager/>" +
             "<OptionsManager ProductName=\"Sonar\" ProductGroupId=\"" + SonarKey + "\" MarketSegment=\"\"/>" +
             "</ApplicationConfiguration>";
         }
@@ -197,13 +160,13 @@ namespace Lornevia.Tests
             return Tuple.Create(id, range, depth);
         }
 
-        private static void WithLaunchedAlarms(Action<ComponentManager, BottomAlarmManagerStandIn, IParameterServerDN, LogClient> test)
+        private static void WithLaunchedAlarms(Action<ComponentManager, BottomAlarmManager, IParameterServerDN, LogClient> test)
         {
             ParameterAttributeKeys.Supply();
             WithLaunchedAlarms(ManagerKey, test);
         }
 
-        private static void WithLaunchedAlarms(string managerName, Action<ComponentManager, BottomAlarmManagerStandIn, IParameterServerDN, LogClient> test)
+        private static void WithLaunchedAlarms(string managerName, Action<ComponentManager, BottomAlarmManager, IParameterServerDN, LogClient> test)
         {
             ParameterAttributeKeys.Supply();
             string productGroup = ApplicationProperties.ProductGroupId;
@@ -216,12 +179,10 @@ namespace Lornevia.Tests
             try
             {
                 Assert.True(manager.LaunchComponents(ApplicationProperties.ApplicationBinPath));
-                var bottom = (BottomAlarmManagerStandIn)manager.GetService(typeof(IBottomAlarmManager));
+                var bottom = (BottomAlarmManager)manager.GetService(typeof(IBottomAlarmManager));
                 var server = (IParameterServerDN)manager.GetService(typeof(IParameterServerDN));
                 var log = new LogClient();
                 ((IStatusMessageLogger)manager.GetService(typeof(IStatusMessageLogger))).AddEventClient(log, (uint)MessageType.OperationalAlarm, null);
-                bottom.VerticalAlarmLimit.Set(50.0);
-                bottom.Profiles.Set("PV1;PV2");
                 test(manager, bottom, server, log);
             }
             finally
@@ -308,7 +269,10 @@ namespace Lornevia.Tests
                 profileAlarm.OnFirstLimit += limits.Add;
 
                 depthAlarm.FirstLimit = 30.0;
-                Assert.Equal(30.0, bottom.VerticalAlarmLimit.Value);
+                object limit;
+                int result;
+                ((IParameterProviderDN)bottom).GetParameter_r("VerticalAlarmLimit", out limit, out result);
+                Assert.Equal(30.0, limit);
                 Assert.Equal(new[] { 30.0 }, limits);
                 Assert.Equal(30.0, profileAlarm.FirstLimit);
             });
