@@ -75,7 +75,7 @@ namespace Lornevia.Tests
             }
         }
 
-        private static void WithOperatorStart(Action<SosComponentLauncher, IServiceProvider> check)
+        internal static void WithOperatorStart(Action<SosComponentLauncher, IServiceProvider> check)
         {
             var configuration = new XmlDocument();
             configuration.Load(Path.Combine(ApplicationProperties.ApplicationBinPath, "..", "SonarOperator_Settings", "SonarOperator.xml"));
