@@ -4,15 +4,24 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using Lornevia.CommonAndInterfaces.Interop.ParameterText;
+using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.NavigationAndMotion;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.SonarCoreStandIns;
+using Lornevia.TopsideApiContracts.OwnShip;
 using Lornevia.TopsideApiInterfaces.OwnShip;
+using Lornevia.WcfUtilities.Contracts;
 using Xunit;
 
 namespace Lornevia.Tests
@@ -33,13 +42,21 @@ namespace Lornevia.Tests
         /// </summary>
         private static void WithServer(Action<INavigationAndMotion, Action<string>> test)
         {
+            WithServer(new string[0], (manager, send) => test((INavigationAndMotion)manager.GetService(typeof(INavigationAndMotion)), send));
+        }
+
+        /// <summary>
+        /// The same with the named components kept too (and the configuration changed by configure).
+        /// </summary>
+        private static void WithServer(string[] alsoKept, Action<ComponentManager, Action<string>> test, Action<XmlDocument> configure = null)
+        {
             ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var document = new XmlDocument();
             document.Load(Path.Combine(ApplicationProperties.ApplicationBinPath, "..", "SonarServer_Settings", "SonarServer.xml"));
             foreach (XmlNode component in document.SelectNodes("/ApplicationConfiguration/Components/*").Cast<XmlNode>().ToList())
             {
-                if (!Kept.Contains(component.Name))
+                if (!Kept.Contains(component.Name) && !alsoKept.Contains(component.Name))
                 {
                     component.ParentNode.RemoveChild(component);
                 }
@@ -52,6 +69,10 @@ namespace Lornevia.Tests
             var port = (XmlElement)document.SelectSingleNode("/ApplicationConfiguration/HWPortManager/Port");
             port.SetAttribute("LocalPort", localPort.ToString());
             port.SetAttribute("RemotePort", (localPort + 1).ToString());
+            if (configure != null)
+            {
+                configure(document);
+            }
 
             var manager = new ComponentManager();
             manager.InstallationRootCatalog = Path.GetTempPath();
@@ -62,7 +83,7 @@ namespace Lornevia.Tests
                 try
                 {
                     Assert.True(manager.LaunchComponents(ApplicationProperties.ApplicationBinPath));
-                    test((INavigationAndMotion)manager.GetService(typeof(INavigationAndMotion)), body =>
+                    test(manager, body =>
                     {
                         byte[] sentence = Encoding.ASCII.GetBytes("$" + body + "*" + body.Aggregate(0, (sum, c) => sum ^ c).ToString("X2") + "\r\n");
                         sensor.Send(sentence, sentence.Length, new IPEndPoint(IPAddress.Loopback, localPort));
@@ -75,9 +96,9 @@ namespace Lornevia.Tests
             }
         }
 
-        private static void Until(Func<bool> condition)
+        private static void Until(Func<bool> condition, int seconds = 10)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
             {
                 Assert.True(DateTime.Now < end);
@@ -115,6 +136,104 @@ namespace Lornevia.Tests
                 Assert.Equal(1.5, motion.Roll, 6);
                 Assert.Equal(-2.0, motion.Pitch, 6);
                 Assert.Equal(0.30, motion.Heave, 6);
+            });
+        }
+
+        /// <summary>
+        /// The client side of the navigation service's callback: the last latitude it was sent.
+        /// </summary>
+        private sealed class NavigationCallback : INavigationAndMotionServiceCallback
+        {
+            public double Latitude;
+
+            public void NotifyNavigationData(NavigationDataWithTimeStamp navigationDataWithTimeStamp) { Latitude = navigationDataWithTimeStamp.NavigationData.Position.SurfacePosition.Latitude; }
+            public void VisibleTrackLineHistoryLengthInMinutesChanged(int historyLengthInMinutes) { }
+            public void NotifyMotionData(MotionDataWithTimeStamp motionDataWithTimeStamp) { }
+            public void NotifyDraftSensorDataWithTimeStamp(DraftSensorDataWithTimeStamp draftSensorDataWithTimeStamp) { }
+            public void NotifyBottomDepthDataWithTimeStamp(BottomDepthDataWithTimeStamp bottomDepthDataWithTimeStamp) { }
+            public void NavigationDataHistoryElementAdded(HistoryPoint historyPoint) { }
+            public void NavigationDataHistoryCleared() { }
+        }
+
+        [Fact]
+        public void APositionTelegramReachesTheNavigationServicesSubscriber()
+        {
+            // Over a plain duplex channel without motion, which Mono's net.tcp client cannot keep up with (WcfCallsTests).
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string baseAddress = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            WithServer(new[] { "WcfServiceManager" }, (manager, send) =>
+            {
+                string address = null;
+                Until(() =>
+                {
+                    var directory = new ChannelFactory<IServiceDirectory>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + baseAddress + "/ServiceDirectory");
+                    try { address = directory.CreateChannel().GetServiceAddress(typeof(INavigationAndMotionService).FullName); }
+                    catch (Exception) { }
+                    directory.Abort();
+                    return address != null;
+                }, 30);
+                var callback = new NavigationCallback();
+                var factory = new DuplexChannelFactory<INavigationAndMotionService>(new InstanceContext(callback), new NetTcpBinding(SecurityMode.None), address);
+                try
+                {
+                    factory.CreateChannel().SubscribeToNavigationData(0);
+                    send("GPGGA,120000.00,6030.000,N,00515.000,W,1,08,0.9,10.0,M,45.0,M,,");
+                    Until(() => Math.Abs(callback.Latitude - 60.5) < 1e-6);
+                }
+                finally
+                {
+                    factory.Abort();
+                }
+            }, document =>
+            {
+                var wcf = (XmlElement)document.SelectSingleNode("/ApplicationConfiguration/WcfServiceManager");
+                wcf.SetAttribute("ServicesBaseAddress", baseAddress);
+                wcf.SetAttribute("DiscoveryScope", "OwnShipTelegramTests-" + Guid.NewGuid().ToString("N"));
+            });
+        }
+
+        [Fact]
+        public void DeadReckoningSwitchedOnRunsThePositionOnFromTheLastFix()
+        {
+            WithServer(new string[0], (manager, send) =>
+            {
+                var navigation = (INavigationAndMotion)manager.GetService(typeof(INavigationAndMotion));
+                int result = -1;
+                ((IParameterServerDN)manager.GetService(typeof(IParameterServerDN))).SetParameterNC_r("OwnShipManager/" + OwnShipParam.DeadReckonPositionString, 1, ref result);
+                Assert.Equal(0, result);
+                send("GPHDT,090.0,T");
+                send("GPVTG,090.0,T,,M,10.0,N,18.5,K");
+                send("GPGGA,120000.00,6030.000,N,00000.000,E,1,08,0.9,10.0,M,45.0,M,,");
+
+                // Due east at 10 knots: the latitude stays, the longitude runs on at the speed over the parallel's radius.
+                Until(() => navigation.NavigationData.NavigationData.Position.SurfacePosition.Longitude > 0);
+                NavigationDataWithTimeStamp first = navigation.NavigationData;
+                Until(() => navigation.NavigationData.Time.Filetime != first.Time.Filetime);
+                NavigationDataWithTimeStamp second = navigation.NavigationData;
+                double seconds = (second.Time.Filetime - first.Time.Filetime) / 1e7;
+                Assert.Equal(60.5, second.NavigationData.Position.SurfacePosition.Latitude, 9);
+                Assert.Equal(10.0 * 1852 / 3600 * seconds / (6371000.0 * Math.Cos(60.5 * Math.PI / 180)) * 180 / Math.PI,
+                    second.NavigationData.Position.SurfacePosition.Longitude - first.NavigationData.Position.SurfacePosition.Longitude, 9);
+            });
+        }
+
+        [Fact]
+        public void ARemoteCommandTelegramSetsTheParameterOfTheComponentItAddresses()
+        {
+            // STARTLOGGING switches the sounder output manager's synchronisation with raw data recording on.
+            ParameterAttributeKeys.Supply();
+            WithServer(new[] { EKText.SounderOutputManagerString }, (manager, send) =>
+            {
+                var outputs = (ISounderOutputManager)manager.GetService(typeof(ISounderOutputManager));
+                int result = -1;
+                ((IParameterServerDN)manager.GetService(typeof(IParameterServerDN))).SetParameterNC_r(
+                    EKText.SounderOutputManagerString + "/" + EKText.SynchronizeWithRawDataRecordingString, 0, ref result);
+                Assert.Equal(0, outputs.SynchronizeWithRawDataRecording);
+
+                send("RCCMD,STARTLOGGING");
+                Until(() => outputs.SynchronizeWithRawDataRecording == 1);
             });
         }
     }
