@@ -159,6 +159,9 @@ namespace Lornevia.Tests
         public void APositionTelegramReachesTheNavigationServicesSubscriber()
         {
             // Over a plain duplex channel without motion, which Mono's net.tcp client cannot keep up with (WcfCallsTests).
+            // The services' listeners hold many pool threads and Mono's pool grows slowly past its minimum,
+            // which can hold the callback back for many seconds.
+            ThreadPool.SetMinThreads(64, 64);
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string baseAddress = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -200,8 +203,9 @@ namespace Lornevia.Tests
             WithServer(new string[0], (manager, send) =>
             {
                 var navigation = (INavigationAndMotion)manager.GetService(typeof(INavigationAndMotion));
+                var parameters = (IParameterServerDN)manager.GetService(typeof(IParameterServerDN));
                 int result = -1;
-                ((IParameterServerDN)manager.GetService(typeof(IParameterServerDN))).SetParameterNC_r("OwnShipManager/" + OwnShipParam.DeadReckonPositionString, 1, ref result);
+                parameters.SetParameterNC_r("OwnShipManager/" + OwnShipParam.DeadReckonPositionString, 1, ref result);
                 Assert.Equal(0, result);
                 send("GPHDT,090.0,T");
                 send("GPVTG,090.0,T,,M,10.0,N,18.5,K");
@@ -216,6 +220,8 @@ namespace Lornevia.Tests
                 Assert.Equal(60.5, second.NavigationData.Position.SurfacePosition.Latitude, 9);
                 Assert.Equal(10.0 * 1852 / 3600 * seconds / (6371000.0 * Math.Cos(60.5 * Math.PI / 180)) * 180 / Math.PI,
                     second.NavigationData.Position.SurfacePosition.Longitude - first.NavigationData.Position.SurfacePosition.Longitude, 9);
+                // Its timer outlives the server's stop otherwise.
+                parameters.SetParameterNC_r("OwnShipManager/" + OwnShipParam.DeadReckonPositionString, 0, ref result);
             });
         }
 
