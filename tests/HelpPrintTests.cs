@@ -29,34 +29,6 @@ namespace Lornevia.Tests
     }
 
     /// <summary>
-    /// Stands in for the operator program's language manager (not in the tree): tells its users when
-    /// a language is selected.
-    /// </summary>
-    public class TestLanguageManager : ILanguageManager
-    {
-        private readonly List<ILanguageUser> _users = new List<ILanguageUser>();
-
-        public string CultureName { get; private set; }
-
-        public string GetString(string textNamespace, string text) { return text; }
-
-        public string GetString(string key) { return key; }
-
-        public void SelectLanguage(string theCultureName)
-        {
-            CultureName = theCultureName;
-            foreach (var user in _users.ToArray())
-            {
-                user.OnLanguageChanged(this, EventArgs.Empty);
-            }
-        }
-
-        public void Advice(ILanguageUser languageUser) { _users.Add(languageUser); }
-
-        public void UnAdvice(ILanguageUser languageUser) { _users.Remove(languageUser); }
-    }
-
-    /// <summary>
     /// 029 HelpMgr and 040 PrintMgr (WinForms, run under Xvfb).
     /// </summary>
     public class HelpPrintTests
@@ -64,7 +36,7 @@ namespace Lornevia.Tests
         private const string HelpConfig =
             "<ApplicationConfiguration><Components>" +
             "<Sink Type=\"Lornevia.Tests.dll;Lornevia.Tests.StartLogSink\" StartOrder=\"1\"/>" +
-            "<LanguageManager Type=\"Lornevia.Tests.dll;Lornevia.Tests.TestLanguageManager\" StartOrder=\"2\"/>" +
+            "<LanguageManager Type=\"LanguageManager.dll;Lornevia.LanguageManagement.LanguageManager\" StartOrder=\"2\"/>" +
             "<HelpManager Type=\"Lornevia.Tests.dll;Lornevia.Tests.RecordingHelpManager\" StartOrder=\"100\"/>" +
             "</Components>" +
             "<HelpManager HelpFile=\"Sonar.chm\" HelpPath=\"Help\" HelpPrefix=\"hlp\">" +
@@ -75,7 +47,7 @@ namespace Lornevia.Tests
         /// Launches the help manager as ComponentManager does under a root holding the given help
         /// files (relative paths), runs the check, then shuts down.
         /// </summary>
-        private static void WithHelp(string[] helpFiles, Action<string, RecordingHelpManager, TestLanguageManager> check)
+        private static void WithHelp(string[] helpFiles, Action<string, RecordingHelpManager, ILanguageManager> check)
         {
             using (var root = new TempFolder())
             {
@@ -98,7 +70,7 @@ namespace Lornevia.Tests
                 {
                     Assert.True(manager.LaunchComponents(ApplicationProperties.ApplicationBinPath));
                     var help = (RecordingHelpManager)manager.GetService(typeof(IHelpMgr));
-                    check(root.Path, help, (TestLanguageManager)manager.GetService(typeof(ILanguageManager)));
+                    check(root.Path, help, (ILanguageManager)manager.GetService(typeof(ILanguageManager)));
                 }
                 finally
                 {
