@@ -48,7 +48,7 @@ namespace Lornevia.Tests
         /// <summary>
         /// The same with the named components kept too (and the configuration changed by configure).
         /// </summary>
-        private static void WithServer(string[] alsoKept, Action<ComponentManager, Action<string>> test, Action<XmlDocument> configure = null)
+        internal static void WithServer(string[] alsoKept, Action<ComponentManager, Action<string>> test, Action<XmlDocument> configure = null)
         {
             ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
@@ -96,7 +96,7 @@ namespace Lornevia.Tests
             }
         }
 
-        private static void Until(Func<bool> condition, int seconds = 10)
+        internal static void Until(Func<bool> condition, int seconds = 10)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (!condition())
