@@ -17,6 +17,8 @@ namespace Lornevia.Tests
         [Fact]
         public void TrawlSensorTelegramsBecomeTheDepthWithItsHistoryAndAnAlarmBelowTheLimit()
         {
+            // The component's name is the core stand-in's opaque value for its text.
+            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
             OwnShipTelegramTests.WithServer(new[] { EKText.FishingGearManagerString }, (manager, send) =>
             {
                 foreach (string depth in new[] { "45.5", "12.0" })
