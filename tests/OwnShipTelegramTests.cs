@@ -159,9 +159,7 @@ namespace Lornevia.Tests
         public void APositionTelegramReachesTheNavigationServicesSubscriber()
         {
             // Over a plain duplex channel without motion, which Mono's net.tcp client cannot keep up with (WcfCallsTests).
-            // The services' listeners hold many pool threads and Mono's pool grows slowly past its minimum,
-            // which can hold the callback back for many seconds.
-            ThreadPool.SetMinThreads(64, 64);
+            PoolThreads.Raise();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string baseAddress = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;

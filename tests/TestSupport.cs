@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Xunit;
 
 // Several tests change the process's current folder or environment: run them one at a time.
@@ -8,6 +9,19 @@ using Xunit;
 
 namespace Lornevia.Tests
 {
+    /// <summary>
+    /// The WCF services and proxies of the tests hold many pool threads, and Mono's pool grows only
+    /// slowly past its minimum (the processor count), which holds proxies, calls and callbacks back
+    /// for many seconds: the tests that talk WCF raise the minimum before they start.
+    /// </summary>
+    public static class PoolThreads
+    {
+        public static void Raise()
+        {
+            ThreadPool.SetMinThreads(64, 64);
+        }
+    }
+
     /// <summary>A temporary folder that is the current folder while the test runs.</summary>
     public sealed class TempFolder : IDisposable
     {

@@ -37,6 +37,7 @@ namespace Lornevia.Tests
 
         public WcfCallsServer()
         {
+            PoolThreads.Raise();
             ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var listener = new TcpListener(IPAddress.Loopback, 0);

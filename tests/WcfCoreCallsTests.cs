@@ -36,6 +36,7 @@ namespace Lornevia.Tests
 
         static WcfCoreSystem()
         {
+            PoolThreads.Raise();
             ParameterAttributeKeys.Supply();
         }
 

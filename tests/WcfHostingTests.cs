@@ -78,6 +78,7 @@ namespace Lornevia.Tests
 
         static WcfHostingTests()
         {
+            PoolThreads.Raise();
             ParameterAttributeKeys.Supply();
         }
 

@@ -50,6 +50,7 @@ namespace Lornevia.Tests
 
         static WcfProxiesTests()
         {
+            PoolThreads.Raise();
             ParameterAttributeKeys.Supply();
         }
 
