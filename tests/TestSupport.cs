@@ -2,13 +2,30 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit.Abstractions;
 using Xunit;
 
 // Several tests change the process's current folder or environment: run them one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Lornevia.Tests.WcfTestsFirst", "Lornevia.Tests")]
 
 namespace Lornevia.Tests
 {
+    /// <summary>
+    /// The WCF proxy tests wait on discovery and on Mono's net.tcp, which the components that earlier tests
+    /// leave running in this process (timers, port readers) slow down past the tests' waits: they run first,
+    /// the others after them, each group in name order.
+    /// </summary>
+    public class WcfTestsFirst : ITestCollectionOrderer
+    {
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
+        {
+            return testCollections.OrderBy(c => c.DisplayName.Contains("Tests.Wcf") ? 0 : 1).ThenBy(c => c.DisplayName, StringComparer.Ordinal);
+        }
+    }
+
     /// <summary>
     /// The WCF services and proxies of the tests hold many pool threads, and Mono's pool grows only
     /// slowly past its minimum (the processor count), which holds proxies, calls and callbacks back
