@@ -1,107 +1,174 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml;
 using Lornevia.Calibration.CalibrationEK80;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
-using Lornevia.EchoSounderProcessing.SphereCalculationsMgr;
+using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
+using Lornevia.SonarCoreStandIns;
 using Xunit;
 
 namespace Lornevia.Tests
 {
     /// <summary>
-    /// The EK80 calibration page (005) as the menu's LorneviaForm hosts it: targets in, report and
-    /// transducer calibration file out.
+    /// Stands in for the core's transceiver manager (a host) as far as the calibration page reads it: the
+    /// parameters of an FM channel and of a CW channel.
+    /// </summary>
+    public class CalibrationTransceiverStandIn : ParameterProviderComponent
+    {
+        public CalibrationTransceiverStandIn()
+        {
+            ParameterAttributeKeys.Supply();
+            AddChannel(CalibrationDialogTests.FmChannel, "ES120-7C", (int)enumPulseForm.FM);
+            AddChannel(CalibrationDialogTests.CwChannel, "ES38-7", (int)enumPulseForm.CW);
+        }
+
+        private void AddChannel(string channel, string transducer, int pulseForm)
+        {
+            channel += "/";
+            Add(new StringParameter().Initialize(channel + EKText.TransducerNameString, "Transducer", transducer));
+            Add(new IntParameter().Initialize(channel + EKText.TransducerString + EKText.SerialNumberString, "Transducer serial number", 117));
+            Add(new IntParameter().Initialize(channel + EKText.PulseFormString, "Pulse form", pulseForm));
+            Add(new DoubleParameter().Initialize(channel + EKText.GainString, "Gain [dB]", 26.0));
+            Add(new DoubleParameter().Initialize(channel + EKText.BeamWidthAlongshipString, "Beam width alongship [deg]", 7.0));
+            Add(new DoubleParameter().Initialize(channel + EKText.BeamWidthAthwartshipString, "Beam width athwartship [deg]", 7.1));
+            Add(new DoubleParameter().Initialize(channel + EKText.AngleOffsetAlongshipString, "Angle offset alongship [deg]", 0.0));
+            Add(new DoubleParameter().Initialize(channel + EKText.AngleOffsetAthwartshipString, "Angle offset athwartship [deg]", 0.0));
+            Add(new DoubleParameter().Initialize(channel + EKText.EquivalentBeamAngleString, "Equivalent beam angle [dB]", -20.7));
+        }
+    }
+
+    /// <summary>
+    /// The EK80 calibration page (005) as the menu's LorneviaForm hosts it, with the operator's services: the
+    /// spheres of the operator's sphere calculations manager (052), the channel's parameters and single targets
+    /// from the core (the transceiver manager and the processing manager, played here) in, report and transducer
+    /// calibration file out.
     /// </summary>
     public class CalibrationDialogTests
     {
-        private sealed class Services : IServiceProvider
-        {
-            public ISphereCalculations Spheres;
+        internal const string FmChannel = "WBT 1-1 ES120-7C";
+        internal const string CwChannel = "WBT 1-2 ES38-7";
 
-            public object GetService(Type serviceType)
+        /// <summary>
+        /// The operator's start with the sphere file in its data root, the core's transceiver manager and
+        /// processing manager played by the test; the page acquires the operator's services.
+        /// </summary>
+        private static void WithPage(Action<CalibrationFormControlViewModel, ProcessedDataPublisherStandIn, IServiceProvider, string> test)
+        {
+            ParameterAttributeKeys.Supply();
+            string dataRoot = null;
+            OperatorWindowTests.WithOperatorStart((launcher, services) =>
             {
-                return serviceType == typeof(ISphereCalculations) ? Spheres : null;
-            }
+                var page = new CalibrationFormControlViewModel(null);
+                page.AcquireServices(services, null);
+                test(page, (ProcessedDataPublisherStandIn)services.GetService(typeof(ProcessedDataPublisherStandIn)), services, dataRoot);
+            },
+            (configuration, root) =>
+            {
+                dataRoot = root;
+                XmlNode components = configuration.SelectSingleNode("/ApplicationConfiguration/Components");
+                ((XmlElement)components.SelectSingleNode(EKText.TransceiverMgrString)).SetAttribute("Type", "Lornevia.Tests.dll;Lornevia.Tests.CalibrationTransceiverStandIn");
+                XmlElement processing = configuration.CreateElement("ProcessingMgr");
+                processing.SetAttribute("Type", "Lornevia.Tests.dll;Lornevia.Tests.ProcessedDataPublisherStandIn");
+                processing.SetAttribute("StartOrder", "46");
+                components.AppendChild(processing);
+                Directory.CreateDirectory(Path.Combine(root, "ConfigSettings"));
+                File.WriteAllText(Path.Combine(root, "ConfigSettings", "CalibrationSpheres.xml"),
+                    "<Root><Sphere1 Name=\"WC38.1\" Diameter=\"0.0381\" FrequencyResponseStartFrequency=\"90000\" FrequencyResponseEndFrequency=\"170000\" FrequencyResponse=\"-42;-40\"/></Root>");
+            });
         }
 
         /// <summary>
-        /// The single targets come from the core's processing through the target subscriber's events;
-        /// here they are raised as the core would.
+        /// One ping's wide band targets from 90 to 170 kHz in 1000 points, each the sphere's TS (-42 to -40 dB)
+        /// shifted by its offset, on the beam axis.
         /// </summary>
-        private static void Raise(TargetSubscriber subscriber, string eventName, params object[] arguments)
+        private static StructTSDataWBT WideBandPing(params double[] offsets)
         {
-            var handler = (Delegate)typeof(TargetSubscriber).GetField(eventName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(subscriber);
-            handler.DynamicInvoke(arguments);
-        }
-
-        // FM target, 5 points from 90 to 170 kHz, the sphere's TS (-42 to -40 dB) shifted by offset
-        private static SingleTargetData Target(int number, double offset)
-        {
-            double[] response = Enumerable.Range(0, 5).Select(i => -42.0 + 0.5 * i + offset).ToArray();
-            return new SingleTargetData { Number = number, RawTime = 131000000000000000, Range = 10.0, TsComp = -41.0 + offset, FrequencyResponseAvailable = true,
-                FrequencyMin = 90000, FrequencyMax = 170000, CompensatedFrequencyResponse = response, UncompensatedFrequencyResponse = response, WithinMaxBeamCompensation = new[] { 1, 1, 1, 1, 1 } };
+            var ping = new StructTSDataWBT { Time = 131000000000000000, NoOfEchoTraces = (ushort)offsets.Length, EchoTraceElement = new StructEchoTraceWBT[100] };
+            for (int i = 0; i < ping.EchoTraceElement.Length; i++)
+            {
+                double offset = i < offsets.Length ? offsets[i] : 0.0;
+                float[] response = Enumerable.Range(0, 1000).Select(n => (float)(-42.0 + 2.0 * n / 999 + offset)).ToArray();
+                ping.EchoTraceElement[i] = new StructEchoTraceWBT { Depth = 10.0, TSComp = -41.0 + offset, frequencyLimits = new float[] { 90000, 170000 },
+                    uncompensatedFrequencyResponse = response, compensatedFrequencyResponse = response, withinMaxBeamCompensation = Enumerable.Repeat(1, 1000).ToArray() };
+            }
+            return ping;
         }
 
         [Fact]
-        public void TheCalibrationPageCalibratesTheCollectedTargetsIntoTheReportAndTheCalibrationFile()
+        public void TheCalibrationPageCalibratesTheChannelsTargetsIntoTheReportAndTheCalibrationFile()
         {
-            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
-            using (var folder = new TempFolder())
-            using (var spheres = new SphereCalculationsManager())
+            WithPage((page, processing, services, dataRoot) =>
             {
-                ApplicationProperties.ApplicationDataRootPath = folder.Path;
-                Directory.CreateDirectory(folder.File("ConfigSettings"));
-                Assert.True(spheres.LoadConfiguration((IHierarchicalParameterStg)XmlStructuredStorage.CreateFromString("<SphereCalculationsManager SphereFileName=\"Spheres.xml\"/>")));
-                ISphere sphere = spheres.CreateSphereFromFrequencyResponse(90000.0, 170000.0, new[] { -42.0, -40.0 });
-                sphere.Name = "WC38.1";
-                spheres.AddNewSphere(sphere);
-
-                var page = new CalibrationFormControlViewModel(null);
-                page.AcquireServices(new Services { Spheres = spheres }, null);
                 Assert.Equal(new[] { "WC38.1" }, page.SphereNames);
-                page.ChannelId = "WBT 1-1 ES120-7C";
+                page.SelectedSphere = "WC38.1";
+                page.ChannelId = FmChannel;
                 page.FileName = "Calibration-test.xml";
                 page.CalibrationFrequencySpacing = 20000.0;
-                page.Parameters.TransducerName = "ES120-7C";
-                page.Parameters.TransducerSerialNo = "117";
-                page.Parameters.PulseForm = 1;
-                page.Parameters.NominalGainArray = new[] { 26.0, 26.5, 27.0, 27.5, 28.0 };
-                page.Parameters.BeamWidthAlongshipArray = new[] { 7.0 };
-                page.Parameters.BeamWidthAthwartshipArray = new[] { 7.1 };
-                page.Parameters.BeamOffsetAlongshipArray = new[] { 0.0 };
-                page.Parameters.BeamOffsetAthwartshipArray = new[] { 0.0 };
-                page.SelectedSphere = "WC38.1";
+                Assert.Equal(EKText.TSDetectionChirpString + "," + EKText.ChannelIDString + "=" + FmChannel, Assert.Single(processing.Subscriptions.Values));
 
-                Raise(page.TargetSubscriber, "NewPingStarted", page.TargetSubscriber, EventArgs.Empty);
-                foreach (var target in new[] { Target(1, -1.0), Target(2, -2.0), Target(3, -3.0) })
-                {
-                    Raise(page.TargetSubscriber, "NewSingleTarget", target);
-                }
+                processing.Publish(EKText.TSDetectionChirpString, WideBandPing(-1.0, -2.0, -3.0));
                 Assert.Equal(new[] { 1, 2, 3 }, page.Targets.Select(t => t.Number));
                 // The sphere, its two deviation limits and one curve a target.
                 Assert.Equal(6, page.SampleDataSets.SampleSets.Count);
 
                 Assert.True(page.AcceptChanges());
 
-                // The mean TS error is -2 dB at each point: the gains go down by 1 dB.
+                // The mean TS error is -2 dB at each point: the gain goes down by 1 dB.
                 var report = new XmlDocument();
-                report.Load(folder.File("Calibration/Calibration-test.xml"));
+                report.Load(Path.Combine(dataRoot, "Calibration", "Calibration-test.xml"));
                 Assert.Equal(3, report.SelectNodes("Root/Calibration/TargetHits/HitData").Count);
-                Assert.Equal("25.00;25.50;26.00;26.50;27.00", report.SelectSingleNode("Root/Calibration/CalibrationResults/" + EKText.GainString).InnerText);
+                Assert.Equal("25.00;25.00;25.00;25.00;25.00", report.SelectSingleNode("Root/Calibration/CalibrationResults/" + EKText.GainString).InnerText);
                 Assert.Equal(100, page.Progress);
 
                 var file = new XmlDocument();
-                file.Load(folder.File("ConfigSettings/TrList_calibration.xml"));
+                file.Load(Path.Combine(dataRoot, "ConfigSettings", "TrList_calibration.xml"));
                 XmlNode transducer = file.SelectSingleNode("Root/TransducerData/" + EKText.TransducerString);
                 Assert.Equal("ES120-7C", transducer.Attributes[EKText.TransducerNameString].Value);
-                Assert.Equal(new[] { "90000=25.00", "110000=25.50", "130000=26.00", "150000=26.50", "170000=27.00" },
+                Assert.Equal("117", transducer.Attributes["TransducerSerialNumber"].Value);
+                Assert.Equal(new[] { "90000=25.00", "110020=25.00", "130040=25.00", "149980=25.00", "170000=25.00" },
                     transducer.SelectNodes("FrequencyPar").Cast<XmlNode>().Select(e => e.Attributes[EKText.FrequencyString].Value + "=" + e.Attributes[EKText.GainString].Value));
                 Assert.Equal("Calibration-test.xml", file.SelectSingleNode("Root/CalibrationReferences/CalibrationReference").Attributes["File"].Value);
-            }
+
+                page.ReleaseServices();
+                Assert.Empty(processing.Subscriptions);
+            });
+        }
+
+        /// <summary>
+        /// A CW channel's targets come from the narrow band detection, without frequency response; a channel id
+        /// of no channel gives no parameters and no subscription, and OK logs the failed calibration.
+        /// </summary>
+        [Fact]
+        public void TheChannelsPulseFormChoosesTheDetectionAndNoChannelLeavesThePageWithoutParameters()
+        {
+            WithPage((page, processing, services, dataRoot) =>
+            {
+                page.ChannelId = CwChannel;
+                Assert.Equal(EKText.TSDetectionString + "," + EKText.ChannelIDString + "=" + CwChannel, Assert.Single(processing.Subscriptions.Values));
+                var ping = new StructTSData { NoOfEchoTraces = 1, EchoTraceElement = new StructEchoTrace[100] };
+                ping.EchoTraceElement[0].TSComp = -33.5;
+                processing.Publish(EKText.TSDetectionString, ping);
+                SingleTargetData target = Assert.Single(page.Targets);
+                Assert.Equal(-33.5, target.TsComp);
+                Assert.False(target.FrequencyResponseAvailable);
+
+                page.ReleaseServices();
+
+                var other = new CalibrationFormControlViewModel(null);
+                other.AcquireServices(services, null);
+                other.ChannelId = "WBT 9-9 none";
+                Assert.Empty(processing.Subscriptions);
+                Assert.Null(other.Parameters.TransducerName);
+                Assert.Null(other.Parameters.BeamWidthAlongshipArray);
+                Assert.True(other.AcceptChanges());
+                object messages;
+                ((IStatusMessageLogger)services.GetService(typeof(IStatusMessageLogger))).EnumMessages((uint)MessageType.Error, null, out messages);
+                Assert.Contains(new ComEnumUnknown(messages).Cast<IStatusMessage>(), m => m.MessageText.StartsWith("Calibration failed"));
+            });
         }
     }
 }

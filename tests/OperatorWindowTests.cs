@@ -75,7 +75,10 @@ namespace Lornevia.Tests
             }
         }
 
-        internal static void WithOperatorStart(Action<SosComponentLauncher, IServiceProvider> check)
+        /// <summary>
+        /// prepare, when given, changes the configuration and fills the data root (its argument) before the start.
+        /// </summary>
+        internal static void WithOperatorStart(Action<SosComponentLauncher, IServiceProvider> check, Action<XmlDocument, string> prepare = null)
         {
             var configuration = new XmlDocument();
             configuration.Load(Path.Combine(ApplicationProperties.ApplicationBinPath, "..", "SonarOperator_Settings", "SonarOperator.xml"));
@@ -93,6 +96,7 @@ namespace Lornevia.Tests
                 SosComponentLauncher launcher = null;
                 try
                 {
+                    prepare?.Invoke(configuration, Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), dataFolder, "SonarOperator"));
                     Directory.CreateDirectory(root.File("SonarOperator_Settings"));
                     configuration.Save(Path.Combine(root.File("SonarOperator_Settings"), "SonarOperator.xml"));
                     ApplicationProperties.ApplicationRootPath = root.Path;

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Lornevia.CommonAndInterfaces.Interfaces;
+using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using Lornevia.CommonAndInterfaces.Interop.ProcessingManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
+using Lornevia.CommonAndInterfaces.Utility.Parameter.User;
 using Lornevia.EchoSounderProcessing.Calibration;
 using Lornevia.FormsAndControls.CommonWpfControls;
 using Lornevia.FormsAndControls.CommonWpfControls.FormBase;
@@ -14,8 +17,10 @@ namespace Lornevia.Calibration.CalibrationEK80
     /// <summary>
     /// The EK80 calibration page (CalibrationView in LorneviaForm): collects the single targets of the
     /// chosen channel from the target subscriber and shows their frequency response against the
-    /// reference sphere. OK or Apply runs the WBT calibration on the targets and writes its results to
-    /// the calibration report and the transducer calibration file, reporting Progress.
+    /// reference sphere; the channel's transducer, pulse and beam parameters come from the
+    /// transceiver manager through the parameter server. OK or Apply runs the WBT calibration on the
+    /// targets and writes its results to the calibration report and the transducer calibration file,
+    /// reporting Progress.
     /// </summary>
     public class CalibrationFormControlViewModel : FormControlViewModel, ICalibrationFormControlViewModel, ICalculationProgressObserver
     {
@@ -26,6 +31,7 @@ namespace Lornevia.Calibration.CalibrationEK80
         private ISphere _sphere;
         private SingleTargetData _selectedTarget;
         private int _progress;
+        private ParameterProxySet _channelParameters;
 
         public CalibrationFormControlViewModel(IFormService formService) : base(formService)
         {
@@ -52,7 +58,7 @@ namespace Lornevia.Calibration.CalibrationEK80
         public string ChannelId
         {
             get { return Parameters.ChannelName; }
-            set { Parameters.ChannelName = value; OnPropertyChanged("ChannelId"); }
+            set { Parameters.ChannelName = value; OpenChannel(); OnPropertyChanged("ChannelId"); }
         }
 
         /// <summary> The report's file name, referenced from the transducer calibration file </summary>
@@ -132,13 +138,58 @@ namespace Lornevia.Calibration.CalibrationEK80
             if (_sphereCalculations != null)
                 SphereNames = _sphereCalculations.GetListOfSphereNames();
             Parameters.TsDeviation = MaxDeviation;
+            OpenChannel();
             base.OnAcquireServices(parameters);
         }
 
         public override void OnReleaseServices()
         {
+            CloseChannel();
             _frequencyResponse.Close();
             base.OnReleaseServices();
+        }
+
+        /// <summary>
+        /// With services and a channel: reads the channel's parameters as "TransceiverMgr/channel/name",
+        /// each into Parameters as its value arrives; its pulse form (re)opens the subscription to the
+        /// channel's single targets. A channel that does not exist sends none and leaves Parameters
+        /// unset.
+        /// </summary>
+        private void OpenChannel()
+        {
+            CloseChannel();
+            if (ServiceProvider == null || string.IsNullOrEmpty(ChannelId))
+                return;
+            _channelParameters = new ParameterProxySet(ParameterSet.Server);
+            ReadChannelParameter(EKText.TransducerNameString, value => Parameters.TransducerName = (string)value);
+            ReadChannelParameter(EKText.TransducerString + EKText.SerialNumberString, value => Parameters.TransducerSerialNo = value.ToString());
+            ReadChannelParameter(EKText.GainString, value => Parameters.NominalGainArray = new[] { (double)value });
+            ReadChannelParameter(EKText.BeamWidthAlongshipString, value => Parameters.BeamWidthAlongshipArray = new[] { (double)value });
+            ReadChannelParameter(EKText.BeamWidthAthwartshipString, value => Parameters.BeamWidthAthwartshipArray = new[] { (double)value });
+            ReadChannelParameter(EKText.AngleOffsetAlongshipString, value => Parameters.BeamOffsetAlongshipArray = new[] { (double)value });
+            ReadChannelParameter(EKText.AngleOffsetAthwartshipString, value => Parameters.BeamOffsetAthwartshipArray = new[] { (double)value });
+            ReadChannelParameter(EKText.EquivalentBeamAngleString, value => Parameters.NominalEquivalentBeamAngle = (double)value);
+            ReadChannelParameter(EKText.PulseFormString, value =>
+            {
+                Parameters.PulseForm = (int)value;
+                TargetSubscriber.Subscribe(LocateService<IProcessingManager>() as IProcessedDataPublisher, ChannelId, Parameters.PulseForm);
+            });
+            _channelParameters.Subscribe(FormViewModel.ServerApplicationPrefix);
+        }
+
+        private void ReadChannelParameter(string name, Action<object> read)
+        {
+            var parameter = new ParameterProxy(EKText.TransceiverMgrString + "/" + ChannelId + "/" + name);
+            parameter.ValueChangeEvent += (sender, e) => read(e.parameterValue);
+            _channelParameters.Add(parameter);
+        }
+
+        private void CloseChannel()
+        {
+            TargetSubscriber.Close();
+            if (_channelParameters != null)
+                _channelParameters.Terminate();
+            _channelParameters = null;
         }
 
         /// <summary>
