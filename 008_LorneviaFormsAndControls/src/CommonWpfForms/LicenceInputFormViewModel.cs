@@ -113,9 +113,15 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 					parsedLicence = parsedLicence + inputString.Substring(startPos, length);
 				}
 			}
-			// OK is enabled only when exactly 35 hex digits are found; the joined digits are
-			// returned either way.
-			OkIsEnabled = parsedLicence.Length == 35;
+			// OK is enabled only when exactly 35 hex digits are found. The first digit is then
+			// dropped, leaving 34. Any other count returns the joined digits unchanged, with OK
+			// disabled.
+			OkIsEnabled = false;
+			if (parsedLicence.Length == 35)
+			{
+				parsedLicence = parsedLicence.Substring(1, 34);
+				OkIsEnabled = true;
+			}
 			return parsedLicence;
 		}
 		#endregion
