@@ -187,12 +187,20 @@ namespace Lornevia.Tests
                 {
                     factory.Abort();
                 }
-            }, document =>
+            }, WcfAt(baseAddress, "OwnShipTelegramTests-" + Guid.NewGuid().ToString("N")));
+        }
+
+        /// <summary>
+        /// Sets the server configuration's WCF services to a base address and discovery scope.
+        /// </summary>
+        internal static Action<XmlDocument> WcfAt(string baseAddress, string scope)
+        {
+            return document =>
             {
                 var wcf = (XmlElement)document.SelectSingleNode("/ApplicationConfiguration/WcfServiceManager");
                 wcf.SetAttribute("ServicesBaseAddress", baseAddress);
-                wcf.SetAttribute("DiscoveryScope", "OwnShipTelegramTests-" + Guid.NewGuid().ToString("N"));
-            });
+                wcf.SetAttribute("DiscoveryScope", scope);
+            };
         }
 
         [Fact]

@@ -47,15 +47,32 @@ namespace Lornevia.Tests
         /// </summary>
         public WcfCoreSystem()
         {
+            _baseAddress = FreeBaseAddress();
+            MsgLog.Initialize(null);
+            Client = LaunchClient(_baseAddress, _scope);
+            StartServer();
+        }
+
+        /// <summary>
+        /// A base address on a free local port.
+        /// </summary>
+        internal static string FreeBaseAddress()
+        {
             var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
             listener.Start();
-            _baseAddress = "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            string baseAddress = "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            MsgLog.Initialize(null);
-            Client = Launch(
+            return baseAddress;
+        }
+
+        /// <summary>
+        /// The client: the proxy host, pointed at the server's base address and discovery scope.
+        /// </summary>
+        internal static ComponentManager LaunchClient(string baseAddress, string scope)
+        {
+            return Launch(
                 "<SonarServerProxiesHost Type=\"SonarTopsideProxiesHost.dll;SonarTopsideProxiesHost.SonarServerProxiesHost\" StartOrder=\"50\"/>",
-                "<SonarServerProxiesHost TopsideBaseAddress=\"" + _baseAddress + "\" DiscoveryScope=\"" + _scope + "\"/>");
-            StartServer();
+                "<SonarServerProxiesHost TopsideBaseAddress=\"" + baseAddress + "\" DiscoveryScope=\"" + scope + "\"/>");
         }
 
         public ComponentManager Client { get; private set; }
@@ -80,12 +97,20 @@ namespace Lornevia.Tests
         /// </summary>
         public T Proxy<T>(int timeoutSeconds = 60) where T : class
         {
+            return Proxy<T>(Client, timeoutSeconds);
+        }
+
+        /// <summary>
+        /// A client's service of type T once its proxy is open, or null after the timeout.
+        /// </summary>
+        internal static T Proxy<T>(ComponentManager client, int timeoutSeconds = 60) where T : class
+        {
             DateTime end = DateTime.Now.AddSeconds(timeoutSeconds);
-            while (!(Client.GetService(typeof(T)) is T) && DateTime.Now < end)
+            while (!(client.GetService(typeof(T)) is T) && DateTime.Now < end)
             {
                 Thread.Sleep(100);
             }
-            return Client.GetService(typeof(T)) as T;
+            return client.GetService(typeof(T)) as T;
         }
 
         /// <summary>

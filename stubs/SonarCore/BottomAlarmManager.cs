@@ -12,6 +12,10 @@
 //     <Profile Name="Sounder" Path="Sounder.DBS"/>
 //   </_1524>
 //   Type="SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.BottomAlarmManager"
+// It is also the core's bottom profile manager (IBottomProfileManager), which 048's bottom profile service
+// locates: the available profiles are the published ones of its node (told to the list's subscribers when
+// the module publishes them at its start), and each depth telegram of a profile goes to that profile's
+// subscribers as a profile of one point straight below the ship (RelDistanceZ the depth).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,6 +25,8 @@ using Lornevia.CommonAndInterfaces.Interop.NotifySensor;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.InteropInterfaces.SensorManagement;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using ParameterText = Lornevia.CommonAndInterfaces.Interop.ParameterText;
@@ -29,15 +35,18 @@ namespace Lornevia.SonarCoreStandIns
 {
     /// <summary>
     /// The profiles of its node, the vertical limit and the last ping's status; the depth telegram
-    /// subscriptions by id.
+    /// subscriptions by id; the profile subscribers by cookie and the subscribers of the list.
     /// </summary>
-    public class BottomAlarmManager : ParameterProviderComponent, IBottomAlarmManager, ISensorNotify
+    public class BottomAlarmManager : ParameterProviderComponent, IBottomAlarmManager, ISensorNotify, IBottomProfileManager
     {
         private readonly StringParameter profiles = new StringParameter();
         private readonly StringParameter status = new StringParameter();
         private readonly DoubleParameter verticalAlarmLimit = new DoubleParameter();
         private readonly Dictionary<string, string> profilePaths = new Dictionary<string, string>();
         private readonly Dictionary<int, string> subscriptions = new Dictionary<int, string>();
+        private readonly Dictionary<int, Tuple<string, IProfileSubscriber>> profileSubscribers = new Dictionary<int, Tuple<string, IProfileSubscriber>>();
+        private readonly List<IProfileSubscriber> listSubscribers = new List<IProfileSubscriber>();
+        private int lastCookie;
         private ulong pingNo;
 
         static BottomAlarmManager()
@@ -71,6 +80,11 @@ namespace Lornevia.SonarCoreStandIns
         protected override bool OnStart()
         {
             profiles.Update(string.Join(";", profilePaths.Keys));
+            string[] available = GetAvailableProfiles();
+            foreach (IProfileSubscriber subscriber in Copy(listSubscribers))
+            {
+                subscriber.NotifyAvailableProfiles(available);
+            }
             var sensorData = LocateService<ISensorDataManagerSubscriber>();
             foreach (KeyValuePair<string, string> profile in profilePaths.Where(p => !string.IsNullOrEmpty(p.Value)))
             {
@@ -122,6 +136,74 @@ namespace Lornevia.SonarCoreStandIns
             if (depth != null && depth.Length > 0 && subscriptions.TryGetValue(nDataId, out profile))
             {
                 Ping(++pingNo, Tuple.Create(profile, 0.0, depth[0]));
+                var profileData = new BottomProfileData
+                {
+                    FanName = profile,
+                    Time = (ulong)DateTime.UtcNow.ToFileTimeUtc(),
+                    PingNumber = (uint)pingNo,
+                    ValidPoints = 1,
+                    ProfilePoints = new BottomProfilePoint[45]
+                };
+                profileData.ProfilePoints[0].RelDistanceZ = depth[0];
+                foreach (KeyValuePair<int, Tuple<string, IProfileSubscriber>> subscription in Copy(profileSubscribers).Where(s => s.Value.Item1 == profile))
+                {
+                    subscription.Value.Item2.NotifyNewBottomProfile(subscription.Key, ref profileData);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A subscription to a profile's depths; its cookie counts from 1.
+        /// </summary>
+        public int SubscribeBottomProfile(string fanName, IProfileSubscriber subscriber)
+        {
+            lock (profileSubscribers)
+            {
+                profileSubscribers[++lastCookie] = Tuple.Create(fanName, subscriber);
+                return lastCookie;
+            }
+        }
+
+        public void CloseBottomProfileSubscription(int cookie, string fanName, IProfileSubscriber subscriber)
+        {
+            lock (profileSubscribers)
+            {
+                profileSubscribers.Remove(cookie);
+            }
+        }
+
+        /// <summary>
+        /// The profiles published: none before the module starts.
+        /// </summary>
+        public string[] GetAvailableProfiles()
+        {
+            return profiles.Value.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        public void SubscribeAvailableProfiles(IProfileSubscriber subscriber)
+        {
+            lock (listSubscribers)
+            {
+                listSubscribers.Add(subscriber);
+            }
+        }
+
+        public void UnsubscribeAvailableProfiles(IProfileSubscriber subscriber)
+        {
+            lock (listSubscribers)
+            {
+                listSubscribers.Remove(subscriber);
+            }
+        }
+
+        /// <summary>
+        /// The subscribers at this moment, to notify outside the lock.
+        /// </summary>
+        private static List<T> Copy<T>(IEnumerable<T> subscribers)
+        {
+            lock (subscribers)
+            {
+                return subscribers.ToList();
             }
         }
     }
