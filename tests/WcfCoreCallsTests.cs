@@ -183,6 +183,24 @@ namespace Lornevia.Tests
             Assert.True(WcfCoreSystem.Eventually(() => manager.DataSet4Tracking != null));
             Assert.Equal(ping, Assert.Single(usage.DataSet4Tracking));
         }
+
+        /// <summary>
+        /// The receiver configuration page (015 ReceiverConfigViewModel.OnAcquireServices) takes IPingConfiguration
+        /// from its service provider, the operator's integrator, and reads the receive configuration's transceivers
+        /// and edit flag. The page itself cannot run under Mono: it first sets its array name through a
+        /// WpfStringParameter, which asks for the WPF application (PresentationFramework). This is its call.
+        /// </summary>
+        [Fact]
+        public void TheReceiverPageGetsTheServersReceiveConfigurationOfNoTransceivers()
+        {
+            _system.Proxy<IPingConfiguration>();
+            var configuration = (IPingConfiguration)((IServiceProvider)_system.Client).GetService(typeof(IPingConfiguration));
+
+            TransceiverBasedRxConfigurations rx = configuration.GetTransceiverBasedRxConfiguration();
+
+            Assert.Empty(rx.TransceiverBasedRxConfiguration);
+            Assert.False(rx.EnableParametersInDialog);
+        }
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ namespace Lornevia.SonarCoreStandIns
                 object child = (info != null && slash > 0) ? info.GetChildByName(rest.Substring(0, slash)) : null;
                 if (child == null && slash > 0)
                 {
-                    child = SubObject(node as IObjectInfo, rest.Substring(0, slash));
+                    child = SubObject(node as IObjectInfo, rest.Substring(0, slash)) ?? Named(info != null ? info.Children : null, rest.Substring(0, slash));
                 }
                 if (child == null)
                 {
@@ -88,7 +88,15 @@ namespace Lornevia.SonarCoreStandIns
             {
                 info.EnumSubObjects(out subObjects);
             }
-            foreach (object subObject in (subObjects as IEnumerable) ?? new object[0])
+            return Named(subObjects as IEnumerable, name);
+        }
+
+        /// <summary>
+        /// The object of that name (IObjectInfo.Name) among the objects given; null if none.
+        /// </summary>
+        private static object Named(IEnumerable objects, string name)
+        {
+            foreach (object subObject in objects ?? new object[0])
             {
                 IObjectInfo subInfo = subObject as IObjectInfo;
                 if (subInfo != null && subInfo.Name == name)

@@ -2,7 +2,8 @@
 // the pings of its transceivers and steers their beams. This stand-in keeps the pings and the
 // configurations that are set through IPingAdministration, IPingConfiguration and IPingUsage and tells
 // the subscribers of the ping transmit configuration when it changes. It has no transceivers: no ping
-// types, no transmit delays, and the beam steering is not kept.
+// types, no transmit delays, a receive configuration of none until one is set, and the beam steering
+// is not kept.
 using System.Collections.Generic;
 using System.Linq;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
@@ -131,9 +132,12 @@ namespace Lornevia.SonarCoreStandIns
             return true;
         }
 
+        /// <summary>
+        /// The receive configuration set last; before that, one of no transceivers.
+        /// </summary>
         public TransceiverBasedRxConfigurations GetTransceiverBasedRxConfiguration()
         {
-            return rxConfiguration;
+            return rxConfiguration ?? new TransceiverBasedRxConfigurations { TransceiverBasedRxConfiguration = new TransceiverBasedRxConfiguration[0] };
         }
 
         /// <summary>
