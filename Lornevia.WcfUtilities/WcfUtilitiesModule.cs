@@ -37,13 +37,15 @@ namespace Lornevia.WcfUtilities
         }
 
         /// <summary>
-        /// The binding of every service and proxy: net.tcp without transport security. A call
-        /// times out after five seconds: under Mono a call to a server that has gone away does not
-        /// fail but waits for the send timeout.
+        /// The binding of every service and proxy: net.tcp without transport security. A call,
+        /// an open and a close time out after five seconds: under Mono a call to a server that has
+        /// gone away does not fail but waits for the send timeout, and an open that meets a server
+        /// shutting down waits for the open timeout.
         /// </summary>
         internal static System.ServiceModel.NetTcpBinding CreateBinding()
         {
-            return new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None) { SendTimeout = TimeSpan.FromSeconds(5) };
+            TimeSpan timeout = TimeSpan.FromSeconds(5);
+            return new System.ServiceModel.NetTcpBinding(System.ServiceModel.SecurityMode.None) { SendTimeout = timeout, OpenTimeout = timeout, CloseTimeout = timeout };
         }
 
         /// <summary>

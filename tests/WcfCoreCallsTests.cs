@@ -16,7 +16,7 @@ namespace Lornevia.Tests
 {
     /// <summary>
     /// A client with the proxy host 047 and a server with the core's stand-ins (sensor control,
-    /// server state, ping and position-object managers) and the WCF services host 061, each
+    /// server state, ping and position-object managers, operation control) and the WCF services host 061, each
     /// launched by ComponentManager from its configuration, in a discovery scope of their own.
     /// </summary>
     public sealed class WcfCoreSystem : IDisposable
@@ -29,7 +29,8 @@ namespace Lornevia.Tests
             "<SensorControl Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.SensorControl\" StartOrder=\"2\"/>" +
             "<ServerStateManager Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.ServerStateManager\" StartOrder=\"3\"/>" +
             "<PingManager Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.PingManager\" StartOrder=\"4\"/>" +
-            "<PositionObjectsManager Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.PositionObjectsManager\" StartOrder=\"5\"/>";
+            "<PositionObjectsManager Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.PositionObjectsManager\" StartOrder=\"5\"/>" +
+            "<OperationControl Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.OperationControl\" StartOrder=\"6\"/>";
 
         private readonly string _scope = "WcfCoreCallsTests-" + Guid.NewGuid().ToString("N");
         private readonly string _baseAddress;
@@ -128,6 +129,23 @@ namespace Lornevia.Tests
     {
         private readonly WcfCoreSystem _system;
 
+        /// <summary>The replay file list that operation control last told of.</summary>
+        private sealed class ReplaySubscriber : IOperationControlInfoSubscriber
+        {
+            public string ReplayFileList;
+
+            public void ReplayFileListChanged(string replayFileList) { ReplayFileList = replayFileList; }
+            public void OperationModeChanged(TopsideOperationMode mode) { }
+            public void PlayStateChanged(TopsidePlayState playState) { }
+            public void PingModeChanged(TopsidePingMode pingMode) { }
+            public void PingIntervalChanged(int interval) { }
+            public void ReplayLoopFilesChanged(bool looping) { }
+            public void SyncModeChanged(TopsideSyncMode syncMode) { }
+            public void SyncPortChanged(string syncPort) { }
+            public void SyncDelayChanged(int syncDelay) { }
+            public void NotifyOperationModeForcedToInactive(ReasonToForceInactiveMode reason, string additionalInfo) { }
+        }
+
         public WcfCoreCallsTests(WcfCoreSystem system)
         {
             _system = system;
@@ -144,6 +162,22 @@ namespace Lornevia.Tests
             Assert.True(positions.MovePositionObject(added.UniqueIdentifier.Value, 0.3, 0.4, 40));
             var manager = (IPositionObjectsManager)_system.Server.GetService(typeof(IPositionObjectsManager));
             Assert.Equal(0.4, Assert.Single(manager.GetPositionObjects()).LongitudeRad);
+        }
+
+        [Fact]
+        public void TheReplayFileListWrittenThroughTheOperatorsProxyIsTheServersAndItsSubscriberIsTold()
+        {
+            Assert.NotNull(_system.Proxy<IOperationControl>());
+            // Located as the replay dialog's AcquireServices locates it.
+            var operation = ServiceLocator.LocateService<IOperationControl>(_system.Client);
+            var subscriber = new ReplaySubscriber();
+            operation.SubscribeOperationControlInfo(subscriber);
+
+            operation.ReplayFileList = "/data/a.raw;/data/b.raw";
+            Assert.True(WcfCoreSystem.Eventually(() => subscriber.ReplayFileList == "/data/a.raw;/data/b.raw"));
+            Assert.Equal("/data/a.raw;/data/b.raw", ((IOperationControl)_system.Server.GetService(typeof(IOperationControl))).ReplayFileList);
+            Assert.Equal("/data/a.raw;/data/b.raw", operation.ReplayFileList);
+            operation.UnsubscribeOperationControlInfo(subscriber);
         }
 
         [Fact]

@@ -137,16 +137,21 @@ namespace SonarTopsideProxiesHost
 
         /// <summary>
         /// Proxies are opened from the configured base address, not from the announced endpoint, so
-        /// the base address must match the discovered server.
+        /// the base address must match the discovered server. They are opened on a pool thread, as
+        /// the proxies of a gone server are shut down, so that the discovery thread can take the
+        /// server's Bye while they open.
         /// </summary>
         private void ServiceOnlineAnnouncementReceived(System.ServiceModel.EndpointAddress obj)
         {
-            _proxyManager.OpenProxies(_topsideServerBaseAddress, _proxyDlls);
-            // Completes an async startup that is waiting; later online announcements find the
-            // callback cleared and notify nothing.
-            NotifyProxiesStarted();
-            foreach (var proxy in _proxyManager.Proxies)
-                LogDebug("Created:" + proxy);
+            System.Threading.ThreadPool.QueueUserWorkItem(state =>
+            {
+                _proxyManager.OpenProxies(_topsideServerBaseAddress, _proxyDlls);
+                // Completes an async startup that is waiting; later online announcements find the
+                // callback cleared and notify nothing.
+                NotifyProxiesStarted();
+                foreach (var proxy in _proxyManager.Proxies)
+                    LogDebug("Created:" + proxy);
+            });
         }
     }
 }

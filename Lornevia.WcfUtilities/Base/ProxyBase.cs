@@ -11,8 +11,7 @@ namespace Lornevia.WcfUtilities.Base
     public abstract class ProxyBase<T> : IServiceProxy where T : class
     {
         /// <summary>
-        /// How long closing a channel may take before it is aborted (Mono's duplex net.tcp
-        /// channels never finish closing).
+        /// How long closing a channel or factory may take before it is aborted.
         /// </summary>
         private static readonly TimeSpan CloseTimeout = TimeSpan.FromSeconds(1);
 
@@ -54,7 +53,8 @@ namespace Lornevia.WcfUtilities.Base
         }
 
         /// <summary>
-        /// Closes the service channel and its factory; aborts them when closing fails.
+        /// Closes the service channel and its factory; aborts a duplex channel, and either when
+        /// closing fails.
         /// </summary>
         protected void Terminate()
         {
@@ -116,7 +116,9 @@ namespace Lornevia.WcfUtilities.Base
         {
             try
             {
-                if (communicationObject.State == CommunicationState.Faulted)
+                // Mono's duplex channels never finish closing: their Close waits out its timeout
+                // and throws, so they are aborted at once.
+                if (communicationObject.State == CommunicationState.Faulted || communicationObject is IDuplexContextChannel)
                 {
                     communicationObject.Abort();
                 }
