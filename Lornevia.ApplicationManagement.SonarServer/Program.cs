@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using Lornevia.ApplicationManagement.LorneviaApplication;
+using Lornevia.WcfUtilities;
 using RegistryStoreRestore;
 
 namespace Lornevia.ApplicationManagement.SonarServer
@@ -13,6 +14,8 @@ namespace Lornevia.ApplicationManagement.SonarServer
     {
         public static int Main(string[] args)
         {
+            // Before the components open the WCF services, whose listeners hold pool threads under Mono.
+            WcfUtilitiesModule.RaisePoolThreads();
             var applicationArguments = new ApplicationArguments
             {
                 ApplicationName = "SonarServer",

@@ -37,6 +37,17 @@ namespace Lornevia.WcfUtilities
         }
 
         /// <summary>
+        /// Raises the thread pool's minimum; a process calls it before it opens services or proxies.
+        /// Under Mono each service listener (one a contract) holds a pool thread in its accept, and
+        /// the pool grows past its minimum (the processor count) only slowly, which holds calls,
+        /// callbacks and pool timers (the own ship's navigation push) back for seconds.
+        /// </summary>
+        public static void RaisePoolThreads()
+        {
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
+        }
+
+        /// <summary>
         /// The binding of every service and proxy: net.tcp without transport security. A call,
         /// an open and a close time out after five seconds: under Mono a call to a server that has
         /// gone away does not fail but waits for the send timeout, and an open that meets a server

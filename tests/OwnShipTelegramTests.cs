@@ -85,7 +85,7 @@ namespace Lornevia.Tests
                     Assert.True(manager.LaunchComponents(ApplicationProperties.ApplicationBinPath));
                     test(manager, body =>
                     {
-                        byte[] sentence = Encoding.ASCII.GetBytes("$" + body + "*" + body.Aggregate(0, (sum, c) => sum ^ c).ToString("X2") + "\r\n");
+                        byte[] sentence = Encoding.ASCII.GetBytes(Sentence(body));
                         sensor.Send(sentence, sentence.Length, new IPEndPoint(IPAddress.Loopback, localPort));
                     });
                 }
@@ -94,6 +94,29 @@ namespace Lornevia.Tests
                     manager.ShutdownComponents();
                 }
             }
+        }
+
+        /// <summary>An NMEA sentence of the body, with its checksum.</summary>
+        internal static string Sentence(string body)
+        {
+            return "$" + body + "*" + body.Aggregate(0, (sum, c) => sum ^ c).ToString("X2") + "\r\n";
+        }
+
+        /// <summary>
+        /// The navigation service's address from the service directory at the base address, once it answers.
+        /// </summary>
+        internal static string NavigationServiceAddress(string baseAddress)
+        {
+            string address = null;
+            Until(() =>
+            {
+                var directory = new ChannelFactory<IServiceDirectory>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + baseAddress + "/ServiceDirectory");
+                try { address = directory.CreateChannel().GetServiceAddress(typeof(INavigationAndMotionService).FullName); }
+                catch (Exception) { }
+                directory.Abort();
+                return address != null;
+            }, 30);
+            return address;
         }
 
         internal static void Until(Func<bool> condition, int seconds = 10)
@@ -142,7 +165,7 @@ namespace Lornevia.Tests
         /// <summary>
         /// The client side of the navigation service's callback: the last latitude it was sent.
         /// </summary>
-        private sealed class NavigationCallback : INavigationAndMotionServiceCallback
+        internal sealed class NavigationCallback : INavigationAndMotionServiceCallback
         {
             public double Latitude;
 
@@ -159,24 +182,15 @@ namespace Lornevia.Tests
         public void APositionTelegramReachesTheNavigationServicesSubscriber()
         {
             // Over a plain duplex channel without motion, which Mono's net.tcp client cannot keep up with (WcfCallsTests).
-            PoolThreads.Raise();
+            Lornevia.WcfUtilities.WcfUtilitiesModule.RaisePoolThreads();
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string baseAddress = "127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             WithServer(new[] { "WcfServiceManager" }, (manager, send) =>
             {
-                string address = null;
-                Until(() =>
-                {
-                    var directory = new ChannelFactory<IServiceDirectory>(new NetTcpBinding(SecurityMode.None), "net.tcp://" + baseAddress + "/ServiceDirectory");
-                    try { address = directory.CreateChannel().GetServiceAddress(typeof(INavigationAndMotionService).FullName); }
-                    catch (Exception) { }
-                    directory.Abort();
-                    return address != null;
-                }, 30);
                 var callback = new NavigationCallback();
-                var factory = new DuplexChannelFactory<INavigationAndMotionService>(new InstanceContext(callback), new NetTcpBinding(SecurityMode.None), address);
+                var factory = new DuplexChannelFactory<INavigationAndMotionService>(new InstanceContext(callback), new NetTcpBinding(SecurityMode.None), NavigationServiceAddress(baseAddress));
                 try
                 {
                     factory.CreateChannel().SubscribeToNavigationData(0);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit.Abstractions;
@@ -23,19 +22,6 @@ namespace Lornevia.Tests
         public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> testCollections)
         {
             return testCollections.OrderBy(c => c.DisplayName.Contains("Tests.Wcf") ? 0 : 1).ThenBy(c => c.DisplayName, StringComparer.Ordinal);
-        }
-    }
-
-    /// <summary>
-    /// The WCF services and proxies of the tests hold many pool threads, and Mono's pool grows only
-    /// slowly past its minimum (the processor count), which holds proxies, calls and callbacks back
-    /// for many seconds: the tests that talk WCF raise the minimum before they start.
-    /// </summary>
-    public static class PoolThreads
-    {
-        public static void Raise()
-        {
-            ThreadPool.SetMinThreads(64, 64);
         }
     }
 

@@ -37,7 +37,7 @@ namespace Lornevia.Tests
 
         public WcfCallsServer()
         {
-            PoolThreads.Raise();
+            Lornevia.WcfUtilities.WcfUtilitiesModule.RaisePoolThreads();
             ParameterAttributeKeys.Supply();
             MsgLog.Initialize(null);
             var listener = new TcpListener(IPAddress.Loopback, 0);

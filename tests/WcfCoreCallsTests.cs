@@ -37,7 +37,7 @@ namespace Lornevia.Tests
 
         static WcfCoreSystem()
         {
-            PoolThreads.Raise();
+            Lornevia.WcfUtilities.WcfUtilitiesModule.RaisePoolThreads();
             ParameterAttributeKeys.Supply();
         }
 

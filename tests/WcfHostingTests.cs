@@ -78,7 +78,7 @@ namespace Lornevia.Tests
 
         static WcfHostingTests()
         {
-            PoolThreads.Raise();
+            Lornevia.WcfUtilities.WcfUtilitiesModule.RaisePoolThreads();
             ParameterAttributeKeys.Supply();
         }
 

@@ -50,7 +50,7 @@ namespace Lornevia.Tests
 
         static WcfProxiesTests()
         {
-            PoolThreads.Raise();
+            Lornevia.WcfUtilities.WcfUtilitiesModule.RaisePoolThreads();
             ParameterAttributeKeys.Supply();
         }
 
