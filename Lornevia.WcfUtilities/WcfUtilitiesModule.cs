@@ -69,21 +69,33 @@ namespace Lornevia.WcfUtilities
 
         /// <summary>
         /// Asks the service directory at the base address for the endpoint address of a contract.
+        /// Mono's listener can miss a connection that arrives while it re-arms its accept, as a
+        /// proxy host's lookups one after another do, and Mono's client then waits for the server's
+        /// answer to its preamble without a timeout: a lookup not answered within the binding's
+        /// timeout is aborted and asked again, and the new connection wakes the listener.
         /// </summary>
         internal static Uri ResolveEndpointUri(string baseAddress, Type contract)
         {
-            var factory = new System.ServiceModel.ChannelFactory<Contracts.IServiceDirectory>(CreateBinding(),
-                new System.ServiceModel.EndpointAddress(CreateDirectoryUri(baseAddress)));
-            string address;
-            try
+            System.ServiceModel.NetTcpBinding binding = CreateBinding();
+            string address = null;
+            for (int attempt = 1; ; attempt++)
             {
-                address = factory.CreateChannel().GetServiceAddress(contract.FullName);
-            }
-            finally
-            {
-                // The answer is in: the channel is aborted, because closing a net.tcp session
+                var factory = new System.ServiceModel.ChannelFactory<Contracts.IServiceDirectory>(binding,
+                    new System.ServiceModel.EndpointAddress(CreateDirectoryUri(baseAddress)));
+                var lookup = System.Threading.Tasks.Task.Run(() => factory.CreateChannel().GetServiceAddress(contract.FullName));
+                bool answered = ((IAsyncResult)lookup).AsyncWaitHandle.WaitOne(binding.SendTimeout);
+                // Answered or not, the channel is aborted, because closing a net.tcp session
                 // channel under Mono waits about ten seconds.
                 factory.Abort();
+                if (answered)
+                {
+                    address = lookup.GetAwaiter().GetResult();
+                    break;
+                }
+                if (attempt == 3)
+                {
+                    throw new TimeoutException("The service directory at " + baseAddress + " did not answer");
+                }
             }
             if (address == null)
             {

@@ -69,6 +69,7 @@ namespace Lornevia.WcfUtilities.Server
             }
 
             var directoryHost = new ServiceHost(_directory);
+            RaiseThrottle(directoryHost);
             directoryHost.AddServiceEndpoint(typeof(IServiceDirectory), WcfUtilitiesModule.CreateBinding(), WcfUtilitiesModule.CreateDirectoryUri(baseAddress));
             directoryHost.Open();
             lock (_serviceHosts)
@@ -113,6 +114,7 @@ namespace Lornevia.WcfUtilities.Server
             try
             {
                 var serviceHost = new ServiceHost(serviceType);
+                RaiseThrottle(serviceHost);
                 var serviceBehavior = serviceHost.Description.Behaviors.Find<ServiceBehaviorAttribute>();
                 serviceBehavior.InstanceContextMode = InstanceContextMode.PerSession;
                 serviceBehavior.ConcurrencyMode = ConcurrencyMode.Multiple;
@@ -146,6 +148,21 @@ namespace Lornevia.WcfUtilities.Server
             {
                 Log("Failed to open " + serviceType.Name + ": " + e.Message, 0);
             }
+        }
+
+        /// <summary>
+        /// Mono's service host accepts no new session while ten are open (its defaults: ten sessions,
+        /// sixteen calls), and the session of a client that aborts its channel, as a directory lookup
+        /// does, stays counted: the eleventh lookup of a proxy host's pass would wait in its open.
+        /// The host gets the limits of .NET 4 instead.
+        /// </summary>
+        private static void RaiseThrottle(ServiceHost serviceHost)
+        {
+            serviceHost.Description.Behaviors.Add(new System.ServiceModel.Description.ServiceThrottlingBehavior
+            {
+                MaxConcurrentCalls = 16 * Environment.ProcessorCount,
+                MaxConcurrentSessions = 100 * Environment.ProcessorCount
+            });
         }
 
         /// <summary>
