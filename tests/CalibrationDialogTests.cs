@@ -21,7 +21,6 @@ namespace Lornevia.Tests
     {
         public CalibrationTransceiverStandIn()
         {
-            ParameterAttributeKeys.Supply();
             AddChannel(CalibrationDialogTests.FmChannel, "ES120-7C", (int)enumPulseForm.FM);
             AddChannel(CalibrationDialogTests.CwChannel, "ES38-7", (int)enumPulseForm.CW);
         }
