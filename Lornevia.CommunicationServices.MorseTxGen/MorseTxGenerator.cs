@@ -97,7 +97,8 @@ namespace Lornevia.CommunicationServices.MorseTxGen
             RaiseEnabled(false);
             int units = 0;
             RaiseProgress(units, total, 0, tokens.Count, sentence);
-            for (int index = 0; index < tokens.Count && !_abort; index++)
+            int index;
+            for (index = 0; index < tokens.Count && !_abort; index++)
             {
                 int duration = Units(tokens[index]) * _unitLength;
                 if (tokens[index].TokenTypes == MorseTokenTypes.MorsePause)
@@ -107,6 +108,10 @@ namespace Lornevia.CommunicationServices.MorseTxGen
                 units += Units(tokens[index]);
                 RaiseProgress(units, total, index + 1, tokens.Count, sentence);
             }
+            // An aborted sentence ends as a sent one does, at its total time, so the dialog swaps Abort back to
+            // Transmit.
+            if (index < tokens.Count)
+                RaiseProgress(totalUnits, total, index, tokens.Count, sentence);
             RaiseEnabled(true);
         }
 

@@ -119,7 +119,10 @@ namespace Lornevia.Tests
             Assert.True(transmitter.AbortMorseTransmission());
             int sent = recorder.Count;
             Assert.Equal(new[] { false, true }, recorder.Enabled);
-            Assert.True(recorder.Progress.Last().CurrentSymbol < recorder.Progress.Last().TotalSymbols);
+            // The last step is at the total time: the dialog's percentage reaches 100, which swaps Abort back to Transmit.
+            MorseProgressEventArgs last = recorder.Progress.Last();
+            Assert.True(last.CurrentSymbol < last.TotalSymbols);
+            Assert.Equal(last.TotalTime, last.ElapsedTime);
 
             // The dialog's ReleaseServices on the transmitter it made: Stop, then ReleaseServices.
             Assert.True(transmitter.TransmitMorse(Sos()));
