@@ -75,22 +75,32 @@ namespace Lornevia.Tests
                 processing.SetAttribute("StartOrder", "46");
                 components.AppendChild(processing);
                 Directory.CreateDirectory(Path.Combine(root, "ConfigSettings"));
-                File.WriteAllText(Path.Combine(root, "ConfigSettings", "CalibrationSpheres.xml"),
-                    "<Root><Sphere1 Name=\"WC38.1\" Diameter=\"0.0381\" FrequencyResponseStartFrequency=\"90000\" FrequencyResponseEndFrequency=\"170000\" FrequencyResponse=\"-42;-40\"/></Root>");
+                File.Copy(ShippedSpheres, Path.Combine(root, "ConfigSettings", "CalibrationSpheres.xml"));
             });
         }
 
+        private static readonly string ShippedSpheres = Path.Combine(ApplicationProperties.ApplicationBinPath, "..", "SonarOperator_Settings", "CalibrationSpheres.xml");
+
         /// <summary>
-        /// One ping's wide band targets from 90 to 170 kHz in 1000 points, each the sphere's TS (-42 to -40 dB)
-        /// shifted by its offset, on the beam axis.
+        /// One ping's wide band targets from 90 to 170 kHz in 1000 points, each the shipped sphere's TS (its
+        /// response from 90 to 170 kHz, between points on a line) shifted by its offset, on the beam axis.
         /// </summary>
         private static StructTSDataWBT WideBandPing(params double[] offsets)
         {
+            var sphere = new XmlDocument();
+            sphere.Load(ShippedSpheres);
+            double[] ts = sphere.SelectSingleNode("Root/Sphere1/@FrequencyResponse").Value.Split(';').Select(v => double.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+            Func<int, double> sphereTs = n =>
+            {
+                double position = n * (ts.Length - 1) / 999.0;
+                int lower = Math.Min((int)position, ts.Length - 2);
+                return ts[lower] + (position - lower) * (ts[lower + 1] - ts[lower]);
+            };
             var ping = new StructTSDataWBT { Time = 131000000000000000, NoOfEchoTraces = (ushort)offsets.Length, EchoTraceElement = new StructEchoTraceWBT[100] };
             for (int i = 0; i < ping.EchoTraceElement.Length; i++)
             {
                 double offset = i < offsets.Length ? offsets[i] : 0.0;
-                float[] response = Enumerable.Range(0, 1000).Select(n => (float)(-42.0 + 2.0 * n / 999 + offset)).ToArray();
+                float[] response = Enumerable.Range(0, 1000).Select(n => (float)(sphereTs(n) + offset)).ToArray();
                 ping.EchoTraceElement[i] = new StructEchoTraceWBT { Depth = 10.0, TSComp = -41.0 + offset, frequencyLimits = new float[] { 90000, 170000 },
                     uncompensatedFrequencyResponse = response, compensatedFrequencyResponse = response, withinMaxBeamCompensation = Enumerable.Repeat(1, 1000).ToArray() };
             }
