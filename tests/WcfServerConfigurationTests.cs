@@ -37,7 +37,7 @@ namespace Lornevia.Tests
         }
 
         [Fact]
-        public void OffsetsSetThroughTheProxyAreTheOwnShipsSavedInItsConfigurationAndReachASubscribedClient()
+        public void OffsetsSetThroughTheProxyAreTheOwnShipsAndItsTransducersSavedInItsConfigurationAndReachASubscribedClient()
         {
             WithClientAndServer((client, server, send) =>
             {
@@ -55,6 +55,11 @@ namespace Lornevia.Tests
                     Offset = new Offset { X = 4, Y = 0, Z = -1 },
                     Rotation = new Rotation { AroundX = 0.5, AroundY = 0, AroundZ = 0 }
                 });
+                proxy.SetRotationData(RotateableEquipmentType.Transducer, new OffsetAndRotation
+                {
+                    Offset = new Offset { X = 2, Y = 3, Z = 4 },
+                    Rotation = new Rotation { AroundX = 1, AroundY = 2, AroundZ = 3 }
+                }, "Transducer1");
 
                 Assert.Equal(-2, ownShip.GetOffsetData(OffsetEquipmentType.GPS).Y);
                 Assert.Equal(0.5, ownShip.GetRotationData(RotateableEquipmentType.MRU).Rotation.AroundX);
@@ -63,6 +68,10 @@ namespace Lornevia.Tests
                 XmlNode viaPoints = saved.SelectSingleNode("/ApplicationConfiguration/OwnShipManager/Vessel/ViaPoints");
                 Assert.Equal(-2, double.Parse(viaPoints.SelectSingleNode("GPS/@GPSOffsetY").Value, CultureInfo.InvariantCulture));
                 Assert.Equal(0.5, double.Parse(viaPoints.SelectSingleNode("MRU/@MRUAlphaX").Value, CultureInfo.InvariantCulture));
+                // A transducer's values are saved under the keys its LoadConfiguration reads.
+                XmlNode transducer = saved.SelectSingleNode("/ApplicationConfiguration/OwnShipManager/Transducers/Transducer");
+                Assert.Equal(4, double.Parse(transducer.SelectSingleNode("@TransducerOffsetZ").Value, CultureInfo.InvariantCulture));
+                Assert.Equal(3, double.Parse(transducer.SelectSingleNode("@TransducerAlphaZ").Value, CultureInfo.InvariantCulture));
                 Assert.True(changed.WaitOne(10000));
                 Assert.Equal(1.5, notified.X);
             });

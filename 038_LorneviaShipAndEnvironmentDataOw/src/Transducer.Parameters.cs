@@ -13,12 +13,14 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             CleanupParameters();
 
-            Add(Location.Installation.OffsetX);
-            Add(Location.Installation.OffsetY);
-            Add(Location.Installation.OffsetZ);
-            Add(Location.Installation.AlphaX);
-            Add(Location.Installation.AlphaY);
-            Add(Location.Installation.AlphaZ);
+            // Named as LoadConfiguration reads them (prefix "Transducer"), so the auto-save's keys
+            // are the ones the next start loads; the current values are the defaults.
+            Add(Location.Installation.OffsetX.Initialize("TransducerOffsetX", "Transducer offset relative origo in meters", Location.Installation.OffsetX, -300, 300, 0));
+            Add(Location.Installation.OffsetY.Initialize("TransducerOffsetY", "Transducer offset relative origo in meters", Location.Installation.OffsetY, -300, 300, 0));
+            Add(Location.Installation.OffsetZ.Initialize("TransducerOffsetZ", "Transducer offset relative origo in meters", Location.Installation.OffsetZ, -300, 300, 0));
+            Add(Location.Installation.AlphaX.Initialize("TransducerAlphaX", "Transducer rotation around X", Location.Installation.AlphaX, -360, 360, 0));
+            Add(Location.Installation.AlphaY.Initialize("TransducerAlphaY", "Transducer rotation around Y", Location.Installation.AlphaY, -360, 360, 0));
+            Add(Location.Installation.AlphaZ.Initialize("TransducerAlphaZ", "Transducer rotation around Z", Location.Installation.AlphaZ, -360, 360, 0));
 
             if (TowedBody != null)
             {
