@@ -901,7 +901,10 @@ namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
                 UpdateProfileActivationsState(profileActivationString);
                 // The last ping status is re-evaluated with the new activation, so enabling or
                 // disabling a profile takes effect without waiting for the next ping.
-                SetAlarmCondition(_alarmStatus);
+                if (_bottomAlarmState != (int)EnBottomAlarmState.enBottomAlarmStateDisabled)
+                {
+                    SetAlarmCondition(_alarmStatus);
+                }
                 return;
             }
             // Enable/disable sound
@@ -955,10 +958,10 @@ namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
         /// <param name="bstrServerApplication">Application that controls the topside at the moment.</param>
         public void NotifyActiveSourceChanged(string bstrServerApplication)
         {
-            _dataSource = bstrServerApplication;
-            // The new source is stored before the subscriptions are redone, so both the close and
-            // the new subscription are built with the new source name as the path prefix.
+            // The close is built with the old source name as the path prefix, and the new source
+            // is stored before the new subscription is made.
             UnSubscribe();
+            _dataSource = bstrServerApplication;
             // Subscribe again so the Profiles and last-ping status notifications come from the
             // application now controlling the topside.
             Subscribe();
