@@ -188,7 +188,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                     // Converts the other way, so 2 nm becomes 3704 m. The result has to stay
                     // within the control's 0 to 10001 range, because NumericUpDown throws when
                     // Value is set outside it. For example, 5.4 nm gives 10000.8 m.
-                    distanceUpDown.Value = decTempValue * (decimal)18520.0/ (decimal)10.0;
+                    distanceUpDown.Value = Math.Min(decTempValue * (decimal)18520.0/ (decimal)10.0, distanceUpDown.Maximum);
                     distanceintervalUnit.SetValue((int)enumDistanceUnit.meterUnit);
                     distanceInterval.SetValue((double)distanceUpDown.Value);
 
