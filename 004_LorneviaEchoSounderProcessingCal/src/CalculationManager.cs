@@ -721,6 +721,8 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             switch (_intervalType)
             {
                 case 4: // Time
+                    if ((ulong)_timeSpan == 0)
+                        break;
                     if (_nextTimeTic == 0)
                         _nextTimeTic = _currentTime / (ulong)_timeSpan * (ulong)_timeSpan + (ulong)_timeSpan; // Next tic
                     if (_currentTime > _nextTimeTic) // New log interval
@@ -806,7 +808,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                     // A new interval starts at the first ping after each whole span. For example,
                     // with span 200 this is pings 201, 401 and so on. The > 2 test keeps ping 1
                     // out, because ping 1 is already opened by the first-data step above.
-                    if ((((_pingNumber.GetValue() % _pingSpan) == 1) && _pingNumber.GetValue() > 2)) // New log interval
+                    if (((int)_pingSpan != 0 && ((_pingNumber.GetValue() % _pingSpan) == 1) && _pingNumber.GetValue() > 2)) // New log interval
                     {
                         if (_debugFlag > 0)
                         {
