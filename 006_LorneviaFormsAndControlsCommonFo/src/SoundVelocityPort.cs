@@ -230,6 +230,7 @@ namespace Lornevia.FormsAndControls.CommonForms
          string sBusyWith = null;
          // Gathers every sensor whose PortNo equals the port, comma-joined, e.g. "A,B". The split
          // below relies on sensor names never containing a comma.
+         if(paramSetSensorPorts != null)
          foreach(SensorPortParameter pr in paramSetSensorPorts.Parameters)
          {
             if(pr.GetValue() == port)

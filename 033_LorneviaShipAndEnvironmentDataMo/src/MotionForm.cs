@@ -493,9 +493,9 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 					motionPort.SetChanged();
 					motionPort.AcceptChanges();
 					motionPort.Path = SensorPath + MotionSensorString + "/" + SensorPortNoString;
-					// This needs paramSetSensorPorts to have been built by
-					// AvailableSensorsChanged, and every entry in it must be a
-					// SensorPortParameter.
+					// paramSetSensorPorts is built by AvailableSensorsChanged; before that there
+					// is nothing to reset. Every entry in it must be a SensorPortParameter.
+					if(paramSetSensorPorts != null)
 					foreach(SensorPortParameter sensorPortParameter in paramSetSensorPorts.Parameters)
 					{
 						if(sensorPortParameter.sensor == EKText.MotionBinaryString || sensorPortParameter.sensor == EKText.MotionAsciiString)
@@ -562,6 +562,7 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 
 					// Port is used by other sensors and requires change in their port.
 					string sensors = null;
+					if(paramSetSensorPorts != null)
 					foreach(SensorPortParameter sp in paramSetSensorPorts.Parameters)
 					{
 						if(sp.GetValue()==port)

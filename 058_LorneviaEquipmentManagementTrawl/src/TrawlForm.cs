@@ -662,6 +662,7 @@ namespace Lornevia.EquipmentManagement.Trawl
 
                     string portUsers = null;
 
+                    if (paramSetSensorPorts != null)
                     foreach (SensorPortParameter sp in paramSetSensorPorts.Parameters)
                     {
                         if (((string)sp.GetValue()) == port)
