@@ -137,6 +137,7 @@ namespace Lornevia.FormsAndControls.CommonForms
             // ValueList is semicolon separated, so "A;B;C" adds three entries. Empty segments
             // between semicolons are added as empty entries.
             string[] list = valueList.Split(new char[] {';'});
+            listBoxChannelWindow.Items.Clear();
             listBoxChannelWindow.Items.AddRange(list);
         }
 
