@@ -103,10 +103,13 @@ namespace Lornevia.FormsAndControls.CommonForms
                     }
                     else
                     {
-                        // The extension is stripped for display, along with everything from the
-                        // first dot, so "Survey.set" shows as "Survey". ApplyChanges adds the
+                        // The trailing extension is stripped for display, so "Survey.set" shows as
+                        // "Survey". ApplyChanges adds the
                         // extension back.
-                        ListViewItem item = listViewUserSettings.Items.Add(settingName.Split('.')[0]);
+                        string displayName = settingName;
+                        if (!string.IsNullOrEmpty(extension) && settingName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                            displayName = settingName.Substring(0, settingName.Length - extension.Length);
+                        ListViewItem item = listViewUserSettings.Items.Add(displayName);
                         if (iUserIndex < imageListUserSettings.Images.Count)
                             item.ImageIndex = iUserIndex;
                         else
@@ -127,7 +130,10 @@ namespace Lornevia.FormsAndControls.CommonForms
                 int iFactoryIndex = 0;
                 foreach (string settingName in stateEnumList2)
                 {
-                    ListViewItem item = listViewFactoryDefaults.Items.Add(settingName.Split('.')[0]);
+                    string displayName = settingName;
+                    if (!string.IsNullOrEmpty(extension) && settingName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                        displayName = settingName.Substring(0, settingName.Length - extension.Length);
+                    ListViewItem item = listViewFactoryDefaults.Items.Add(displayName);
                     if (iFactoryIndex < imageListFactoryDefaults.Images.Count)
                         item.ImageIndex = iFactoryIndex;
                     else
