@@ -266,14 +266,14 @@ namespace Lornevia.FormsAndControls.CommonForms
 						"Sound Speed Profile contains invalid value " + val + " m/s at " + dep + " m", 0);
 					return false;
 				}
-				else if (i == 0 || dep > prevDepth)
+				else if (profile.Count == 0 || dep > prevDepth)
 				{
 					// A point is dropped if its depth is outside 0..12000 m, or if its speed
 					// gradient against the last kept point is 100 or more per metre. For example,
 					// 1500 m/s at 10 m followed by 1520 m/s at 10.1 m gives 20/0.1 = 200, so the
 					// second point is dropped. Dropped points do not advance prevDepth or
 					// prevValue.
-					if (dep < 0 || dep > 12000 || (i > 0 && Math.Abs((val - prevValue) / (dep - prevDepth)) >= 100.0))
+					if (dep < 0 || dep > 12000 || (profile.Count > 0 && Math.Abs((val - prevValue) / (dep - prevDepth)) >= 100.0))
 					{
 						MsgLog.LogWarningMessage("Sound Speed Profile ignored value " + val + " m/s at " + dep + " m");
 						valuesToIgnore.Add(dep);
@@ -370,8 +370,8 @@ namespace Lornevia.FormsAndControls.CommonForms
 				catch (Exception E)
 				{
 					MsgLog.LogDebugMessage("String2Array: Exception, " + inputString + ", " + E.Message);
-					// On the first parse failure, the array keeps its full length, with the
-					// remaining entries left at 0.0.
+					// On the first parse failure, only the values parsed before it are returned.
+					Array.Resize(ref tempRetval, i);
 					return tempRetval;
 				}
 			}
