@@ -21,11 +21,11 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
     {
         #region Standard Values
         /// <summary>
-        /// Static, so every construction overwrites this factor for all instances. Constructors
-        /// without a factor argument pass the value left by the last construction, not necessarily
-        /// 0.7.
+        /// Default factor passed by constructors without a factor argument. Each builder keeps
+        /// its own factor in _instanceHeightToWidthFactor.
         /// </summary>
         private static double _heightToWidthFactor = 0.7;
+        private double _instanceHeightToWidthFactor = _heightToWidthFactor;
         #endregion Standard Values
         #region Fields
         /// <summary>
@@ -255,7 +255,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         }
 
         /// <summary>
-        /// Recomputes ButtonWidth from the shared static factor, e.g. 50 * 0.7 = 35. Construction
+        /// Recomputes ButtonWidth from this builder's factor, e.g. 50 * 0.7 = 35. Construction
         /// sets the element height directly and never assigns this property.
         /// </summary>
         public double ButtonHeight
@@ -268,7 +268,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             {
                 _buttonHeight = value;
                 // Goes through the ButtonWidth setter so that bindings receive the width change.
-                ButtonWidth = _buttonHeight*_heightToWidthFactor;
+                ButtonWidth = _buttonHeight*_instanceHeightToWidthFactor;
             }
         }
 
@@ -319,9 +319,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             // is skipped.
             Name = "Button";
 
-            // Written before the null check, so even a failed construction changes the factor used
-            // by every other builder.
-            _heightToWidthFactor = heightToWidthFactor;
+            // Written before the null check, so even a failed construction keeps its own factor.
+            _instanceHeightToWidthFactor = heightToWidthFactor;
 
             // With a null element the builder is left without a DataContext target, icons, skin
             // registration or width, and no exception is thrown.
@@ -381,7 +380,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             // Only the height goes to the element; the width reaches it through the ButtonWidth
             // binding. Example: height 40 with factor 0.7 gives width 28.
             frameworkElement.Height = height;
-            ButtonWidth = height*_heightToWidthFactor;
+            ButtonWidth = height*_instanceHeightToWidthFactor;
         }
 
         /// <summary>
