@@ -54,12 +54,13 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         public EchoColorScaleControl()
         {
             InitializeComponent();
+            _rect.Fill = MakeBrush( EchoColors, Orientation );
         }
         #endregion
 
         /// <summary>
-        /// Fill is set only by these callbacks, so it stays unset until EchoColors or Orientation
-        /// changes from its default.
+        /// Fill is set by the constructor from the current values and by these callbacks when
+        /// EchoColors or Orientation changes.
         /// </summary>
         private static void OnEchoColorsPropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
