@@ -651,22 +651,27 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
 			{
 			}
 
-			// An exception anywhere above also ends here with 0, the same code DisplayForm gives
-			// for an accepted dialog.
-			return 0;
+			// An exception anywhere above ends here with 2, the same code DisplayForm gives
+			// for a dialog that was not accepted.
+			return 2;
 		}
 
 		protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
 		{
+			// The Closing event is raised first. A handler that cancels the close keeps the
+			// services and skips the save.
+			base.OnClosing(e);
+			if (e.Cancel)
+			{
+				return;
+			}
+
             // State must be saved before InternalReleaseSevices, which sets storage to null.
             if (storage != null){
 			    SaveState(storage, false, null);
 			}
 
 		    InternalReleaseSevices();
-			// The Closing event is raised here, after the save and release. A handler that cancels
-			// the close still leaves the services released.
-			base.OnClosing(e);
 		}
 
 		// Implementation of IPersistState...
