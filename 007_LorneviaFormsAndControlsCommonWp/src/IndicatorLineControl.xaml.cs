@@ -48,6 +48,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             InternalActualAngleRad = ConvertWorldToView(ActualAngleRad, InternalReferenceAngleRad);
 
             SuggestedAngleRad = 0;
+            InternalSuggestedAngleRad = ConvertWorldToView(SuggestedAngleRad, InternalReferenceAngleRad);
             // Dashes of 15 drawn and 5 blank separate the suggested line from the solid actual
             // line.
             SuggestedIndicatorLine.StrokeDashArray = new DoubleCollection {15, 5};
@@ -371,13 +372,18 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
 
         #region SuggestedLineVisibility
 
+        static private void VisibilityChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
+        {
+            UpdateDrawings(dependencyObject as IndicatorLineControl);
+        }
+
         public Visibility SuggestedLineVisibility
         {
             get { return (Visibility)GetValue(SuggestedLineVisibilityProperty); }
             set { SetValue(SuggestedLineVisibilityProperty, value); }
         }
 
-        public static readonly DependencyProperty SuggestedLineVisibilityProperty = DependencyProperty.Register("SuggestedLineVisibility", typeof(Visibility), typeof(IndicatorLineControl), new PropertyMetadata(Visibility.Visible));
+        public static readonly DependencyProperty SuggestedLineVisibilityProperty = DependencyProperty.Register("SuggestedLineVisibility", typeof(Visibility), typeof(IndicatorLineControl), new PropertyMetadata(Visibility.Visible, VisibilityChanged));
 
         #endregion
 
@@ -389,7 +395,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             set { SetValue(AutoSearchVisibilityProperty, value); }
         }
 
-        public static readonly DependencyProperty AutoSearchVisibilityProperty = DependencyProperty.Register("AutoSearchVisibility", typeof(Visibility), typeof(IndicatorLineControl), new PropertyMetadata(Visibility.Visible));
+        public static readonly DependencyProperty AutoSearchVisibilityProperty = DependencyProperty.Register("AutoSearchVisibility", typeof(Visibility), typeof(IndicatorLineControl), new PropertyMetadata(Visibility.Visible, VisibilityChanged));
 
         #endregion
 
@@ -591,8 +597,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                 //AutoSearch marks
                 if (indicatorLineControl.AutoSearchVisibility == Visibility.Visible)
                 {
-                    UpdateAutoSearchMark(indicatorLineControl.MinimumAutoSearchMark, indicatorLineControl.Origo, indicatorLineControl.Length, indicatorLineControl.InternalMinimumAutoSearchAngleRad);
-                    UpdateAutoSearchMark(indicatorLineControl.MaximumAutoSearchMark, indicatorLineControl.Origo, indicatorLineControl.Length, indicatorLineControl.InternalMaximumAutoSearchAngleRad);
+                    UpdateAutoSearchMark(indicatorLineControl.MinimumAutoSearchMark, indicatorLineControl.Origo, indicatorLineControl.Length, indicatorLineControl.FlipHorizontal ? Math.PI - indicatorLineControl.InternalMinimumAutoSearchAngleRad : indicatorLineControl.InternalMinimumAutoSearchAngleRad);
+                    UpdateAutoSearchMark(indicatorLineControl.MaximumAutoSearchMark, indicatorLineControl.Origo, indicatorLineControl.Length, indicatorLineControl.FlipHorizontal ? Math.PI - indicatorLineControl.InternalMaximumAutoSearchAngleRad : indicatorLineControl.InternalMaximumAutoSearchAngleRad);
                 }
             }
         }
@@ -766,16 +772,18 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                 {
                     var siAngleRad = SuggestedAngleRad;
                     // The screen angle is stored first. Assigning the world property then clamps
-                    // it, and its change callback recomputes the screen angle from the clamped
-                    // value.
+                    // it, and the screen angle is recomputed from the clamped value, also when the
+                    // clamped value is unchanged and no change callback runs.
                     InternalSuggestedAngleRad = MoveLine(pt, InternalSuggestedAngleRad, ref siAngleRad);
                     SuggestedAngleRad = siAngleRad;
+                    InternalSuggestedAngleRad = ConvertWorldToView(SuggestedAngleRad, InternalReferenceAngleRad);
                 }
                 else // No Suggested line, so actual line it is
                 {
                     var aiAngleRad = ActualAngleRad;
                     InternalActualAngleRad = MoveLine(pt, InternalActualAngleRad, ref aiAngleRad);
                     ActualAngleRad = aiAngleRad;
+                    InternalActualAngleRad = ConvertWorldToView(ActualAngleRad, InternalReferenceAngleRad);
                 }
             }
             else // Are we hitting the line? Only if line is visible
