@@ -312,9 +312,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.Text
                                                   ValueFormatEnumToString[valueField.ValueFormat],
                                                   CultureInfo.InvariantCulture)) + " " + valueField.Unit);
                     // This comes after the Text assignment, because setting Text is what marks the
-                    // value Measured when a timeout is configured. SetValueFieldState does nothing
-                    // unless the value is Measured. With TimeoutInSeconds at 0, limits are checked
-                    // only if ValueAvailability is set to Measured from outside.
+                    // value Measured. SetValueFieldState does nothing
+                    // unless the value is Measured.
                     SetValueFieldState(valueField);
                 }
             }
@@ -743,11 +742,14 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.Text
             {
                 valueField.ValueAvailability = ValueAvailability.NotMeasured;
             }
-            else if(valueField.TimeoutInSeconds > 0)
+            else
             {
                 valueField.ValueAvailability = ValueAvailability.Measured;
                 // Each accepted reading pushes the timeout back by the full interval.
-                valueField.StartTimeoutMonitoring();
+                if (valueField.TimeoutInSeconds > 0)
+                {
+                    valueField.StartTimeoutMonitoring();
+                }
             }
         }
 
