@@ -81,8 +81,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 		}
 
 		/// <summary>
-		/// Each read rebuilds the list from the server string, so edits held in pairs are lost once
-		/// the view reads this again.
+		/// Each read rebuilds the list from the server string unless there are unsaved changes, in
+		/// which case the current pairs are kept.
 		/// </summary>
 		public ObservableCollection<IpPair> IpSubnetMap
 		{
@@ -90,6 +90,13 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 			{
 				if (_bootpServer == null)
 					return null;
+
+				if (HasChanges && _ipPairCollection.Count > 0)
+				{
+					// A new collection with the same pairs lets bindings pick up the current range.
+					_ipPairCollection = new ObservableCollection<IpPair>(_ipPairCollection);
+					return _ipPairCollection;
+				}
 
 				var rawIpPairString = _bootpServer.IpSubnetMap;
 
@@ -107,6 +114,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 				foreach (string rawIpPair in rawIpPairs)
 				{
 					var pair = new IpPair(rawIpPair, this) { HostIpRange = _hostIpRange };
+					if (string.IsNullOrEmpty(pair.AdapterIp))
+						continue;
 					ipPairList.Add(pair);
 				}
 
@@ -299,6 +308,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 		private int _bootpClientIp1;
 		private int _bootpClientIp2;
 		private int _bootpClientIp3;
+		private int _bootpClientIp4;
 
 		private bool _removePair;
 		#endregion
@@ -400,7 +410,18 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 				}
 			}
 		}
-		public int BootpClientIp4 { get; set; }
+		public int BootpClientIp4
+		{
+			get { return _bootpClientIp4; }
+			set
+			{
+				_bootpClientIp4 = value;
+				if (_parent != null)
+				{
+					_parent.HasChanges = true;
+				}
+			}
+		}
 
 		public bool BootpClientIp2Enabled { get; set; }
 		public bool BootpClientIp3Enabled { get; set; }
