@@ -737,7 +737,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                 _transducerFromChip = InstallationUtilities.FindTransducerCustomName(_transducerList, transducerArticleNo, transducerSerNo, out match);
                 if (match)
                 {
-                    // Selecting here runs CheckTransducer before BeamType is assigned below.
+                    // Selecting here runs CheckTransducer, so BeamType is assigned first.
+                    BeamType = (int)beamType;
                     Transducer = _transducerFromChip;
                 }
             }
