@@ -306,7 +306,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             bool hasChanges = false;
             foreach (var viewViewModel in _usedViewViewModels)
             {
-                hasChanges = hasChanges || viewViewModel.Value.ViewModel.HasChanges;
+                hasChanges = hasChanges || (viewViewModel.Value.ViewModel != null && viewViewModel.Value.ViewModel.HasChanges);
             }
 
             return hasChanges;
@@ -403,7 +403,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             foreach (var viewViewModel in _usedViewViewModels)
             {
                 // Every built page accepts its changes, not just the one shown.
-                viewViewModel.Value.ViewModel.AcceptChanges();
+                if (viewViewModel.Value.ViewModel != null)
+                {
+                    viewViewModel.Value.ViewModel.AcceptChanges();
+                }
             }
             return base.AcceptChanges();
         }
@@ -545,7 +548,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             }
 
             string name = controlNode.GetXmlAttribute("controlName");
-            if (menuItemViewModels == null)
+            if (menuItemViewModels == null || !menuItemViewModels.Any())
             {
                 if (firstMenuItemViewModel != null && firstMenuItemViewModel.Name == name)
                 {
@@ -705,7 +708,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
                     }
                     // The page's services are released before its entry leaves the cache;
                     // afterwards nothing here holds the view model any more.
-                    _usedViewViewModels[toRemove.Key].ViewModel.ReleaseServices();
+                    if (_usedViewViewModels[toRemove.Key].ViewModel != null)
+                    {
+                        _usedViewViewModels[toRemove.Key].ViewModel.ReleaseServices();
+                    }
                     _usedViewViewModels.Remove(toRemove.Key);
                 }
                 menuItemViewModel.SubMenuItems.Remove(toRemove);
