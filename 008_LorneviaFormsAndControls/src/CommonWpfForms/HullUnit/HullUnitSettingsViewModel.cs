@@ -97,13 +97,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.HullUnit
                          Minimum = LengthEngineeringUnit.DisplayValue(hullUnitConfiguration.InhibitLimit.Minimum)
                      };
 
-                 // The property setters set HasChanges, so loading or refreshing marks the form
-                 // changed.
+                 // The property setters set HasChanges, so it is cleared after loading or
+                 // refreshing.
                  SpeedAlarmLimit = SpeedEngineeringUnit.DisplayValue(hullUnitConfiguration.SpeedAlarmLimit.Value);
                  InhibitLimit = LengthEngineeringUnit.DisplayValue(hullUnitConfiguration.InhibitLimit.Value);
                  InhibitOverrule = hullUnitConfiguration.InhibitOverrule;
                  HullUnitTypes = hullUnitConfiguration.HullUnitTypes;
                  SelectedHullUnitType = hullUnitConfiguration.SelectedHullUnitType;
+                 HasChanges = false;
              }
          }
 
@@ -209,8 +210,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.HullUnit
              {
                  _speedAlarmLimit = value;
                  OnPropertyChanged("SpeedAlarmLimit");
-                 // Any assignment, including a reload or an unchanged value, marks the form
-                 // changed.
+                 // Any assignment, including an unchanged value, marks the form changed; a
+                 // reload clears the mark afterwards.
                  HasChanges = true;
              }
          }
