@@ -539,7 +539,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.MorseDialog
             _morseAlphabet.Add('M', new MorseSymbolElement("--"));   
             _morseAlphabet.Add('N', new MorseSymbolElement("-."));   
             _morseAlphabet.Add('O', new MorseSymbolElement("---"));   
-            _morseAlphabet.Add('P', new MorseSymbolElement("-..-"));  
+            _morseAlphabet.Add('P', new MorseSymbolElement(".--."));  
             _morseAlphabet.Add('Q', new MorseSymbolElement("--.-"));  
             _morseAlphabet.Add('R', new MorseSymbolElement(".-."));   
             _morseAlphabet.Add('S', new MorseSymbolElement("..."));   
@@ -690,10 +690,9 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.MorseDialog
             {
                 foreach (var letter in str)
                 {
-                    // Char.IsLetter and Char.IsNumber accept lowercase and non-Latin letters and
-                    // digits too, so passing this rule does not by itself guarantee an alphabet
-                    // key. Spaces are rejected here.
-                    if (!(Char.IsLetter(letter) || Char.IsNumber(letter))) return new ValidationResult(false, "Character must be one of 'A' .. 'Z', '0' .. '9'");
+                    // Only 'A' .. 'Z' and '0' .. '9' pass, so every accepted character is an
+                    // alphabet key. Spaces are rejected here.
+                    if (!((letter >= 'A' && letter <= 'Z') || (letter >= '0' && letter <= '9'))) return new ValidationResult(false, "Character must be one of 'A' .. 'Z', '0' .. '9'");
                 }
             }
             return ValidationResult.ValidResult;
