@@ -247,11 +247,11 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
                     Uri fileUri = new Uri(file);
                     try
                     {
-                        // DelayCreation reads only what is needed to get at the embedded
-                        // thumbnail, not the full image. The frame thumbnail is preferred over the
-                        // container thumbnail. If neither exists or decoding fails, the entry is
-                        // still listed, with a name but no picture.
-                        BitmapDecoder decoder = BitmapDecoder.Create(fileUri, BitmapCreateOptions.DelayCreation, BitmapCacheOption.Default);
+                        // OnLoad reads the file into memory and releases it at once, and
+                        // DelayCreation defers decoding of the frames. The frame thumbnail is
+                        // preferred over the container thumbnail. If neither exists or decoding
+                        // fails, the entry is still listed, with a name but no picture.
+                        BitmapDecoder decoder = BitmapDecoder.Create(fileUri, BitmapCreateOptions.DelayCreation, BitmapCacheOption.OnLoad);
                         if (decoder.Frames[0].Thumbnail != null)
                             item.Source = decoder.Frames[0].Thumbnail;
                         else if (decoder.Thumbnail != null)
@@ -320,7 +320,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
                 Caption = captionCopy + " " + FileName;
                 Notify("Caption");
                 
-                image.Source = new BitmapImage(new Uri(FileName));
+                image.Source = BitmapFrame.Create(new Uri(FileName), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             }
             catch
             {}
