@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Windows.Forms;
 using Lornevia.CommonAndInterfaces.Interop.TransceiverManagement;
@@ -54,8 +55,18 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                     object[] args = { sTransceiver, ofd.FileName, progressForm.ViewModel };
 
                     // Programming runs off the UI thread so the dialog returns at once. Nothing
-                    // waits for the thread, and an exception there is not caught.
-                    var ct = new Thread(ExecuteCalc);
+                    // waits for the thread, and an exception there is reported to the user.
+                    var ct = new Thread(state =>
+                    {
+                        try
+                        {
+                            ExecuteCalc(state);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                        }
+                    });
                     ct.Start(args);
                 }
             }
