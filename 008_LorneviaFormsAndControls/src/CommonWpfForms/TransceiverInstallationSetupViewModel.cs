@@ -55,9 +55,9 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
         public override void OnAcquireServices(object[] parameters)
         {
-            // Services are located only on the first acquisition. After a release they are left
-            // null, so later methods must tolerate missing services.
-            if (!_viewModelInitialized)
+            // Services are located on the first acquisition and again after a release, which
+            // leaves them null.
+            if (!_viewModelInitialized || _transceiverManager == null)
             {
                 _transceiverManager = LocateService<ITransceiverManager>() as ITransceiverManager3;
                 _sounderOperationControl = LocateService<ISounderOperationControl>();
