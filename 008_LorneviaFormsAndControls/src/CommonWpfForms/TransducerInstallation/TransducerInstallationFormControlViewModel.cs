@@ -998,9 +998,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.TransducerInstallation
                 // IOwnShipTransducerConfiguration.
                 _ownShipTransducerConfiguration.AddTransducer(newTransducer, true);
                 PopulateConfiguredTransducers();
-                // Goes back to add mode with cleared fields after adding. Unlike save and remove,
-                // add does not call UpdateTransceiverInstallation here.
+                // Goes back to add mode with cleared fields after adding. As with save and remove,
+                // add then calls UpdateTransceiverInstallation.
                 SelectTransducer(LanguageManager.GetString("New_Generic"));
+                UpdateTransceiverInstallation();
             }
         }
 
