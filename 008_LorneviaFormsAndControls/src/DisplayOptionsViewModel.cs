@@ -675,6 +675,11 @@ namespace Lornevia.FormsAndControls
             // Unsubscribe runs before the base release, while ParameterSet and the server link are
             // still present.
             ParameterSet.Unsubscribe();
+            if (_nav != null)
+            {
+                _nav.NavigationHistoryLineLengthInMinutesChanged -=
+                    _nav_NavigationHistoryLineLengthInMinutesChanged;
+            }
             base.ReleaseServices();
         }
 
