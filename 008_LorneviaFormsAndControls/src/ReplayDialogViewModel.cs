@@ -370,7 +370,7 @@ namespace Lornevia.FormsAndControls
 
         /// <summary>
         /// Mirror of FileUp that checks the last selected entry against the bottom. Entries move
-        /// one by one in selection order, so a contiguous block can pass over itself.
+        /// one by one starting from the last selected, so a contiguous block moves together.
         /// </summary>
         internal void FileDown(IList iList)
         {
@@ -387,6 +387,8 @@ namespace Lornevia.FormsAndControls
             // The guard is the last valid index minus one. For example, with 5 files an entry at
             // index 3 or 4 blocks the move.
             if (indexOfFirstSelected > (ListOfFiles.Count - 2)) return;
+
+            selectedEntries.Reverse();
 
             var newIndex = 0;
             foreach (var fileListEntry in selectedEntries)
