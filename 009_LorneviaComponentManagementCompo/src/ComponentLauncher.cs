@@ -887,12 +887,11 @@ namespace Lornevia.ComponentManagement.ComponentManager
                 }
 
                 // Without a direct registration, resolution falls back to a registered MEF
-                // CompositionContainer. GetExportedValue throws unless exactly one export matches,
-                // and only KeyNotFoundException is caught here.
+                // CompositionContainer; with no matching export the result is default(T).
                 if (!_services.ContainsKey(typeof(CompositionContainer))) return default(T);
 
                 var container = _services[typeof(CompositionContainer)] as CompositionContainer;
-                return null == container ? default(T) : container.GetExportedValue<T>();
+                return null == container ? default(T) : container.GetExportedValueOrDefault<T>();
             }
             catch (KeyNotFoundException)
             {

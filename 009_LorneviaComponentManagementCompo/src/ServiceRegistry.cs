@@ -43,7 +43,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
                 {
                     var container = _services[typeof(CompositionContainer)] as CompositionContainer;
                     if (container!=null)
-                        return container.GetExportedValue<T>();
+                        return container.GetExportedValueOrDefault<T>();
                 }
             }
             catch (KeyNotFoundException)
