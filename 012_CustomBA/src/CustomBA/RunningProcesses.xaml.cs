@@ -81,6 +81,7 @@ namespace CustomBA
                         catch (System.ComponentModel.Win32Exception e)
                         {
                             CloseAction();
+                            return;
                         }
                         catch(InvalidOperationException e)
                         {
