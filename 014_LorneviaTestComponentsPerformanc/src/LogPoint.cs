@@ -66,10 +66,13 @@ namespace Lornevia.TestComponents.PerformanceMonitor
     public IParameterProxy Initialize(PerformanceMonitor parent)
     {
       // The monitor handler is attached before the ping handler, so the change line is written
-      // before the ping time is updated.
+      // before the ping time is updated. A point taken again by a reconnected beamformer keeps
+      // one handler of each.
+      _loggingParameter.ValueChangeEvent -= parent.LocalParameterChanged;
       _loggingParameter.ValueChangeEvent += parent.LocalParameterChanged;
       if (PingController)
       {
+        _loggingParameter.ValueChangeEvent -= LoggingParameterValueChangeEvent;
         _loggingParameter.ValueChangeEvent += LoggingParameterValueChangeEvent;
       }
 

@@ -40,6 +40,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
     private ulong _startTime;
     private ulong _thisTime;
     private int roundCounter = 1;
+    private readonly Dictionary<string, List<LogPoint>> _remoteUsedPoints = new Dictionary<string, List<LogPoint>>();
     #endregion
 
     public PerformanceMonitor()
@@ -433,6 +434,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
       bf.ProxySet = new ParameterProxySet(LocateService<IParameterServerDN>());
 
       var localLogPoints = new List<LogPoint>();
+      var usedPoints = new List<LogPoint>();
       foreach (var logPoint in _logPoints)
       {
         if (logPoint.RemoteLogger)
@@ -444,6 +446,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
           {
             bf.ProxySet.Add(logPoint.Initialize(this));
             logPoint.RemoteActivated = 1;
+            usedPoints.Add(logPoint);
           }
           else if (logPoint.RemoteActivated == 1)
           {
@@ -452,6 +455,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
             bf.ProxySet.Add(newLogPoint.Initialize(this));
             localLogPoints.Add(newLogPoint);
             logPoint.RemoteActivated = 2;
+            usedPoints.Add(logPoint);
           }
         }
       }
@@ -461,6 +465,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
         // Adding to _logPoints while the loop runs over it would invalidate the enumerator.
         _logPoints.AddRange(localLogPoints);
       }
+      _remoteUsedPoints[bf.RemoteID] = usedPoints;
 
       // When we are logging, we should subscribe to all remote parameters.
       if (_logFlag == 1)
@@ -472,6 +477,13 @@ namespace Lornevia.TestComponents.PerformanceMonitor
      */ 
     private void DeactivateRemote(BeamformerProxy bf)
     {
+      List<LogPoint> usedPoints;
+      if (_remoteUsedPoints.TryGetValue(bf.RemoteID, out usedPoints))
+      {
+        foreach (var usedPoint in usedPoints)
+          usedPoint.RemoteActivated--;
+        _remoteUsedPoints.Remove(bf.RemoteID);
+      }
       // Release parameters 
       if (bf.ProxySet != null && bf.ProxySet.Parameters != null)
       {
