@@ -98,6 +98,9 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
         /// </summary>
         protected void SetXyzValueInternal(double x, double y, double z)
         {
+            _xyz.X.Value = x;
+            _xyz.Y.Value = y;
+            _xyz.Z.Value = z;
             _xParameter.Set(x);
             _yParameter.Set(y);
             _zParameter.Set(z);
@@ -112,8 +115,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
                 return;
             }
 
-            // Only this axis is replaced. The other axes keep their last received values, or their
-            // defaults if no value has arrived yet.
+            // Only this axis is replaced. The other axes keep their last known values, or their
+            // defaults if no value has arrived or been set yet.
             _xyz.X = GetParameterValue(args);
             OnDataChanged();
         }

@@ -41,6 +41,9 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
         {
             // Unlike the service model, height is written here along with the other values.
             SetXyzValueInternal(x, y, z);
+            _dim.Length.Value = length;
+            _dim.Width.Value = width;
+            _dim.Height.Value = height;
             _lengthParameter.Set(length);
             _widthParameter.Set(width);
             _heightParameter.Set(height);
@@ -77,7 +80,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
             }
 
             // Only the length changes. The offset and the other dimensions keep their last
-            // received values.
+            // known values.
             _dim.Length = GetParameterValue(args);
             OnDataChanged();
         }

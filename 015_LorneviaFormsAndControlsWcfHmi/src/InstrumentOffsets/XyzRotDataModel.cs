@@ -43,6 +43,9 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
             // The offset is written before the rotation. Each value is still sent as a separate
             // parameter.
             SetXyzValueInternal(x, y, z);
+            _rot.AroundX.Value = aroundX;
+            _rot.AroundY.Value = aroundY;
+            _rot.AroundZ.Value = aroundZ;
             _aroundXParameter.Set(aroundX);
             _aroundYParameter.Set(aroundY);
             _aroundZParameter.Set(aroundZ);
@@ -79,7 +82,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
                 return;
             }
 
-            // Only this axis changes. The offset and the other angles keep their last received
+            // Only this axis changes. The offset and the other angles keep their last known
             // values.
             _rot.AroundX = GetParameterValue(args);
             OnDataChanged();
