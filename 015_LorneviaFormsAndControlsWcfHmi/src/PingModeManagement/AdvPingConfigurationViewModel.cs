@@ -382,9 +382,9 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             {
                 // The plot only opens when the storage supports hierarchy. Otherwise only a debug
                 // message is logged and nothing is shown.
-                subStorage.Clone("TimeFrequencyPlot");
+                var plotStorage = subStorage.Clone("TimeFrequencyPlot");
 
-                _tfp.Initialize(ServiceProvider, subStorage, null);
+                _tfp.Initialize(ServiceProvider, plotStorage, null);
 
                 _tfp.Show(ParentWindow, true);
             }
