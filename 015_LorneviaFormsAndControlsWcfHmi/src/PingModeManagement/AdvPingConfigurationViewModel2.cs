@@ -215,7 +215,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
         private void SelectedPingValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
             InitializeConfigurableValues(args.parameterValue.ToString());
-            SetPingValues(args.parameterValue.ToString());
+            if (_pingTxConfigurations.Length != 0)
+                SetPingValues(args.parameterValue.ToString());
         }
 
         private void PulseFormValueChangeEvent(object sender, ValueChangeEventArgs args)
@@ -683,7 +684,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
         #region Private Methods
         private void PreparePingValues(bool init = false)
         {
-            // An empty configuration array leaves the ping value list as it was.
+            // An empty configuration array leaves the ping value list and displayed values as
+            // they were.
             if (_pingTxConfigurations.Length != 0)
                 BuildListOfPing();
 
@@ -692,7 +694,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 
             StatusText.SetValueNoNotify(_iPingConfig.StatusText);
             OnPropertyChanged("StatusText");
-            SetPingValues(_selectedPing.Value);
+            if (_pingTxConfigurations.Length != 0)
+                SetPingValues(_selectedPing.Value);
         }
 
         private void BuildListOfPing()
