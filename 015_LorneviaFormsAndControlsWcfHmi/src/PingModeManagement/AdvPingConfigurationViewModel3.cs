@@ -739,7 +739,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             _statusText.SetValueNoNotify(_iPingConfig.StatusText);
             OnPropertyChanged("StatusText");
 
-            SetPingValues(_selectedPing.Value);
+            if (_pingTxConfigurations.Length > 0)
+                SetPingValues(_selectedPing.Value);
         }
 
         private void BuildListOfPing()
