@@ -318,8 +318,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             get { return _rxTiltBearingMinimum; }
             set
             {
-                // The setter applies the sign, but SetMinMaxLimits writes the field straight from
-                // the service, unsigned.
+                // The setter applies the sign; SetMinMaxLimits writes the field directly and
+                // applies the sign there.
                 _rxTiltBearingMinimum = _tiltDefinition * value;
                 OnPropertyChanged("RxTiltBearingMinimum");
             }
@@ -395,8 +395,16 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
                 _tvgBMinimum = currentOne.TvgB.MinValue;
                 _tvgCMaximum = currentOne.TvgC.MaxValue;
                 _tvgCMinimum = currentOne.TvgC.MinValue;
-                _rxTiltBearingMaximum = currentOne.TiltHcs.MaxValue;
-                _rxTiltBearingMinimum = currentOne.TiltHcs.MinValue;
+                if (_arrName.Value == "SHV")
+                {
+                    _rxTiltBearingMaximum = currentOne.TiltHcs.MaxValue;
+                    _rxTiltBearingMinimum = currentOne.TiltHcs.MinValue;
+                }
+                else
+                {
+                    _rxTiltBearingMaximum = -currentOne.TiltHcs.MinValue;
+                    _rxTiltBearingMinimum = -currentOne.TiltHcs.MaxValue;
+                }
             }
 
             OnPropertyChanged("TvgAMaximum");
@@ -434,7 +442,6 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             OnPropertyChanged("TvgA");
             OnPropertyChanged("TvgB");
             OnPropertyChanged("TvgC");
-            OnPropertyChanged("RxTiltBearing");
 
             // Only "SHV" is labelled as bearing; every other array is labelled tilt and shown with
             // the sign flipped.
@@ -448,6 +455,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
                 _tiltDefinition = -1.0;
             }
 
+            OnPropertyChanged("RxTiltBearing");
             OnPropertyChanged("LabelTiltbearing");
         }
 
