@@ -131,6 +131,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             }
 
             _parent.LeftMargin = CanvasMarginLeft - CurvesMarginLeft;
+            _parent.BottomMargin = CanvasMarginBottom - CurvesMarginBottom;
             // FMax is set before FMin; each setter recomputes the span, so only the final pair
             // matters.
             _parent.FMax = FMax;
