@@ -197,9 +197,10 @@ namespace Lornevia.ViewManagement.ViewUtilities
                     ActiveViewItem item;
                     if (activeViewItems.TryGetValue(parameterName, out item))
                     {
-                        // Here the handler's return value becomes CurrentValue, and this branch
-                        // assumes a handler is attached, unlike the active-view branch.
-                        var currentValue = item.EventHandler(value);
+                        // Here the handler's return value becomes CurrentValue. Without a handler
+                        // the value itself is kept, as in the active-view branch.
+                        var currentValue = value;
+                        if (item.EventHandler != null) currentValue = item.EventHandler(value);
                         item.CurrentValue = currentValue;
                     }
                 }
@@ -236,7 +237,7 @@ namespace Lornevia.ViewManagement.ViewUtilities
                 ActiveViewItem item;
                 if (activeViewItems.TryGetValue(parameterName, out item))
                 {
-                    item.EventHandler(value);
+                    if (item.EventHandler != null) item.EventHandler(value);
                     item.CurrentValue = value;
                 }
             }
