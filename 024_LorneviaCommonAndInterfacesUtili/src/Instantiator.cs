@@ -103,10 +103,10 @@ namespace Lornevia.CommonAndInterfaces.Utility
             catch (Exception ee)
             {
                 string argString = "arguments: ";
-                foreach (object arg in arguments)
+                foreach (object arg in arguments ?? new object[0])
                 {
                     // Each argument is appended with a trailing comma, e.g. "arguments: 5,abc,".
-                    argString += arg.ToString() + ",";
+                    argString += (arg != null ? arg.ToString() : "null") + ",";
                 }
                 MsgLog.LogExMessage("CreateInstance failed: " + (assemblyFileName != null ? assemblyFileName : "null") + "; " + (classNamespace != null ? classNamespace : "null") + "; " + argString, ee, MessageType.Warning);
             }
