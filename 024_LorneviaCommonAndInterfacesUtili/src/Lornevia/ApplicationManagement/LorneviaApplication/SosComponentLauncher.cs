@@ -220,7 +220,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
 
 
             // Support for merging configurations
-            if (dynamicConfigStorage != null)
+            if (dynamicConfigStorage != null && _configStorage != null)
             {
                 // These two lists are merged in Append mode, so entries from the dynamic file are
                 // added to the static ones.
@@ -253,7 +253,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             // name, for example "AppName", replaces the launcher's value.
             CopyApplicationLevelPropertiesToGlobalStorage();
 
-            ApplicationProperties.SetApplicationVersion(_configStorage.OpenKey("SystemInfo") as IParamStg);
+            ApplicationProperties.SetApplicationVersion(_configStorage != null ? _configStorage.OpenKey("SystemInfo") as IParamStg : null);
             ApplicationProperties.ApplicationInstance = applicationArguments.ApplicationInstance;
             ApplicationProperties.ApplicationName = applicationArguments.ApplicationName;
             ApplicationProperties.ConfigSettingsRootPath = configSettingsRootPath;
@@ -261,10 +261,10 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             ApplicationProperties.MarketSegment = marketSegment;
             // Stored as a Windows file time: 100-nanosecond ticks since 1601-01-01 UTC.
             ApplicationProperties.ApplicationStart = DateTime.UtcNow.ToFileTime();
-            // If the component manager cannot be created, nothing is launched and autosave stays
-            // off. Startup errors are still logged below.
+            // If the component manager cannot be created, or no configuration was loaded, nothing
+            // is launched and autosave stays off. Startup errors are still logged below.
             _compMgr = Instantiator.CreateInstance<IComponentLauncher>(ApplicationProperties.ApplicationBinPath + "\\ComponentManager.dll", "Lornevia.ComponentManagement.ComponentManager.ComponentManager");
-            if (_compMgr != null)
+            if (_compMgr != null && _configStorage != null)
             {
 
                 _compMgr.InstallationRootCatalog = ApplicationProperties.ApplicationRootPath;
