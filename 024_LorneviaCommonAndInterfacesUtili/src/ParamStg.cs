@@ -352,6 +352,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
                 }
                 var res = new List<string>();
 
+                if (_stg == null) return res.ToArray();
                 for (string key = GetFirstKey(); key != null && key != string.Empty; key = GetNextKey())
                 {
                     res.Add(key);
@@ -372,6 +373,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
 
                 var res = new List<string>();
 
+                if (_stg == null) return res.ToArray();
                 VarEnum type;
                 // Same rule as Keys: enumeration stops at the first null or empty value name.
                 for (string value = GetFirstValue(out type); value != null && value != string.Empty; value = GetNextValue(out type))
