@@ -136,7 +136,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             string s = string.Format("G{0}", Precision);
             for (int i = 0; i < _parameterValue.Length; i++)
             {
-                arr[i] = _parameterValue[i].ToString(s);
+                arr[i] = _parameterValue[i].ToString(s, CultureInfo.InvariantCulture);
             }
             return string.Join(",", arr);
         }
@@ -272,9 +272,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             {
                 return _parameterValue.GetEnumerator();
             }
-            // With no value this returns null rather than an empty enumerator, so foreach over the
-            // parameter throws.
-            return null;
+            // With no value this returns an empty enumerator, so foreach yields nothing.
+            return new Double[0].GetEnumerator();
         }
 
         public Double this[int index]

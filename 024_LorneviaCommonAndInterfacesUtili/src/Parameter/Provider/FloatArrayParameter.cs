@@ -128,7 +128,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             string s = string.Format("G{0}", Precision);
             for (int i = 0; i < _parameterValue.Length; i++)
             {
-                arr[i] = _parameterValue[i].ToString(s);
+                arr[i] = _parameterValue[i].ToString(s, CultureInfo.InvariantCulture);
             }
             return string.Join(",", arr);
         }
@@ -257,8 +257,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             {
                 return _parameterValue.GetEnumerator();
             }
-            // With no value this returns null, so foreach over the parameter throws.
-            return null;
+            // With no value this returns an empty enumerator, so foreach yields nothing.
+            return new float[0].GetEnumerator();
         }
 
         public float this[int index]
@@ -346,7 +346,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             {
                 // float.Epsilon is the smallest positive float, so this catches any numeric
                 // difference; a stored NaN always counts as different.
-                if (Math.Abs(val[i] - _parameterValue[i]) > float.Epsilon || float.IsNaN(_parameterValue[i]))
+                if (Math.Abs(val[i] - _parameterValue[i]) > float.Epsilon || float.IsNaN(_parameterValue[i]) || float.IsNaN(val[i]))
                 {
                     return true;
                 }

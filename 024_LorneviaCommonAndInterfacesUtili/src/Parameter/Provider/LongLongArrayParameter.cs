@@ -280,8 +280,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             {
                 return _parameterValue.GetEnumerator();
             }
-            // Returning null makes foreach throw on an array that was never set.
-            return null;
+            // A parameter that was never set enumerates as empty.
+            return (new ulong[0]).GetEnumerator();
         }
         #endregion
 
