@@ -33,11 +33,16 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         }
 
         /// <summary>
-        /// Assumes the list has at least val.Length elements; a shorter list throws. Extra list
-        /// elements are ignored.
+        /// Returns false when the array and the list differ in length; otherwise compares
+        /// element by element.
         /// </summary>
         internal static bool ValueEqual(float[] val, List<float> paramValue)
         {
+            if (val.Length != paramValue.Count)
+            {
+                return false;
+            }
+
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])

@@ -38,8 +38,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(ulong[] val, List<ulong> paramValue)
         {
-            // Only val's length is checked, so a longer list with a matching prefix counts as
-            // equal. A longer val throws ArgumentOutOfRangeException.
+            // Lengths must match before items are compared.
+            if (val.Length != paramValue.Count)
+            {
+                return false;
+            }
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])
