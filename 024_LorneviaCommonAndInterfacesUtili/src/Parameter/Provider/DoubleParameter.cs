@@ -188,9 +188,9 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <exception cref="T:AccessViolationException"></exception>
         override protected string ValueToString()
         {
-            // With Precision 16, one third formats as "0.3333333333333333". This uses the current
-            // culture, while ToString uses invariant culture.
-            return _parameterValue.ToString(string.Format("G{0}", Precision));
+            // With Precision 16, one third formats as "0.3333333333333333", in the invariant
+            // culture like ToString.
+            return _parameterValue.ToString(string.Format("G{0}", Precision), CultureInfo.InvariantCulture);
         }
 
         /// <summary> Notify all subscribers that the value has been changed. </summary>

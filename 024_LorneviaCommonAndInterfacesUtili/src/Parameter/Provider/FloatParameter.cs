@@ -168,7 +168,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <exception cref="T:AccessViolationException"></exception>
         override protected string ValueToString()
         {
-            return _parameterValue.ToString(string.Format("G{0}", Precision));
+            return _parameterValue.ToString(string.Format("G{0}", Precision), CultureInfo.InvariantCulture);
         }
 
         /// <summary> Notify all subscribers that the value has been changed. </summary>
