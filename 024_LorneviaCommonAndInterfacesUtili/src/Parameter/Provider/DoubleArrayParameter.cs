@@ -27,9 +27,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <summary> default constructor </summary>
         public DoubleArrayParameter()
         {
-            // The value stays null until the first Set or Resize; ValueToString, Equals,
-            // GetHashCode and ToString dereference it, while Length, the indexer and GetEnumerator
-            // handle null.
+            // The value stays null until the first Set or Resize; ValueToString dereferences it,
+            // while the other members handle null.
             _parameterValue = null;
             // The variant type combines the array flag with the element type so it describes an
             // array of doubles.
@@ -233,9 +232,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             }
 
             DoubleArrayParameter p = (DoubleArrayParameter)obj;
-            // Arrays compare by reference, so two parameters with equal contents but separate
-            // arrays are not equal.
-            if (!_parameterValue.Equals(p._parameterValue))
+            // Arrays are compared by contents, and two null values are equal.
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(_parameterValue, p._parameterValue))
             {
                 return false;
             }
@@ -255,15 +253,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
 
         public override int GetHashCode()
         {
-            return _parameterValue.GetHashCode();
+            return StructuralComparisons.StructuralEqualityComparer.GetHashCode(_parameterValue);
         }
 
         //  Override the ToString method:
         public override string ToString()
         {
-            // Arrays print only their type name, not their elements; ValueToString gives the
-            // element list.
-            return _parameterValue.ToString();
+            // The elements are joined with commas; a null value gives an empty string.
+            return _parameterValue == null ? string.Empty : string.Join(",", _parameterValue);
         }
 
         public IEnumerator GetEnumerator()

@@ -226,8 +226,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             }
 
             FloatArrayParameter p = (FloatArrayParameter)obj;
-            // Arrays compare by reference, so equal contents in separate arrays are not equal.
-            if (!_parameterValue.Equals(p._parameterValue))
+            // Arrays are compared by contents, and two null values are equal.
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(_parameterValue, p._parameterValue))
             {
                 return false;
             }
@@ -242,13 +242,13 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
 
         public override int GetHashCode()
         {
-            return _parameterValue.GetHashCode();
+            return StructuralComparisons.StructuralEqualityComparer.GetHashCode(_parameterValue);
         }
 
         //  Override the ToString method:
         public override string ToString()
         {
-            return _parameterValue.ToString();
+            return _parameterValue == null ? string.Empty : string.Join(",", _parameterValue);
         }
 
         public IEnumerator GetEnumerator()

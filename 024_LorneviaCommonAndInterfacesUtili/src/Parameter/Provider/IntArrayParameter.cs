@@ -50,6 +50,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <param name="description">The description of the parameter</param>
         /// <param name="initialValue">The initial value of the parameter</param>
         public IntArrayParameter(string name, string description, int[] initialValue)
+            : this()
         {
             Initialize(name, description, initialValue);
         }
@@ -247,9 +248,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                 return false;
             }
             IntArrayParameter otheripp = (IntArrayParameter)obj;
-            // Arrays are compared by reference, so two parameters holding equal contents in
-            // separate arrays are unequal. A null value throws.
-            if (!_parameterValue.Equals(otheripp._parameterValue))
+            // Arrays are compared by contents, and two null values are equal.
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(_parameterValue, otheripp._parameterValue))
             {
                 return false;
             }
@@ -270,8 +270,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>Returns the hashcode for this object</returns>
         public override int GetHashCode()
         {
-            // This throws when the value is null, which is the case until the first Set or Resize.
-            return _parameterValue.GetHashCode();
+            // The hash follows the array contents, and a null value gives 0.
+            return StructuralComparisons.StructuralEqualityComparer.GetHashCode(_parameterValue);
         }
 
         /// <summary>
@@ -280,9 +280,12 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>Returns a string representation of the object</returns>
         public override string ToString()
         {
-            // Array.ToString gives the type name, not the elements, and it throws when the value
-            // is null.
-            return _parameterValue.ToString();
+            // The elements are joined with commas; a null value gives an empty string.
+            if (_parameterValue == null)
+            {
+                return string.Empty;
+            }
+            return string.Join(",", _parameterValue);
         }
         #endregion
 
@@ -295,13 +298,12 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>An enumeratort to the underlying array</returns>
         public IEnumerator GetEnumerator()
         {
-            // Returning null rather than an empty enumerator makes foreach throw on a parameter
-            // that was never set.
+            // A parameter that was never set enumerates as empty.
             if (_parameterValue != null)
             {
                 return _parameterValue.GetEnumerator();
             }
-            return null;
+            return (new int[0]).GetEnumerator();
         }
         #endregion
 

@@ -228,9 +228,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                 return false;
             }
             LongLongArrayParameter otheripp = (LongLongArrayParameter)obj;
-            // Arrays are compared by reference and the value must be non-null, so equal contents
-            // in separate arrays are unequal.
-            if (!_parameterValue.Equals(otheripp._parameterValue))
+            // Arrays are compared by contents, and two null values are equal.
+            if (!StructuralComparisons.StructuralEqualityComparer.Equals(_parameterValue, otheripp._parameterValue))
             {
                 return false;
             }
@@ -251,8 +250,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>Returns the hashcode for this object</returns>
         public override int GetHashCode()
         {
-            // This throws while the value is still null.
-            return _parameterValue.GetHashCode();
+            // The hash follows the array contents, and a null value gives 0.
+            return StructuralComparisons.StructuralEqualityComparer.GetHashCode(_parameterValue);
         }
 
         /// <summary>
@@ -261,9 +260,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>Returns a string representation of the object</returns>
         public override string ToString()
         {
-            // This returns the array type name, not the elements, and throws when the value is
-            // null.
-            return _parameterValue.ToString();
+            // The elements are joined with commas; a null value gives an empty string.
+            return _parameterValue == null ? string.Empty : string.Join(",", _parameterValue);
         }
         #endregion
 
