@@ -53,8 +53,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(int[] val, List<int> paramValue)
         {
-            // Only a prefix is compared, so a list with extra items still matches. A val longer
-            // than the list makes the indexer throw.
+            // Lengths are compared first, then each item in order.
+            if (val.Length != paramValue.Count)
+            {
+                return false;
+            }
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])
