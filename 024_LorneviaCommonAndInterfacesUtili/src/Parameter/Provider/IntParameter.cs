@@ -45,6 +45,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// </summary>
         public IntParameter(string name, string description, int initialValue)
         {
+            parameterType = System.Runtime.InteropServices.VarEnum.VT_I4;
             Initialize(name, description, initialValue);
         }
         #endregion
