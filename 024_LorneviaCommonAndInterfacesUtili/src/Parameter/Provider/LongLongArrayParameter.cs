@@ -173,9 +173,23 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
 
             if (val.GetType() == typeof(int[]))
             {
-                // An int[] binds to Set(object), whose exact-type checks match neither ulong[] nor
-                // this class, so it is only logged and result stays 0.
-                Set((int[])val);
+                // Each int is converted to ulong. A negative element gives -1 and nothing is set.
+                int[] intArray = (int[])val;
+                ulong[] longArray = new ulong[intArray.Length];
+                try
+                {
+                    for (int i = 0; i < intArray.Length; i++)
+                    {
+                        longArray[i] = checked((ulong)intArray[i]);
+                    }
+                }
+                catch (OverflowException overflowException)
+                {
+                    result = -1;
+                    additionalInfo = overflowException.Message;
+                    return;
+                }
+                Set(longArray);
                 return;
             }
             if (val.GetType() == typeof(string))
