@@ -40,8 +40,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(ulong[] val, Queue<ulong> paramValue)
         {
-            // Only the first val.Length items are compared. ElementAt rescans the queue each time
-            // and throws if val is the longer one.
+            // Lengths must match before items are compared. ElementAt rescans the queue each time.
+            if (val.Length != paramValue.Count)
+            {
+                return false;
+            }
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue.ElementAt(i))
