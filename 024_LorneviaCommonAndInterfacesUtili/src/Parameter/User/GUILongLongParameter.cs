@@ -108,6 +108,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
             if (numericUpDown != null && numericUpDown.InvokeRequired == true)
             {
                 numericUpDown.BeginInvoke(new AttributeChangedDelegate(AttributeChanged), new Object[] { attributeName, attributeValue, ac });
+                return;
             }
             UpdateMinMax(ac);
         }
