@@ -48,8 +48,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         private string _fileName;
 
         /// <summary>
-        /// Returns true whether or not the save succeeded; exceptions are swallowed without
-        /// logging.
+        /// Returns true if the save succeeded; exceptions are logged and false is returned.
         /// </summary>
         internal bool SaveFile(string file)
         {
@@ -58,9 +57,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             {
                 Save(file);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                return true;
+                MsgLog.LogExMessage("Exception during SaveFile(" + _fileName + ")", e, MessageType.Critical, true);
+                return false;
             }
 
             return true;

@@ -115,12 +115,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         }
 
         /// <summary>
-        /// Always returns true. Exceptions from the manager's save are not caught here.
+        /// Returns the manager's result, false when the save failed.
         /// </summary>
         internal bool SaveFile(string file)
         {
-            _manager.SaveFile(file);
-            return true;
+            return _manager.SaveFile(file);
         }
 
         internal string SaveString()
