@@ -695,12 +695,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             if (storageName == "*")
             {
                 // Restarts from the first key after each removal, because removing a node breaks
-                // the sibling walk. If a key cannot be found by XPath, this loop never ends.
+                // the sibling walk. If a key cannot be found by XPath, the enumerated node is removed.
                 for (string key = GetFirstKey(); !string.IsNullOrEmpty(key); key = GetFirstKey())
                 {
                     key = SpecialCharactersConverter.Normal2EscapeChars(key);
 
                     XmlNode targetNode = CurrentNode.SelectSingleNode(key);
+                    if (targetNode == null)
+                        targetNode = EnumerationState.CurrentChildEnumNode;
                     if (targetNode != null)
                         CurrentNode.RemoveChild(targetNode);
                 }
@@ -1206,9 +1208,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
                 MergeRule rule = null;
                 if (rules != null && rules.Count > 0)
                 {
-                    // SingleOrDefault throws if more than one rule matches this child, for example
-                    // a named rule and a "*" rule together.
-                    rule = rules.SingleOrDefault(mr => mr.ChildNodeName == stgName || mr.ChildNodeName == "*");
+                    // A rule naming this child is preferred over a "*" rule when both are present.
+                    rule = rules.FirstOrDefault(mr => mr.ChildNodeName == stgName) ?? rules.FirstOrDefault(mr => mr.ChildNodeName == "*");
                 }
                 string srcId = string.Empty;
                 if (rule != null && (stgName == rule.ChildNodeName || rule.IdentitiyField == "*"))
