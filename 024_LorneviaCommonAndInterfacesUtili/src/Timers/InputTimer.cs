@@ -41,8 +41,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.Timers
         {
             // Stopped during the poll so a slow data source does not cause overlapping calls.
             _inputTimer.Stop();
-            ReceiveData(_getData.Invoke());
-            _inputTimer.Start();
+            try
+            {
+                ReceiveData(_getData.Invoke());
+            }
+            finally
+            {
+                _inputTimer.Start();
+            }
         }
     }
 }
