@@ -1268,10 +1268,12 @@ namespace Lornevia.CommonAndInterfaces.Utility
 
         int IStructuredParameterStorageDN.SetVariantValue_r(string valueName, object vValue)
         {
-            // Variants are stored as their ToString text, which uses the current culture for
-            // numbers; the typed setters use the invariant culture instead, so 1.5 can be written
-            // as "1,5" here but read back as 1.5 only through the typed path.
-            string str = vValue as string ?? vValue.ToString();
+            // Variants are stored as their ToString text, formatted with the invariant culture
+            // for numbers, matching the typed setters and readers.
+            var formattable = vValue as IFormattable;
+            string str = vValue as string ?? (formattable != null
+                                                  ? formattable.ToString(null, CultureInfo.InvariantCulture)
+                                                  : vValue.ToString());
             return _impl.SetStrValue(valueName, str)
                 ? ResultOk
                 : ResultError;
