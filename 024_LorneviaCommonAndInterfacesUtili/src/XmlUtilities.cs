@@ -51,9 +51,18 @@ namespace Lornevia.CommonAndInterfaces.Utility
 
         public static XmlNode SelectSingleNodeWithAttribute(XmlNode node, string nodeName, string attributeName, string attributeValue)
         {
-            // The node name, attribute name and value are concatenated into the XPath unescaped,
-            // so a value holding a single quote changes the expression.
-            return node.SelectSingleNode("descendant::" + nodeName + "[@" + attributeName + "='" + attributeValue + "']");
+            // The node name and attribute name are concatenated into the XPath as given;
+            // the value is written as an XPath string literal.
+            return node.SelectSingleNode("descendant::" + nodeName + "[@" + attributeName + "=" + ToXPathLiteral(attributeValue) + "]");
+        }
+
+        private static string ToXPathLiteral(string value)
+        {
+            if (value == null || value.IndexOf('\'') < 0)
+                return "'" + value + "'";
+            if (value.IndexOf('"') < 0)
+                return "\"" + value + "\"";
+            return "concat('" + value.Replace("'", "', \"'\", '") + "')";
         }
 
         /// <summary>
