@@ -169,8 +169,9 @@ namespace RegistryStoreRestore
             definitionDoc.Load(_storeDefinitionFile);
 
             var restoreDoc = new XmlDocument();
-            // The finally block saves whatever was built even after an exception, so a partial
-            // restore file can replace the old one.
+            // The finally block saves the document only when it was built completely, so an
+            // exception leaves the old restore file in place.
+            bool stored = false;
             try
             {
                 XmlElement restoreRegistry = restoreDoc.CreateElement("Registry");
@@ -235,14 +236,19 @@ namespace RegistryStoreRestore
                         }
                     }
                 }
+                stored = true;
             }
             catch(Exception ex)
             {
                 OutputMessage(ex.ToString(), Stop);
+                throw;
             }
             finally
             {
-                restoreDoc.Save(_restoreDefinitionFile);
+                if (stored)
+                {
+                    restoreDoc.Save(_restoreDefinitionFile);
+                }
             }
         }
 
