@@ -72,7 +72,11 @@ namespace Lornevia.EquipmentManagement
                     String sensorNameTmp = "undefined";
 
                     // Clearing first means each reload fully replaces the rows; existing row
-                    // controls are dropped without ReleaseServices being called.
+                    // controls release their services before being dropped.
+                    foreach (SensorValueAlarmControl oldRow in SensorValueList)
+                    {
+                        oldRow.ReleaseServices();
+                    }
                     SensorValueList.Clear(); // Clean out my sensors.
 
                     XmlNode sensorGroup = parameters.CurrentNode;
