@@ -698,7 +698,7 @@ namespace Lornevia.EquipmentManagement
         listOfSensorsPriv.Remove(sensorSelected);
         // Renumbering changes the keys that links use, so the alternatives are rebuilt next.
         renumberSensors();
-        UpdateExtSensorValuesWithExtSensorAlternatives("");
+        UpdateExtSensorValuesWithExtSensorAlternatives("SetExtSensorValFromReadableExtSensorVal");
         // The selection is cleared so a later click reads the list again and does not act on a
         // removed sensor.
         sensorSelected = null;
