@@ -157,7 +157,8 @@ namespace Lornevia.EquipmentManagement
                 {
                     if (value.User == dataUpdateRateAlternatives[i].User)
                     {
-                        comboBoxDataUpdateRate.SelectedIndex = i;
+                        if (comboBoxDataUpdateRate != null)
+                            comboBoxDataUpdateRate.SelectedIndex = i;
                         break;
                     }
                 }
