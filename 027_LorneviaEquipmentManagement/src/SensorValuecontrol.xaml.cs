@@ -384,8 +384,8 @@ namespace Lornevia.EquipmentManagement
                     extSensorVal = value;
                     // ExtSensorValAlternatives and ReadableExtSensorValAlternatives are parallel
                     // lists: index i pairs a raw value with its display text. Both must be
-                    // non-empty and of equal length, or the indexing below throws.
-                    if (readableExtSensorValAlternatives.Count > 0)
+                    // of equal length, or the indexing below throws.
+                    if (readableExtSensorValAlternatives.Count > 0 && extSensorValAlternatives.Count > 0)
                     {
                         int extSenValIdx = extSensorValAlternatives.IndexOf(extSensorVal);
                         if (extSenValIdx >= 0)
