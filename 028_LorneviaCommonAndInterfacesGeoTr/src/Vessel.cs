@@ -226,9 +226,9 @@ namespace Lornevia.CommonAndInterfaces.GeoTransform
             {
                 _dirty |= DirtyFlag.All;
                 _pingMatrix = value;
-                // The transmit direction is the third column of the rotation part (M13, M23, M33).
+                // The transmit direction is the third row of the rotation part (M31, M32, M33).
                 // It is refreshed here so that it never lags behind the matrix.
-                _transducerInstalledTransmitDirection = new Vector3(_pingMatrix.M13, _pingMatrix.M23, _pingMatrix.M33);
+                _transducerInstalledTransmitDirection = new Vector3(_pingMatrix.M31, _pingMatrix.M32, _pingMatrix.M33);
                 OnPropertyChanged("PingMatrix");
             }
         }

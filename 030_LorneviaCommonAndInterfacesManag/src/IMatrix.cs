@@ -8,6 +8,8 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     {
         double M13 { get; }
         double M23 { get; }
+        double M31 { get; }
+        double M32 { get; }
         double M33 { get; }
 
         /// <summary>
