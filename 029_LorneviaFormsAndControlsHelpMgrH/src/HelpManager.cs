@@ -128,8 +128,8 @@ namespace Lornevia.FormsAndControls.HelpMgr.HelpMgr
         {"UserSetting", "user_settings.html"},
         {"VerticalReceiverConfig", "vertical_receiver_configuration.html"},
         {"WeaponInfoSettings", "weapon.html"},
-        {"WorkFile", "para_analysis"},
-        {"WorkFileProperties", "para_analysis_properties"}
+        {"WorkFile", "para_analysis.html"},
+        {"WorkFileProperties", "para_analysis_properties.html"}
       };
 
     private string _helpFile;
