@@ -204,9 +204,9 @@ namespace Lornevia.Tests
 
             Assert.Equal(new[] { "Frequency", "Range", "NoiseFilter", "AudioBeamIndex" }, current.DetectChanges(other));
 
-            // With another number of pings the pings are not compared at all.
+            // With another number of pings the pings are not compared, only their number is named.
             other.TxConfig.NoOfPings = 1;
-            Assert.Equal(new[] { "NoiseFilter", "AudioBeamIndex" }, current.DetectChanges(other));
+            Assert.Equal(new[] { "NoOfPings", "NoiseFilter", "AudioBeamIndex" }, current.DetectChanges(other));
         }
 
         [Fact]

@@ -145,7 +145,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 			var changedParameters = new System.Collections.Generic.List<string>();
 
 			// Per-ping settings are compared only when both sides have the same ping count. A
-			// differing count adds no entry at all.
+			// differing count adds a single NoOfPings entry.
 			if (current.TxConfig.NoOfPings == theOther.TxConfig.NoOfPings)
 			{
 				for (int i = 0; i < current.TxConfig.NoOfPings; i++)
@@ -155,6 +155,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 						changedParameters.AddRange(changes);
 				}
 			}
+			else { changedParameters.Add("NoOfPings"); }
 
 			// Only the first fan's noise filter is compared. Both configs must have at least one
 			// fan.
