@@ -179,9 +179,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
                 // null for such layers.
                 if(ViewType != ViewType.Undefined)
                 {
+                    if(ViewTransformation != null)
+                        ViewTransformation.TransformationChanged -= ViewTransformationChanged;
                     ViewTransformation = GetViewTransformation(ParentViewName, ViewType);
-                    // Each call to Start adds another handler, and Stop never removes it; calling
-                    // Start twice delivers every change twice.
+                    // Start subscribes the handler once, and Stop removes it again.
                     if(ViewTransformation != null)
                         ViewTransformation.TransformationChanged += ViewTransformationChanged;
                 }
@@ -198,6 +199,10 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 
         public virtual bool Stop()
         {
+            if(ViewTransformation != null)
+                ViewTransformation.TransformationChanged -= ViewTransformationChanged;
+            if(SkinManager!=null)
+                SkinManager.UnAdvice(this);
             return true;
         }
 
