@@ -21,6 +21,10 @@ namespace Lornevia.MenuManagement.BottomBar
         private IButtonBuilder _zoomButton;
         private IButtonBuilder _verticalSliceButton;
 
+        private string _workspaceModeValue;
+        private bool? _zoomViewValue;
+        private bool? _verticalSliceViewValue;
+
         private const string ZoomViewButtonName = "ZoomView";
         private const string VerticalSliceViewButtonName = "VerticalSliceView";
 
@@ -73,9 +77,8 @@ namespace Lornevia.MenuManagement.BottomBar
                 _parameterZoomView.ValueChangeEvent += ParameterZoomViewValueChangeEvent;
                 _parameterVerticalSliceView.ValueChangeEvent += ParameterVerticalSliceViewValueChangeEvent;
 
-                // PollValues after Subscribe delivers the current values at once, but buttons
-                // attached later miss that first delivery and stay unchecked until the next
-                // change.
+                // PollValues after Subscribe delivers the current values at once; they are kept so
+                // buttons attached later start in the same state.
                 parameterProxySet.Subscribe("Local");
                 parameterProxySet.PollValues();
             }
@@ -85,14 +88,16 @@ namespace Lornevia.MenuManagement.BottomBar
 
         internal void ParameterVerticalSliceViewValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
+            _verticalSliceViewValue = ((int)args.parameterValue == 1);
             if (_verticalSliceButton != null)
-                _verticalSliceButton.IsChecked = ((int)args.parameterValue == 1);
+                _verticalSliceButton.IsChecked = _verticalSliceViewValue.Value;
         }
 
         internal void ParameterZoomViewValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
+            _zoomViewValue = ((int)args.parameterValue == 1);
             if (_zoomButton != null)
-                _zoomButton.IsChecked = ((int)args.parameterValue == 1);
+                _zoomButton.IsChecked = _zoomViewValue.Value;
         }
 
         internal void ParameterWorkspaceModeValueChangeEvent(object sender, ValueChangeEventArgs args)
@@ -103,6 +108,7 @@ namespace Lornevia.MenuManagement.BottomBar
 
             // Mark the checked radiobutton
             string key = (string)args.parameterValue;
+            _workspaceModeValue = key;
             if (_radioButtonList.ContainsKey(key))
             {
                 IButtonBuilder radioButton = _radioButtonList[key];
@@ -122,6 +128,8 @@ namespace Lornevia.MenuManagement.BottomBar
 
                 // The name doubles as the workspace mode value written back to the parameter.
                 buttonBuilder.Name = viewName;
+                if (_workspaceModeValue != null && viewName == _workspaceModeValue)
+                    buttonBuilder.IsChecked = true;
                 buttonBuilder.CheckedChanged += ButtonWorkspaceStateCheckedChanged;
             }
             else
@@ -134,6 +142,8 @@ namespace Lornevia.MenuManagement.BottomBar
             {
                 _zoomButton = buttonBuilder;
                 _zoomButton.Name = ZoomViewButtonName;
+                if (_zoomViewValue.HasValue)
+                    _zoomButton.IsChecked = _zoomViewValue.Value;
                 _zoomButton.CheckedChanged += ButtonZoomViewCheckedChanged;
                 _allButtons.Add(ZoomViewButtonName, buttonBuilder);
             }
@@ -164,6 +174,8 @@ namespace Lornevia.MenuManagement.BottomBar
             {
                 _verticalSliceButton = buttonBuilder;
                 _verticalSliceButton.Name = VerticalSliceViewButtonName;
+                if (_verticalSliceViewValue.HasValue)
+                    _verticalSliceButton.IsChecked = _verticalSliceViewValue.Value;
                 _verticalSliceButton.CheckedChanged += ButtonVerticalSliceViewCheckedChanged;
                 _allButtons.Add(VerticalSliceViewButtonName, buttonBuilder);  
             }
