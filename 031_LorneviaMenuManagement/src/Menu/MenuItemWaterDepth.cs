@@ -68,21 +68,26 @@ namespace Lornevia.MenuManagement.Menu
 
     private void ChooseParameter(string parameterName)
     {
-      if (parameterName == _parameterA.Name)
+      if (_parameterA != null && parameterName == _parameterA.Name)
       {
         _displayedParameter = _parameterA;
       }
       else
       {
         _displayedParameter = _parameterB;
-        Parameter = _displayedParameter;
-        TheValue = Parameter.DisplayValueWithoutUnit;
-        TheUnit = Parameter.DisplayUnit;
+        if (_parameterB != null)
+        {
+          Parameter = _displayedParameter;
+          TheValue = Parameter.DisplayValueWithoutUnit;
+          TheUnit = Parameter.DisplayUnit;
+        }
       }
       // Both are watched so a change in either refreshes the item. The call passes null arguments,
       // which this override never reads.
-      _parameterA.ValueChanged += OnParameterChanged;
-      _parameterB.ValueChanged += OnParameterChanged;
+      if (_parameterA != null)
+        _parameterA.ValueChanged += OnParameterChanged;
+      if (_parameterB != null)
+        _parameterB.ValueChanged += OnParameterChanged;
       OnParameterChanged(this, null);
     }
 
