@@ -874,7 +874,7 @@ namespace Lornevia.MenuManagement.Menu
                         var dialogData = MakeButtonViewModel(MenuAdministrator, menuItemNode, _levelTwoCenteredSizes, false, _stateStorage, this, WpfScreenMeasure.Dimension(0.03429052734375), _locator);
                         // Dialog items follow menu position changes through OnMenuPositionChanged.
                         AdvicePosition(dialogData);
-                        var button = new LevelOneDialogButton(this, dialogData);
+                        var button = new LevelTwoDialogButton(this, dialogData);
                         flap.AddMenuItem(button, dialogData.ItemHeight, 0);
                     }
                     else
@@ -1069,7 +1069,7 @@ namespace Lornevia.MenuManagement.Menu
                     if (MenuAdministrator != null)
                     {
                         var lineData = MakeButtonViewModel(MenuAdministrator, menuItemNode, _levelOneCenteredSizes, false, _stateStorage, this, heightTwoLine, _locator);
-                        var context = new LevelOneContextButton(this, lineData, false, MenuAdministrator);
+                        var context = new LevelOneContextButton(this, lineData, true, MenuAdministrator);
                         levelOnePanel.AddMenuItem(context, lineData.ItemHeight, 0);
                     }
                     else
