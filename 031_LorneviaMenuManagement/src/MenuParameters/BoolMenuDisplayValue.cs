@@ -39,8 +39,8 @@ namespace Lornevia.MenuManagement.MenuParameters
 
         protected override bool SetValueFromString(string newValue)
         {
-            // Accepts only "True" or "False" text, in any case; "1" and "0" throw.
-            return SetValue(Convert.ToBoolean(newValue));
+            // Accepts "1" or "0", or "True" or "False" text in any case.
+            return SetValue(newValue == "1" || (newValue != "0" && Convert.ToBoolean(newValue)));
         }
 
         protected override bool Increment(bool value)
