@@ -510,9 +510,8 @@ namespace Lornevia.MenuManagement.MenuParameters
 
             if (SetAttributeText(ref tempText, parameterNode, "step"))
             {
-                // Here the step is parsed with the current culture, unlike the invariant parsing
-                // used below, so "0.5" can be read differently on a comma-decimal system.
-                StepValue = Convert.ToDouble(tempText);
+                // The step is parsed with the invariant culture, like the other numbers below.
+                StepValue = Convert.ToDouble(tempText, NumberFormatInfo.InvariantInfo);
                 UseMenuStep = true;
             }
             var accelerateNode = parameterNode.SelectSingleNode("Accelerate");
@@ -1175,6 +1174,7 @@ namespace Lornevia.MenuManagement.MenuParameters
                 parameter.Unsubscribe();
             }
 
+            _parameterBase = null;
             parameter.Initialize(path);
             parameter.Subscribe();
         }
