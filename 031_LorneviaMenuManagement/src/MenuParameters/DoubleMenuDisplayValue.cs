@@ -67,8 +67,9 @@ namespace Lornevia.MenuManagement.MenuParameters
             // strings are not reformatted for nothing.
             if (Math.Abs(MultiplyFactor - 1.0) > MinDoubleDifference && valueItems != null && valueItems.DisplayItems != null && valueItems.DisplayItems.Count > 0)
             {
-                foreach (var item in valueItems.DisplayItems)
+                for (int i = MenuValue.AutoListItem == AutoAttribute.Disabled ? 0 : 1; i < valueItems.DisplayItems.Count; ++i)
                 {
+                    var item = valueItems.DisplayItems[i];
                     // List items hold invariant-culture text, so each is parsed, scaled and
                     // written back, e.g. "2.5" with factor 10 becomes "25".
                     double value = Convert.ToDouble(item.TheValue, CultureInfo.InvariantCulture) * MultiplyFactor;
@@ -169,21 +170,23 @@ namespace Lornevia.MenuManagement.MenuParameters
         }
 
         /// <summary>
-        /// Inverse of ConvertValueToDisplay: sign flip first, then unit conversion back to the
+        /// Inverse of ConvertValueToDisplay: unit conversion back first, then sign flip to the
         /// stored value.
         /// </summary>
         protected override double ConvertValueToInternal(double displayValue)
         {
+            var doubleDecoder = XmlNodeDecoder as IDoubleButtonXmlNodeDecoder;
+            if (doubleDecoder != null && doubleDecoder.EngineeringUnit != null)
+            {
+                displayValue = doubleDecoder.EngineeringUnit.InternalValue(displayValue);
+            }
+
             if (XmlNodeDecoder.ChangeSign)
             {
                 displayValue = -displayValue;
             }
 
-            var doubleDecoder = XmlNodeDecoder as IDoubleButtonXmlNodeDecoder;
-            if (doubleDecoder == null || doubleDecoder.EngineeringUnit == null)
-                return displayValue;
-
-            return doubleDecoder.EngineeringUnit.InternalValue(displayValue);
+            return displayValue;
         }
 
         protected override string ConvertUnitToDisplay()
@@ -361,7 +364,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             if (currentValues != null)
             {
                 // The lower bound is 1 whenever there is an Auto entry. If nothing is below the
-                // value, the result is 0, which may be that Auto item.
+                // value, the result is that lower bound.
                 for (int i = currentValues.Count - 1; i >= (MenuValue.AutoListItem == AutoAttribute.Disabled ? 0 : 1); --i)
                 {
                     var currentValue = Convert.ToDouble(currentValues[i].TheValue, CultureInfo.InvariantCulture);
@@ -371,7 +374,7 @@ namespace Lornevia.MenuManagement.MenuParameters
                     }
                 }
 
-                return 0;
+                return MenuValue.AutoListItem == AutoAttribute.Disabled ? 0 : 1;
             }
             return SelectedIndex;
         }
