@@ -88,7 +88,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             _valueList.SetValues(ConvertAttributeToString(attributeCollection, "ValueList"), ref isUpdated);
             TitleTail = ConvertAttributeToString(attributeCollection, "TitleTail", TitleTail, ref isUpdated);
             ToolTip = ConvertAttributeToString(attributeCollection, "ToolTip", ToolTip, ref isUpdated);
-            AutoListItem = ConvertAutoToEnum(attributeCollection, "Auto", AutoAttribute.Disabled, ref isUpdated);
+            AutoListItem = ConvertAutoToEnum(attributeCollection, "Auto", AutoListItem, ref isUpdated);
             Command = ConvertAttributeToValue(attributeCollection, "command", Command, ref isUpdated);
         }
 
