@@ -153,8 +153,16 @@ namespace Lornevia.MenuManagement.MenuParameters
                 return;
             }
             MenuValue.SetAttribute("Auto", autoAttribute);
-            ValueText=LanguageManager !=null?LanguageManager.GetString("Auto"):"Auto";
-            Unit = string.Empty;
+            if (autoAttribute == AutoAttribute.On)
+            {
+                ValueText=LanguageManager !=null?LanguageManager.GetString("Auto"):"Auto";
+                Unit = string.Empty;
+            }
+            else if (DisplayValue != null)
+            {
+                ValueText = ConvertValueToText(ConvertValueToInternal(DisplayValue));
+                MakeTranslatedUnit();
+            }
             IsTimeout = false;
             if (OnMenuDisplayValueChanged != null)
             {
@@ -244,7 +252,10 @@ namespace Lornevia.MenuManagement.MenuParameters
 
         public void RefreshValue()
         {
-            UpdateNewValue(_menuInternalValue);
+            if (_menuInternalValue != null)
+            {
+                UpdateNewValue(_menuInternalValue);
+            }
         }
 
         protected T Step { get { return XmlNodeDecoder.Step; } }
