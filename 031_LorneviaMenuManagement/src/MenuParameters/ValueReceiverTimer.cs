@@ -14,6 +14,8 @@ namespace Lornevia.MenuManagement.MenuParameters
         {
             TimeoutMs = timeoutMs;
             IsTimeout = false;
+            _timer = new DispatcherTimer(DispatcherPriority.Background) { Interval = TimeSpan.FromMilliseconds(timeoutMs) };
+            _timer.Tick += CheckStatus;
         }
 
         /// <summary>
@@ -44,7 +46,7 @@ namespace Lornevia.MenuManagement.MenuParameters
         }
 
         /// <summary>
-        /// The timer keeps running after a timeout, so the event repeats every two seconds until
+        /// The timer keeps running after a timeout, so the event repeats every interval until
         /// Stop is called.
         /// </summary>
         private void CheckStatus(object sender, EventArgs args)
