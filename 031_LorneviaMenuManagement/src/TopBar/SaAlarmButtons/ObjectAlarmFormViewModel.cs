@@ -33,6 +33,7 @@ namespace Lornevia.MenuManagement.TopBar.SaAlarmButtons
     string _selectedPing = String.Empty;
     readonly StringParameterProxy _selectedPingParameter = new StringParameterProxy();
     string _serverApplicationPrefix = "Local";
+    IDataSourceManager _dataSourceManager;
 
     public ObjectAlarmFormViewModel()
     {
@@ -202,6 +203,7 @@ namespace Lornevia.MenuManagement.TopBar.SaAlarmButtons
       if (dataSourceManager != null)
       {
         dataSourceManager.AddDataSourceObserver(this);
+        _dataSourceManager = dataSourceManager;
       }
 
       // Setting the properties above turns ApplyIsEnabled on through their setters. It is cleared
@@ -299,6 +301,11 @@ namespace Lornevia.MenuManagement.TopBar.SaAlarmButtons
       // Handlers are detached here so that the alarm operation no longer calls into a released
       // panel.
       AddAlarmAdapterEventHandlers(false);
+      if (_dataSourceManager != null)
+      {
+        _dataSourceManager.RemoveDataSourceObserver(this);
+        _dataSourceManager = null;
+      }
       base.ReleaseServices();
     }
 
