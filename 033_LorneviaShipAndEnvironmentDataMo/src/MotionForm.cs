@@ -898,6 +898,7 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 		public void MotionPortChanged(object sender, ValueChangeEventArgs args)
 		{
 			if (ChangeType.pull == args.changeType)return;
+			if (null == args.parameterValue) return;
 			if (this.InvokeRequired)
 			{
 				this.BeginInvoke(new ValueChangeEventHandler(MotionPortChanged), new object [] {sender, args});
