@@ -1021,7 +1021,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
          // The items above must stay in the order of the DistanceSourceMode values, because the
          // mode is used directly as the index: None 0, Speed 1, Datagram 2, Hardware pulse 3. In
          // replay mode "Hardware pulse" is not added, so only indices 0 to 2 exist then.
-         comboBoxDistanceSource.SelectedIndex = (int) currentDistanceSourceMode;
+         comboBoxDistanceSource.SelectedIndex = (int) currentDistanceSourceMode < comboBoxDistanceSource.Items.Count ? (int) currentDistanceSourceMode : -1;
       }
 
       #endregion Control state 
@@ -1071,6 +1071,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
                
                // check if sensors are using this port
                string usedBy = null;
+               if (paramSetSensorPorts != null)
                foreach (SensorPortParameter s in paramSetSensorPorts.Parameters)
                {
                   if (s.GetValue() == port)
@@ -1156,7 +1157,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
          if (str.CompareTo(OwnShipParam.VesseDistanceHardwareString) == 0)
          {
             currentDistanceSourceMode = DistanceSourceMode.Hardware;
-            comboBoxDistanceSource.SelectedIndex = 3;
+            comboBoxDistanceSource.SelectedIndex = comboBoxDistanceSource.Items.Count > 3 ? 3 : -1;
          }
          else if (str.CompareTo(OwnShipParam.VesselDistanceInputString) == 0)
          {
@@ -1747,6 +1748,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
           // The sensor names compared here must match the names in AvailableSensors exactly:
           // "GPS", "SpeedLog", "DistanceLog" and "Gyro". A sensor missing from that list gets no
           // update from this loop.
+          if (paramSetSensorPorts != null)
           foreach (SensorPortParameter port in paramSetSensorPorts.Parameters)
          {
             if (port.sensor == PositionSensorString && positionPort.HasChanged() )
