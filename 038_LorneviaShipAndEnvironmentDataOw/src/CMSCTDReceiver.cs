@@ -46,11 +46,11 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             if (installationInfo != null)
             {
                 // If the integrator offers no installation info, the path stays null and the
-                // directory calls below receive null.
+                // directory creation below is skipped.
                 _ctdFilePath = installationInfo.ApplicationDataRootCatalog + @"\CTD Profiles\";
             }
 
-            if (!Directory.Exists(_ctdFilePath))
+            if (!string.IsNullOrEmpty(_ctdFilePath) && !Directory.Exists(_ctdFilePath))
             {
                 Directory.CreateDirectory(_ctdFilePath);
             }
