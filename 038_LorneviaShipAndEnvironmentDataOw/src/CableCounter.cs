@@ -286,6 +286,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             }
 
             _cableLengthHistory = new DoubleParameterValueHistory(1000);
+            _cableLengthHistory.IsReplay = _isReplay;
         }
         #endregion
 
