@@ -670,10 +670,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             else
             {
                 // With no stored configuration, every available sensor becomes a replay sensor
-                // named after its type. This requires availableSensors to be non-null.
+                // named after its type. A null availableSensors gives an empty result.
                 var newConfiguredSensorList = new List<ConfiguredSensor>();
 
-                foreach (var availableSensor in availableSensors)
+                foreach (var availableSensor in availableSensors ?? new AvailableSensor[0])
                 {
                     var configuredSensor = new ConfiguredSensor
                     {
