@@ -840,6 +840,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             int priority = 0;
             foreach (var sensor in configuredSensors)
             {
+                if (sensor.ConfiguredTelegrams == null)
+                {
+                    continue;
+                }
                 foreach (var telegram in sensor.ConfiguredTelegrams)
                 {
                     // Groups is a plain string, so this is a substring test. A telegram whose
