@@ -342,8 +342,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 		{
             double lengthFullyUnwrappedCableInWater = cableLength * Math.Cos(Helper.ToRadians(45));
             // The body trails astern along negative X: a counter at X 2 m, transducer X 1 m and
-            // 100 m of cable give about 2 - 70.7 + 1 = -67.7 m.
-            double towedBodyLocalX = cableCounterTranslation.X - lengthFullyUnwrappedCableInWater + transducerTranslation.X;
+            // 100 m of cable give about 2 - 70.7 - 1 = -69.7 m.
+            double towedBodyLocalX = cableCounterTranslation.X - lengthFullyUnwrappedCableInWater - transducerTranslation.X;
             double towedBodyLocalY = cableCounterTranslation.Y - transducerTranslation.Y;
             // Subtracting the counter Z again removes the offset added in the depth, leaving the
             // cable's vertical run minus the water level.
