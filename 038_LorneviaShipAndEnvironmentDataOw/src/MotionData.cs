@@ -535,8 +535,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         }
 
         /// <summary>
-        /// New history objects are created instead of being cleared, so their IsReplay flag returns
-        /// to its default until IsReplay is set again.
+        /// New history objects are created instead of being cleared, and they take the current
+        /// IsReplay flag.
         /// </summary>
         private void ResetOnlyMotionValues()
         {
@@ -552,6 +552,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             _pitchHistory = new DoubleParameterValueHistory(1000);
             _heaveHistory = new DoubleParameterValueHistory(1000);
             _headingHistory = new DoubleParameterValueHistory(1000);
+            IsReplay = _isReplay;
         }
 
         /// <summary>
