@@ -606,6 +606,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             : base(name, description, initialValue, minValue, maxValue, defaultValue)
         {
             ParameterBase = new IntParameter();
+            ((IntParameter)ParameterBase).Initialize(name, description, initialValue, minValue, maxValue, defaultValue);
         }
 
         public override ParameterBase InitializeParameter()
