@@ -271,9 +271,11 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         private void RemoteControlOnTelegramValueChanged(ITelegramValue telegramValue)
         {
-            // Every telegram change derives the value again over all sources by priority. The
-            // selected source override is not passed here, so "Auto" is always used.
-            DeriveBestValue(_remoteControlValueList, _remoteControlParameterValue);
+            // Every telegram change derives the value again. In "Auto" all sources are used by
+            // priority; otherwise only a change of the selected source counts, and only it is used.
+            var selectedSource = _remoteControlPriorityOverrule.Value;
+            if (selectedSource != "Auto" && telegramValue.TelegramName != selectedSource) return;
+            DeriveBestValue(_remoteControlValueList, _remoteControlParameterValue, true, selectedSource);
             ParameterUpdates(_remoteControlParameterValue.Value, _remoteControlParameterValue.Timestamp);
         }
 
