@@ -150,8 +150,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 _soundVelocityProfileParameterValue.InputStatus = InputStatus.Missing;
             }
 
-            // The value list may still be empty here, leaving only "Auto" as a choice. Unlike
-            // RemoteControl, UpdateValueLists does not refresh this list.
+            // The value list may still be empty here, leaving only "Auto" as a choice.
+            // UpdateValueLists refreshes this list once the value list is rebuilt.
             UpdatePriorityOverruleParameter(_soundVelocityProfileValueList, _soundVelocityProfilePriorityOverrule);
             _soundVelocityProfilePriorityOverrule.ParameterValueChanged += SoundVelocityProfilePriorityOverruleParameterValueChanged;
             // Publishes the current profile right away, which is the empty array before any data,
@@ -189,6 +189,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     var castValues = telegramValue as ITelegramValue<double[]>;
                     if (castValues != null) castValues.OnTelegramValueChanged += SoundVelocityProfileOnTelegramValueChanged;
                 }
+                UpdatePriorityOverruleParameter(_soundVelocityProfileValueList, _soundVelocityProfilePriorityOverrule);
             }
         }
 
