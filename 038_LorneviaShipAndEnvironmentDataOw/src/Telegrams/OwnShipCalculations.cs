@@ -62,10 +62,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams
                     // capacity of zero or less is treated as one.
                     if (TimeValues.Count > (_noOfValues - 1 < 0 ? 0 : _noOfValues - 1))
                         TimeValues.RemoveAt(0);
+                    // This Add runs inside the lock, so it is serialized with readers and with the
+                    // trimming above.
+                    TimeValues.Add(new TimeValue<TU>(value, time));
                 } 
-                // This Add runs outside the lock, so it is not serialized with readers or with the
-                // trimming above.
-                TimeValues.Add(new TimeValue<TU>(value, time));
             }
         }
 
@@ -131,17 +131,17 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams
 
         public override double ValueByTime(ulong time)
         {
-            CalculateIndexes(time);
             if (TimeValues == null)
                 return 0;
 
-            if (TimeValues.Count <= IndexBelow || TimeValues.Count <= IndexAbove)
-            {
-                return 0;
-            }
-
             lock (TimeValues)
             {
+                CalculateIndexes(time);
+                if (TimeValues.Count <= IndexBelow || TimeValues.Count <= IndexAbove)
+                {
+                    return 0;
+                }
+
                 try
                 {
                     if (TimeValues.Count == 0)
@@ -209,29 +209,32 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams
 
         public override int ValueByTime(ulong time)
         {
-            CalculateIndexes(time);
-            if (TimeValues.Count == 0)
-                return 0;
+            lock (TimeValues)
+            {
+                CalculateIndexes(time);
+                if (TimeValues.Count == 0)
+                    return 0;
 
-            int valueAbove = TimeValues[IndexAbove].Value;
+                int valueAbove = TimeValues[IndexAbove].Value;
 
-            // check extreme cases
-            if (IndexAbove == IndexBelow)
-                return valueAbove;
-            if (time < TimeValues[0].Time)
-                return TimeValues[0].Value;
-            if (time > TimeValues[IndexAbove].Time)
-                return valueAbove;
+                // check extreme cases
+                if (IndexAbove == IndexBelow)
+                    return valueAbove;
+                if (time < TimeValues[0].Time)
+                    return TimeValues[0].Value;
+                if (time > TimeValues[IndexAbove].Time)
+                    return valueAbove;
 
-            int Dv = TimeValues[IndexAbove].Value - TimeValues[IndexBelow].Value;
+                int Dv = TimeValues[IndexAbove].Value - TimeValues[IndexBelow].Value;
 
-            ulong Dt = TimeValues[IndexAbove].Time - TimeValues[IndexBelow].Time;
-            if (Dt <= 0)
-                return valueAbove;
+                ulong Dt = TimeValues[IndexAbove].Time - TimeValues[IndexBelow].Time;
+                if (Dt <= 0)
+                    return valueAbove;
 
-            // Dv is widened to long before multiplying so large time gaps do not overflow int; the
-            // result is truncated toward zero.
-            return TimeValues[IndexBelow].Value + (int)(Dv * (long)(time - TimeValues[IndexBelow].Time) / (long)Dt);
+                // Dv is widened to long before multiplying so large time gaps do not overflow int; the
+                // result is truncated toward zero.
+                return TimeValues[IndexBelow].Value + (int)(Dv * (long)(time - TimeValues[IndexBelow].Time) / (long)Dt);
+            }
         }
     }
 
@@ -244,28 +247,31 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.Telegrams
 
         public override string ValueByTime(ulong time)
         {
-            CalculateIndexes(time);
-            if (TimeValues.Count == 0)
-                return string.Empty;
+            lock (TimeValues)
+            {
+                CalculateIndexes(time);
+                if (TimeValues.Count == 0)
+                    return string.Empty;
 
-            string valueAbove = TimeValues[IndexAbove].Value;
+                string valueAbove = TimeValues[IndexAbove].Value;
 
-            // check extreme cases
-            if (IndexAbove == IndexBelow) return valueAbove;
-            if (time < TimeValues[0].Time)
-                return TimeValues[0].Value;
-            if (time > TimeValues[IndexAbove].Time)
-                return valueAbove;
+                // check extreme cases
+                if (IndexAbove == IndexBelow) return valueAbove;
+                if (time < TimeValues[0].Time)
+                    return TimeValues[0].Value;
+                if (time > TimeValues[IndexAbove].Time)
+                    return valueAbove;
 
-            ulong Dt = TimeValues[IndexAbove].Time - TimeValues[IndexBelow].Time;
-            if (Dt <= 0)
-                return valueAbove;
+                ulong Dt = TimeValues[IndexAbove].Time - TimeValues[IndexBelow].Time;
+                if (Dt <= 0)
+                    return valueAbove;
 
-            double fraction = (time - TimeValues[IndexBelow].Time) / (double)Dt;
+                double fraction = (time - TimeValues[IndexBelow].Time) / (double)Dt;
 
-            // Strings cannot be interpolated, so the nearer sample is used: the older one below
-            // the midpoint, the newer one from the midpoint on.
-            return fraction < .5 ? TimeValues[IndexBelow].Value : valueAbove;
+                // Strings cannot be interpolated, so the nearer sample is used: the older one below
+                // the midpoint, the newer one from the midpoint on.
+                return fraction < .5 ? TimeValues[IndexBelow].Value : valueAbove;
+            }
         }
     }
 }
