@@ -471,8 +471,11 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             // allow motion; otherwise the linear correction is 0.
             if (applyHeave && isMotionApplied)
             {
-                // The induced heave term is computed whatever the value of applyInducedHeave.
-                inducedHeave = CalculateInducedHeave(XOffset, YOffset, depthBelowShip, motionRoll, motionPitch, motionHeave, motionHeading, motionXOffset, motionYOffset, motionZOffset);
+                // The induced heave term is computed only when applyInducedHeave is set.
+                if (applyInducedHeave)
+                {
+                    inducedHeave = CalculateInducedHeave(XOffset, YOffset, depthBelowShip, motionRoll, motionPitch, motionHeave, motionHeading, motionXOffset, motionYOffset, motionZOffset);
+                }
                 linearCorrections = motionHeave + inducedHeave;
             }
 
