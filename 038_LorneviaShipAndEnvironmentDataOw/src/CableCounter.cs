@@ -356,12 +356,12 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         /// <summary>
         /// Any telegram change re-derives the best value across all sources, using the priority
-        /// overrule with "Auto" as the setting that selects by priority. The resolved value is then
-        /// recorded with its own timestamp.
+        /// overrule, where "Auto" selects by priority. The resolved value is then recorded with its
+        /// own timestamp.
         /// </summary>
         private void CableLengthOnTelegramValueChanged(ITelegramValue telegramValue)
         {
-            DeriveBestValue(_cableLengthValueList, _cableLengthParameterValue, true, "Auto");
+            DeriveBestValue(_cableLengthValueList, _cableLengthParameterValue, true, _cableLengthPriorityOverrule.Value);
             ParameterUpdates(_cableLengthParameterValue.Value, _cableLengthParameterValue.Timestamp);
         }
 

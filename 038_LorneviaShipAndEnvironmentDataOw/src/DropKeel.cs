@@ -397,7 +397,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             // Picks the best value from the telegram list by priority, or the overruled source;
             // "Auto" means the priority order is used. The whole list is re-derived on every
             // change, not only the telegram that changed.
-            this.DeriveBestValue(_dropKeelValueList, _dropKeelParameterValue, true, "Auto");
+            this.DeriveBestValue(_dropKeelValueList, _dropKeelParameterValue, true, _dropKeelPriorityOverrule.Value);
             // The derived value and its timestamp go into history and are raised as an event, even
             // when the value did not change.
             ParameterUpdates(_dropKeelParameterValue.Value, _dropKeelParameterValue.Timestamp);

@@ -251,9 +251,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         private void SoundVelocityProfileOnTelegramValueChanged(ITelegramValue telegramValue)
         {
-            // The override selection is not passed, so priority always decides which source is
-            // used. If no source is valid, the previous profile value is published again.
-            DeriveBestValue(_soundVelocityProfileValueList, _soundVelocityProfileParameterValue);
+            // The override selection decides which source is used, "Auto" by priority. If no
+            // source is valid, the previous profile value is published again.
+            DeriveBestValue(_soundVelocityProfileValueList, _soundVelocityProfileParameterValue, true, _soundVelocityProfilePriorityOverrule.Value);
             ParameterUpdates(_soundVelocityProfileParameterValue.Value, _soundVelocityProfileParameterValue.Timestamp);
         }
         #endregion
