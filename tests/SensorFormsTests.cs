@@ -247,10 +247,10 @@ namespace Lornevia.Tests
 
         /// <summary>
         /// The WMI search finds no port here (System.Management has no WMI on Linux): the failure
-        /// is logged and nothing is detected, so OK deletes every defined serial port.
+        /// is logged and the search is not complete, so OK deletes no defined serial port.
         /// </summary>
         [Fact]
-        public void SerialPortSearchWithoutWmiListsTheDefinedPortAndOkDeletesIt()
+        public void SerialPortSearchWithoutWmiListsTheDefinedPortAndOkKeepsIt()
         {
             WithLaunchedCore(manager =>
             {
@@ -266,7 +266,7 @@ namespace Lornevia.Tests
 
                 Control<Button>(form, "ButtonOk").PerformClick();
 
-                Assert.Equal(new[] { EKText.PortProviderString + "/Execute_DeleteSerialPort=Serial Port 1" }, io.Changed);
+                Assert.Empty(io.Changed);
             });
         }
 

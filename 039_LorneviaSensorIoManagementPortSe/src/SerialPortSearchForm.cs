@@ -52,6 +52,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 		private System.Windows.Forms.ListBox listBoxExistingPorts;
 		private System.ComponentModel.Container components = null;
 		ArrayList detectedComPorts = new ArrayList();
+		volatile bool serialPortSearchCompleted = false;
 
 		public SerialPortSearchForm()
 		{
@@ -167,6 +168,8 @@ namespace Lornevia.SensorIoManagement.PortSetup
 		/// </summary>
 		protected override bool AcceptChanges()
 		{
+			if (paramSetPorts == null || !serialPortSearchCompleted)
+				return false;
 			// Remove ports that are no longer present on the pc
 			ArrayList portsToRemove = new ArrayList();
 			// Matching uses string ==, so it is exact and case-sensitive: "com3" does not match
@@ -348,6 +351,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 				// again.
 				if (detectedComPorts.Count == 0)
 				{
+					serialPortSearchCompleted = false;
 					Thread thr = new Thread(new ThreadStart(SerialPortSearchThread));
 					thr.Name = "SerialPortSearchThread";
 
@@ -364,8 +368,9 @@ namespace Lornevia.SensorIoManagement.PortSetup
 				ManagementClass managementClass = new ManagementClass("Win32_SerialPort");
 				foreach (ManagementObject m in managementClass.GetInstances()) 
 				{
-					detectedComPorts.Add(m["DeviceID"].ToString());
-					listBoxDetectedComPorts.Items.Add(m["DeviceID"].ToString());
+					string deviceId = m["DeviceID"].ToString();
+					detectedComPorts.Add(deviceId);
+					listBoxDetectedComPorts.Invoke((MethodInvoker)delegate { listBoxDetectedComPorts.Items.Add(deviceId); });
 				}
 				managementClass = new ManagementClass("Win32_PnPEntity");
 				foreach (ManagementObject m in managementClass.GetInstances()) 
@@ -393,7 +398,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 									strPort += strName[n];
 								}
 								detectedComPorts.Add(strPort);
-								listBoxDetectedComPorts.Items.Add(strPort);
+								listBoxDetectedComPorts.Invoke((MethodInvoker)delegate { listBoxDetectedComPorts.Items.Add(strPort); });
 							}
 						}
 					}
@@ -415,7 +420,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 					{
 						// Apply is enabled if a detected port has no definition, or if a
 						// definition's port is not detected.
-						ButtonApply.Enabled=true;
+						ButtonApply.Invoke((MethodInvoker)delegate { ButtonApply.Enabled=true; });
 					}
 				}
 				// Ports removed
@@ -432,9 +437,10 @@ namespace Lornevia.SensorIoManagement.PortSetup
 					}
 					if (!exist)
 					{
-						ButtonApply.Enabled=true;
+						ButtonApply.Invoke((MethodInvoker)delegate { ButtonApply.Enabled=true; });
 					}
 				}
+				serialPortSearchCompleted = true;
 			}
 			catch(Exception ex)
 			{
