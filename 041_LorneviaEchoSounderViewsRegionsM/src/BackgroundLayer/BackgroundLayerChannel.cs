@@ -468,6 +468,8 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
         {
             int i;
 
+            lock (_targetList)
+            {
             if (_targetListIndex < 0)
             {
                 _targetListIndex = 0;
@@ -495,6 +497,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
             _targetListIndex = i;
             _firstPing = start;
             echoDistribution[200] = targetCount;
+            }
             echoDistribution.NotifyChanged();
 
             // check max TS:
