@@ -63,7 +63,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
             if (optionsManager != null && optionsManager.MarketSegment == OptionsManagerMarketSegments.MarketSegmentScientificString)
             {
                 FisheryPart = Visibility.Collapsed;
-                OnPropertyChanged("ModeVisibility");
+                OnPropertyChanged("FisheryPart");
                 ScientificPart = Visibility.Visible;
                 OnPropertyChanged("ScientificPart");
                 calculationManagerName = EKText.CalculationManagerString + @"/";
@@ -230,7 +230,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                 // The stored ratio is passed through the slider setter so that the caption text
                 // follows the device value.
                 SliderViewSection = (int)args.parameterValue;
-                OnPropertyChanged("ViewRatio");
+                OnPropertyChanged("SliderViewSection");
             }
             else
             {
@@ -544,15 +544,15 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
             get { return _viewRatio.GetValue(); }
             set
             {
-                // The notification is raised before the value is stored, so bindings see the old
-                // ratio until the next refresh.
-                OnPropertyChanged("SliderViewSection");
+                // The notification is raised after the value is stored, so bindings read the new
+                // ratio.
 
                 // Slider positions snap to the steps 0 to 3 within 0.1: full, 1/2, 1/4 and 1/8 of
                 // the view. Any other position stores nothing and leaves the caption unchanged.
                 if (Math.Abs(value) < 0.1)
                 {
                     _viewRatio.SetValue(0);
+                    OnPropertyChanged("SliderViewSection");
                     ViewSectionFigure = Resources.CalculationIntervalFormViewModel_SliderViewSection_Full_view;
                     return;
                 }
@@ -560,6 +560,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                 if (Math.Abs(value - 1.0) < 0.1)
                 {
                     _viewRatio.SetValue(1);
+                    OnPropertyChanged("SliderViewSection");
                     ViewSectionFigure = Resources.CalculationIntervalFormViewModel_SliderViewSection__1_2_view;
                     return;
                 }
@@ -567,6 +568,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                 if (Math.Abs(value - 2.0) < 0.1)
                 {
                     _viewRatio.SetValue(2);
+                    OnPropertyChanged("SliderViewSection");
                     ViewSectionFigure = Resources.CalculationIntervalFormViewModel_SliderViewSection__1_4_view;
                     return;
                 }
@@ -574,6 +576,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                 if (Math.Abs(value - 3.0) < 0.1)
                 {
                     _viewRatio.SetValue(3);
+                    OnPropertyChanged("SliderViewSection");
                     ViewSectionFigure = Resources.CalculationIntervalFormViewModel_SliderViewSection__1_8_view;
                 }
             }
