@@ -238,6 +238,14 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
                 {
                     _rangeHistory.RangeHistoryChanged -= RangeHistoryRangeHistoryChanged;
                     _rangeHistory.LayerTypeChanged -= RangeHistory_LayerTypeChanged;
+                    if (BiomassIntegrator != null)
+                    {
+                        _rangeHistory.RangeHistoryChanged -= BiomassIntegrator.RangeHistoryChanged;
+                    }
+                    if (SVValueCalculator != null)
+                    {
+                        _rangeHistory.RangeHistoryChanged -= SVValueCalculator.RangeHistoryChanged;
+                    }
                 }
                 _rangeHistory = value;
                 if (_rangeHistory != null)
