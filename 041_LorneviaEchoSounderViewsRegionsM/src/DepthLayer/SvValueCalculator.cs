@@ -221,7 +221,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.DepthLayer
                         // on-screen value is subtracted instead of recomputing the whole sum.
                         if (_linearAverageCount == DisplayedPingCounts + 1)
                         {
-                            int first = _averageValueList.Count - DisplayedPingCounts;
+                            int first = _averageValueList.Count - DisplayedPingCounts - 2;
                             // This keeps the index inside the list when DisplayedPingCounts is
                             // larger than the history collected so far.
                             if ((first < 0) || (first > _averageValueList.Count))
