@@ -1611,6 +1611,8 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                 this.XRotation = this._configuredSensor.XRotation;
                 this.YRotation = this._configuredSensor.YRotation;
                 this.ZRotation = this._configuredSensor.ZRotation;
+
+                this.Timeout = this._configuredSensor.Timeout;
             }
         }
 
