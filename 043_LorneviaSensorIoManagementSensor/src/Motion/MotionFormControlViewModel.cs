@@ -16,6 +16,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
     public class MotionFormControlViewModel : FormControlViewModel
     {
         private string _mruProtocol;
+        private string _binaryProtocol;
 
         private readonly StringParameterProxy _motionBinaryProtocolParameterProxy = new StringParameterProxy();
         private readonly StringParameterProxy _stabilisationParameterProxy = new StringParameterProxy();
@@ -51,6 +52,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
                     // The displayed protocol name is written as the binary protocol value, so the
                     // list entries must match what the remote side expects.
                     _motionBinaryProtocolParameterProxy.SetValue(_mruProtocol);
+                    _binaryProtocol = _mruProtocol;
                 }
 
                 OnPropertyChanged("MruProtocol");
@@ -108,14 +110,17 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
         }
 
         /// <summary>
-        /// Only the Ascii case updates the field here. For the binary mode the name comes from the
-        /// binary protocol parameter.
+        /// For the binary mode the name is the last known value of the binary protocol parameter.
         /// </summary>
         private void StabilisationParameterProxyOnValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
             if (args.parameterValue.ToString() == EKText.MotionAsciiString)
             {
                 _mruProtocol = Resources.ProtocolAscii;
+            }
+            else if (args.parameterValue.ToString() == EKText.MotionBinaryString && _binaryProtocol != null)
+            {
+                _mruProtocol = _binaryProtocol;
             }
 
             OnPropertyChanged("MruProtocol");
@@ -126,6 +131,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
             // The remote value replaces the selection without setting HasChanges, so updates from
             // outside do not mark the page as edited.
             _mruProtocol = args.parameterValue.ToString();
+            _binaryProtocol = _mruProtocol;
             OnPropertyChanged("MruProtocol");
         }
 
