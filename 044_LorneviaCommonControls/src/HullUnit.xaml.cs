@@ -48,6 +48,8 @@ namespace Lornevia.CommonControls
             // Fires on a thread-pool thread every 500 ms, starting at once. A full on/off blink
             // cycle therefore takes one second.
             _timer = new Timer(timerCallback, this, 0, 500);
+            Loaded += (s, e) => { if (_timer == null) _timer = new Timer(timerCallback, this, 0, 500); };
+            Unloaded += (s, e) => { _timer?.Dispose(); _timer = null; };
         }
 
         private void OnTimer(object state)
@@ -105,7 +107,7 @@ namespace Lornevia.CommonControls
 
         private void SetOnColors()
         {
-            var onColor = (Brush)FindResource("LevelOneValueColor");
+            var onColor = (Brush)FindResource(Alarm == AlarmState.On ? "BottomProfileLineColorWithAlarm" : "LevelOneValueColor");
             MovingSymbolPolygon.Stroke = onColor;
             MovingSymbolPolygon.Fill = onColor;
             FixedSymbolEllipse.Stroke = onColor;
