@@ -27,7 +27,10 @@ namespace SonarTopsideProxies.AlarmManagement
         /// </summary>
         public void Terminate()
         {
-            _alarmOperationAdapters.Clear();
+            lock (_alarmOperationAdapters)
+            {
+                _alarmOperationAdapters.Clear();
+            }
         }
 
         /// <summary>
@@ -36,14 +39,17 @@ namespace SonarTopsideProxies.AlarmManagement
         /// </summary>
         public IAlarmOperation GetAlarmOperation(AlarmType alarmType)
         {
-            if(!_alarmOperationAdapters.ContainsKey(alarmType))
+            lock (_alarmOperationAdapters)
             {
-                var adapter = new AlarmOperationAdapter(alarmType, Service);
-                _alarmOperationAdapters.Add(alarmType, adapter);
+                if(!_alarmOperationAdapters.ContainsKey(alarmType))
+                {
+                    var adapter = new AlarmOperationAdapter(alarmType, Service);
+                    _alarmOperationAdapters.Add(alarmType, adapter);
+                }
+                // Casting the crane and winch entry to IAlarmOperation throws InvalidCastException, so
+                // that type must be fetched through GetCraneAndWinchAlarmOperation.
+                return (IAlarmOperation)_alarmOperationAdapters[alarmType];
             }
-            // Casting the crane and winch entry to IAlarmOperation throws InvalidCastException, so
-            // that type must be fetched through GetCraneAndWinchAlarmOperation.
-            return (IAlarmOperation)_alarmOperationAdapters[alarmType];
         }
 
         /// <summary>
@@ -52,14 +58,17 @@ namespace SonarTopsideProxies.AlarmManagement
         /// </summary>
         public ICraneAndWinchAlarmOperation GetCraneAndWinchAlarmOperation()
         {
-            if (!_alarmOperationAdapters.ContainsKey(AlarmType.CraneAndWinchCable))
+            lock (_alarmOperationAdapters)
             {
-                var adapter = new WinchAlarmOperationAdapter(Service);
-                _alarmOperationAdapters.Add(AlarmType.CraneAndWinchCable, adapter);
+                if (!_alarmOperationAdapters.ContainsKey(AlarmType.CraneAndWinchCable))
+                {
+                    var adapter = new WinchAlarmOperationAdapter(Service);
+                    _alarmOperationAdapters.Add(AlarmType.CraneAndWinchCable, adapter);
+                }
+                // Throws InvalidCastException if GetAlarmOperation was called first for
+                // CraneAndWinchCable and cached a general adapter under that key.
+                return (ICraneAndWinchAlarmOperation)_alarmOperationAdapters[AlarmType.CraneAndWinchCable];
             }
-            // Throws InvalidCastException if GetAlarmOperation was called first for
-            // CraneAndWinchCable and cached a general adapter under that key.
-            return (ICraneAndWinchAlarmOperation)_alarmOperationAdapters[AlarmType.CraneAndWinchCable];
         }
 
         public void NotifyAlarmChange(AlarmType alarmType, AlarmState alarmState)
@@ -72,7 +81,11 @@ namespace SonarTopsideProxies.AlarmManagement
 
             // The indexer throws KeyNotFoundException when no adapter has been requested for this
             // type; the null check only covers an entry of another kind.
-            var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            IAlarmOperation alarmOp;
+            lock (_alarmOperationAdapters)
+            {
+                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
             if (alarmOp != null)
             {
                 alarmOp.FireOnAlarmChange(alarmState);
@@ -88,7 +101,11 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            IAlarmOperation alarmOp;
+            lock (_alarmOperationAdapters)
+            {
+                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
             if (alarmOp != null)
             {
                 alarmOp.FireOnSoundEnabledChange(audioOn);
@@ -104,7 +121,11 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            IAlarmOperation alarmOp;
+            lock (_alarmOperationAdapters)
+            {
+                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
             if (alarmOp != null)
             {
                 alarmOp.FireOnFirstLimitChange(alarmLimit);
@@ -120,7 +141,11 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            IAlarmOperation alarmOp;
+            lock (_alarmOperationAdapters)
+            {
+                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
             if (alarmOp != null)
             {
                 alarmOp.FireOnSecondLimitChange(alarmLimit);
@@ -142,7 +167,11 @@ namespace SonarTopsideProxies.AlarmManagement
             
                         // Runs later than the notification, so the dictionary may have been
                         // cleared by Terminate in the meantime.
-                        var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+                        IAlarmOperation alarmOp;
+                        lock (_alarmOperationAdapters)
+                        {
+                            alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+                        }
                         if (alarmOp != null)
                         {
                             alarmOp.FireOnElementsCausingAlarmChange(alarmElements);
@@ -159,7 +188,11 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            var alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            IAlarmOperation alarmOp;
+            lock (_alarmOperationAdapters)
+            {
+                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
             if (alarmOp != null)
             {
                 alarmOp.FireOnElementsEnabledForAlarmChange(alarmEnabledElement);
