@@ -107,12 +107,19 @@ namespace SonarTopsideProxies.CATA
             {
                 var dataConverters = new Lornevia.SonarTopsideServices.CataControlDataConverters();
                 // The setter returns at once and the service call runs on a pool thread. A failure
-                // there is not caught, and on .NET Framework an unhandled exception on a pool
-                // thread ends the process. Two quick sets may also reach the service in either
-                // order.
+                // there is logged and marks the service faulted. Two quick sets may also reach the
+                // service in either order.
                 ThreadPool.QueueUserWorkItem(state =>
                 {
-                    Service.TrackerSettings = dataConverters.Convert2WcfTrackerSettings(value);
+                    try
+                    {
+                        Service.TrackerSettings = dataConverters.Convert2WcfTrackerSettings(value);
+                    }
+                    catch (Exception ex)
+                    {
+                        SetServiceFaulted();
+                        LogMessage("Set TrackerSettings failed: " + ex.Message, LogLevel.ERROR);
+                    }
                 });
             }
         }
@@ -162,7 +169,15 @@ namespace SonarTopsideProxies.CATA
                 // error reporting to the caller.
                 ThreadPool.QueueUserWorkItem(state =>
                 {
-                    Service.ObjectAlarmSettings = dataConverters.Convert2WcfObjectAlarmSettings(value);
+                    try
+                    {
+                        Service.ObjectAlarmSettings = dataConverters.Convert2WcfObjectAlarmSettings(value);
+                    }
+                    catch (Exception ex)
+                    {
+                        SetServiceFaulted();
+                        LogMessage("Set ObjectAlarmSettings failed: " + ex.Message, LogLevel.ERROR);
+                    }
                 }
                 );
             }
