@@ -134,7 +134,7 @@ namespace SonarTopsideProxies.Ownship
 
         public string GetTelegramSubscriptionPath(string telegram)
         {
-            try { Service.GetTelegramSubscriptionPath(telegram); }
+            try { return Service.GetTelegramSubscriptionPath(telegram); }
             catch (Exception e) { SetServiceFaulted(); LogMessage(MethodBase.GetCurrentMethod().Name + " failed: " + e.Message, 0); }
             return "";
         }
