@@ -17,8 +17,7 @@ namespace SonarTopsideProxies.PingManagement
     , IPingAdministrationServiceCallback
     {
 		/// <summary>
-		/// Not locked. Adds and removes made while a notification is being delivered can make the
-		/// foreach loops throw.
+		/// Locked for add and remove; notifications iterate a copy taken under the lock.
 		/// </summary>
 		private List <IPingAdministrationServiceClient> _subscribers = new List <IPingAdministrationServiceClient> () ;
 
@@ -37,7 +36,12 @@ namespace SonarTopsideProxies.PingManagement
 				LogMethodCallInfo(txtConfiguration);
 			} // end - foreach
 
-			foreach ( IPingAdministrationServiceClient subscriber in _subscribers )
+			IPingAdministrationServiceClient [ ] snapshot ;
+			lock ( _subscribers )
+			{
+				snapshot = _subscribers.ToArray () ;
+			}
+			foreach ( IPingAdministrationServiceClient subscriber in snapshot )
 			{
 				subscriber.NotifyPingTxConfigurationUpdated ( pingTxConfigurations, hint );
 			} // end - foreach
@@ -53,7 +57,12 @@ namespace SonarTopsideProxies.PingManagement
 
 			} // end - foreach
 
-			foreach ( IPingAdministrationServiceClient subscriber in _subscribers )
+			IPingAdministrationServiceClient [ ] snapshot ;
+			lock ( _subscribers )
+			{
+				snapshot = _subscribers.ToArray () ;
+			}
+			foreach ( IPingAdministrationServiceClient subscriber in snapshot )
 			{
 				subscriber.NotifyAvailableFansUpdated ( availableFans ) ;
 			} // end - foreach
@@ -61,7 +70,12 @@ namespace SonarTopsideProxies.PingManagement
 		
 		public void NotifyTxDelaysUpdated(PingTxDelay[] pingTxDelays)
 		{
-			foreach(IPingAdministrationServiceClient subscriber in _subscribers)
+			IPingAdministrationServiceClient [ ] snapshot ;
+			lock ( _subscribers )
+			{
+				snapshot = _subscribers.ToArray () ;
+			}
+			foreach(IPingAdministrationServiceClient subscriber in snapshot)
 			{
 				subscriber.NotifyTxDelaysUpdated(pingTxDelays);
 			} // end - foreach
@@ -69,12 +83,18 @@ namespace SonarTopsideProxies.PingManagement
 
 		public void AddSubscriber(IPingAdministrationServiceClient subscriber)
 		{
-			_subscribers.Add(subscriber);
+			lock ( _subscribers )
+			{
+				_subscribers.Add(subscriber);
+			}
 		} // end - AddSubscriber
 
 		public void RemoveSubscriber(IPingAdministrationServiceClient subscriber)
 		{
-			_subscribers.Remove(subscriber);
+			lock ( _subscribers )
+			{
+				_subscribers.Remove(subscriber);
+			}
 		} // end - RemoveSubscriber
 
 		public int SubscriberCount

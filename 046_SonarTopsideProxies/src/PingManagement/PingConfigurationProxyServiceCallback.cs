@@ -22,7 +22,10 @@ namespace SonarTopsideProxies.PingManagement
             // Send event on AsyncPool to avoid timing issues.
             ScheduleAsyncHandlingOfTask(() =>
             {
-                foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+                IPingConfigurationServiceClient[] snapshot;
+                lock (_subscribers)
+                    snapshot = _subscribers.ToArray();
+                foreach (IPingConfigurationServiceClient subscriber in snapshot)
                     subscriber.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint);
             });            
         }
@@ -43,7 +46,10 @@ namespace SonarTopsideProxies.PingManagement
             LogMethodCallInfo(lc);
             // Subscribers run synchronously on the callback thread in registration order; one that
             // throws stops the rest from being notified.
-            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+            IPingConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
         }
 
@@ -60,7 +66,10 @@ namespace SonarTopsideProxies.PingManagement
                 lc = lc + "\n  " + lc2;
             }
             LogMethodCallInfo(lc);
-            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+            IPingConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
         }
       
@@ -68,7 +77,10 @@ namespace SonarTopsideProxies.PingManagement
         {
             // A null or empty hint is logged as nothing rather than as a blank marker.
             LogMethodCallInfo(String.Concat("Fan configuration updated:", String.IsNullOrEmpty(hint) ? "" : hint));
-            foreach (IPingConfigurationServiceClient subscriber in _subscribers)
+            IPingConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyFanConfigurationUpdated(configuration, hint);
         }
 
@@ -77,11 +89,13 @@ namespace SonarTopsideProxies.PingManagement
         {           
             // Duplicates are not checked, so a subscriber added twice is notified twice and must
             // be removed twice.
-            _subscribers.Add(subscriber);
+            lock (_subscribers)
+                _subscribers.Add(subscriber);
         }
         public void RemoveSubscriber(IPingConfigurationServiceClient subscriber)
         {                
-            _subscribers.Remove(subscriber);
+            lock (_subscribers)
+                _subscribers.Remove(subscriber);
         }
         public int SubscriberCount { get { return _subscribers.Count; } }
     }

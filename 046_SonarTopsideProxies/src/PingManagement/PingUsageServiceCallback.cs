@@ -28,7 +28,10 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = pv.PingName + " Profiling usage: " + pv.BottomProfiling.Value;
                 LogMethodCallInfo(lc2);                
             }
-            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+            IPingUsageConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations);
         }
         public void NotifyPingTrackingUsageUpdated(string[] pingTrackingUsageConfigurations)
@@ -39,7 +42,10 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = " Tracking usage: " + pv;
                 LogMethodCallInfo(lc2);
             }
-            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+            IPingUsageConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations);
         }
 
@@ -51,7 +57,10 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = " Object Alarm usage: " + pv;
                 LogMethodCallInfo(lc2);
             }
-            foreach (IPingUsageConfigurationServiceClient subscriber in _subscribers)
+            IPingUsageConfigurationServiceClient[] snapshot;
+            lock (_subscribers)
+                snapshot = _subscribers.ToArray();
+            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
                 subscriber.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations);
         }
 
@@ -62,11 +71,13 @@ namespace SonarTopsideProxies.PingManagement
         private List<IPingUsageConfigurationServiceClient> _subscribers = new List<IPingUsageConfigurationServiceClient>();
         public void AddSubscriber(IPingUsageConfigurationServiceClient subscriber)
         {
-            _subscribers.Add(subscriber);
+            lock (_subscribers)
+                _subscribers.Add(subscriber);
         }
         public void RemoveSubscriber(IPingUsageConfigurationServiceClient subscriber)
         {
-            _subscribers.Remove(subscriber);
+            lock (_subscribers)
+                _subscribers.Remove(subscriber);
         }
         public int SubscriberCount { get { return _subscribers.Count; } }
     }

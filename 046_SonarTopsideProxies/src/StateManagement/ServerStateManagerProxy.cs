@@ -183,8 +183,7 @@ namespace SonarTopsideProxies.StateManagement
     internal class ServerStateManagerServiceCallback : ServiceCallbackBase, IServerStateManagerServiceCallback
     {
         /// <summary>
-        /// Not locked; adding or removing while a notification is iterating throws from the
-        /// enumerator.
+        /// Locked for add and remove; a notification iterates a copy taken under the lock.
         /// </summary>
         readonly List<IServerStateManagerServiceClient> _subscribers = new List<IServerStateManagerServiceClient>();
 
@@ -200,7 +199,12 @@ namespace SonarTopsideProxies.StateManagement
 
             // An exception from one subscriber stops delivery to the rest and propagates to the
             // caller of this callback.
-            foreach (IServerStateManagerServiceClient theSubscriber in _subscribers)
+            IServerStateManagerServiceClient[] snapshot;
+            lock (_subscribers)
+            {
+                snapshot = _subscribers.ToArray();
+            }
+            foreach (IServerStateManagerServiceClient theSubscriber in snapshot)
             {
                 theSubscriber.NotifyServerStateUpdated(serverState);
             }
@@ -208,12 +212,18 @@ namespace SonarTopsideProxies.StateManagement
 
         public void AddSubscriber(IServerStateManagerServiceClient subscriber)
         {
-            this._subscribers.Add(subscriber);
+            lock (this._subscribers)
+            {
+                this._subscribers.Add(subscriber);
+            }
         }
 
         public void RemoveSubscriber(IServerStateManagerServiceClient subscriber)
         {
-            this._subscribers.Remove(subscriber);
+            lock (this._subscribers)
+            {
+                this._subscribers.Remove(subscriber);
+            }
         }
 
         public int SubscriberCount
