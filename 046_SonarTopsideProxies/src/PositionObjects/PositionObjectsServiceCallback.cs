@@ -55,7 +55,7 @@ namespace SonarTopsideProxies.PositionObjects
 				IPositionObject newPriorityTarget = GetNewPriorityTarget ( positionObject ) ;
 				// This compares references, so the change event is raised only when
 				// GetNewPriorityTarget picks a different object. A further update of the same
-				// target keeps the old instance.
+				// target refreshes the cached instance without raising the event.
 				if ( newPriorityTarget != _priorityTarget )
 				{
 					_priorityTarget = newPriorityTarget ;
@@ -81,8 +81,8 @@ namespace SonarTopsideProxies.PositionObjects
 
 		/// <summary>
 		/// A priority object with a new identifier takes over as target. An object that has lost
-		/// priority clears the target only if it is the current target. All other cases keep the
-		/// existing target.
+		/// priority clears the target only if it is the current target. A priority update for the
+		/// current target refreshes the cached instance. All other cases keep the existing target.
 		/// </summary>
 		private IPositionObject GetNewPriorityTarget ( IPositionObject positionObject )
 		{
@@ -93,6 +93,11 @@ namespace SonarTopsideProxies.PositionObjects
 				{
 					newPriorityTarget = positionObject ;
 				} // end - if
+				else
+				{
+					_priorityTarget = positionObject ;
+					newPriorityTarget = positionObject ;
+				} // end - else
 			} // end - if
 			else
 			{
