@@ -31,9 +31,14 @@ namespace SonarTopsideProxies.SensorManagement
 				(
 					() =>
 					{
-						// The list is iterated here without taking the lock that AddSubscriber and
-						// RemoveSubscriber take.
-						foreach ( ISensorStatusSubscriber subscriber in _subscribers )
+						// A copy of the list is taken under the lock that AddSubscriber and
+						// RemoveSubscriber take, and the copy is iterated.
+						ISensorStatusSubscriber[] snapshot ;
+						lock ( _subscribers )
+						{
+							snapshot = _subscribers.ToArray () ;
+						}
+						foreach ( ISensorStatusSubscriber subscriber in snapshot )
 						{
 							subscriber.NewSensorStatus ( messageCount , status );
 						} // end - foreach
