@@ -172,7 +172,7 @@ namespace SonarTopsideProxies.SonarProcessing
         /// </summary>
         private readonly SortedList<int, IProfileSubscriber> _subscriberList = new SortedList<int, IProfileSubscriber>();
         /// <summary>
-        /// Not locked, unlike the cookie list.
+        /// Guarded by locking this list, like the cookie list.
         /// </summary>
         private readonly List<IProfileSubscriber> _profileSubscribers = new List<IProfileSubscriber>();
 
@@ -183,8 +183,8 @@ namespace SonarTopsideProxies.SonarProcessing
         {
             try
             {
-                // The lock only covers scheduling; the lookup inside the task runs later without
-                // it.
+                // The lock covers scheduling; the lookup inside the task takes it again when it
+                // runs.
                 lock (this._subscriberList)
                 {
                     // Must schedule the handling of the event because the Notify{ThisEvent} functions are called via raw c++. 
@@ -194,10 +194,15 @@ namespace SonarTopsideProxies.SonarProcessing
                         {
                             // A subscription closed between scheduling and running is skipped
                             // here.
-                            if (this._subscriberList.ContainsKey(cookie))
+                            IProfileSubscriber subscriber;
+                            lock (this._subscriberList)
                             {
-                                this._subscriberList[cookie].NotifyNewBottomProfile(cookie, ref profileData);
+                                if (!this._subscriberList.TryGetValue(cookie, out subscriber))
+                                {
+                                    return;
+                                }
                             }
+                            subscriber.NotifyNewBottomProfile(cookie, ref profileData);
                         });
                 }
             }
@@ -219,9 +224,14 @@ namespace SonarTopsideProxies.SonarProcessing
                 // a dead lock may occur.
                 this.ScheduleAsyncHandlingOfTask(() =>
                 {
-                    // Iterated on the scheduled task without a lock; a change to the list
-                    // meanwhile makes the enumerator throw inside that task.
-                    foreach (var theSubscriper in this._profileSubscribers)
+                    // A copy taken under the lock is iterated, so a change to the list
+                    // meanwhile does not disturb the loop.
+                    IProfileSubscriber[] snapshot;
+                    lock (this._profileSubscribers)
+                    {
+                        snapshot = this._profileSubscribers.ToArray();
+                    }
+                    foreach (var theSubscriper in snapshot)
                     {
                         theSubscriper.NotifyAvailableProfiles(profilearray);
                     }
@@ -260,13 +270,16 @@ namespace SonarTopsideProxies.SonarProcessing
 
         public void AddProfileSubscriber(IProfileSubscriber subscriber)
         {
-            this._profileSubscribers.Add(subscriber);
+            lock (this._profileSubscribers)
+            {
+                this._profileSubscribers.Add(subscriber);
+            }
         }
 
         public void RemoveProfileSubscriber(IProfileSubscriber subscriber)
         {
             // Removes only the first match when a subscriber was added more than once.
-            if (this._profileSubscribers.Contains(subscriber))
+            lock (this._profileSubscribers)
             {
                 this._profileSubscribers.Remove(subscriber);
             }
