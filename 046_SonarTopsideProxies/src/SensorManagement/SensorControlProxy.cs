@@ -383,7 +383,7 @@ namespace SonarTopsideProxies.SensorManagement
     internal class SensorControlProxyServiceCallback : ServiceCallbackBase ,ISensorManagementServiceClient
     {
         /// <summary>
-        /// Neither list is locked; changes during a notification make the enumerator throw.
+        /// Each list is locked on itself; notifications use a copy or a lookup taken under the lock.
         /// </summary>
         readonly List<IPortUpdateSubscriber> _subscriberList = new List<IPortUpdateSubscriber>();
         readonly SortedList<int, IPortUpdateSubscriber> _monitorList = new SortedList<int, IPortUpdateSubscriber>();
@@ -394,7 +394,12 @@ namespace SonarTopsideProxies.SensorManagement
             try
             {
                 // One subscriber throwing stops delivery to the rest; the error is only logged.
-                foreach (IPortUpdateSubscriber theSubscriber in this._subscriberList)
+                IPortUpdateSubscriber[] snapshot;
+                lock (this._subscriberList)
+                {
+                    snapshot = this._subscriberList.ToArray();
+                }
+                foreach (IPortUpdateSubscriber theSubscriber in snapshot)
                 {
                     theSubscriber.LanPortsUpdated(info);
                 }
@@ -409,7 +414,12 @@ namespace SonarTopsideProxies.SensorManagement
         {
             try
             {
-                foreach (IPortUpdateSubscriber theSubscriber in this._subscriberList)
+                IPortUpdateSubscriber[] snapshot;
+                lock (this._subscriberList)
+                {
+                    snapshot = this._subscriberList.ToArray();
+                }
+                foreach (IPortUpdateSubscriber theSubscriber in snapshot)
                 {
                     theSubscriber.ComPortsUpdated(info);
                 }
@@ -424,49 +434,63 @@ namespace SonarTopsideProxies.SensorManagement
         {
             // Traffic for unknown or stopped cookies is dropped. No catch here, so a subscriber
             // error reaches the caller.
-            if (this._monitorList.ContainsKey(cookie))
+            IPortUpdateSubscriber monitor;
+            lock (this._monitorList)
             {
-                this._monitorList[cookie].NewTxString(cookie, txText);
+                this._monitorList.TryGetValue(cookie, out monitor);
+            }
+            if (monitor != null)
+            {
+                monitor.NewTxString(cookie, txText);
             }
         }
 
         public void NewRxString(int cookie, byte[] rxText)
         {
-            if (this._monitorList.ContainsKey(cookie))
+            IPortUpdateSubscriber monitor;
+            lock (this._monitorList)
             {
-                this._monitorList[cookie].NewRxString(cookie, rxText);
+                this._monitorList.TryGetValue(cookie, out monitor);
+            }
+            if (monitor != null)
+            {
+                monitor.NewRxString(cookie, rxText);
             }
         }
         
         internal bool AddSubscriber(IPortUpdateSubscriber subscriber)
         {
             // Duplicates are allowed; such a subscriber gets each update twice.
-            this._subscriberList.Add(subscriber);   
+            lock (this._subscriberList)
+            {
+                this._subscriberList.Add(subscriber);
+            }
             return true;
         }
 
         internal bool RemoveSubscriber(IPortUpdateSubscriber subscriber)
         {
-            if (this._subscriberList.Contains(subscriber))
+            lock (this._subscriberList)
             {
-                this._subscriberList.Remove(subscriber);
-                return true;
+                return this._subscriberList.Remove(subscriber);
             }
-            return false;
         }
 
         internal void AddMonitor(int cookie, IPortUpdateSubscriber subscriber)
         {
             // Keeps the first subscriber for a cookie instead of throwing as SortedList.Add would.
-            if (this._monitorList.ContainsKey(cookie) == false)
+            lock (this._monitorList)
             {
-                this._monitorList.Add(cookie, subscriber);
+                if (this._monitorList.ContainsKey(cookie) == false)
+                {
+                    this._monitorList.Add(cookie, subscriber);
+                }
             }
         }
 
         internal void RemoveMonitor(int cookie)
         {
-            if (this._monitorList.ContainsKey(cookie))
+            lock (this._monitorList)
             {
                 this._monitorList.Remove(cookie);
             }

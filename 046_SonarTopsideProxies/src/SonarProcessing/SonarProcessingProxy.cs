@@ -151,7 +151,8 @@ namespace SonarTopsideProxies.SonarProcessing
     public class SonarProcessingProxyServiceCallback : ServiceCallbackBase, ISonarProcessingServiceClient
     {
         /// <summary>
-        /// Not locked; notifications and add or remove calls on other threads may collide.
+        /// Every access locks on the list itself, since notifications and add or remove calls
+        /// arrive on different threads.
         /// </summary>
         private SortedList<int, ISonarDataSubscriber> _subscriberList = new SortedList<int, ISonarDataSubscriber>();
 
@@ -168,11 +169,17 @@ namespace SonarTopsideProxies.SonarProcessing
         {
             try
             {
-                if (this._subscriberList.ContainsKey(cookie))
+                ISonarDataSubscriber subscriber;
+                bool found;
+                lock (this._subscriberList)
+                {
+                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
+                }
+                if (found)
                 {
                     // If the subscriber throws, the event below is not raised; the error is only
                     // logged.
-                    _subscriberList[cookie].NotifyPingStarted(cookie, profileData, configurationData);
+                    subscriber.NotifyPingStarted(cookie, profileData, configurationData);
                 }
                 // The event fires for every cookie, also ones with no local subscriber.
                 OnPingStarted(new PingInfoEventArgs(cookie, profileData, configurationData));
@@ -190,10 +197,16 @@ namespace SonarTopsideProxies.SonarProcessing
         {
             try
             {
-                if (this._subscriberList.ContainsKey(cookie))
+                ISonarDataSubscriber subscriber;
+                bool found;
+                lock (this._subscriberList)
+                {
+                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
+                }
+                if (found)
                 {
                     // A throwing subscriber also stops PingDataEvent for this package.
-                    _subscriberList[cookie].NotifyNewSonarData(cookie, sonarData);
+                    subscriber.NotifyNewSonarData(cookie, sonarData);
                 }
                 OnPingData(new SonarDataEventArgs(cookie, sonarData));
             }
@@ -210,9 +223,15 @@ namespace SonarTopsideProxies.SonarProcessing
         {
             try
             {
-                if (this._subscriberList.ContainsKey(cookie))
+                ISonarDataSubscriber subscriber;
+                bool found;
+                lock (this._subscriberList)
                 {
-                    _subscriberList[cookie].NotifyPingFinnished(cookie);
+                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
+                }
+                if (found)
+                {
+                    subscriber.NotifyPingFinnished(cookie);
                 }
                 // The cookie is not passed on; handlers only learn that some ping finished.
                 OnPingFinnished();
@@ -226,18 +245,19 @@ namespace SonarTopsideProxies.SonarProcessing
         internal bool AddSubscriber(int cookie, ISonarDataSubscriber subscriber)
         {
             // Throws ArgumentException on a duplicate cookie.
-            this._subscriberList.Add(cookie, subscriber);
+            lock (this._subscriberList)
+            {
+                this._subscriberList.Add(cookie, subscriber);
+            }
             return true;
         }
 
         internal bool RemoveSubscriber(int cookie)
         {
-            if (this._subscriberList.ContainsKey(cookie))
+            lock (this._subscriberList)
             {
-                this._subscriberList.Remove(cookie);
-                return true;
+                return this._subscriberList.Remove(cookie);
             }
-            return false;
         }
 
         public void OnPingStarted(PingInfoEventArgs info)
