@@ -93,9 +93,6 @@ namespace SonarTopsideProxiesHost
                 _proxy.StopStatisticsSubscription();
             }
             TermMessagePublisherProxy();
-            // From here on, the event accessors, CachedMessages and ClearMesssageCache dereference
-            // a null feed.
-            _messageFeed = null;
         }
 
         protected override object DoQueryServiceByIid(Guid riid)
@@ -197,9 +194,14 @@ namespace SonarTopsideProxiesHost
 
         private void TerminateDiscovery()
         {
+            if (_discoveryController == null)
+            {
+                return;
+            }
             _discoveryController.ServiceOnline -= ServiceOnlineAnnouncementReceived;
             _discoveryController.ServiceOffline -= ServiceOfflineAnnouncementReceived;
             _discoveryController.Dispose();
+            _discoveryController = null;
         }
 
         private void ServiceOnlineAnnouncementReceived(System.ServiceModel.EndpointAddress endpoint)
