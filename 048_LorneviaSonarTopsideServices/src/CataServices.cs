@@ -66,8 +66,19 @@ namespace Lornevia.SonarTopsideServices
                 // The setter returns before the settings are applied. Conversion and assignment
                 // run on a thread pool thread, so a get that follows at once may still return the
                 // old values. Errors in that work are not reported to the caller.
+                ITrackerConfiguration trackerConfiguration = _trackerConfiguration;
                 ThreadPool.QueueUserWorkItem(
-                    state => { _trackerConfiguration.TrackerSettings = converter.Convert2TrackerSettings(value); });
+                    state =>
+                    {
+                        try
+                        {
+                            trackerConfiguration.TrackerSettings = converter.Convert2TrackerSettings(value);
+                        }
+                        catch (System.Exception x)
+                        {
+                            LogMessage("TrackerSettings set failed: " + x.Message);
+                        }
+                    });
             }
         }
 
@@ -116,9 +127,19 @@ namespace Lornevia.SonarTopsideServices
                 CataControlDataConverters converter = new CataControlDataConverters();
                 // As with TrackerSettings, the assignment runs later on a thread pool thread and
                 // the setter returns at once.
+                ITrackerConfiguration trackerConfiguration = _trackerConfiguration;
                 ThreadPool.QueueUserWorkItem(
                     state =>
-                        { _trackerConfiguration.ObjectAlarmSettings = converter.Convert2ObjectAlarmSettings(value); });
+                    {
+                        try
+                        {
+                            trackerConfiguration.ObjectAlarmSettings = converter.Convert2ObjectAlarmSettings(value);
+                        }
+                        catch (System.Exception x)
+                        {
+                            LogMessage("ObjectAlarmSettings set failed: " + x.Message);
+                        }
+                    });
             }
         }
 
