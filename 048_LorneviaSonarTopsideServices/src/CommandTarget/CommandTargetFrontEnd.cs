@@ -47,19 +47,28 @@ namespace Lornevia.SonarTopsideServices.CommandTarget
                 return true;
             }
 
-            // The lookup and the add are separate lock scopes. Two concurrent first subscribers to
-            // one url could both add a client, and then SingleOrDefault would throw.
+            // The lookup and the add are separate lock scopes, so the add repeats the lookup and
+            // keeps a client that another subscriber added in between.
             var newCommandTargetClient = CreateNewCommandTargetClient(commandTargetUrl);
             if (newCommandTargetClient == null)
                 return false;
 
+            ICommandTargetClient targetClient;
             lock (_gate)
             {
-                _commandTargetClients.Add(newCommandTargetClient);
+                targetClient = _commandTargetClients.SingleOrDefault(ci => ci.Url == commandTargetUrl);
+                if (targetClient == null)
+                {
+                    _commandTargetClients.Add(newCommandTargetClient);
+                    targetClient = newCommandTargetClient;
+                }
             }
 
-            newCommandTargetClient.AddSubscriber(callback);
-            newCommandTargetClient.QueueAsyncUpdateOfSubscriber(callback);
+            if (targetClient != newCommandTargetClient)
+                newCommandTargetClient.Terminate();
+
+            targetClient.AddSubscriber(callback);
+            targetClient.QueueAsyncUpdateOfSubscriber(callback);
 
             return true;
         }
