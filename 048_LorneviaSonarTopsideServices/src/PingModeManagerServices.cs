@@ -63,9 +63,10 @@ namespace Lornevia.SonarTopsideServices
         {
             // The call returns before the ping is added, so the empty string carries no ping
             // identity and any failure in the worker is not reported to the caller.
+            var pingAdministration = _pingAdministration;
             ThreadPool.QueueUserWorkItem(state =>
             {
-                _pingAdministration.AddPing(transceiverName, pingName);
+                pingAdministration.AddPing(transceiverName, pingName);
             });
 
             return string.Empty;
@@ -75,9 +76,10 @@ namespace Lornevia.SonarTopsideServices
         {
             // Returns true as soon as the work is queued; the result of the deletion itself never
             // reaches the client.
+            var pingAdministration = _pingAdministration;
             ThreadPool.QueueUserWorkItem(state =>
             {
-                _pingAdministration.DeletePing(pingName);
+                pingAdministration.DeletePing(pingName);
             });
 
             return true;
@@ -87,13 +89,15 @@ namespace Lornevia.SonarTopsideServices
         {
             // Queued moves run on pool threads with no ordering guarantee, so two quick moves may
             // apply in either order.
-            ThreadPool.QueueUserWorkItem(state => { _pingAdministration.MovePingBack(pingName);} );
+            var pingAdministration = _pingAdministration;
+            ThreadPool.QueueUserWorkItem(state => { pingAdministration.MovePingBack(pingName);} );
             return true;
         }
 
         public bool MovePingForward(string pingName)
         {
-            ThreadPool.QueueUserWorkItem(state => { _pingAdministration.MovePingForward(pingName); });
+            var pingAdministration = _pingAdministration;
+            ThreadPool.QueueUserWorkItem(state => { pingAdministration.MovePingForward(pingName); });
             return true;
         }
 
@@ -182,7 +186,8 @@ namespace Lornevia.SonarTopsideServices
         {
             // Fire-and-forget: true means only that the update was queued, not that it was
             // applied.
-            ThreadPool.QueueUserWorkItem(state => { _pingConfiguration.UpdatePingTxConfiguration(pingTxConfigurations, hint); });
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => { pingConfiguration.UpdatePingTxConfiguration(pingTxConfigurations, hint); });
             return true;
         }
 
@@ -205,7 +210,8 @@ namespace Lornevia.SonarTopsideServices
 
         public bool UpdateTransceiverBasedRxConfiguration(TransceiverBasedRxConfigurations transceiversBasedRxConfiguration, string hint)
         {
-            ThreadPool.QueueUserWorkItem(state => { _pingConfiguration.UpdateTransceiverBasedRxConfiguration(transceiversBasedRxConfiguration, hint); });
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => { pingConfiguration.UpdateTransceiverBasedRxConfiguration(transceiversBasedRxConfiguration, hint); });
             return true;
         }
 
@@ -269,27 +275,32 @@ namespace Lornevia.SonarTopsideServices
         {
             // Bearing and tilt setters return before the value is applied; the applied state
             // arrives later through the fan configuration notification.
-            ThreadPool.QueueUserWorkItem(state =>_pingConfiguration.SetBearing(pingName, bearingHcs));
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state =>pingConfiguration.SetBearing(pingName, bearingHcs));
         }
 
         public void SetTilt(string pingName, double tiltHcs)
         {
-            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetTilt(pingName, tiltHcs));
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => pingConfiguration.SetTilt(pingName, tiltHcs));
         }
 
         public void SetBearingAndTilt(string pingName, double bearingHcs, double tiltHcs)
         {
-            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetBearingAndTilt(pingName, bearingHcs, tiltHcs));
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => pingConfiguration.SetBearingAndTilt(pingName, bearingHcs, tiltHcs));
         }
 
         public void SetAudioBearing(double bearingHcs)
         {
-            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetAudioBearing(bearingHcs));
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => pingConfiguration.SetAudioBearing(bearingHcs));
         }
 
         public void SetAudioTilt(double tiltHcs)
         {
-            ThreadPool.QueueUserWorkItem(state => _pingConfiguration.SetAudioTilt(tiltHcs));
+            var pingConfiguration = _pingConfiguration;
+            ThreadPool.QueueUserWorkItem(state => pingConfiguration.SetAudioTilt(tiltHcs));
         }
 
         public string GetStatusText()
@@ -357,7 +368,8 @@ namespace Lornevia.SonarTopsideServices
 
         public bool UpdatePingProfilingUsageConfiguration(PingProfilingUsageConfiguration[] pingProfilingUsageConfigurations)
         {
-            ThreadPool.QueueUserWorkItem(state => _pingUsage.UpdatePingProfilingUsageConfiguration(pingProfilingUsageConfigurations));
+            var pingUsage = _pingUsage;
+            ThreadPool.QueueUserWorkItem(state => pingUsage.UpdatePingProfilingUsageConfiguration(pingProfilingUsageConfigurations));
             return true;
         }
 
@@ -371,13 +383,13 @@ namespace Lornevia.SonarTopsideServices
             get { return _pingUsage.DataSet4Tracking; }
             // The assigned array is captured by the queued work and applied later, so a getter
             // called right after the set may still return the old value.
-            set { ThreadPool.QueueUserWorkItem(state => _pingUsage.DataSet4Tracking = value); }
+            set { var pingUsage = _pingUsage; ThreadPool.QueueUserWorkItem(state => pingUsage.DataSet4Tracking = value); }
         }
 
         public string[] DataSet4ObjectAlarm
         {
             get { return _pingUsage.DataSet4ObjectAlarm; }
-            set { ThreadPool.QueueUserWorkItem(state => _pingUsage.DataSet4ObjectAlarm = value); }
+            set { var pingUsage = _pingUsage; ThreadPool.QueueUserWorkItem(state => pingUsage.DataSet4ObjectAlarm = value); }
         }
 
         public bool SubscribePingUsageConfiguration()
