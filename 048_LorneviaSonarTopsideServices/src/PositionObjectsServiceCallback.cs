@@ -16,6 +16,7 @@ namespace Lornevia.SonarTopsideServices
         private IPositionObjectsServiceCallback _callback;
         private bool _positionObjectDataSubscribed;
         private bool _positionObjectRemovalSubscribed;
+        private bool _objectAlarmSubscribed;
 
         internal PositionObjectsServiceCallback(IPositionObjectsServiceCallback cb)
         {            
@@ -39,6 +40,10 @@ namespace Lornevia.SonarTopsideServices
 			{
 				PositionObjectsManager.OnRemovePositionObjectData -= PositionObjectsManager_OnRemovePositionObjectData;
 			}		
+            if (_objectAlarmSubscribed)
+            {
+                ((IAlarmObjects) PositionObjectsManager).OnObjectAlarmsUpdated -= OnObjectAlarmsUpdated;
+            }
             _callback = null;
             PositionObjectsManager = null;
         }
@@ -60,7 +65,7 @@ namespace Lornevia.SonarTopsideServices
 	    public void SubscribeToObjectAlarm()
 	    {
 		    ((IAlarmObjects) PositionObjectsManager).OnObjectAlarmsUpdated += OnObjectAlarmsUpdated;
-		    _positionObjectRemovalSubscribed = true;
+		    _objectAlarmSubscribed = true;
 	    }
 
 		private void OnObjectAlarmsUpdated(GeographicalPosition[] addedobjectalarms)
