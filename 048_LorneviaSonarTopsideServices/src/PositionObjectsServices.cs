@@ -123,8 +123,9 @@ namespace Lornevia.SonarTopsideServices
 
         public GeneralPositionObject[] GetPositionObjects()
         {
-            // Depends on a callback wrapper existing; without an earlier subscribe, _callback is
-            // null and converting any object throws.
+            // Depends on a callback wrapper existing; one is created here when no earlier subscribe
+            // has done so.
+            CheckInitializeCallback();
             return PositionObjectsManager.GetPositionObjects().Select(positionObject => _callback.CreateGeneralPositionObject(positionObject)).ToArray();
         }
 
