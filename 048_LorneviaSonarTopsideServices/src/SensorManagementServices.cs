@@ -68,7 +68,8 @@ namespace Lornevia.SonarTopsideServices
 
             // Port changes run on the thread pool, so the client call returns before the change is
             // applied, and any error is not reported back to the client.
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.SetComPort(updatedPort));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.SetComPort(updatedPort), "SetComPort failed: "));
         }
 
         public LanPortInfoList EnumLanPorts()
@@ -88,7 +89,8 @@ namespace Lornevia.SonarTopsideServices
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.SetLanPort(updatedPort));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.SetLanPort(updatedPort), "SetLanPort failed: "));
         }
 
         public SensorInfoList EnumSensors()
@@ -139,7 +141,8 @@ namespace Lornevia.SonarTopsideServices
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.CreateComPort(port));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.CreateComPort(port), "CreateComPort failed: "));
         }
 
         public void DeleteComPort(string port)
@@ -149,7 +152,8 @@ namespace Lornevia.SonarTopsideServices
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.DeleteComPort(port));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.DeleteComPort(port), "DeleteComPort failed: "));
         }
 
         public void CreateLanPort(string port)
@@ -159,7 +163,8 @@ namespace Lornevia.SonarTopsideServices
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.CreateLanPort(port));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.CreateLanPort(port), "CreateLanPort failed: "));
         }
 
         public void DeleteLanPort(string port)
@@ -169,7 +174,8 @@ namespace Lornevia.SonarTopsideServices
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem(o => _sensorControl.DeleteLanPort(port));
+            ISensorControl2 sensorControl = _sensorControl;
+            ThreadPool.QueueUserWorkItem(o => RunMethod(() => sensorControl.DeleteLanPort(port), "DeleteLanPort failed: "));
         }
 
         public string GetAvailableIpAddresses()
