@@ -44,6 +44,12 @@ namespace Lornevia.SonarTopsideServices
 
             // The name is stored before the lookup because the SensorStatusHolder getter resolves
             // the sensor by this field.
+            if (name != _sensorName)
+            {
+                CheckTerminateCallback();
+                _sensorStatusHolder = null;
+            }
+
             _sensorName = name;
 
             if (SensorStatusHolder == null)
