@@ -39,6 +39,11 @@ namespace Lornevia.SonarTopsideServices
             }
 
             // Stored first because the TransceiverRepository getter resolves by this name.
+            if (_transceiverName != name)
+            {
+                _transceiverRepository = null;
+            }
+
             _transceiverName = name;
 
             if (TransceiverRepository == null)
