@@ -90,18 +90,21 @@ namespace Lornevia.SonarTopsideServices
         }
 
         /// <summary>
-        /// This relay is not wrapped in RunMethod, so a failing callback propagates to the adapter.
+        /// This relay is wrapped in RunMethod like the others.
         /// A missing SubId is sent as -1.
         /// </summary>
         private void OnOffAdapter_OnIdChanged(ITruId truId)
         {
-            _callback.NotifyOnIdChanged(_transceiverUnitName,
-                new TransceiverUnitId
-                {
-                    MajorId = truId.MajorId,
-                    MinorId = truId.MinorId,
-                    SubId = truId.SubId.HasValue ? truId.SubId.Value : -1
-                });
+            ServiceBase.RunMethod(() =>
+            {
+                _callback.NotifyOnIdChanged(_transceiverUnitName,
+                    new TransceiverUnitId
+                    {
+                        MajorId = truId.MajorId,
+                        MinorId = truId.MinorId,
+                        SubId = truId.SubId.HasValue ? truId.SubId.Value : -1
+                    });
+            }, "NotifyOnIdChanged failed: ");
         }
 
         private void OnOffAdapter_OnErrorMessage(string message)
