@@ -267,9 +267,9 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
                     Tvg40TS = false;
                     Tvg40SpTS = false;
                     TvgUser = false;
-                    // Uses the segment-dependent NoTVG text rather than a fixed string, so the
-                    // stored value follows the label shown for the current market segment.
-                    _selectedTVG.SetValue(NoTVG);
+                    // Uses the segment-dependent value-list entry rather than a fixed string, so
+                    // the stored value follows the current market segment.
+                    _selectedTVG.SetValue(_scientific ? EKText.PrString : (_hydrography ? HydrographyTVG.NoTGV : "No"));
                 }
                 OnPropertyChanged("NoTvg");
                 HasChanges = true;
@@ -657,7 +657,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         }
 
         /// <summary>
-        /// This reads the configuration from SpecificOutputConfiguration of the first parameter.
+        /// This reads the configuration from the first parameter itself or from its SpecificOutputConfiguration.
         /// EK500ElementViewModel passes its EK500 configuration in that first slot when it opens
         /// this form.
         /// </summary>
@@ -667,7 +667,8 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             if (parameters != null)
             {
                 BaseOutputConfiguration bo = parameters[0] as BaseOutputConfiguration;
-                TheEK500Output = bo?.SpecificOutputConfiguration as EK500OutputConfiguration;
+                TheEK500Output = parameters[0] as EK500OutputConfiguration ??
+                    bo?.SpecificOutputConfiguration as EK500OutputConfiguration;
             }
             if (TheEK500Output != null)
             {
@@ -816,16 +817,16 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
         #endregion
         #region Overridden Methods
         /// <summary>
-        /// The base class runs first and loads the echogram gain and ranges. Here the first
-        /// parameter is cast directly to EK500OutputConfiguration, while the base class reads
-        /// SpecificOutputConfiguration from it.
+        /// The base class runs first and loads the echogram gain and ranges. Here, as in the base
+        /// class, SpecificOutputConfiguration is read from the first parameter.
         /// </summary>
         public override void OnAcquireServices(object[] parameters)
         {
             base.OnAcquireServices(parameters);
             if (parameters != null)
             {
-                TheEK500Output = parameters[0] as EK500OutputConfiguration;
+                BaseOutputConfiguration bo = parameters[0] as BaseOutputConfiguration;
+                TheEK500Output = bo?.SpecificOutputConfiguration as EK500OutputConfiguration;
                 if (TheEK500Output != null)
                 {
                     SelectedChannels.Clear();
