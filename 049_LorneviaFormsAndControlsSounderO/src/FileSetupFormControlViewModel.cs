@@ -298,7 +298,11 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
 
         RangeMaximumLimit = (int)args.Attributes[ParameterText.ParamAttributes.Maximum].Value;
         // A stored 0 sets RangeAuto through the Range setter. The field keeps its old value, so
-        // leaving auto can restore it.
+        // leaving auto can restore it. A nonzero value clears auto first so the setter takes it.
+        if ((int)args.parameterValue != 0)
+        {
+          RangeAuto = false;
+        }
         Range = (int)args.parameterValue;
       }
       else
