@@ -23,7 +23,7 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             ShowOneChannel = Visibility.Collapsed;
             DepthParametersOn = Visibility.Collapsed;
             FileConfigurationVisible = Visibility.Collapsed;
-            OutputDestination = EnumOutputDestination.File; 
+            OutputDestination = EnumOutputDestination.Port; 
             ChangePortAllowed = true;                       
             GroupVisible = Visibility.Collapsed;
         }
