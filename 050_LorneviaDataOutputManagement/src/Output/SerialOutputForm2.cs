@@ -684,7 +684,10 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
             paramSet.AcceptChanges();
             // paramSetLineOutputData exists only after AvailableLineOutputs has handled a line
             // output list.
-            paramSetLineOutputData.AcceptChanges();
+            if (paramSetLineOutputData != null)
+            {
+                paramSetLineOutputData.AcceptChanges();
+            }
             return false;
         }
 
@@ -721,6 +724,10 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
 
             if (args.parameterValue.ToString().Length == 0)
             {
+                if (paramSetLineOutputData == null)
+                {
+                    paramSetLineOutputData = new ParameterProxySet(ParameterServer);
+                }
                 return;
             }
 
@@ -740,15 +747,16 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
                     paramSetLineOutputData = null;
                     paramSetLineOutputData = new ParameterProxySet(ParameterServer);
                 }
+                glacialList1.Items.Clear();
+                transmitObjects.Clear();
                 foreach(string s in l)
                 {
                     GLItem newi = glacialList1.Items.Add(s);
 
                     OutputSetupInfo setup = new OutputSetupInfo(newi, this, 1);
                     transmitObjects.Add(setup);
-                    // Rows get only the lists cached so far. Channels and ports are pushed again
-                    // when they change, but the telegram list is not, so only rows created after
-                    // it arrives get it.
+                    // Rows get the lists cached so far. Channels, ports and telegrams are pushed
+                    // again when they change.
                     setup.SupportedTelegrams(supportedTelegramList);
                     setup.ChannelsChanged(availableChannelList);
 
@@ -778,6 +786,14 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
             if (args.parameterValue == null) return;
             // Telegrams are separated by ';', while ports (below) are separated by ','.
             supportedTelegramList = args.parameterValue.ToString().Split(new[] { ';' });
+            foreach (OutputSetupInfo setup in transmitObjects)
+            {
+                setup.SupportedTelegrams(supportedTelegramList);
+            }
+            if (paramSetLineOutputData != null)
+            {
+                LineOutputParameterChanged(this, null);
+            }
         }
 
         public void AvailablePortsChanged(object sender, ValueChangeEventArgs args)
