@@ -30,6 +30,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         /// Counts ReadyToLog events from channels; compared with the current channel count.
         /// </summary>
         private int _numChannelsReadyToLog = 0;
+        private HashSet<object> _channelsReadyToLog = new HashSet<object>();
         private bool _readyToLogRaised = false;
 
         #endregion
@@ -116,7 +117,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 // The count uses the list size at the time of each event, so channels opened later
                 // may not be waited for.
-                if (++_numChannelsReadyToLog >= _channels.Count)
+                _channelsReadyToLog.Add(sender);
+                _numChannelsReadyToLog = _channelsReadyToLog.Count;
+                if (_numChannelsReadyToLog >= _channels.Count)
                 {
                     OnReadyToLog();
                     // ReadyToLog is raised once; only closing every channel resets it.
@@ -136,14 +139,21 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 // Removes the channel's own subscriptions before it leaves the list.
                 channel.TerminateParameters();
                 _channels.Remove(channel);
+                _channelsReadyToLog.Remove(channel);
+                _numChannelsReadyToLog = _channelsReadyToLog.Count;
             }
             
-            // The counter is reset only when no channels remain, so closing one of several keeps
-            // the old count.
+            // The counter follows the channels that remain; the raised flag is reset only when
+            // no channels remain.
             if (_channels.Count == 0)
             {
                 _numChannelsReadyToLog = 0;
                 _readyToLogRaised = false;
+            }
+            else if (!_readyToLogRaised && _numChannelsReadyToLog >= _channels.Count)
+            {
+                OnReadyToLog();
+                _readyToLogRaised = true;
             }
         }
 
