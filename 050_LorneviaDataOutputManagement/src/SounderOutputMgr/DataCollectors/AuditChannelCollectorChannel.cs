@@ -237,8 +237,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         //---------------------------------------------------------------------------
         public ChannelParameter GetChannel()
         {
-            // Unlike the change handler, this call has no null check on the own ship service.
-            double transducerDepth = _ownShipManagerTransducerDepth.GetTransducerDepthBelowSurface(_channelId, _lastPingTime, true);
+            // As in the change handler, depth stays 0 when no own ship service was located.
+            double transducerDepth = _ownShipManagerTransducerDepth != null ? _ownShipManagerTransducerDepth.GetTransducerDepthBelowSurface(_channelId, _lastPingTime, true) : 0;
 
             // Every value is flagged as set, since this is a full snapshot rather than a single
             // change.
