@@ -1300,7 +1300,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         private void CheckPingEnd(ulong newTime, int cookie, ChannelInfo channelInfo)
         {
             // The lock is taken with a 10 ms timeout. If it is not taken, this cookie is not
-            // marked, and the steps after the block still run for this call.
+            // marked, and the call returns without finishing the ping.
             if (Monitor.TryEnter(_subscriptions,10))
             try
             {
@@ -1327,6 +1327,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             else
             {
                 MsgLog.LogDebugMessage("Failed to enter lock in CheckPingEnd.");
+                return;
             }
 
             if (channelInfo == null)
@@ -1621,7 +1622,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 // The range pushed here is the unrounded double. The full subscription strings
                 // built elsewhere send surface and bottom ranges cast to int, which truncates
                 // them.
-                string rangeString = EKText.RangeString + "=" + _range;
+                string rangeString = EKText.RangeString + "=" + _range.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_sampleDataSvCookie, rangeString);
                 ChangePartialProcessSubscription(_sampleDataSsCookie, rangeString);
                 ChangePartialProcessSubscription(_sampleDataPowerCookie, rangeString);
@@ -1629,7 +1630,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             }
             if (Math.Abs(_rangeStart - _rangeStartOld) > Tolerance)
             {
-                string rangeStartString = EKText.RangeStartString + "=" + _rangeStart;
+                string rangeStartString = EKText.RangeStartString + "=" + _rangeStart.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_sampleDataSvCookie, rangeStartString);
                 ChangePartialProcessSubscription(_sampleDataSsCookie, rangeStartString);
                 _rangeStartOld = _rangeStart;
@@ -1637,7 +1638,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
             if (Math.Abs(_rangeSurface - _rangeSurfaceOld) > Tolerance)
             {
-                string rangeString = EKText.RangeString + "=" + _rangeSurface;
+                string rangeString = EKText.RangeString + "=" + _rangeSurface.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_sampleDataTSCookie, rangeString);
                 ChangePartialProcessSubscription(_echogramSurfaceCookie, rangeString);
                 ChangePartialProcessSubscription(_echoTraceCookie, rangeString);
@@ -1645,7 +1646,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             }
             if (Math.Abs(_rangeSurfaceStart - _rangeSurfaceStartOld) > Tolerance)
             {
-                string rangeStartString = EKText.RangeStartString + "=" + _rangeSurfaceStart;
+                string rangeStartString = EKText.RangeStartString + "=" + _rangeSurfaceStart.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_sampleDataTSCookie, rangeStartString);
                 ChangePartialProcessSubscription(_echogramSurfaceCookie, rangeStartString);
                 ChangePartialProcessSubscription(_echoTraceCookie, rangeStartString);
@@ -1654,13 +1655,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
             if (Math.Abs(_rangeBottom - _rangeBottomOld) > Tolerance)
             {
-                string rangeString = EKText.RangeString + "=" + _rangeBottom;
+                string rangeString = EKText.RangeString + "=" + _rangeBottom.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_echogramBottomCookie, rangeString);
                 _rangeBottomOld = _rangeBottom;
             }
             if (Math.Abs(_rangeBottomStart - _rangeBottomStartOld) > Tolerance)
             {
-                string rangeStartString = EKText.RangeStartString + "=" + _rangeBottomStart;
+                string rangeStartString = EKText.RangeStartString + "=" + _rangeBottomStart.ToString(CultureInfo.InvariantCulture);
                 ChangePartialProcessSubscription(_echogramBottomCookie, rangeStartString);
                 _rangeBottomStartOld = _rangeBottomStart;
             }
