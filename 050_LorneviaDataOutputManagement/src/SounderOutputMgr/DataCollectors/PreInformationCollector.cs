@@ -307,11 +307,18 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             {
                 // After ReleaseServices the timer is null, so a callback already running does not
                 // re-arm it.
-                if (_telegramTimer != null)
+                var timer = _telegramTimer;
+                if (timer != null)
                 {
                     int dueTime = _telegramIntervalMilliseconds;
                     int period = -1;
-                    _telegramTimer.Change(dueTime, period);
+                    try
+                    {
+                        timer.Change(dueTime, period);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
                 }
             }
         }
