@@ -239,7 +239,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             try
             {
                 List<ulong> pingTimeList = new List<ulong>();
-                foreach (IBaseOutput outputDest in ListOfOutputDestinations)
+                foreach (IBaseOutput outputDest in ListOfOutputDestinations.ToList())
                 {
                     // File outputs only get pings while recording. Network outputs get every ping.
                     if (_recordingStarted ||
@@ -535,7 +535,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             }
             try
             {
-                foreach (IBaseOutput iBaseOutput in ListOfOutputDestinations)
+                foreach (IBaseOutput iBaseOutput in ListOfOutputDestinations.ToList())
                 {
                     if (iBaseOutput is IDataOutputMaker dataOutputMaker)
                     {
@@ -601,7 +601,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
             try
             {
-                foreach (IBaseOutput iBaseOutput in ListOfOutputDestinations)
+                foreach (IBaseOutput iBaseOutput in ListOfOutputDestinations.ToList())
                 {
                     if (iBaseOutput is IDataOutputMaker dataOutputMaker)
                     {
