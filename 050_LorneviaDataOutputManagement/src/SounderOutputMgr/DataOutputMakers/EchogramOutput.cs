@@ -167,9 +167,11 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
                 ChannelInfo channelInfo = PingCollector.GeChannelInfoByChannelIDAndPingTime(channelKey, pingInfo.PingTime);
                 if (channelInfo != null)
                 {
-                    // WriteEchogramDatagram returns null after an exception, and then the Length
-                    // read here throws.
+                    // WriteEchogramDatagram returns null after an exception, and then that channel
+                    // adds nothing.
                     Byte[] channelData = WriteEchogramDatagram(channelInfo, pingInfo);
+                    if (channelData == null)
+                        continue;
                     Int32 indx = echogramData.GetLength(0);
                     Array.Resize(ref echogramData, indx + channelData.Length);
                     Array.Copy(channelData, 0, echogramData, indx, channelData.Length);
