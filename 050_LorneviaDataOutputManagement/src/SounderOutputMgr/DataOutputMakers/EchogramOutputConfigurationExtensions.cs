@@ -47,12 +47,12 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             // types.
             config.TVG = stateStorage.GetValue("TVG", "");
 
-            // Ranges are read with int defaults while SaveState writes doubles; missing keys
+            // Ranges are read as doubles, matching what SaveState writes; missing keys
             // become 0, replacing the constructor defaults.
-            config.RangeBottom = stateStorage.GetValue("RangeBottom", (int)0);
-            config.RangeBottomStart = stateStorage.GetValue("RangeBottomStart", (int)0);
-            config.RangeSurface = stateStorage.GetValue("RangeSurface", (int)0);
-            config.RangeSurfaceStart = stateStorage.GetValue("RangeSurfaceStart", (int)0);
+            config.RangeBottom = stateStorage.GetValue("RangeBottom", (double)0);
+            config.RangeBottomStart = stateStorage.GetValue("RangeBottomStart", (double)0);
+            config.RangeSurface = stateStorage.GetValue("RangeSurface", (double)0);
+            config.RangeSurfaceStart = stateStorage.GetValue("RangeSurfaceStart", (double)0);
             config.EchogramBottomCount = stateStorage.GetValue("EchogramBottomCount", (int)0);
             config.EchogramSurfaceCount = stateStorage.GetValue("EchogramSurfaceCount", (int)0);
         }
