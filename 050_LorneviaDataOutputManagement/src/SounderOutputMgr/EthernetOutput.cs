@@ -204,8 +204,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 }
             }
             this.InitializeCommunication();
-            // The request thread is created only once. Later Start calls only re-create the
-            // socket.
+            // The request thread is created once per Start. Stop releases it, so the next Start
+            // creates a new one.
             if (this.parameterRequestThread == null)
             {
                 this.parameterRequestThread = new Thread(new ThreadStart(this.ParameterRequestThread));
@@ -228,6 +228,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 // Abort raises a ThreadAbortException in the receive loop, and that handler closes
                 // the listening client.
                 this.parameterRequestThread.Abort();
+                this.parameterRequestThread = null;
             }
         }
 
@@ -3055,7 +3056,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         }
                     }
                 }
-                // The file copy is written outside the lock and regardless of whether network
+                // The file copy is written under the same lock and regardless of whether network
                 // output is enabled. A datagram can therefore go to the file even when the socket
                 // is off.
                 if (this.sounderStorageManager is IParameterProvider _provider)
@@ -3067,27 +3068,30 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         // The file is opened lazily on the first datagram after saving turns on.
                         // Close() sets it back to null, so the next save session starts a new
                         // file.
-                        if (this.fsEK500 == null)
+                        lock (this)
                         {
-                            parameter = _provider.GetParameter(EKText.FilePathString);
-                            string path = parameter.ToString();
-                            DateTime now = DateTime.Now;
-                            ulong time = (ulong)now.ToFileTime();
-                            string str2 = this.ConstructFileName(path, time, "dg");
-                            // FileMode.Create truncates an existing file. Two sessions started in
-                            // the same UTC second therefore share a name, and the second one
-                            // overwrites the first.
-                            this.fsEK500 = new FileStream(str2, FileMode.Create);
-                        }
-                        if (this.fsEK500 != null)
-                        {
-                            // Each record is a 4-byte length in machine byte order, followed by
-                            // the datagram bytes. Flushing after every record keeps the file
-                            // readable up to the last datagram written.
-                            byte[] bytes = BitConverter.GetBytes(buf.Length);
-                            this.fsEK500.Write(bytes, 0, bytes.Length);
-                            this.fsEK500.Write(buf, 0, buf.Length);
-                            this.fsEK500.Flush();
+                            if (this.fsEK500 == null)
+                            {
+                                parameter = _provider.GetParameter(EKText.FilePathString);
+                                string path = parameter.ToString();
+                                DateTime now = DateTime.Now;
+                                ulong time = (ulong)now.ToFileTime();
+                                string str2 = this.ConstructFileName(path, time, "dg");
+                                // FileMode.Create truncates an existing file. Two sessions started in
+                                // the same UTC second therefore share a name, and the second one
+                                // overwrites the first.
+                                this.fsEK500 = new FileStream(str2, FileMode.Create);
+                            }
+                            if (this.fsEK500 != null)
+                            {
+                                // Each record is a 4-byte length in machine byte order, followed by
+                                // the datagram bytes. Flushing after every record keeps the file
+                                // readable up to the last datagram written.
+                                byte[] bytes = BitConverter.GetBytes(buf.Length);
+                                this.fsEK500.Write(bytes, 0, bytes.Length);
+                                this.fsEK500.Write(buf, 0, buf.Length);
+                                this.fsEK500.Flush();
+                            }
                         }
                     }
                 }
