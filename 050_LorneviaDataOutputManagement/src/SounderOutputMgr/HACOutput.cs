@@ -1040,8 +1040,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
 
                 paramProv.SetParameter_r(parameterName, parameterValue, out result);
                 // A new range rebuilds the subscription string of every enabled sample data type.
-                // Echo trace subscriptions also embed the range, but are not rebuilt on this
-                // branch.
+                // Echo trace subscriptions also embed the range, and are rebuilt here as well.
                 if (rangeSurface.IsEqualName(parameterName) || rangeSurfaceStart.IsEqualName(parameterName))
                 {
                     if (rangeSurface != rngS || rangeSurfaceStart != rngSSt)
@@ -1050,6 +1049,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         if (saveSampleDataPowerDatagram) ChangeSampleDataPowerSubscriptions();
                         if (saveSampleDataSvDatagram) ChangeSampleDataSvSubscriptions();
                         if (saveSampleDataSpDatagram) ChangeSampleDataSpSubscriptions();
+                        if (saveEchoTraceDatagram) ChangeEchoTraceSubscriptions();
                     }
                 }
                 else if (
