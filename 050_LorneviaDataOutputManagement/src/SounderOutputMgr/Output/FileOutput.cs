@@ -138,7 +138,10 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
             if (!String.IsNullOrEmpty(rawFileName) && _iSounderOutputManager.SynchronizeWithRawDataRecording == 1)
             {
                 // It is when a sounder starts logging
-                CloseFile(EnumTerminationMode.Automatic);
+                lock (this)
+                {
+                    CloseFile(EnumTerminationMode.Automatic);
+                }
             }
         }
         #region ValueChangeEvent Handler
@@ -279,8 +282,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
         }
 
         /// <summary>
-        /// Callers are expected to hold the lock; the file path and raw file name handlers call it
-        /// without locking.
+        /// Callers are expected to hold the lock.
         /// </summary>
         private void CloseFile(EnumTerminationMode closingMode)
         {
@@ -422,7 +424,10 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
             if (args.parameterValue == null)
                 return;                             //Parameter exists but may have no readable value
 
-            CloseFile(EnumTerminationMode.Automatic);
+            lock (this)
+            {
+                CloseFile(EnumTerminationMode.Automatic);
+            }
         }
 
         public void Release()
