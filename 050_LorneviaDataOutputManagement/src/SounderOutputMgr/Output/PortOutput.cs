@@ -50,11 +50,12 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
             // Workaround to rebind port to a new port if the port order are changed (UDP, TCP) 
             // Work only as long as a new UDP are not added after a TCP.
             var newPortName = _portListManager.TranslateDisplayIO(_originalPortName);
-            // When the translated name changed, only the name is updated; the stale process is
-            // dropped on the next unchanged notification or rebound in StartCommunication.
+            // When the translated name changed, the name is updated and the stale process is
+            // dropped so that StartCommunication rebinds to the new port.
             if (newPortName != _portName)       // Ugh... this is not a suitable API, but I can't just NULL _commProcess if nothing has changed
             {
                 _portName = _portListManager.TranslateDisplayIO(_originalPortName);
+                _commProcess = null;
                 return;
             }
 
