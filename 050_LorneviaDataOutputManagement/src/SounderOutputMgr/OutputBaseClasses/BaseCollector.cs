@@ -331,7 +331,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.OutputBaseClasses
                     ((IPersistState) newOutputDestination)?.LoadState(pUnkStateContext, bPartialLoad, pIUnkClientsEnum);
 
                     // Add the OutputDestination
-                    AddOutputDestination(newOutputDestination);
+                    if (newOutputDestination != null)
+                        AddOutputDestination(newOutputDestination);
                     // LeaveKey must pair with EnterKey before GetNextKey is called, or the
                     // iteration continues from inside the child key.
                     paramStg.LeaveKey();
