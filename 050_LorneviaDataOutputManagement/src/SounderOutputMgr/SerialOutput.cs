@@ -85,11 +85,16 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             
             // The port is added before its own load so a port whose load throws still exists and
             // keeps its slot; its name is then left out of the published list, and the open key is
-            // not left.
+            // still left.
             subObjects.Add(port);
-            port.LoadConfiguration(configurationStorage.RAWSTG);
-
-            configurationStorage.LeaveKey();
+            try
+            {
+              port.LoadConfiguration(configurationStorage.RAWSTG);
+            }
+            finally
+            {
+              configurationStorage.LeaveKey();
+            }
  						// The published list is built from the names added here, e.g. "L00;L01;"
  						// trimmed to "L00;L01".
  						outputs = outputs + port.Name + ";";
@@ -205,12 +210,17 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
           try
           {
             configurationStorage.EnterKey("L" + i.ToString("D02"));
-            // The cast requires every sub object to be a SerialOutputPort; others are logged and
-            // skipped.
-            SerialOutputPort port = (SerialOutputPort)subObjects[i];
-            port.SaveState(configurationStorage.RAWSTG, false, null);
-
-            configurationStorage.LeaveKey();
+            try
+            {
+              // The cast requires every sub object to be a SerialOutputPort; others are logged and
+              // skipped.
+              SerialOutputPort port = (SerialOutputPort)subObjects[i];
+              port.SaveState(configurationStorage.RAWSTG, false, null);
+            }
+            finally
+            {
+              configurationStorage.LeaveKey();
+            }
           }
           catch (Exception ex)
           {
