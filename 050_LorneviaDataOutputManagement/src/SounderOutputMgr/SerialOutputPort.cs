@@ -449,6 +449,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     if (channel != null)
                     {
                         this.channelID.Update(channel);
+                        this.channelIndex = Array.IndexOf(this.channelList, channel);
                         this.ActivateChannel(channel);
                     }
                 }
@@ -517,7 +518,14 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                                 {
                                     if (this.depthBackup >= 0.0)
                                     {
-                                        s = this.FormatDHB();
+                                        double pendingBiomass = this.biomass;
+                                        string flushed = this.FormatDHB();
+                                        byte[] flushBuf = Encoding.ASCII.GetBytes(flushed);
+                                        this.protocolObj.SendFormated(ref flushBuf[0], flushed.Length, this.commProcess);
+                                        if (this.lastBiomassTime == DateTime.FromFileTime((long)depth.Time).ToUniversalTime())
+                                        {
+                                            this.biomass = pendingBiomass;
+                                        }
                                         // Each depth telegram retries the biomass subscription
                                         // until biomassSubscribeEfforts reaches zero.
                                         // ActivateChannel sets the budget to 10.
