@@ -175,6 +175,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
         {
             // The handler is detached before Terminate, so teardown raises no Apply updates on a
             // closing form.
+            if (paramSet == null) return;
             paramSet.StateChanged -= ParameterSetStateChanged;
             paramSet.Terminate();
         }
