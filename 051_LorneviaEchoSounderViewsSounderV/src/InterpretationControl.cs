@@ -244,9 +244,9 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 				try
 				{
 					// Only edits the user types react. Setting edit.Value from code (the relValue
-					// and absValue setters, and the clamp below) also raises ValueChanged, and
-					// without this check those writes would re-enter here.
-					if (!this.edit.Focused)
+					// and absValue setters) also raises ValueChanged, and without this check
+					// those writes would re-enter here.
+					if (!this.edit.ContainsFocus)
 						return;
 
 					double value = (double)this.edit.Value;

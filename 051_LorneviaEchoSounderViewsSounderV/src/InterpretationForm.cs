@@ -917,7 +917,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 					// raises ValueChanged. Only a change while the box has focus comes from the
 					// operator, and only that change should adjust the percentage and notify the
 					// form.
-					if (!edit.Focused)
+					if (!edit.ContainsFocus)
 						return;
 					double newValue = (double)edit.Value;
 					// The same clamp as the percent handler, in absolute units. With totalSa 1000,
