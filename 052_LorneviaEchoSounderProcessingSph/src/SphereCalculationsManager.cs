@@ -56,6 +56,7 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
             if (lib != null)
             {
                 SphereCalculationsMgrLib.SphereCalculationsMgrLib.SphereCalculationsMgrLib_delete(new System.IntPtr(lib));
+                sphereCalculationsMgrLib = null;
             }
 
             for (int i = 0; i < _listOfSpheres.Count; i++)
@@ -273,13 +274,14 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
                 hParStg3.NavigateUp();
                 n++;
             }
-            // A write failure is logged at debug level only, and the method still returns true.
+            // A write failure is logged at debug level, and the method returns false.
             _sphereDataFileStorage.SaveToXmlFile(_sphereDataFileWithPath, ref errorMsg, ref ret);
             if (ret != 0)
             {
                 string msg = "Failed to open file: ";
                 msg = msg + _sphereDataFileWithPath;
                 MsgLog.LogDebugMessage(msg);
+                return false;
             }
 
             return true;
