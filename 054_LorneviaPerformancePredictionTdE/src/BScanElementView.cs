@@ -433,6 +433,8 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 Point point = new Point();
                 Rectangle rect = new Rectangle(point, size1);
                 System.Drawing.Imaging.BitmapData bitmapdata = m_bmBScan.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                try
+                {
                 byte* numPtr = (byte*)bitmapdata.Scan0.ToPointer();
                 firstElementShown = hScrollBar1.Value;
                 int num1 = 0;
@@ -470,7 +472,11 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     m_bmBScan.Palette = m_cpColor64BScan;
                 else
                     m_bmBScan.Palette = m_cpGreyBScan;
-                m_bmBScan.UnlockBits(bitmapdata);
+                }
+                finally
+                {
+                    m_bmBScan.UnlockBits(bitmapdata);
+                }
                 // Control.BackgroundImage ignores assignment of the same instance. Clearing it
                 // first makes the PictureBox show the redrawn bitmap.
                 pictureBox1.BackgroundImage = null;
