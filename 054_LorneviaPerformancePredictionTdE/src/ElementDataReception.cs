@@ -497,11 +497,13 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                                     eAD.NoOfSamples = _amplitudeSamplesReceived[i];
                             }
                             // publish the result, on a threadpool
+                            ElementAmplitudeData publishedAmplitudeData = eAD;
+                            eAD = new ElementAmplitudeData();
+                            ResetAmplitudeSamplesReception();
                             System.Threading.ThreadPool.QueueUserWorkItem((object state) =>
                             {
-                                Publish(eAD);
-                                eAD.Reset();
-                                ResetAmplitudeSamplesReception();
+                                Publish(publishedAmplitudeData);
+                                publishedAmplitudeData.Reset();
                             });
                         }
                     }
@@ -562,11 +564,13 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                             }
 
                             // publish data
+                            ElementComplexData publishedComplexData = eCD;
+                            eCD = new ElementComplexData();
+                            ResetComplexSamplesReception();
                             System.Threading.ThreadPool.QueueUserWorkItem((object state) =>
                             {
-                                Publish(eCD);
-                                eCD.Reset();
-                                ResetComplexSamplesReception();
+                                Publish(publishedComplexData);
+                                publishedComplexData.Reset();
                             });
                         }
                     }
