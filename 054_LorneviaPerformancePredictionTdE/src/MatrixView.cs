@@ -938,7 +938,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     elementSampleMethod = ElementSampleMethodType.Amplitude;
                     decimationMethod = DecimationMethodType.Average;
                     // Local indicator that we shall show spec.info
-                    topLevelManager.SetInfo("MatrixActive", bITEMode);
+                    if (topLevelManager != null) topLevelManager.SetInfo("MatrixActive", bITEMode);
                 }
                 else if (bITEMode == BITEModeType.ElementPhase)
                 {
@@ -946,7 +946,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     elementSampleMethod = ElementSampleMethodType.Complex;
                     decimationMethod = DecimationMethodType.Single;
                     // Local indicator that we shall show spec.info
-                    topLevelManager.SetInfo("MatrixActive", bITEMode);
+                    if (topLevelManager != null) topLevelManager.SetInfo("MatrixActive", bITEMode);
                 }
                 else
                 {
@@ -954,7 +954,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     elementSampleMethod = ElementSampleMethodType.Amplitude;
                     decimationMethod = DecimationMethodType.Average;
                     // Local indicator that we shall show spec.info
-                    topLevelManager.SetInfo("MatrixActive", bITEMode);
+                    if (topLevelManager != null) topLevelManager.SetInfo("MatrixActive", bITEMode);
                 }
                 // This must run after specialProcessing is updated, because it returns early in
                 // Normal mode.
@@ -1422,7 +1422,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                             int elementNumber = ElementNumber(elementH, elementV);
                             // Cells past the received element count are drawn with palette index
                             // 0.
-                            if (elementNumber < sampleArray.NumberOfElements)
+                            if (elementNumber >= 0 && elementNumber < sampleArray.NumberOfElements)
                             {
                                 // Only sample 0 of each element is shown.
                                 c = (byte)dalc.Level((double)(sampleArray.f[elementNumber, 0]));
