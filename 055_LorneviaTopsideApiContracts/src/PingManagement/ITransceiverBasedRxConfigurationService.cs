@@ -6,7 +6,7 @@ namespace Lornevia.TopsideApiContracts.PingManagement
     /// <summary>
     /// Defines the operations to control the Bridges TransceiverBasedRx Configurations.
     /// </summary>
-    [ServiceContract(Namespace = "http://Lornevia.TopsideApiContracts.PingManagement", CallbackContract = typeof(IPingRxConfigurationServiceClient), SessionMode = SessionMode.Required)]
+    [ServiceContract(Namespace = "http://Lornevia.TopsideApiContracts.PingManagement", CallbackContract = typeof(ITransceiverBasedRxConfigurationServiceClient), SessionMode = SessionMode.Required)]
     internal interface ITransceiverBasedRxConfigurationService
     {
         /// <summary>
