@@ -15,7 +15,9 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common
         /// With internal setters, other assemblies can set the coordinates only through the
         /// constructor.
         /// </summary>
+        [DataMember]
         public double LatitudeRad { get; internal set; }
+        [DataMember]
         public double LongitudeRad { get; internal set; }
     }
 }
