@@ -1151,6 +1151,7 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiDataTypes.NavigationAndMotion
         /// <summary>
         /// Specifies whether the last data has "timed out", i.e. is too old to use.
         /// </summary>
+        [DataMember]
         public bool HasTimedOut;
         #endregion
     }
