@@ -51,7 +51,10 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr.IppWrappers
         unsafe private void UnsafeCleanup()
         {
             if (_elements != null)
+            {
                 Marshal.FreeCoTaskMem((IntPtr)_elements);
+                _elements = null;
+            }
         }
 
         /// <summary>
