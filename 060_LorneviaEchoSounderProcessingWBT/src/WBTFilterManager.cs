@@ -44,7 +44,10 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr
         unsafe private void cleanupMgrLib()
         {
             if (m_WBTFilterMgrLib != null)
+            {
                 Marshal.FreeHGlobal((IntPtr)m_WBTFilterMgrLib);
+                m_WBTFilterMgrLib = null;
+            }
         }
 
         /// <summary>
