@@ -81,10 +81,18 @@ namespace Lornevia.WcfServicesHost
                 // _servicesBaseAddress.
                 CheckValidServiceBaseAddress(Integrator);
                 // Services open on a pool thread so acquiring services returns without waiting for
-                // hosts to start; an exception thrown there is not caught by the handler below.
+                // hosts to start; an exception thrown there is logged on that thread, not by the
+                // handler below.
                 ThreadPool.QueueUserWorkItem((state) =>
                 {
-                    OpenAllServiceHosts();
+                    try
+                    {
+                        OpenAllServiceHosts();
+                    }
+                    catch (Exception ex)
+                    {
+                        MsgLog.LogDebugMessage("Exception in TopsideServiceManager.OpenAllServiceHosts: " + ex.Message);
+                    }
                 });
 
                 return retVal;
