@@ -1508,6 +1508,7 @@ namespace Lornevia.ScreenManagement.WindowManager
                 // Define the snapshot folder
                 var installationInfo = (IInstallationInfo3) integrator;
                 string dir = installationInfo.ApplicationDocumentsRootCatalog;
+                _screenDumpFolder = _rootConfiguration.GetStrValue("ScreenDumpFolder", _screenDumpFolder);
                 string snapShotFolder = dir + @"\" + _screenDumpFolder;
                 int result;
                 SetParameter_r("SnapShotFolder", snapShotFolder, out result);
