@@ -83,7 +83,10 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                         return FirstPingNumber();	// Beyond oldest
                     }
                     if (distance > _pingData[_displayedPings[_displayedPings.Count-1]].LogDistance)
-                        return _displayedPings.Count-1;	// Beyond newest
+                    {
+                        result = 2;
+                        return _displayedPings[_displayedPings.Count-1];	// Beyond newest
+                    }
 
                     long ping = -1;
                     if (Monitor.TryEnter(_displayedPings, 1000))
@@ -357,6 +360,8 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
             {
                 if (_pingData == null)
                     return;
+                lock (_pingData)
+                {
                 if (Monitor.TryEnter(_displayedPings, 1000))
                 {
                     try
@@ -496,6 +501,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 else
                 {
                     MsgLog.LogDebugMessage("Failed to enter lock in RecalculateBuffer.");
+                }
                 }
             }
             catch (Exception ex)
