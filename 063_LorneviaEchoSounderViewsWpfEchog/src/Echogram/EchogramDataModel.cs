@@ -646,7 +646,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
             if (pc == null)
                 return;
 
-            if (pc.Samples.GetLength(0) < _audioBeamIndex-2)
+            if (_audioBeamIndex < 0 || pc.Samples.GetLength(0) <= _audioBeamIndex)
                 return;
             short[] parc = pc.Samples[_audioBeamIndex];
 
@@ -2497,7 +2497,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                             PingInfo aPing = _dataContainer.GetPingData(i);
                             if (aPing != null && aPing.LogDistance >= distance)
                             {
-                                index = i;
+                                index = _dataContainer.DisplayedPings.IndexOf(i);
                                 break;
                             }
                         }
@@ -2515,7 +2515,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 {
                     MsgLog.LogDebugMessage("Failed to enter lock in Distance2Pixel.");
                 }
-                if (index > 0)                                                                          // find pixel/history no corresponding to distance
+                if (index >= 0)                                                                         // find pixel/history no corresponding to distance
 				{
 					result = 0;
 					return (index + _dataContainer.ActualLength - _dataContainer.DisplayedPingCounts);		
