@@ -308,10 +308,10 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                             {
                                 drawingContext.DrawLine(trawlPen, new System.Windows.Point(50, yVal), new System.Windows.Point(historyBitmap.Width - 5, yVal));
                             }
-                            if (seg.DisplayOpening) // Upper and lower?
+                            if (seg.DisplayOpening && seg.LowerLine.Count > 0) // Upper and lower?
                             {
-                                // LowerLine.Values[0] is read without checking Count here. The
-                                // multi-point branch does check LowerLine.Count before use.
+                                // LowerLine.Values[0] is read only when LowerLine has points, as
+                                // in the multi-point branch.
                                 yVal = _parent.Depth2Pixel(seg.LowerLine.Values[0], 0, 0, historyBitmap.PixelHeight, out yPixel);
                                 if (yVal > 10 && historyBitmap.Height - yVal > 10)
                                 {
