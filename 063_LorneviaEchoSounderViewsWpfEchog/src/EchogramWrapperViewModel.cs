@@ -153,6 +153,17 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 }
                 this.EchogramControl.AcquireServices(ServiceProvider);
 
+                EchogramView echogramView = this.EchogramControl as EchogramView;
+                if (echogramView != null)
+                {
+                    _sonarEchogram = echogramView.SonarEchogram;
+                }
+
+                if (!_sonarEchogram && WorkspaceDataModel != null)
+                {
+                    _subscriptionController = new SubscriptionController(ServiceProvider, this.EchogramControl);
+                }
+
                 // The current configuration is pulled right after subscribing, so range, gain and
                 // dead zone are set before the first change notification. It is sent with the Any
                 // hint so that every branch runs.
@@ -179,7 +190,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                     _sonarEchogram = wpfEchogram.SonarEchogram;
                 }
                 
-                if (!_sonarEchogram)
+                if (!_sonarEchogram && _subscriptionController == null)
                 {
                     _subscriptionController = new SubscriptionController(ServiceProvider, this.EchogramControl);
                 }
@@ -370,6 +381,21 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 _subscriptionController = null;
             }
 
+            if (_controller != null)
+            {
+                if (IsVisible || !_closeOnHide)
+                {
+                    IFanSubscriber subscriber = (IFanSubscriber)_controller.Unsubscribe(String.Empty, _pingId);
+                    if (subscriber != null)
+                    {
+                        subscriber.FanParcel -= ControllerFanParcel;
+                    }
+                }
+                _controller.PingStartEvent -= ControllerPingStartEvent;
+                _controller.PingFinished -= ControllerPingFinished;
+                _controller = null;
+            }
+
             if (EchogramControl != null)
             {
                 EchogramControl.ReleaseServices();
@@ -378,6 +404,16 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             if (_paramSet != null)
             {
                 _paramSet.Unsubscribe();
+
+                _biomassPane.ValueChangeEvent -= PaneViewValueChangeEvent;
+                _tsDistributionPane.ValueChangeEvent -= PaneViewValueChangeEvent;
+                _singleTargetPositionPane.ValueChangeEvent -= PaneViewValueChangeEvent;
+                _zoomPane.ValueChangeEvent -= PaneViewValueChangeEvent;
+                _displayGain.ValueChangeEvent -= DisplayGainValueChangeEvent;
+                _echogramTooltipFlag.ValueChangeEvent -= EchogramTooltipFlag_ValueChangeEvent;
+                _echogramOrientation.ValueChangeEvent -= EchogramOrientation_ValueChangeEvent;
+                _selectedName.ValueChangeEvent -= SelectedName_ValueChangeEvent;
+                _paneTransparency.ValueChangeEvent -= _paneTransparency_ValueChangeEvent;
             }
 
             _paramStg = null;
@@ -405,9 +441,9 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 // Subscribing again on every show must be matched by the unsubscribe on hide.
                 // Otherwise the event handlers are attached twice.
                 IFanSubscriber subscriber = this._controller.Subscribe(String.Empty, _pingId);
+                _controller.PingStartEvent += ControllerPingStartEvent;
                 if (sonarEchogram)
                 {
-                    _controller.PingStartEvent += ControllerPingStartEvent;
                     _controller.PingFinished += ControllerPingFinished;
 
                     if (subscriber != null)
@@ -423,9 +459,9 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             else
             {
                 IFanSubscriber subscriber = (IFanSubscriber)this._controller.Unsubscribe(String.Empty, _pingId);
+                _controller.PingStartEvent -= ControllerPingStartEvent;
                 if (sonarEchogram)
                 {
-                    _controller.PingStartEvent -= ControllerPingStartEvent;
                     _controller.PingFinished -= ControllerPingFinished;
 
                     if (subscriber != null)
