@@ -57,6 +57,20 @@ namespace Lornevia.Tests
         }
 
         [Fact]
+        public void TransmitDirectionIsTheArraysZAxisInTheVesselFrame()
+        {
+            var vessel = new Vessel();
+            // The array tilted 0.3 rad about Y: its X axis points up, so its Z axis points down and forward.
+            vessel.SetArrayInstallationData(new OffsetAndRotation
+            {
+                Offset = new Offset { X = 1, Y = 2, Z = 3 },
+                Rotation = new Rotation { AroundX = 0, AroundY = 0.3, AroundZ = 0 }
+            });
+
+            AssertVector(Math.Sin(0.3), 0, Math.Cos(0.3), vessel.TransducerInstalledTransmitDirection);
+        }
+
+        [Fact]
         public void AttitudeSignsAndQuaternionOrderMatchTheMatrices()
         {
             // Heading turns the bow to starboard, pitch lifts the bow, roll lowers the starboard side.
