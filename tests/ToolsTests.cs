@@ -81,5 +81,35 @@ namespace Lornevia.Tests
                 }
             }
         }
+
+        [Fact]
+        public void AStoreThatFailsKeepsTheFormerRestoreFileAndDoesNotEndWithSuccess()
+        {
+            string keyName = @"Software\LorneviaTests\" + Guid.NewGuid().ToString("N");
+            using (var dir = new TempFolder())
+            {
+                try
+                {
+                    Registry.CurrentUser.CreateSubKey(keyName).SetValue("Count", 7);
+                    string key = "<Key root=\"HKEY_CURRENT_USER\" name=\"" + keyName + "\"><Value>Count</Value></Key>";
+                    File.WriteAllText(dir.File("defs.xml"), "<Registry>" + key + "</Registry>");
+                    Assert.Equal(0, TempFolder.RunMain("RegistryStoreRestore", "s:" + dir.File("defs.xml")));
+                    string former = File.ReadAllText(dir.File("defs.Restore.xml"));
+
+                    // The second Key has no name, so the store stops there.
+                    File.WriteAllText(dir.File("defs.xml"), "<Registry>" + key + "<Key root=\"HKEY_CURRENT_USER\"/></Registry>");
+                    int code = 0;
+                    try { code = TempFolder.RunMain("RegistryStoreRestore", "s:" + dir.File("defs.xml")); }
+                    catch (System.Reflection.TargetInvocationException) { code = -1; }
+
+                    Assert.NotEqual(0, code);
+                    Assert.Equal(former, File.ReadAllText(dir.File("defs.Restore.xml")));
+                }
+                finally
+                {
+                    Registry.CurrentUser.DeleteSubKeyTree(keyName, false);
+                }
+            }
+        }
     }
 }
