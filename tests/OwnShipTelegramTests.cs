@@ -262,5 +262,25 @@ namespace Lornevia.Tests
                 Until(() => outputs.SynchronizeWithRawDataRecording == 1);
             });
         }
+
+        [Fact]
+        public void ARemoteCommandTelegramFromASourceOtherThanTheSelectedOneSetsNothing()
+        {
+            ParameterAttributeKeys.Supply();
+            WithServer(new[] { EKText.SounderOutputManagerString }, (manager, send) =>
+            {
+                var outputs = (ISounderOutputManager)manager.GetService(typeof(ISounderOutputManager));
+                var navigation = (INavigationAndMotion)manager.GetService(typeof(INavigationAndMotion));
+                int result = -1;
+                ((IParameterServerDN)manager.GetService(typeof(IParameterServerDN))).SetParameterNC_r(
+                    EKText.SounderOutputManagerString + "/" + EKText.SynchronizeWithRawDataRecordingString, 0, ref result);
+
+                send("RCCMD,STARTLOGGING");
+                // The position sent after it shows that the command was handled.
+                send("GPGGA,120000.00,6030.000,N,00515.000,W,1,08,0.9,10.0,M,45.0,M,,");
+                Until(() => navigation.NavigationData.NavigationData.Position.SurfacePosition.Latitude != 0);
+                Assert.Equal(0, outputs.SynchronizeWithRawDataRecording);
+            }, document => ((XmlElement)document.SelectSingleNode("/ApplicationConfiguration/OwnShipManager/RemoteControl")).SetAttribute("RemoteControlSource", "CMD2"));
+        }
     }
 }
