@@ -323,6 +323,27 @@ namespace Lornevia.Tests
         }
 
         /// <summary>
+        /// A ping span of 0 opens no interval, and the last ping still sends MasterRun.
+        /// </summary>
+        [Fact]
+        public void APingSpanOfZeroOpensNoIntervalAndTheLastPingStillSendsMasterRun()
+        {
+            WithLaunchedCalculation(c =>
+            {
+                c.Set(EKText.HorizontalAxisString, (int)enumViewAxis.axisPingNumber);
+                c.Set(EKText.PingSpanString, 0);
+                c.Calculation.SetLogInterval(0, 4, 13);
+                for (int ping = 1; ping <= 5; ping++)
+                {
+                    c.Pings.Ping(ping, 0.01 * ping, (ulong)ping * Second);
+                }
+
+                Assert.Empty(c.NewIntervals());
+                Assert.Equal(new[] { (int)enumRegGridMessages.Grid_Data_MasterRun }, c.Posted(EKMessages.WM_GRID_RECALCULATION));
+            });
+        }
+
+        /// <summary>
         /// CalculationIntervalForm (WinForms, under Xvfb) on the launched manager: it shows the
         /// current axis and span; choosing pings and a new span, OK sets both parameters.
         /// </summary>
