@@ -142,6 +142,32 @@ namespace Lornevia.Tests
         }
 
         /// <summary>
+        /// 6 nmi turned to metres (11112 m) stops at the field's maximum, 10001 m, which OK stores.
+        /// </summary>
+        [Fact]
+        public void CalculationIntervalFormTurnsALongDistanceIntoTheLargestMetreValue()
+        {
+            CalculationTests.WithLaunchedCalculation(c =>
+            {
+                var form = new CalculationIntervalForm();
+                ((IFormControl)form).Initialize(new object[] { c.Manager });
+                SensorFormsTests.Show(form);
+                CalculationTests.Control<RadioButton>(form, "radioDistance").Checked = true;
+                var distance = CalculationTests.Control<NumericUpDown>(form, "distanceUpDown");
+                distance.Value = 6;
+                var combo = CalculationTests.Control<ComboBox>(form, "comboDistanceUnit");
+                combo.SelectedIndex = combo.FindStringExact("m");
+                Assert.Equal(10001m, distance.Value);
+                CalculationTests.Control<Button>(form, "ButtonOk").PerformClick();
+                Application.DoEvents();
+
+                object span;
+                c.Calculation.GetLogInterval((int)enumViewAxis.axisVesselDistance, out span, 1);
+                Assert.Equal(10001.0, Convert.ToDouble(span));
+            });
+        }
+
+        /// <summary>
         /// The interval by time: 2 typed in each unit (h, min, s) is stored as that many hours,
         /// minutes and seconds of 100-ns ticks.
         /// </summary>
