@@ -300,6 +300,28 @@ namespace Lornevia.Tests
             }
         }
 
+        /// <summary> A row with an unreadable value, or a first depth out of range, is skipped; the rest of the file is read. </summary>
+        [Fact]
+        public void XbtSkipsAnUnreadableRowAndAnOutOfRangeFirstDepth()
+        {
+            string unreadable = WriteProfile("0.0 12.0 1495.0", "5.0 n/a 1493.0", "10.0 11.0 1492.0");
+            string negative = WriteProfile("-1.0 12.0 1495.0", "0.0 12.0 1495.0", "10.0 11.0 1492.0");
+            try
+            {
+                var xbt = new XBT();
+                Assert.True(xbt.ReadProfile(unreadable));
+                Assert.Equal(new[] { 0.0, 1495.0, 10.0, 1492.0 }, xbt.SoundSpeedProfile);
+
+                Assert.True(xbt.ReadProfile(negative));
+                Assert.Equal(new[] { 0.0, 1495.0, 10.0, 1492.0 }, xbt.SoundSpeedProfile);
+            }
+            finally
+            {
+                File.Delete(unreadable);
+                File.Delete(negative);
+            }
+        }
+
         private static void Slide(GlacialList list, int row, int percent)
         {
             var slider = (UserControl1)list.Items[row].SubItems[2].Control;
