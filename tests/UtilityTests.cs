@@ -182,6 +182,17 @@ namespace Lornevia.Tests
         }
 
         [Fact]
+        public void ASaveThatFailsIsReportedToTheCaller()
+        {
+            using (var dir = new TempFolder())
+            {
+                XmlStructuredStorage config = XmlStructuredStorage.CreateFromString("<ApplicationConfiguration><Sounder Range=\"1\"/></ApplicationConfiguration>");
+                Assert.False(config.Save(Path.Combine(dir.File("absent"), "config.xml")));
+                Assert.True(config.Save(dir.File("config.xml")));
+            }
+        }
+
+        [Fact]
         public void MessagesReachTheStatusSinkDirectlyAndThroughTheNLogTarget()
         {
             var sink = new RecordingStatusSink();
