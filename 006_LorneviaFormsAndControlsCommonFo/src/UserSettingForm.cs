@@ -104,12 +104,8 @@ namespace Lornevia.FormsAndControls.CommonForms
                     else
                     {
                         // The trailing extension is stripped for display, so "Survey.set" shows as
-                        // "Survey". ApplyChanges adds the
-                        // extension back.
-                        string displayName = settingName;
-                        if (!string.IsNullOrEmpty(extension) && settingName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
-                            displayName = settingName.Substring(0, settingName.Length - extension.Length);
-                        ListViewItem item = listViewUserSettings.Items.Add(displayName);
+                        // "Survey". ApplyChanges adds the extension back.
+                        ListViewItem item = listViewUserSettings.Items.Add(DisplayName(settingName));
                         if (iUserIndex < imageListUserSettings.Images.Count)
                             item.ImageIndex = iUserIndex;
                         else
@@ -130,10 +126,7 @@ namespace Lornevia.FormsAndControls.CommonForms
                 int iFactoryIndex = 0;
                 foreach (string settingName in stateEnumList2)
                 {
-                    string displayName = settingName;
-                    if (!string.IsNullOrEmpty(extension) && settingName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
-                        displayName = settingName.Substring(0, settingName.Length - extension.Length);
-                    ListViewItem item = listViewFactoryDefaults.Items.Add(displayName);
+                    ListViewItem item = listViewFactoryDefaults.Items.Add(DisplayName(settingName));
                     if (iFactoryIndex < imageListFactoryDefaults.Images.Count)
                         item.ImageIndex = iFactoryIndex;
                     else
@@ -142,6 +135,16 @@ namespace Lornevia.FormsAndControls.CommonForms
                 }
             }
 
+        }
+
+        /// <summary>
+        /// The setting name without its trailing extension, e.g. "Survey.v2.set" gives "Survey.v2".
+        /// </summary>
+        private string DisplayName(string settingName)
+        {
+            if (!string.IsNullOrEmpty(extension) && settingName.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                return settingName.Substring(0, settingName.Length - extension.Length);
+            return settingName;
         }
         // -----------------------------------------------------------
         private void ApplyChanges()

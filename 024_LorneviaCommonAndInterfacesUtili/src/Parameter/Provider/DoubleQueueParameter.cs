@@ -36,14 +36,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
 
         /// <summary>
         /// ElementAt on a Queue walks from the head each call, so this comparison is quadratic in
-        /// length. Arrays and queues of different lengths are never equal.
+        /// length. The queue must hold at least val.Length elements.
         /// </summary>
         internal static bool ValueEqual(Double[] val, Queue<Double> paramValue)
         {
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue.ElementAt(i))

@@ -33,16 +33,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         }
 
         /// <summary>
-        /// Returns false when the array and the list differ in length; otherwise compares
-        /// element by element.
+        /// Assumes the list has at least val.Length elements; a shorter list throws. Extra list
+        /// elements are ignored.
         /// </summary>
         internal static bool ValueEqual(float[] val, List<float> paramValue)
         {
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
-
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])

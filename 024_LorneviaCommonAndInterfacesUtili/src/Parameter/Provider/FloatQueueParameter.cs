@@ -67,11 +67,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(float[] val, Queue<float> paramValue)
         {
-            // Arrays and queues of different lengths are never equal.
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
+            // Only the first val.Length elements are compared, so a queue holding extra trailing
+            // items still counts as equal. A val longer than the queue makes ElementAt throw.
             for (int i = 0; i < val.Length; i++)
             {
                 // ElementAt walks the queue from the front on each call, so the whole comparison

@@ -53,11 +53,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(int[] val, List<int> paramValue)
         {
-            // Lengths are compared first, then each item in order.
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
+            // Only a prefix is compared, so a list with extra items still matches. A val longer
+            // than the list makes the indexer throw.
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])

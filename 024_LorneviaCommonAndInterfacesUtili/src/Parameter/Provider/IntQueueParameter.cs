@@ -52,12 +52,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(int[] val, Queue<int> paramValue)
         {
-            // Lengths must match before items are compared. Each ElementAt call rescans the queue
-            // from the front.
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
+            // Only the first val.Length items are compared, and each ElementAt call rescans the
+            // queue from the front. If val is longer than the queue, ElementAt throws.
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue.ElementAt(i))

@@ -16,7 +16,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// Constructs a long long list parameter
         /// </summary>
         public LongLongListParameter()
-            : base(System.Runtime.InteropServices.VarEnum.VT_I8, 0, StringToLongLong, ValueEqual)
+            : base(System.Runtime.InteropServices.VarEnum.VT_I4, 0, StringToLongLong, ValueEqual)
         {
         }
 
@@ -38,11 +38,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(ulong[] val, List<ulong> paramValue)
         {
-            // Lengths must match before items are compared.
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
+            // Only val's length is checked, so a longer list with a matching prefix counts as
+            // equal. A longer val throws ArgumentOutOfRangeException.
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])

@@ -17,7 +17,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// Constructs a long queue parameter
         /// </summary>
         public LongLongQueueParameter()
-            : base(System.Runtime.InteropServices.VarEnum.VT_I8, 0, StringToLongLong, ValueEqual)
+            : base(System.Runtime.InteropServices.VarEnum.VT_I4, 0, StringToLongLong, ValueEqual)
         {
         }
 
@@ -40,11 +40,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// <returns>True if the two are equal, false if they are not</returns>
         internal static bool ValueEqual(ulong[] val, Queue<ulong> paramValue)
         {
-            // Lengths must match before items are compared. ElementAt rescans the queue each time.
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
+            // Only the first val.Length items are compared. ElementAt rescans the queue each time
+            // and throws if val is the longer one.
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue.ElementAt(i))

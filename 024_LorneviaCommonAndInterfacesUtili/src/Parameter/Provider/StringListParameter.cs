@@ -19,14 +19,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         }
 
         /// <summary>
-        /// Lengths must match before items are compared.
+        /// Only a prefix is compared, as for the other list parameters.
         /// </summary>
         internal static bool ValueEqual(string[] val, List<string> paramValue)
         {
-            if (val.Length != paramValue.Count)
-            {
-                return false;
-            }
             for (int i = 0; i < val.Length; i++)
             {
                 if (val[i] != paramValue[i])
