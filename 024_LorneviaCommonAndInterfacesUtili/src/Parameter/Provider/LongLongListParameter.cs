@@ -16,7 +16,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// Constructs a long long list parameter
         /// </summary>
         public LongLongListParameter()
-            : base(System.Runtime.InteropServices.VarEnum.VT_I4, 0, StringToLongLong, ValueEqual)
+            : base(System.Runtime.InteropServices.VarEnum.VT_I8, 0, StringToLongLong, ValueEqual)
         {
         }
 

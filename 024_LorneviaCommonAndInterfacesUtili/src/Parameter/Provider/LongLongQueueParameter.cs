@@ -17,7 +17,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         /// Constructs a long queue parameter
         /// </summary>
         public LongLongQueueParameter()
-            : base(System.Runtime.InteropServices.VarEnum.VT_I4, 0, StringToLongLong, ValueEqual)
+            : base(System.Runtime.InteropServices.VarEnum.VT_I8, 0, StringToLongLong, ValueEqual)
         {
         }
 
