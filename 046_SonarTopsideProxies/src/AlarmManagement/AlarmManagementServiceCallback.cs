@@ -71,6 +71,17 @@ namespace SonarTopsideProxies.AlarmManagement
             }
         }
 
+        /// <summary>
+        /// The cached adapter of this type as IAlarmOperation, looked up under the lock.
+        /// </summary>
+        private IAlarmOperation AlarmOperation(AlarmType alarmType)
+        {
+            lock (_alarmOperationAdapters)
+            {
+                return _alarmOperationAdapters[alarmType] as IAlarmOperation;
+            }
+        }
+
         public void NotifyAlarmChange(AlarmType alarmType, AlarmState alarmState)
         {
             // Crane and winch alarms are not handled through the general alarm operations
@@ -81,11 +92,7 @@ namespace SonarTopsideProxies.AlarmManagement
 
             // The indexer throws KeyNotFoundException when no adapter has been requested for this
             // type; the null check only covers an entry of another kind.
-            IAlarmOperation alarmOp;
-            lock (_alarmOperationAdapters)
-            {
-                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-            }
+            IAlarmOperation alarmOp = AlarmOperation(alarmType);
             if (alarmOp != null)
             {
                 alarmOp.FireOnAlarmChange(alarmState);
@@ -101,11 +108,7 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            IAlarmOperation alarmOp;
-            lock (_alarmOperationAdapters)
-            {
-                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-            }
+            IAlarmOperation alarmOp = AlarmOperation(alarmType);
             if (alarmOp != null)
             {
                 alarmOp.FireOnSoundEnabledChange(audioOn);
@@ -121,11 +124,7 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            IAlarmOperation alarmOp;
-            lock (_alarmOperationAdapters)
-            {
-                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-            }
+            IAlarmOperation alarmOp = AlarmOperation(alarmType);
             if (alarmOp != null)
             {
                 alarmOp.FireOnFirstLimitChange(alarmLimit);
@@ -141,11 +140,7 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            IAlarmOperation alarmOp;
-            lock (_alarmOperationAdapters)
-            {
-                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-            }
+            IAlarmOperation alarmOp = AlarmOperation(alarmType);
             if (alarmOp != null)
             {
                 alarmOp.FireOnSecondLimitChange(alarmLimit);
@@ -167,11 +162,7 @@ namespace SonarTopsideProxies.AlarmManagement
             
                         // Runs later than the notification, so the dictionary may have been
                         // cleared by Terminate in the meantime.
-                        IAlarmOperation alarmOp;
-                        lock (_alarmOperationAdapters)
-                        {
-                            alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-                        }
+                        IAlarmOperation alarmOp = AlarmOperation(alarmType);
                         if (alarmOp != null)
                         {
                             alarmOp.FireOnElementsCausingAlarmChange(alarmElements);
@@ -188,11 +179,7 @@ namespace SonarTopsideProxies.AlarmManagement
             }
 
             // Same rule as above: the type must already have an adapter in the dictionary.
-            IAlarmOperation alarmOp;
-            lock (_alarmOperationAdapters)
-            {
-                alarmOp = _alarmOperationAdapters[alarmType] as IAlarmOperation;
-            }
+            IAlarmOperation alarmOp = AlarmOperation(alarmType);
             if (alarmOp != null)
             {
                 alarmOp.FireOnElementsEnabledForAlarmChange(alarmEnabledElement);

@@ -36,12 +36,7 @@ namespace SonarTopsideProxies.PingManagement
 				LogMethodCallInfo(txtConfiguration);
 			} // end - foreach
 
-			IPingAdministrationServiceClient [ ] snapshot ;
-			lock ( _subscribers )
-			{
-				snapshot = _subscribers.ToArray () ;
-			}
-			foreach ( IPingAdministrationServiceClient subscriber in snapshot )
+			foreach ( IPingAdministrationServiceClient subscriber in Subscribers () )
 			{
 				subscriber.NotifyPingTxConfigurationUpdated ( pingTxConfigurations, hint );
 			} // end - foreach
@@ -57,12 +52,7 @@ namespace SonarTopsideProxies.PingManagement
 
 			} // end - foreach
 
-			IPingAdministrationServiceClient [ ] snapshot ;
-			lock ( _subscribers )
-			{
-				snapshot = _subscribers.ToArray () ;
-			}
-			foreach ( IPingAdministrationServiceClient subscriber in snapshot )
+			foreach ( IPingAdministrationServiceClient subscriber in Subscribers () )
 			{
 				subscriber.NotifyAvailableFansUpdated ( availableFans ) ;
 			} // end - foreach
@@ -70,16 +60,23 @@ namespace SonarTopsideProxies.PingManagement
 		
 		public void NotifyTxDelaysUpdated(PingTxDelay[] pingTxDelays)
 		{
-			IPingAdministrationServiceClient [ ] snapshot ;
-			lock ( _subscribers )
-			{
-				snapshot = _subscribers.ToArray () ;
-			}
-			foreach(IPingAdministrationServiceClient subscriber in snapshot)
+			foreach(IPingAdministrationServiceClient subscriber in Subscribers())
 			{
 				subscriber.NotifyTxDelaysUpdated(pingTxDelays);
 			} // end - foreach
 		} // end - NotifyTxDelaysUpdated
+
+		/// <summary>
+		/// A copy of the subscribers taken under the lock, so a notification can iterate it while
+		/// others add or remove.
+		/// </summary>
+		private IPingAdministrationServiceClient [ ] Subscribers ()
+		{
+			lock ( _subscribers )
+			{
+				return _subscribers.ToArray () ;
+			}
+		}
 
 		public void AddSubscriber(IPingAdministrationServiceClient subscriber)
 		{

@@ -22,10 +22,7 @@ namespace SonarTopsideProxies.PingManagement
             // Send event on AsyncPool to avoid timing issues.
             ScheduleAsyncHandlingOfTask(() =>
             {
-                IPingConfigurationServiceClient[] snapshot;
-                lock (_subscribers)
-                    snapshot = _subscribers.ToArray();
-                foreach (IPingConfigurationServiceClient subscriber in snapshot)
+                foreach (IPingConfigurationServiceClient subscriber in Subscribers())
                     subscriber.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint);
             });            
         }
@@ -46,10 +43,7 @@ namespace SonarTopsideProxies.PingManagement
             LogMethodCallInfo(lc);
             // Subscribers run synchronously on the callback thread in registration order; one that
             // throws stops the rest from being notified.
-            IPingConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
         }
 
@@ -66,10 +60,7 @@ namespace SonarTopsideProxies.PingManagement
                 lc = lc + "\n  " + lc2;
             }
             LogMethodCallInfo(lc);
-            IPingConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
         }
       
@@ -77,11 +68,18 @@ namespace SonarTopsideProxies.PingManagement
         {
             // A null or empty hint is logged as nothing rather than as a blank marker.
             LogMethodCallInfo(String.Concat("Fan configuration updated:", String.IsNullOrEmpty(hint) ? "" : hint));
-            IPingConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyFanConfigurationUpdated(configuration, hint);
+        }
+
+        /// <summary>
+        /// A copy of the subscribers taken under the lock, so a notification can iterate it while
+        /// others add or remove.
+        /// </summary>
+        private IPingConfigurationServiceClient[] Subscribers()
+        {
+            lock (_subscribers)
+                return _subscribers.ToArray();
         }
 
         private List<IPingConfigurationServiceClient> _subscribers = new List<IPingConfigurationServiceClient>();

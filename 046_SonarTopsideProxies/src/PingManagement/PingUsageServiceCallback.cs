@@ -28,10 +28,7 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = pv.PingName + " Profiling usage: " + pv.BottomProfiling.Value;
                 LogMethodCallInfo(lc2);                
             }
-            IPingUsageConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations);
         }
         public void NotifyPingTrackingUsageUpdated(string[] pingTrackingUsageConfigurations)
@@ -42,10 +39,7 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = " Tracking usage: " + pv;
                 LogMethodCallInfo(lc2);
             }
-            IPingUsageConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations);
         }
 
@@ -57,11 +51,18 @@ namespace SonarTopsideProxies.PingManagement
                 String lc2 = " Object Alarm usage: " + pv;
                 LogMethodCallInfo(lc2);
             }
-            IPingUsageConfigurationServiceClient[] snapshot;
-            lock (_subscribers)
-                snapshot = _subscribers.ToArray();
-            foreach (IPingUsageConfigurationServiceClient subscriber in snapshot)
+            foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations);
+        }
+
+        /// <summary>
+        /// A copy of the subscribers taken under the lock, so a notification can iterate it while
+        /// others add or remove.
+        /// </summary>
+        private IPingUsageConfigurationServiceClient[] Subscribers()
+        {
+            lock (_subscribers)
+                return _subscribers.ToArray();
         }
 
         /// <summary>

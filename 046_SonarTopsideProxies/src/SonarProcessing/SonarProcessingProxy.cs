@@ -170,12 +170,7 @@ namespace SonarTopsideProxies.SonarProcessing
             try
             {
                 ISonarDataSubscriber subscriber;
-                bool found;
-                lock (this._subscriberList)
-                {
-                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
-                }
-                if (found)
+                if (TryGetSubscriber(cookie, out subscriber))
                 {
                     // If the subscriber throws, the event below is not raised; the error is only
                     // logged.
@@ -198,12 +193,7 @@ namespace SonarTopsideProxies.SonarProcessing
             try
             {
                 ISonarDataSubscriber subscriber;
-                bool found;
-                lock (this._subscriberList)
-                {
-                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
-                }
-                if (found)
+                if (TryGetSubscriber(cookie, out subscriber))
                 {
                     // A throwing subscriber also stops PingDataEvent for this package.
                     subscriber.NotifyNewSonarData(cookie, sonarData);
@@ -224,12 +214,7 @@ namespace SonarTopsideProxies.SonarProcessing
             try
             {
                 ISonarDataSubscriber subscriber;
-                bool found;
-                lock (this._subscriberList)
-                {
-                    found = this._subscriberList.TryGetValue(cookie, out subscriber);
-                }
-                if (found)
+                if (TryGetSubscriber(cookie, out subscriber))
                 {
                     subscriber.NotifyPingFinnished(cookie);
                 }
@@ -239,6 +224,14 @@ namespace SonarTopsideProxies.SonarProcessing
             catch (Exception ex)
             {
                 this.LogMessage("NotifyPingFinnished failed: " + ex.Message, 0);
+            }
+        }
+
+        private bool TryGetSubscriber(int cookie, out ISonarDataSubscriber subscriber)
+        {
+            lock (this._subscriberList)
+            {
+                return this._subscriberList.TryGetValue(cookie, out subscriber);
             }
         }
 
