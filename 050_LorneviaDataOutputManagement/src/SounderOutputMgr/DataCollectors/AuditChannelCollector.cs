@@ -27,9 +27,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         public ParameterProxySet _parameterSet;
 
         /// <summary>
-        /// Counts ReadyToLog events from channels; compared with the current channel count.
+        /// The channels that raised ReadyToLog; their count is compared with the current channel
+        /// count.
         /// </summary>
-        private int _numChannelsReadyToLog = 0;
         private HashSet<object> _channelsReadyToLog = new HashSet<object>();
         private bool _readyToLogRaised = false;
 
@@ -118,8 +118,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 // The count uses the list size at the time of each event, so channels opened later
                 // may not be waited for.
                 _channelsReadyToLog.Add(sender);
-                _numChannelsReadyToLog = _channelsReadyToLog.Count;
-                if (_numChannelsReadyToLog >= _channels.Count)
+                if (_channelsReadyToLog.Count >= _channels.Count)
                 {
                     OnReadyToLog();
                     // ReadyToLog is raised once; only closing every channel resets it.
@@ -140,17 +139,15 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 channel.TerminateParameters();
                 _channels.Remove(channel);
                 _channelsReadyToLog.Remove(channel);
-                _numChannelsReadyToLog = _channelsReadyToLog.Count;
             }
             
-            // The counter follows the channels that remain; the raised flag is reset only when
+            // The ready set holds only channels that remain; the raised flag is reset only when
             // no channels remain.
             if (_channels.Count == 0)
             {
-                _numChannelsReadyToLog = 0;
                 _readyToLogRaised = false;
             }
-            else if (!_readyToLogRaised && _numChannelsReadyToLog >= _channels.Count)
+            else if (!_readyToLogRaised && _channelsReadyToLog.Count >= _channels.Count)
             {
                 OnReadyToLog();
                 _readyToLogRaised = true;
