@@ -53,8 +53,13 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Forms {
         /// Mirrors limit changes made elsewhere and treats them as the new unedited baseline.
         /// </summary>
         private void Echogram_NotifyScatteringVolumeLimitsChanged(double upperLimit, double lowerLimit) {
-            UpperLimit = upperLimit;
-            LowerLimit = lowerLimit;
+            if (upperLimit < LowerLimit + 1) {
+                LowerLimit = lowerLimit;
+                UpperLimit = upperLimit;
+            } else {
+                UpperLimit = upperLimit;
+                LowerLimit = lowerLimit;
+            }
             HasChanges = false;
         }
 
