@@ -54,8 +54,13 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Forms {
         /// Mirrors limit changes made elsewhere and treats them as the new unedited baseline.
         /// </summary>
         private void Echogram_NotifyTsResponseLimitsChanged(double upperLimit, double lowerLimit) {
-            UpperLimit = upperLimit;
-            LowerLimit = lowerLimit;
+            if (upperLimit < LowerLimit + 1) {
+                LowerLimit = lowerLimit;
+                UpperLimit = upperLimit;
+            } else {
+                UpperLimit = upperLimit;
+                LowerLimit = lowerLimit;
+            }
             HasChanges = false;
         }
 
