@@ -49,17 +49,17 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             try
             {
                 // The old row is dropped before the null check, so a null inData leaves the ping
-                // without data. In that case dataLength keeps its old value.
+                // without data. In that case dataLength is reset to 0.
                 pingData = null;
                 if (inData==null)
                 {
+                    dataLength = 0;
                     return;
                 }
                 dataLength = length;
-                // length sets the buffer size. CopyTo copies all of inData and throws if inData is
-                // longer than length; the catch only logs it.
+                // length sets the buffer size. At most length samples are copied from inData.
                 pingData = new short[length];
-                inData.CopyTo(pingData, 0);
+                Array.Copy(inData, 0, pingData, 0, Math.Min(length, inData.Length));
             }
             catch (Exception ex)
             {
@@ -338,9 +338,9 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 {
                     if (pingData[i] > thresholdInput)
                     {
-                        // StartRange is used here without the bottom offset, so a negative start
-                        // can give a non-positive log argument.
-                        double TVG = (userTvg-20) * Math.Log10(StartRange + i * Range / dataLength);
+                        // A negative StartRange is taken as relative to the bottom, so Depth is
+                        // added to get an absolute range for the TVG log.
+                        double TVG = (userTvg-20) * Math.Log10((StartRange < 0 ? StartRange + Depth : StartRange) + i * Range / dataLength);
                         sumEi += Math.Exp(pingData[i] * 0.002707606175
                             - TVG  * 0.2302585093);
                     }
