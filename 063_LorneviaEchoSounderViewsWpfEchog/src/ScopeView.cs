@@ -160,8 +160,11 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
 
         object IComponentInfo.GetChildByName(string child)
         {
-            // Children is always null here, so this loop throws if it is reached.
-            foreach (object i in ((IComponentInfo)this).Children)
+            // Children is always null here, so there is nothing to search.
+            System.Collections.IEnumerable children = ((IComponentInfo)this).Children;
+            if (children == null)
+                return null;
+            foreach (object i in children)
             {
                 IComponentInfo tmp = i as IComponentInfo;
                 if (tmp != null && tmp.Name == child)
