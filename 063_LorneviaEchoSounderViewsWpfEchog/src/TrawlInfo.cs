@@ -124,6 +124,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 IEnumerable sensorList = (_fishingGearMgr as IComponentInfo).Children;
                 if (sensorList != null)
                 {
+                    var seenKeys = new HashSet<string>();
                     foreach (var transducer in sensorList)
                     {
                         int result = 0;
@@ -137,6 +138,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                             if (type.Contains("ITI"))
                             {
                                 string tTd = (transducer as IComponentInfo).Name;
+                                seenKeys.Add(type);
                                 foreach (IComponentInfo sensor in ((transducer as IComponentInfo).Children))
                                 {
                                     if (!_parameterList.Keys.Contains(type))
@@ -179,6 +181,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                                         // transducers stays separate. A name shorter than two
                                         // characters throws here.
                                         string qKey = quality.Description + tTd.Substring(tTd.Length - 2, 2);
+                                        seenKeys.Add(qKey);
                                         if (!_parameterList.Keys.Contains(qKey))
                                         {
                                             _parameterList.Add(qKey, new TrawlLineParameter(tTd, quality, _parameterServer, qKey, _lineCount++, this));
@@ -195,6 +198,20 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                                 }
                            }
                         }
+                    }
+                    // Parameters whose sensors are no longer in the list are closed and dropped.
+                    foreach (var key in _parameterList.Keys.Where(k => !seenKeys.Contains(k)).ToList())
+                    {
+                        var removed = _parameterList[key];
+                        _parameterList.Remove(key);
+                        // Closing removes the lines from the canvas, so it runs on the Wpf thread.
+                        if (_parent != null)
+                            _parent.Dispatcher.BeginInvoke(new Action(removed.Close));
+                        else
+                            removed.Close();
+                        if (removed == distance2Trawl) distance2Trawl = null;
+                        if (removed == trawlOpening) trawlOpening = null;
+                        if (removed == mainTrawlLine) mainTrawlLine = null;
                     }
                 }
                 // If any line shows the opening, the opening flag is also set on the first line in
@@ -220,11 +237,12 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
 
         /// <summary>
         /// The main line prefers a name containing "Height0"; otherwise the first line in key
-        /// order. Only the first line's flag is cleared before choosing.
+        /// order. The previous main line's flag and the first line's flag are cleared before choosing.
         /// </summary>
         private void SetMain()
         {
             bool gotMainDepth = false;
+            if (mainTrawlLine != null) mainTrawlLine.MainDepth = false;
             foreach (var line in _parameterList.Values)
             {
                 if (line is TrawlLineParameter)
