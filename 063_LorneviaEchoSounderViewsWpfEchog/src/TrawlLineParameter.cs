@@ -103,6 +103,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 if (_parent.TrawlOpening > 0 || _uLineHistory.Count > 0)
                 {
                     depth2 = depth + _parent.TrawlOpening;
+                    lock (_lineHistory)
                     if (!_uLineHistory.Keys.Contains(pingNum))
                     {
                         _uLineHistory.Add(pingNum, depth2);
@@ -158,9 +159,8 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                         _myLine.AddPoint(new Point(x, y));
                 }
 
-                // If the upper depth failed, x is still 0 here, so the lower point is placed at
-                // the left edge.
-                if (DisplayOpening && _underTelna != null && result != 2 && depth2 > -15)
+                // If the upper depth failed, x is still 0 here, so the lower point is skipped too.
+                if (DisplayOpening && _underTelna != null && resultD == 0 && result != 2 && depth2 > -15)
                 {
                     double y2 = _world2View.Depth2Pixel(depth2, 0, pingNum, out resultD);
                     _underTelna.AddPoint(new Point(x, y2));
@@ -234,6 +234,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             }
             if (resultD == 0 && result == 0)
             {
+                lock (_lineHistory)
                 if (!_lineHistory.Keys.Contains(pingNum))
                 {
                     _lineHistory.Add(pingNum, depth);
@@ -262,6 +263,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             // depth2 is not reset inside the loop, so a ping with no opening entry gets the
             // previous ping's opening value.
             double depth2 = -20;
+            lock (_lineHistory)
             foreach (long pingNum in _lineHistory.Keys)
             {
                 if (DisplayOpening && _uLineHistory.Keys.Contains(pingNum))
@@ -334,8 +336,11 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             ClearLines();
             parentView = null;
             _parent = null;
-            _uLineHistory.Clear();
-            _lineHistory.Clear();
+            lock (_lineHistory)
+            {
+                _uLineHistory.Clear();
+                _lineHistory.Clear();
+            }
             base.Close();
         }
 
@@ -395,6 +400,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             // The line number doubles as the colour index.
             color = _lineNumber;
             uLine = new SortedList<long, double>();
+            lock (_lineHistory)
             foreach (var pair in _lineHistory)
             {
                 if (pair.Key >= startPing && pair.Key < stopPing)
@@ -404,6 +410,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                 }
             }
             lLine = new SortedList<long, double>();
+            lock (_lineHistory)
             foreach (var pair in _uLineHistory)
             {
                 if (pair.Key >= startPing && pair.Key < stopPing)
