@@ -138,6 +138,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
 		{
 			if (_zoomActive == 2)
 			{
+				_zoomActive.Set(3);
 				_zoomRectangle.CreateFinished();
 			}
 			if (_zoomRectangle.IsDragged())
