@@ -77,6 +77,20 @@ namespace Lornevia.Tests
         }
 
         [Fact]
+        public void RowLongerThanItsLengthKeepsItsSamplesAndANullRowLeavesThePingEmpty()
+        {
+            var ping = new PingInfo(1000, 20.0) { StartRange = 0, Range = 10 };
+            var data = new short[20];
+            for (int i = 0; i < data.Length; i++) data[i] = i == 5 ? Strong : Weak;
+            ping.SetData(11, data);
+            Assert.Equal(64, ping.GetPixelValue(5.0, ColorMin, 0, Span));
+            Assert.Equal(0, ping.GetPixelValue(2.0, ColorMin, 0, Span));
+
+            ping.SetData(11, null);
+            Assert.Equal(0, ping.GetPixelValue(5.0, ColorMin, 0, Span));
+        }
+
+        [Fact]
         public void PeakPixelKeepsThinEchoBetweenPixels()
         {
             // One pixel spans samples 4 to 6: the plain pixel misses the echo at 5, the peak keeps it.
