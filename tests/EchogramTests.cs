@@ -144,6 +144,11 @@ namespace Lornevia.Tests
             Assert.Equal(-50, page.LowerLimit);
             Assert.False(page.HasChanges);
 
+            // A new pair wholly below the shown one: the upper limit is not refused against the old lower.
+            echogram.RaiseTsResponse(-60, -90);
+            Assert.Equal(-60, page.UpperLimit);
+            Assert.Equal(-90, page.LowerLimit);
+
             page.ReleaseServices();
         }
     }
