@@ -237,21 +237,12 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
 
         /// <summary>
         /// The main line prefers a name containing "Height0"; otherwise the first line in key
-        /// order. The previous main line's flag and the first line's flag are cleared before choosing.
+        /// order. Only the previous main line carries the flag, so it alone is cleared before choosing.
         /// </summary>
         private void SetMain()
         {
             bool gotMainDepth = false;
             if (mainTrawlLine != null) mainTrawlLine.MainDepth = false;
-            foreach (var line in _parameterList.Values)
-            {
-                if (line is TrawlLineParameter)
-                {
-                    (line as TrawlLineParameter).MainDepth = false;
-                    mainTrawlLine = null;
-                    break;
-                }
-            }
             foreach (var line in _parameterList.Values)
             {
                 if (line is TrawlLineParameter && (line as TrawlLineParameter).DisplayName != null && (line as TrawlLineParameter).DisplayName.Contains("Height0"))
