@@ -69,7 +69,7 @@ namespace Lornevia.MenuManagement.BottomBar
                 tabs.Visibility = tabNode != null ? Visibility.Visible : Visibility.Collapsed;
                 if (tabNode != null)
                 {
-                    ((IMenu)tabs).Load(tabNode, locator);
+                    tabs.Load(tabNode, locator);
                 }
 
                 //   SaWorkSpaceControl
@@ -78,7 +78,7 @@ namespace Lornevia.MenuManagement.BottomBar
                     ? Visibility.Visible : Visibility.Collapsed;
                 if (saworkSpaceMenu != null)
                 {
-                    ((IMenu) workspaceControl).Load(saworkSpaceMenu, locator);
+                    workspaceControl.Load(saworkSpaceMenu, locator);
                 }
 
                 // The wrapper is built on the first Load with a non-null node only; later calls

@@ -16,7 +16,7 @@ namespace Lornevia.MenuManagement.Menu
         {
             base.LoadData(menuItemNode, locator, defaultHeight);
             // Built from the item's Button child node, with no language user.
-            _dialogHelper = new DialogHelper((ILanguageUser)null, menuItemNode.SelectSingleNode("Button"), locator);
+            _dialogHelper = new DialogHelper(null, menuItemNode.SelectSingleNode("Button"), locator);
         }
 
         public override void DoCommand()

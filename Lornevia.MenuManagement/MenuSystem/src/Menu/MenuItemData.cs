@@ -204,7 +204,7 @@ namespace Lornevia.MenuManagement.Menu
       }
       if (LanguageManager != null)
       {
-        LanguageManager.Advice((ILanguageUser)this);
+        LanguageManager.Advice(this);
       }
     }
 
@@ -239,7 +239,7 @@ namespace Lornevia.MenuManagement.Menu
     /// </summary>
     public virtual void LoadData(XmlNode menuItemNode, IServiceLocator locator, double defaultHeight)
     {
-      new ScreenOpacity(locator, (IScreenOpacity)this);
+      new ScreenOpacity(locator, this);
       XmlAttribute heightAttribute = menuItemNode.Attributes["height"];
       // Height attribute goes through WpfScreenMeasure; without it defaultHeight is used.
       ItemHeight = heightAttribute != null ? WpfScreenMeasure.Dimension(heightAttribute.Value) : defaultHeight;
@@ -254,7 +254,7 @@ namespace Lornevia.MenuManagement.Menu
       }
       if (SkinManager != null)
       {
-        SkinManager.Advice((ISkinUser)this);
+        SkinManager.Advice(this);
       }
       XmlNode buttonNode = menuItemNode.SelectSingleNode("Button");
       if (buttonNode != null)

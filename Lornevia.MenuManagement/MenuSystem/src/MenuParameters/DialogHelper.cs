@@ -373,10 +373,10 @@ namespace Lornevia.MenuManagement.MenuParameters
         {
             if (iForm != null)
             {
-                ((IForm2ForCOM)iForm).LaunchInfo = _launchInfo;
-                ((IForm2ForCOM)iForm).LoadMenuConfig(_dialogNode);
-                ((IForm2ForCOM)iForm).Initialize((IServiceProvider)initObject[0], (IHierarchicalParameterStg)initObject[1], null);
-                ((IForm2ForCOM)iForm).Show(Application.Current.MainWindow, _modeless);
+                iForm.LaunchInfo = _launchInfo;
+                iForm.LoadMenuConfig(_dialogNode);
+                iForm.Initialize((IServiceProvider)initObject[0], (IHierarchicalParameterStg)initObject[1], null);
+                iForm.Show(Application.Current.MainWindow, _modeless);
                 
                 // Same rule as for IForm: keep the reference only when the dialog must stay
                 // single.

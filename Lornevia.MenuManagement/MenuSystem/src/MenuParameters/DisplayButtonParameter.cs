@@ -395,7 +395,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             var attrInputStatus = (InputStatus)attributeValue;
             if (oldValue != attrInputStatus)
             {
-                attribute = (InputStatus)attributeValue;
+                attribute = attrInputStatus;
                 NotifyChanges();
             }
         }

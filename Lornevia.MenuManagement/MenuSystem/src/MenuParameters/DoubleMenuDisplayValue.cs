@@ -395,7 +395,7 @@ namespace Lornevia.MenuManagement.MenuParameters
                 }
                 if (doubleDecoder.EngineeringUnit != null)
                 {
-                    ((ISubscriptionServer)doubleDecoder.EngineeringUnit).Subscribe(OnUnitChange);
+                    doubleDecoder.EngineeringUnit.Subscribe(OnUnitChange);
                 }
             }
 

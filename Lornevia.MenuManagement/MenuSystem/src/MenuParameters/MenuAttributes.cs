@@ -263,8 +263,7 @@ namespace Lornevia.MenuManagement.MenuParameters
 
             if (attributes != null && attributes.Contains(name))
             {
-                // The double Convert.ToInt32 gives the same result as a single call.
-                return ConvertToInputStatus(defaultInputStatus, ref isUpdated, Convert.ToInt32(Convert.ToInt32(attributes[name].Value)));
+                return ConvertToInputStatus(defaultInputStatus, ref isUpdated, Convert.ToInt32(attributes[name].Value));
 
             }
 
