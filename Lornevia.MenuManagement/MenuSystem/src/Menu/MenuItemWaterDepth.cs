@@ -45,11 +45,8 @@ namespace Lornevia.MenuManagement.Menu
         return;
       }
       // A result that is not a ButtonParameterList leaves the matching field null.
-      object parameterA = ParameterHelperMethods.MakeParameter(this, XmlUtilities.FindNodeWithAttribute(node, "index", "0"), locator);
-      object parameterB = ParameterHelperMethods.MakeParameter(this, XmlUtilities.FindNodeWithAttribute(node, "index", "1"), locator);
-
-      _parameterA = parameterA as ButtonParameterList;
-      _parameterB = parameterB as ButtonParameterList;
+      _parameterA = ParameterHelperMethods.MakeParameter(this, XmlUtilities.FindNodeWithAttribute(node, "index", "0"), locator) as ButtonParameterList;
+      _parameterB = ParameterHelperMethods.MakeParameter(this, XmlUtilities.FindNodeWithAttribute(node, "index", "1"), locator) as ButtonParameterList;
       // Only a base parameter named like A selects A; any other name, including none, selects B
       // and makes it the base Parameter.
       ChooseParameter(Parameter != null ? Parameter.Name : "");

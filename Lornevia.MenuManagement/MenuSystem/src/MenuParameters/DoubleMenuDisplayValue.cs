@@ -125,8 +125,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             // without one the unit's own text is used, without the unit name.
             if (!String.IsNullOrEmpty(XmlNodeDecoder.Format))
             {
-                var tmpDouble = ConvertToDoubleUsingEngineeringUnit(internalValue);
-                value = tmpDouble.ToString(XmlNodeDecoder.Format, CultureInfo.InvariantCulture);
+                value = ConvertToDoubleUsingEngineeringUnit(internalValue).ToString(XmlNodeDecoder.Format, CultureInfo.InvariantCulture);
             }
             else
             {

@@ -116,8 +116,7 @@ namespace Lornevia.MenuManagement.MenuParameters
                 // No wrap: at the last key the shown value stays as it is.
                 if (SelectedIndex < XmlNodeDecoder.ValueSubstituteList.Count - 1)
                 {
-                    int returnValue = SelectedIndex;
-                    SelectedIndex = returnValue + 1;
+                    SelectedIndex++;
 
                     var index = 0;
                     foreach (string dictionaryKey in XmlNodeDecoder.ValueSubstituteList.Keys)
@@ -143,8 +142,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             {
                 if (SelectedIndex > 0)
                 {
-                    int returnValue = SelectedIndex;
-                    SelectedIndex = returnValue - 1;
+                    SelectedIndex--;
 
                     var index = 0;
                     foreach (string dictionaryKey in XmlNodeDecoder.ValueSubstituteList.Keys)

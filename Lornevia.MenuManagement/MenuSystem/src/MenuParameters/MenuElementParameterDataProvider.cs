@@ -62,7 +62,7 @@ namespace Lornevia.MenuManagement.MenuParameters
         {
             // The observer follows the location attribute so the proxy can switch to a remote data
             // source.
-            var observer = new RemoteDataServerObserver(serviceProvider, _param, XmlUtilities.GetXmlAttribute(parameterNode, "location"));                                    
+            new RemoteDataServerObserver(serviceProvider, _param, XmlUtilities.GetXmlAttribute(parameterNode, "location"));                                    
            _param.Subscribe(XmlUtilities.GetXmlAttribute(parameterNode, "name"));
         }
 
@@ -73,10 +73,9 @@ namespace Lornevia.MenuManagement.MenuParameters
             if (server != null)
             {
                 int ret;
-                IParameterProxy param = _param;
                 // The attribute path is the data source, a slash and the parameter path, for
                 // example "Local/x".
-                var path = param.DataSource + "/" + param.Path;
+                var path = _param.DataSource + "/" + _param.Path;
                 server.SetAttributeNC_r(path, name, value, out ret);
             }
         }

@@ -44,8 +44,7 @@ namespace Lornevia.MenuManagement.MenuParameters
             var menuElementInfo = GetMenuElementPlugin(path);
             if (menuElementInfo != null)
             {
-                var dataProvider = new MenuElementPluginDataProvider<T>(menuElementInfo);
-                MenuElementDataProvider = dataProvider;
+                MenuElementDataProvider = new MenuElementPluginDataProvider<T>(menuElementInfo);
                 base.Initialize();
             }
             else
@@ -53,8 +52,7 @@ namespace Lornevia.MenuManagement.MenuParameters
                 ICommandTarget commandTarget = GetCommandTarget(path);
                 if (commandTarget != null)
                 {
-                    var dataProvider = new MenuElementCommandTargetDataProvider<T>(commandTarget, Dispatcher);
-                    MenuElementDataProvider = dataProvider;
+                    MenuElementDataProvider = new MenuElementCommandTargetDataProvider<T>(commandTarget, Dispatcher);
                     base.Initialize();
                 }
                         
