@@ -138,7 +138,7 @@ namespace Lornevia.MenuManagement {
                 // Text without ':' throws IndexOutOfRangeException, which no catch here handles.
                 filename = path[1];
                 
-                XmlNode assemblyAttr = includeNode.Attributes.GetNamedItem("assembly");
+                XmlNode assemblyAttr = includeNode.Attributes.GetNamedItem(NodeIncludeXML.AssemblyAttribute);
                 if (assemblyAttr != null) {
                     var myAssembly = assemblyHashtable[assemblyAttr.Value] as Assembly;
                     if (null != myAssembly) {

@@ -172,7 +172,7 @@ namespace Lornevia.MenuManagement.BottomBar
                 return;
             // The parameter value is taken as milliseconds and scaled by 10000 to 100-nanosecond
             // file-time ticks; for example 1000 becomes 10,000,000 ticks, one second.
-            var t = 10000 * (long)Convert.ToUInt64(args.parameterValue);
+            var t = TimeSpan.TicksPerMillisecond * (long)Convert.ToUInt64(args.parameterValue);
             UpdateTime(UseUTC ? DateTime.FromFileTimeUtc(t) : DateTime.FromFileTime(t));
         }
 

@@ -553,7 +553,7 @@ namespace Lornevia.MenuManagement.Menu
       bool isEnabled = e.Enabled;
       if (isEnabled)
       {
-        if (EnabledList.Any(enabled => enabled.Key >= 100 && !enabled.Value))
+        if (EnabledList.Any(enabled => enabled.Key >= EnableParameter.IndexStartOffset && !enabled.Value))
         {
           isEnabled = false;
         }
