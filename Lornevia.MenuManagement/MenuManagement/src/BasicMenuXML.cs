@@ -98,8 +98,8 @@ namespace Lornevia.MenuManagement {
                     }
                 }
 
-                foreach (XmlNode massageNode in removeList) {
-                    node.RemoveChild(massageNode);
+                foreach (XmlNode removeNode in removeList) {
+                    node.RemoveChild(removeNode);
                 }
             } catch (XmlException ex) {
                 MsgLog.LogExMessage("Failed to add menu xml include file", ex);

@@ -76,9 +76,9 @@ namespace Lornevia.MenuManagement {
             // Only "Auto" parameters follow the active source; local ones stay on the "Local"
             // prefix.
             if (_useRemote) {
-                IDataSourceManager remoteManger = locator.LocateService(typeof(IDataSourceManager)) as IDataSourceManager;
-                if (null != remoteManger)
-                    remoteManger.AddDataSourceObserver(this);
+                IDataSourceManager remoteManager = locator.LocateService(typeof(IDataSourceManager)) as IDataSourceManager;
+                if (null != remoteManager)
+                    remoteManager.AddDataSourceObserver(this);
             }
         }
         /// <summary>

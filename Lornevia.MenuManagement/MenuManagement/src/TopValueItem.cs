@@ -68,8 +68,8 @@ namespace Lornevia.MenuManagement {
             if (itemNode != null)
                 return itemNode;
 
-            var announcement = new XmlDocument();
-            XmlElement valueElement = announcement.CreateElement(NodeValue.NodeName);
+            var document = new XmlDocument();
+            XmlElement valueElement = document.CreateElement(NodeValue.NodeName);
             // name
             AddAttribute(valueElement, NodeValue.NameAttribute, ValueName);
             // prefix
@@ -80,7 +80,7 @@ namespace Lornevia.MenuManagement {
             AddAttribute(valueElement, NodeValue.UnitAttribute, ValueUnit);
 
             // Parameter
-            XmlElement parameterElement = announcement.CreateElement(NodeParameter.NodeName);
+            XmlElement parameterElement = document.CreateElement(NodeParameter.NodeName);
             valueElement.AppendChild(parameterElement);
             // type
             AddAttribute(parameterElement, NodeParameter.TypeAttribute, ConvertToString(ParameterType));

@@ -171,12 +171,12 @@ namespace Lornevia.MenuManagement
 
       // In this branch the created display value is reached only through its change event. No
       // field keeps it.
-      var ip = locator.LocateService(typeof(IServiceProvider)) as IServiceProvider;
-      if (ip != null)
+      var serviceProvider = locator.LocateService(typeof(IServiceProvider)) as IServiceProvider;
+      if (serviceProvider != null)
       {
-        var dv = (MenuValue.MenuAdministrator.CreateMenuDisplayValue(node, ip));
-        dv.Load(valueNode, null);
-        dv.OnMenuDisplayValueChanged += menuDisplayValue_OnMenuDisplayValueChanged;
+        var displayValue = (MenuValue.MenuAdministrator.CreateMenuDisplayValue(node, serviceProvider));
+        displayValue.Load(valueNode, null);
+        displayValue.OnMenuDisplayValueChanged += menuDisplayValue_OnMenuDisplayValueChanged;
       }
       else
         Parameter = ParameterHelperMethods.MakeParameter(this, node, locator);

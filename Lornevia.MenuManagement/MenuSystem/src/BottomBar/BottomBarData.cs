@@ -205,9 +205,9 @@ namespace Lornevia.MenuManagement.BottomBar
             if ((locator.LocateService(typeof(IGlobalDisplayCtrl)))
                 is IGlobalDisplayCtrl globalDisplayCtrl)
             {
-                object oT;
-                globalDisplayCtrl.GetUnitPtr(ScreenManagement2.PaletteString, out oT);
-                if (oT is IPaletteManager paletteController)
+                object paletteUnit;
+                globalDisplayCtrl.GetUnitPtr(ScreenManagement2.PaletteString, out paletteUnit);
+                if (paletteUnit is IPaletteManager paletteController)
                 {
                     paletteController.Attach(this);
                     // NotifyPaletteChanged reads entries 1 to 64, so the table needs at least 65

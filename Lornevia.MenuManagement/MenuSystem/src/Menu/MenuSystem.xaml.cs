@@ -981,15 +981,15 @@ namespace Lornevia.MenuManagement.Menu
             IServiceLocator locator)
         {
             var vm = menuAdministrator.CreateButtonViewModel(menuItemNode, menuItemSizes, menuSystem, isThreePartite);
-            var dataBase = vm as IMenuItemData;
-            if (dataBase != null)
+            var menuItemData = vm as IMenuItemData;
+            if (menuItemData != null)
             {
-                dataBase.Locator = locator;
-                dataBase.StateStorage = stateStorage;
-                dataBase.ItemHeight = defaultHeight;
+                menuItemData.Locator = locator;
+                menuItemData.StateStorage = stateStorage;
+                menuItemData.ItemHeight = defaultHeight;
                 vm.Load(menuItemNode);
             }
-            return dataBase;
+            return menuItemData;
         }
 
         private static void ConnectToBlinkEvent(FlapData flap, IMenuItemData menuItemData)
@@ -1145,11 +1145,11 @@ namespace Lornevia.MenuManagement.Menu
 
         public static void CloseChildrenMenuItems(DependencyObject parent)
         {
-            var mlic = LogicalTreeHelper.GetChildren(parent);
+            var children = LogicalTreeHelper.GetChildren(parent);
 
             // Recurses through the whole logical tree below parent and hides every open context it
             // finds.
-            foreach (var child in mlic)
+            foreach (var child in children)
             {
                 if (child is IMenuItem menuItemData)
                 {

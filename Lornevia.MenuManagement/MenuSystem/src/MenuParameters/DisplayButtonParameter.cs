@@ -438,10 +438,10 @@ namespace Lornevia.MenuManagement.MenuParameters
         {
             if (List != null)
             {
-                var secondString = DefaultValue == null ? "" : DefaultValue.ToString();
+                var defaultText = DefaultValue == null ? "" : DefaultValue.ToString();
                 // The XML falseTrueText, when present, replaces the server value list as the list
                 // source.
-                List.UpdateList(_falseTrueText ?? _parameterList, secondString);
+                List.UpdateList(_falseTrueText ?? _parameterList, defaultText);
             }
         }
 
@@ -1257,8 +1257,8 @@ namespace Lornevia.MenuManagement.MenuParameters
 
         public void OnUnitChange(object sender, EventSubscriptionArgs eventArgs)
         {
-            var subscriptionNamn = eventArgs.Name;
-            if (subscriptionNamn == "UnitChange")
+            var subscriptionName = eventArgs.Name;
+            if (subscriptionName == "UnitChange")
             {
                 // Unit is only subscribed after it has been created, so it is set whenever this
                 // event fires.

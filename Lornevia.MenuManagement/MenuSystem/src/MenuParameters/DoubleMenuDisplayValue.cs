@@ -342,8 +342,8 @@ namespace Lornevia.MenuManagement.MenuParameters
             {
                 // Starts at 1 whenever the first item is an Auto entry, so stepping never lands on
                 // Auto.
-                var found = MenuValue.AutoListItem == AutoAttribute.Disabled ? 0 : 1;
-                for (int i = found; i < currentValues.Count; ++i)
+                var firstIndex = MenuValue.AutoListItem == AutoAttribute.Disabled ? 0 : 1;
+                for (int i = firstIndex; i < currentValues.Count; ++i)
                 {
                     var currentValue = Convert.ToDouble(currentValues[i].TheValue, CultureInfo.InvariantCulture);
                     if (currentValue - value > MinDoubleDifference)

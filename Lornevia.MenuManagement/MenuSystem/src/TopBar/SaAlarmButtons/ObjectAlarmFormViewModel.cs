@@ -224,13 +224,13 @@ namespace Lornevia.MenuManagement.TopBar.SaAlarmButtons
       {
         _alarmOperation.OnFirstLimit += FirstAlarmLimitChanged;
         _alarmOperation.OnAlarmState += AlarmAdapterOnObjectAlarmState;
-        _alarmOperation.OnElementsCausingAlarm += AlarmAdapterOnObjectAlarmPingsesCausingAlarms;
+        _alarmOperation.OnElementsCausingAlarm += AlarmAdapterOnObjectAlarmPingsCausingAlarms;
       }
       else
       {
         _alarmOperation.OnFirstLimit -= FirstAlarmLimitChanged;
         _alarmOperation.OnAlarmState -= AlarmAdapterOnObjectAlarmState;
-        _alarmOperation.OnElementsCausingAlarm -= AlarmAdapterOnObjectAlarmPingsesCausingAlarms;
+        _alarmOperation.OnElementsCausingAlarm -= AlarmAdapterOnObjectAlarmPingsCausingAlarms;
       }
     }
 
@@ -249,7 +249,7 @@ namespace Lornevia.MenuManagement.TopBar.SaAlarmButtons
       }
     }
 
-    void AlarmAdapterOnObjectAlarmPingsesCausingAlarms(AlarmElement[] alarmPings)
+    void AlarmAdapterOnObjectAlarmPingsCausingAlarms(AlarmElement[] alarmPings)
     {
       UnpackPingsCausingAlarms(alarmPings);
       ApplyIsEnabled = true;
