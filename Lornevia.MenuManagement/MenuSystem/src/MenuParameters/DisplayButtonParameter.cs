@@ -1056,9 +1056,6 @@ namespace Lornevia.MenuManagement.MenuParameters
         }
 
         /// <summary>
-        /// See IDisplayControlParameter
-        /// </summary>
-        /// <summary>
         /// The unit shown beside the value, empty without an engineering unit.
         /// </summary>
         public string DisplayUnit
