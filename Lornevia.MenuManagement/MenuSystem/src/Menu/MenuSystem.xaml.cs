@@ -955,7 +955,7 @@ namespace Lornevia.MenuManagement.Menu
                         }
                         else
                         {
-                            MsgLog.LogDebugMessage(@"Failed to instantiate UserControl: " + assemblyFileName + @": " + @nameSpace);
+                            MsgLog.LogDebugMessage(@"Failed to instantiate UserControl: " + assemblyFileName + @": " + nameSpace);
                         }
                     }
                     break;
