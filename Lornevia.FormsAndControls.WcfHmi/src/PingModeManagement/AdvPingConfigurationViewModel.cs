@@ -695,7 +695,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
         {
             set
             {
-                if ("Defocussed" == (string)value)
+                if ("Defocussed" == value)
                 {
                     _focusTxY.SetValue(1);
                 }
@@ -727,7 +727,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
         {
             set
             {
-                if ("Defocussed" == (string)value)
+                if ("Defocussed" == value)
                 {
                     _focusTxX.SetValue(1);
                 }

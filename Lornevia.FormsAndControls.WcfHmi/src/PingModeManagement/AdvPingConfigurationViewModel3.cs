@@ -792,7 +792,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             OnPropertyChanged("HorizontalTxBw");
             _horizontalTxWeighting = _pingTxConfigurations[selectedIndex].BeamWeightY.Value;
             OnPropertyChanged("HorizontalTxWeighting");
-            _focusTxY = (int)_pingTxConfigurations[selectedIndex].TxFocusY.Value;
+            _focusTxY = _pingTxConfigurations[selectedIndex].TxFocusY.Value;
             OnPropertyChanged("HorizontalTxFocus");
 
             _verticalTxDesc.SetValueNoNotify(_pingTxConfigurations[selectedIndex].BeamWidthDescriptionX.Value);
@@ -801,7 +801,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             OnPropertyChanged("VerticalTxBw");
             _verticalTxWeighting = _pingTxConfigurations[selectedIndex].BeamWeightX.Value;
             OnPropertyChanged("VerticalTxWeighting");
-            _focusTxX = (int)_pingTxConfigurations[selectedIndex].TxFocusX.Value;
+            _focusTxX = _pingTxConfigurations[selectedIndex].TxFocusX.Value;
             OnPropertyChanged("VerticalTxFocus");
 
             // The stored comb length is assigned directly, so the beam width is not recalculated
