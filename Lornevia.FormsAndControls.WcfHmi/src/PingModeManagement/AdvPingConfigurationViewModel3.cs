@@ -745,11 +745,8 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 
         private void BuildListOfPing()
         {
-            string value = "";
-            value = SelectedPingValue; 
-
             // The list is rebuilt around the current selection so the selected name stays valid.
-            _selectedPing.UpdateValueList(value);
+            _selectedPing.UpdateValueList(SelectedPingValue);
         }
 
         private void SetPingValues(string selectedPing)

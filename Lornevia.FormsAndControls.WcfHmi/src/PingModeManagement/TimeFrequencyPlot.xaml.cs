@@ -111,8 +111,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
 
             var barText = new TextBlock() { FontSize = 14};
 
-            string barTextString = pingdata.PingName ?? "No name ...";
-            barText.Text = barTextString;
+            barText.Text = pingdata.PingName ?? "No name ...";
 
             barText.SetResourceReference(TextBlock.ForegroundProperty, "ButtonText");
             barText.ToolTip = measure;

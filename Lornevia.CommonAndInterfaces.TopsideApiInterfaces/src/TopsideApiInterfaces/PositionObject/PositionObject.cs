@@ -357,13 +357,11 @@ namespace Lornevia.TopsideApiInterfaces.PositionObject
             // This is rebuilt on every call. When no point was added, the removed count is zero,
             // and PositionAddedToHistory compares the history against the current Time, with 0
             // used when Time is null.
-            var historyPosInfo = new HistoryPositionInformation
+            HistoryPositionInformation = new HistoryPositionInformation
             {
                 PointsRemovedFromHistory = historyPointsRemoved,
                 PositionAddedToHistory = _historyPoints.MostRecentPointTimeEqualTo(Time ?? 0)
             };
-
-            HistoryPositionInformation = historyPosInfo;
         }
 
         ///<inheritdoc/>
@@ -437,10 +435,8 @@ namespace Lornevia.TopsideApiInterfaces.PositionObject
                 // counts as zero, but the total is not stored anywhere.
                 foreach (var historyPoint in value)
                 {
-                    var tempstore = historyPointsRemoved;
                     var result = _historyPoints.AddHistoryPoint(historyPoint);
-                    var intres = result ?? 0;
-                    historyPointsRemoved = tempstore + intres;
+                    historyPointsRemoved += result ?? 0;
                 }
             }
 
