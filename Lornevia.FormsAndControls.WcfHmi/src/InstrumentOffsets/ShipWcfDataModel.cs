@@ -77,9 +77,9 @@ namespace Lornevia.FormsAndControls.WcfHmi.InstrumentOffsets
             };
         }
 
-        void _physicalConfiguration_NotifyShipDataChanged(OffsetAndDimension offsetAndRotation)
+        void _physicalConfiguration_NotifyShipDataChanged(OffsetAndDimension offsetAndDimension)
         {
-            NotifyShipData(offsetAndRotation);
+            NotifyShipData(offsetAndDimension);
         }
 
         public void ReleaseServices()

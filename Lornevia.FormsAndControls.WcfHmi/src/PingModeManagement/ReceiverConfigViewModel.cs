@@ -126,12 +126,12 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
             HasChanges = false;
 
             UpdateTransceiverBasedRxConfigurationsArray();
-            var hintArray = new TransceiverBasedRxConfigurations
+            var rxConfigurations = new TransceiverBasedRxConfigurations
                 {
                     TransceiverBasedRxConfiguration = _transceiverBasedRxConfigurations
                 };
 
-            _iPingConfig.UpdateTransceiverBasedRxConfiguration(hintArray, _hint);
+            _iPingConfig.UpdateTransceiverBasedRxConfiguration(rxConfigurations, _hint);
             // The hint collects which areas changed since the last accept and starts empty again
             // after each send.
             _hint = "";

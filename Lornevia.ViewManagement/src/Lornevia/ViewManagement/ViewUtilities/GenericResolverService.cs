@@ -48,11 +48,11 @@ namespace Lornevia.ViewManagement.ViewUtilities
             if (sharedPart)throw new NotImplementedException();
             // Takes the first export of the requested type from the container, whatever its
             // metadata, and casts its value to T.
-            var l = CompositionContainer.GetExports(type, null, null).FirstOrDefault();
+            var export = CompositionContainer.GetExports(type, null, null).FirstOrDefault();
             
-            if (l!=null)
+            if (export!=null)
             { 
-                result = (T)l.Value;
+                result = (T)export.Value;
             }
 
             return result;
