@@ -318,7 +318,7 @@ namespace Lornevia.FormsAndControls.WcfHmi.PingModeManagement
         #endregion
 
         /// <summary>
-        /// Builds list of Transceivers
+        /// Builds the lists of configured pings of the SHV and SHH arrays
         /// </summary>
         private void BuildListOfPing(Boolean getConfiguration = true)
         {
