@@ -425,7 +425,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         /// SizeConst comes from MaxNoOfResponses, so the header and 100 responses always marshal as
         /// one block.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)SvFrequencyResponseConstants.MaxNoOfResponses)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = SvFrequencyResponseConstants.MaxNoOfResponses)]
         public StructSvFrequencyResponse[] Responses;
     }
 
@@ -496,7 +496,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
     {
         public float UpperLimit;
         public float LowerLimit;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst= ((int)SvFrequencyResponseConstants.SvFrequencyResponseSize))]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst= SvFrequencyResponseConstants.SvFrequencyResponseSize)]
         public float[] SvFrequencies;
     };
 

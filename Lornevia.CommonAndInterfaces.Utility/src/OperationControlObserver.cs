@@ -34,7 +34,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             _serviceProvider = serviceProvider;
 
             // Returns false when no publisher is found, and nothing is subscribed in that case.
-            var operationPublisher = (IOperationControlPublisher)ServiceLocator.LocateService<IOperationControlPublisher>(
+            var operationPublisher = ServiceLocator.LocateService<IOperationControlPublisher>(
                 _serviceProvider);
             if (operationPublisher != null)
             {
@@ -53,7 +53,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         { 
             // Looks the publisher up again through the provider stored by Init, so Init must have
             // run first.
-            var operationPublisher = (IOperationControlPublisher)ServiceLocator.LocateService<IOperationControlPublisher>(
+            var operationPublisher = ServiceLocator.LocateService<IOperationControlPublisher>(
                 _serviceProvider);
             if (operationPublisher != null)
             {

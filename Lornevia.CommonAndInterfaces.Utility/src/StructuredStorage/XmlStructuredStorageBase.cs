@@ -480,7 +480,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         {
             string strKey = strKeyArg;
             if (string.IsNullOrEmpty(strKey))
-                return (int)ResultError;
+                return ResultError;
 
             string rawStrKeyArg = strKeyArg;
             
@@ -895,12 +895,12 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         internal int SetCDataStrValue(string strValueNameArg, string strValue)
         {
             if (NoUpdate)
-                return (int)ResultOk;
+                return ResultOk;
 
             string strValueName = strValueNameArg;
             if (string.IsNullOrEmpty(strValueName))
             {
-                return (int)ResultError;
+                return ResultError;
             }
 
             string rawStrValueNameArg = strValueNameArg;
@@ -914,7 +914,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             if (elem != null)
             {
                 if (elem.ChildNodes.Count == 0)
-                    return (int)ResultError;
+                    return ResultError;
 
                 XmlCDataSection xmlcdata = elem.FirstChild as XmlCDataSection;
                 if (xmlcdata != null)
@@ -922,7 +922,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
                     xmlcdata.Value = strValue;
                 }
                 else
-                    return (int)ResultError;
+                    return ResultError;
             }
             else
             {
@@ -953,7 +953,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             }
             CheckAutoSave();
 
-            return (int)ResultOk;
+            return ResultOk;
         }
 
 
@@ -968,7 +968,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             strValue = string.Empty;
             if (string.IsNullOrEmpty(strValueName))
             {
-                return (int)ResultError;
+                return ResultError;
             }
 
             //replace special character
@@ -978,7 +978,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             if (elem != null)
             {
                 if (elem.ChildNodes.Count == 0)
-                    return (int)ResultError;
+                    return ResultError;
 
                 XmlCDataSection xmlcdata = elem.FirstChild as XmlCDataSection;
                 if (xmlcdata != null)
@@ -986,11 +986,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
                     strValue = xmlcdata.Value;
                 }
                 else
-                    return (int)ResultError;
+                    return ResultError;
             }
 
 
-            return (int)ResultOk;
+            return ResultOk;
         }
 
         internal void SetCurrentNode(XmlNode mappedNode)
@@ -1067,7 +1067,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         {
             string strKey = strKeyArg;
             if (string.IsNullOrEmpty(strKey))
-                return (int)ResultError;
+                return ResultError;
 
             string rawStrKeyArg = strKeyArg;
             //replace special character
@@ -1460,16 +1460,16 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         private int SetValueFromString(string strValueName, string p)
         {
             if (NoUpdate)
-                return (int)ResultOk;
+                return ResultOk;
 
             if (string.IsNullOrEmpty(strValueName))
-                return (int)ResultError;
+                return ResultError;
 
             if (CurrentNode == null)
-                return (int)ResultError;
+                return ResultError;
 
             if (CurrentNode.Attributes == null)
-                return (int)ResultError;
+                return ResultError;
 
             XmlNode attr = CurrentNode.Attributes.GetNamedItem(strValueName);
             if (attr != null)

@@ -38,7 +38,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             _parameterValue = null;
             // The type is the OR of the array flag and the element type, describing an array of
             // 32-bit ints.
-            parameterType = ((VarEnum)(VarEnum.VT_ARRAY | VarEnum.VT_I4));
+            parameterType = VarEnum.VT_ARRAY | VarEnum.VT_I4;
             // ElementCount starts at 0 to match the null value, since Length reports 0 for null.
             AddAttribute(ParamAttributes.ElementCount, 0);
         }

@@ -351,7 +351,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                 parameterValue.AddRange(val);
                 if (clientNotificationsEnabled)
                 {
-                    UpdateAttribute(ParameterText.ParamAttributes.ElementCount, (int)parameterValue.Count);
+                    UpdateAttribute(ParameterText.ParamAttributes.ElementCount, parameterValue.Count);
                     NotifyClients();
                 }
             }

@@ -37,7 +37,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         {
             _parameterValue = null;
             // The type is the array flag ORed with VT_I8, although the elements are unsigned.
-            parameterType = ((VarEnum)(VarEnum.VT_ARRAY | VarEnum.VT_I8));
+            parameterType = VarEnum.VT_ARRAY | VarEnum.VT_I8;
             // ElementCount starts at 0 to match the null value.
             AddAttribute(ParamAttributes.ElementCount, 0);
         }

@@ -264,7 +264,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                     parameterValue.Enqueue(value);
                 if (clientNotificationsEnabled)
                 {
-                    UpdateAttribute(ParameterText.ParamAttributes.ElementCount, (int)parameterValue.Count);
+                    UpdateAttribute(ParameterText.ParamAttributes.ElementCount, parameterValue.Count);
                     NotifyClients();
                 }
             }
