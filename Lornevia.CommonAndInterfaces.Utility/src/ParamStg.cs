@@ -492,27 +492,27 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             // Unlike the public setters, these return a success flag and let exceptions from the
             // storage propagate.
-            return _stg.SetStrValue_r(name, value) == 0;
+            return _stg.SetStrValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, double value)
         {
-            return _stg.SetDoubleValue_r(name, value) == 0;
+            return _stg.SetDoubleValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, float value)
         {
-            return _stg.SetFloatValue_r(name, value) == 0;
+            return _stg.SetFloatValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, int value)
         {
-            return _stg.SetLongValue_r(name, value) == 0;
+            return _stg.SetLongValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, bool value)
         {
-            return _stg.SetLongValue_r(name, value ? 1 : 0) == 0;
+            return _stg.SetLongValue_r(name, value ? 1 : 0) == ResultOk;
         }
 
         /// <summary>

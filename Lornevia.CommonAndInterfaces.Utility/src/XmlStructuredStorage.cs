@@ -212,7 +212,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 int val;
                 var result = ThisStgDn.GetLongValue_r(name, out val);
-                return result == 0 ? val : defaultValue;
+                return result == ResultOk ? val : defaultValue;
             }
             catch
             {
@@ -233,7 +233,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
                 int val;
                 var result = ThisStgDn.GetLongValue_r(name, out val);
                 // Any positive stored integer reads as true; zero and negatives read as false.
-                return result == 0 ? (val > 0) : defaultValue;
+                return result == ResultOk ? (val > 0) : defaultValue;
             }
             catch
             {
@@ -253,7 +253,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 string val;
                 var result = ThisStgDn.GetStrValue_r(name, out val);
-                return result == 0 ? val : defaultValue;
+                return result == ResultOk ? val : defaultValue;
             }
             catch
             {
@@ -273,7 +273,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 double val;
                 var result = ThisStgDn.GetDoubleValue_r(name, out val);
-                return result == 0 ? val : defaultValue;
+                return result == ResultOk ? val : defaultValue;
             }
             catch
             {
@@ -293,7 +293,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 float val;
                 var result = ThisStgDn.GetFloatValue_r(name, out val);
-                return result == 0 ? val : defaultValue;
+                return result == ResultOk ? val : defaultValue;
             }
             catch
             {
@@ -313,7 +313,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 ulong val;
                 var result = ThisStgDn.GetLongLongValue_r(name, out val);
-                return result == 0 ? val : defaultValue;
+                return result == ResultOk ? val : defaultValue;
             }
             catch
             {
@@ -333,7 +333,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 object val;
                 var result = ThisStgDn.GetVariantValue_r(name, (ushort)wantedType, out val);
-                return result == 0 ? val : null;
+                return result == ResultOk ? val : null;
             }
             catch
             {
@@ -456,7 +456,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             try
             {
-                return ThisStgDn.EnterKey_r(name) == 0;
+                return ThisStgDn.EnterKey_r(name) == ResultOk;
             }
             catch (Exception ex)
             {
@@ -469,7 +469,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             try
             {
-                return ThisStgDn.LeaveKey_r() == 0;
+                return ThisStgDn.LeaveKey_r() == ResultOk;
             }
             catch (Exception ex)
             {
@@ -484,7 +484,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 object val;
                 var result = ThisStgDn.OpenKey_r(name, out val);
-                return result == 0 ? val : null;
+                return result == ResultOk ? val : null;
             }
             catch (Exception ex)
             {
@@ -503,7 +503,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 string val;
                 var result = ThisStgDn.GetFirstKey_r(out val);
-                return result == 0 ? val: string.Empty;
+                return result == ResultOk ? val: string.Empty;
             }
             catch (COMException ex)
             {
@@ -522,7 +522,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 string val;
                 var result = ThisStgDn.GetNextKey_r(out val);
-                return result == 0 ? val: string.Empty;
+                return result == ResultOk ? val: string.Empty;
             }
             catch (COMException)
             {
@@ -545,7 +545,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
                 string valueName;
                 ushort typeEnum;
 
-                if (ThisStgDn.GetFirstValue_r(out valueName, out typeEnum) != 0)
+                if (ThisStgDn.GetFirstValue_r(out valueName, out typeEnum) != ResultOk)
                 {
                     return string.Empty;
                 }
@@ -568,7 +568,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             {
                 string valueName;
                 ushort typeEnum;
-                if (ThisStgDn.GetNextValue_r(out valueName, out typeEnum) != 0)
+                if (ThisStgDn.GetNextValue_r(out valueName, out typeEnum) != ResultOk)
                 {
                     return string.Empty;
                 }
@@ -617,7 +617,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             string ret;
             var result = ThisStgDn.GetFirstKey_r(out ret);
-            if (result == 0)
+            if (result == ResultOk)
             {
                 return ret;
             }
@@ -632,7 +632,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             string ret;
             var result = ThisStgDn.GetNextKey_r(out ret);
-            if (result == 0)
+            if (result == ResultOk)
             {
                 return ret;
             }
@@ -648,7 +648,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             ushort vType;
             int ret = ThisStgDn.GetFirstValue_r(out pbstrValueName, out vType);
-            if (ret == 0)
+            if (ret == ResultOk)
             {
                 return vType;
             }
@@ -660,7 +660,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             ushort valueType;
             int ret = ThisStgDn.GetNextValue_r(out pbstrValueName, out valueType);
-            if (ret == 0)
+            if (ret == ResultOk)
             {
                 return valueType;
             }
@@ -676,7 +676,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             int ret;
             var result = ThisStgDn.GetLongValue_r(strValueName, out ret);
-            if (result != 0)
+            if (result != ResultOk)
             { 
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -687,7 +687,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             string s;
             var result = ThisStgDn.GetStrValue_r(strValueName, out s);
-            if (result != 0) 
+            if (result != ResultOk) 
             {
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -721,7 +721,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             double val;
             var result = ThisStgDn.GetDoubleValue_r(strValueName, out val);
-            if (result != 0)
+            if (result != ResultOk)
             {
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -742,7 +742,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             float val;
             var result = ThisStgDn.GetFloatValue_r(strValueName, out val);
-            if (result != 0)
+            if (result != ResultOk)
             {
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -753,7 +753,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             ulong val;
             var result = ThisStgDn.GetLongLongValue_r(strValueName, out val);
-            if (result != 0)
+            if (result != ResultOk)
             {
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -784,7 +784,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             object val;
             var result = ThisStgDn.GetVariantValue_r(strValueName, vtWanted, out val);
-            if (result != 0)
+            if (result != ResultOk)
             {
                 throw new MissingFieldException(strValueName + " not found");
             }
@@ -902,27 +902,27 @@ namespace Lornevia.CommonAndInterfaces.Utility
         }
         bool IHierarchicalParameterStg.SetValue(string name, string value)
         {
-            return ThisStgDn.SetStrValue_r(name, value) == 0;
+            return ThisStgDn.SetStrValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, double value)
         {
-            return ThisStgDn.SetDoubleValue_r(name, value) == 0;
+            return ThisStgDn.SetDoubleValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, float value)
         {
-            return ThisStgDn.SetFloatValue_r(name, value) == 0;
+            return ThisStgDn.SetFloatValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, int value)
         {
-            return ThisStgDn.SetLongValue_r(name, value) == 0;
+            return ThisStgDn.SetLongValue_r(name, value) == ResultOk;
         }
 
         bool IHierarchicalParameterStg.SetValue(string name, bool value)
         {
-            return ThisStgDn.SetLongValue_r(name, value ? 1 : 0) == 0;
+            return ThisStgDn.SetLongValue_r(name, value ? 1 : 0) == ResultOk;
         }
 
         /// <summary>
@@ -1361,7 +1361,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             ppIUnkStructuredParameterStorage = ret == null
                                                    ? null
                                                    : new XmlStructuredStorage(ret);
-            return ret == null ? -1 : 0;
+            return ret == null ? ResultError : ResultOk;
         }
 
         public int OpenNextKey(out object ppIUnkStructuredParameterStorage)
@@ -1370,7 +1370,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             ppIUnkStructuredParameterStorage = ret == null
                                                    ? null
                                                    : new XmlStructuredStorage(ret);
-            return ret == null ? -1 : 0;
+            return ret == null ? ResultError : ResultOk;
         }
         #endregion
 
@@ -1415,7 +1415,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         public void SaveToXmlFile(string file, ref string errorDescription, ref int result)
         {
             errorDescription = string.Empty;
-            result = _impl.SaveFile(file) ? 0 : -1;
+            result = _impl.SaveFile(file) ? ResultOk : ResultError;
         }
 
         public void InitializeEmpty(string root, ref string errorDescription, ref int result)

@@ -83,7 +83,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Timers
             _outputTimer.Stop();
             // Forcing an update delivers the current data to every callback once at start and sets
             // each callback's first due time.
-            _nextUpdateTime = HandleUpdate(DateTime.Now, true);
+            _nextUpdateTime = HandleUpdate(DateTime.Now, ForceUpdateAll);
             _outputTimer.Interval = _nextUpdateTime.Subtract(DateTime.Now).TotalMilliseconds;
             _outputTimer.Start();
         }
