@@ -53,65 +53,65 @@ namespace Lornevia.CommonAndInterfaces.Utility
             // The delegate is copied to a local first, so a handler removed on another thread
             // between the check and the call cannot cause a null invocation. Every forwarder below
             // follows the same pattern.
-            var tmp = OperationModeChanged;
-            if (tmp != null)
-                tmp(mode);
+            var handler = OperationModeChanged;
+            if (handler != null)
+                handler(mode);
         }
 
         void IOperationControlInfoSubscriber.PlayStateChanged(TopsidePlayState playState)
         {
-            var tmp = PlayStateChanged;
-            if (tmp != null)
-                tmp(playState);
+            var handler = PlayStateChanged;
+            if (handler != null)
+                handler(playState);
         }
 
         void IOperationControlInfoSubscriber.PingModeChanged(TopsidePingMode pingMode)
         {
-            var tmp = PingModeChanged;
-            if (tmp != null)
-                tmp(pingMode);
+            var handler = PingModeChanged;
+            if (handler != null)
+                handler(pingMode);
         }
 
         void IOperationControlInfoSubscriber.PingIntervalChanged(int interval)
         {
-            var tmp = PingIntervalChanged;
-            if (tmp != null)
-                tmp(interval);
+            var handler = PingIntervalChanged;
+            if (handler != null)
+                handler(interval);
         }
 
         void IOperationControlInfoSubscriber.ReplayFileListChanged(string replayFileList)
         {
-            var tmp = ReplayFileListChanged;
-            if (tmp != null)
-                tmp(replayFileList);
+            var handler = ReplayFileListChanged;
+            if (handler != null)
+                handler(replayFileList);
         }
 
         void IOperationControlInfoSubscriber.ReplayLoopFilesChanged(bool looping)
         {
-            var tmp = ReplayLoopFilesChanged;
-            if (tmp != null)
-                tmp(looping);
+            var handler = ReplayLoopFilesChanged;
+            if (handler != null)
+                handler(looping);
         }
 
         void IOperationControlInfoSubscriber.SyncModeChanged(TopsideSyncMode syncMode)
         {
-            var tmp = SyncModeChanged;
-            if (tmp != null)
-                tmp(syncMode);
+            var handler = SyncModeChanged;
+            if (handler != null)
+                handler(syncMode);
         }
 
         void IOperationControlInfoSubscriber.SyncPortChanged(string syncPort)
         {
-            var tmp = SyncPortChanged;
-            if (tmp != null)
-                tmp(syncPort);
+            var handler = SyncPortChanged;
+            if (handler != null)
+                handler(syncPort);
         }
 
         void IOperationControlInfoSubscriber.SyncDelayChanged(int syncDelay)
         {
-            var tmp = SyncDelayChanged;
-            if (tmp != null)
-                tmp(syncDelay);
+            var handler = SyncDelayChanged;
+            if (handler != null)
+                handler(syncDelay);
         }
 
         /// <summary>
@@ -120,9 +120,9 @@ namespace Lornevia.CommonAndInterfaces.Utility
         /// </summary>
         public void NotifyOperationModeForcedToInactive(ReasonToForceInactiveMode reason, string additionalInfo)
         {
-            var tmp = OperationModeForcedToInactive;
-            if (tmp != null)
-                tmp(reason, additionalInfo);
+            var handler = OperationModeForcedToInactive;
+            if (handler != null)
+                handler(reason, additionalInfo);
         }
 	}
 }

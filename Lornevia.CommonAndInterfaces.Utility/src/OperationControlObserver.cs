@@ -151,18 +151,18 @@ namespace Lornevia.CommonAndInterfaces.Utility
             // The mode is stored before handlers run, so CurrentOperationMode already shows the
             // new mode inside a handler.
             _currentOperationMode = mode;
-            var tmp = OperationModeChanged;
-            if (tmp != null)
-                tmp(mode);
+            var handler = OperationModeChanged;
+            if (handler != null)
+                handler(mode);
         }
 
         private void RaiseTerminateOperation()
         {
             // Terminate handlers run first and still see the old mode. Only afterwards is the mode
             // set to ENoOperations and OperationModeChanged raised.
-            var tmp = TerminateOperation;
-            if (tmp != null)
-                tmp();
+            var handler = TerminateOperation;
+            if (handler != null)
+                handler();
 
             RaiseOperationModeChanged(OperationMode.ENoOperations);
         }

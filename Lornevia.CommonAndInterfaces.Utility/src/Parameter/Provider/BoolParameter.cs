@@ -61,10 +61,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
 
         protected override void NotifyEventSubscribers()
         {
-            ParameterValueChangedEventHandler<BoolParameter, bool> tmp = ParameterValueChanged;
-            if (tmp != null)
+            ParameterValueChangedEventHandler<BoolParameter, bool> handler = ParameterValueChanged;
+            if (handler != null)
             {
-                tmp(this, new ParameterValueChangedEventArgs<bool>(_parameterValue, name));
+                handler(this, new ParameterValueChangedEventArgs<bool>(_parameterValue, name));
             }
         }
 

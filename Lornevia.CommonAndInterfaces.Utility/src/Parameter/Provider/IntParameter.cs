@@ -196,10 +196,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                 ParameterValueChanged(this, 
                     new ParameterValueChangedEventArgs<int>(_parameterValue, name));
             }
-            ValueChangedHandler<int> tmp = ValueChanged;
-            if (tmp != null)
+            ValueChangedHandler<int> handler = ValueChanged;
+            if (handler != null)
             {
-                tmp(_parameterValue, timeStamp);
+                handler(_parameterValue, timeStamp);
             }
         }
 

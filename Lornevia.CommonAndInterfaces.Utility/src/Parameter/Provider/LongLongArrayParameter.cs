@@ -144,10 +144,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                 ParameterValueChanged(this, 
                     new ParameterValueChangedEventArgs<ulong[]>(_parameterValue, name));
             }
-            ValueChangedHandler<ulong[]> tmp = ValueChanged;
-            if (tmp != null)
+            ValueChangedHandler<ulong[]> handler = ValueChanged;
+            if (handler != null)
             {
-                tmp(_parameterValue, timeStamp);
+                handler(_parameterValue, timeStamp);
             }
         }
 

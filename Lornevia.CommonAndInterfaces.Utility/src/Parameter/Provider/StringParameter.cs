@@ -87,10 +87,10 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             {
                 handler(this, new ParameterValueChangedEventArgs<string>(_parameterValue, name));
             }
-            ValueChangedHandler<string> tmp = ValueChanged;
-            if (tmp != null)
+            ValueChangedHandler<string> valueChanged = ValueChanged;
+            if (valueChanged != null)
             {
-                tmp(_parameterValue, timeStamp);
+                valueChanged(_parameterValue, timeStamp);
             }
         }
 
