@@ -597,8 +597,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 		/// </summary>
 		public SingleTarget Copy()
 		{
-			var copy = (SingleTarget)MemberwiseClone();
-			return copy;
+			return (SingleTarget)MemberwiseClone();
 		}
 	}
 }

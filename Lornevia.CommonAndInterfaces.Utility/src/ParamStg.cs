@@ -146,8 +146,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
         {
             try
             {
-                int tmp = val ? 1 : 0;
-                _stg.SetLongValue_r(name, tmp);
+                _stg.SetLongValue_r(name, val ? 1 : 0);
             }
             catch (Exception e)
             {

@@ -95,8 +95,7 @@ namespace Lornevia.CommonAndInterfaces.Utility
             // fIcon false makes CreateIconIndirect build a cursor. For an icon the hotspot is
             // taken as the centre, and the values set above are not used.
             icoInfo.fIcon = false;
-            IntPtr newCursor = Win32Util.CreateIconIndirect(ref icoInfo);
-            return newCursor;
+            return Win32Util.CreateIconIndirect(ref icoInfo);
         }
 
         private static IntPtr CreateCursor(Bitmap bmp, int xHotSpot, int yHotSpot)

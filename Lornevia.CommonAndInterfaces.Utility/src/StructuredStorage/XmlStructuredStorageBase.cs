@@ -68,8 +68,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             {
                 if (!theInstance._manager.LoadFile(file))
                 {
-                    string loadFailMessage = "Failed to load xml file: " + file;
-                    errorMessage = loadFailMessage;
+                    errorMessage = "Failed to load xml file: " + file;
                     theInstance = null;
                 }
                 else
@@ -77,8 +76,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             }
             catch (Exception e)
             {
-                string loadFailMessage = "Failed to load xml file: " + file + ": " + e.Message;
-                errorMessage = loadFailMessage;
+                errorMessage = "Failed to load xml file: " + file + ": " + e.Message;
                 theInstance = null;
             }
             return theInstance;
@@ -1365,16 +1363,14 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
                 bool bLoaded = _manager.LoadFile(file);
                 if (bLoaded == false)
                 {
-                    string loadFailMessage = "Failed to load xml file: " + file;
-                    errorDescription = loadFailMessage;
+                    errorDescription = "Failed to load xml file: " + file;
                     result = XmlStructuredStorageBase.ResultError;
                 }
                 CurrentNode = _manager.RootNode;
             }
             catch (Exception e)
             {
-                string loadFailMessage = "Failed to load xml file: " + file + e.Message;
-                errorDescription = loadFailMessage;
+                errorDescription = "Failed to load xml file: " + file + e.Message;
                 result = XmlStructuredStorageBase.ResultError;
             }
 
@@ -1410,15 +1406,13 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         /// </summary>
         private static string InitXml(string root)
         {
-            string xml =
+            return
                 @"<?xml version=""1.0""?><" +
                 (string.IsNullOrEmpty(root) ? "Root" : root) +
                 " Copyright=\"Copyright (c) Lornevia AS, Norway 2003\" SoftwareVersion=\"1.0\" " +
                 "FileFormatVersion=\"1.0\"></" +
                 (string.IsNullOrEmpty(root) ? "Root" : root) +
                 ">";
-
-            return xml;
         }
         private bool _contentChanged; // flag used to check if we need to save
 

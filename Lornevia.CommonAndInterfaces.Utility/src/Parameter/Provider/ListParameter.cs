@@ -184,8 +184,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             if (parameterValue == null)
                 return null;
 
-            IEnumerator ie = (IEnumerator)parameterValue.GetEnumerator();
-            return ie;
+            return parameterValue.GetEnumerator();
         }
 
         /// <summary>

@@ -168,8 +168,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
             if (parameterValue == null)
                 return null;
 
-            IEnumerator ie = (IEnumerator)parameterValue.GetEnumerator();
-            return ie;
+            return parameterValue.GetEnumerator();
         }
 
         public int Length
