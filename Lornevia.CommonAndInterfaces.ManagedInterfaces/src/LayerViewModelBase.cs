@@ -152,9 +152,9 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
         {
             // IsVisible is written only when the result differs, so IsVisible and
             // OnVisibilityChanged fire only on a real change.
-            bool ShowZoomedIn = ShowLayer && IsParentViewVisible;
-            if (ShowZoomedIn != IsVisible)
-                IsVisible = ShowZoomedIn;
+            bool visible = ShowLayer && IsParentViewVisible;
+            if (visible != IsVisible)
+                IsVisible = visible;
         }
         protected virtual void OnVisibilityChanged(bool isVisible)
         {

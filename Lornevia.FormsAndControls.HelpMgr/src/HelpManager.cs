@@ -269,20 +269,20 @@ namespace Lornevia.FormsAndControls.HelpMgr.HelpMgr
       // the current language folder does not exist. For example root "C:\Cfg", HelpPath "Help",
       // language "de" and HelpFile "x.chm" gives "C:\Cfg\Help\de\x.chm" first, then
       // "C:\Cfg\Help\en\x.chm".
-      var path = string.Format("{0}\\{1}\\{2}\\{3}", _configSettingsRootCatalog, _helpPath, "en", _helpFile);
-      var enHelpFileName = FindHelpFile(string.Format("{0}\\{1}\\{2}\\{3}", _configSettingsRootCatalog, _helpPath, _helpLocalID, _helpFile), path);
+      var enHelpPath = string.Format("{0}\\{1}\\{2}\\{3}", _configSettingsRootCatalog, _helpPath, "en", _helpFile);
+      var helpFileName = FindHelpFile(string.Format("{0}\\{1}\\{2}\\{3}", _configSettingsRootCatalog, _helpPath, _helpLocalID, _helpFile), enHelpPath);
 
-      if (!string.IsNullOrEmpty(enHelpFileName))
+      if (!string.IsNullOrEmpty(helpFileName))
       {
         // Without a caller-supplied parent, the private WinForms control is used so the help call
         // still has a Control to attach to.
-        ShowHelp(punkParent ?? _parentControl, enHelpFileName, topicHelpInfo);
+        ShowHelp(punkParent ?? _parentControl, helpFileName, topicHelpInfo);
       }
       else
       {
         // This branch runs only when FindHelpFile returned null, so the logged name is always
         // "null".
-        MsgLog.LogWarningMessage("Help file: " + (enHelpFileName ?? "null") + " did not exist");
+        MsgLog.LogWarningMessage("Help file: " + (helpFileName ?? "null") + " did not exist");
       }
 
       // The cursor is restored only on normal return; an exception from BuildHelpPath or ShowHelp

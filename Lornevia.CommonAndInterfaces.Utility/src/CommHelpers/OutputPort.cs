@@ -130,11 +130,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.CommHelpers
         {
           try
           {
-            object objectObj;
+            object portObject;
             object portProperty;
-            objManager.GetHWPortProperties(port, out objectObj, out portProperty);
+            objManager.GetHWPortProperties(port, out portObject, out portProperty);
             // A port object not implementing ICommProcess2 yields null and is logged.
-            _commProcess = objectObj as ICommProcess2;
+            _commProcess = portObject as ICommProcess2;
             if (_commProcess == null)
             {
               MsgLog.LogDebugMessage("Communication Port not valid");

@@ -122,7 +122,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             }
 
             string configFileName = configSettingsRootPath + "\\" + applicationArguments.ConfigurationFile;
-            List<string> _errorsOnStartup = new List<string>();
+            List<string> errorsOnStartup = new List<string>();
             string errorsString;
             if (commandLine != null)
             {
@@ -136,13 +136,13 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
                     _configStorage = XmlStructuredStorage.CreateFromFile(pathAndFilename, out errorsString);
                     if (errorsString.Length > 0)
                     {
-                        _errorsOnStartup.Add(errorsString);
+                        errorsOnStartup.Add(errorsString);
                     }
 
                     XmlStructuredStorage second = XmlStructuredStorage.CreateFromFile(configFileName, out errorsString);
                     if (errorsString.Length > 0)
                     {
-                        _errorsOnStartup.Add(errorsString);
+                        errorsOnStartup.Add(errorsString);
                     }
 
                     if (second != null && _configStorage != null)
@@ -155,7 +155,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
                     _configStorage = XmlStructuredStorage.CreateFromFile(configFileName, out errorsString);
                     if (errorsString.Length > 0)
                     {
-                        _errorsOnStartup.Add(errorsString);
+                        errorsOnStartup.Add(errorsString);
                     }
                 }
             }
@@ -164,7 +164,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
                 _configStorage = XmlStructuredStorage.CreateFromFile(configFileName, out errorsString);
                 if (errorsString.Length > 0)
                 {
-                    _errorsOnStartup.Add(errorsString);
+                    errorsOnStartup.Add(errorsString);
                 }
             }
 
@@ -187,7 +187,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
                     dynamicConfigStorage = XmlStructuredStorage.CreateFromFile(fileNamePathAndFile, out errorsString);
                     if (errorsString.Length > 0)
                     {
-                        _errorsOnStartup.Add(errorsString);
+                        errorsOnStartup.Add(errorsString);
                     }
                 }
                 else
@@ -291,7 +291,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             }
 
             // Errors are logged only after launch, so they never stop components from starting.
-            CheckErrorsDuringStartup(_errorsOnStartup);
+            CheckErrorsDuringStartup(errorsOnStartup);
 
         }
 
