@@ -1,7 +1,7 @@
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     /// <summary>
-    /// The enum name is spelled Calcuation; keep it as declared.
+    /// Whether a calculation has not yet started or has finished.
     /// </summary>
     public enum CalcuationProgress { NotStarted, Finished };
     

@@ -4,7 +4,7 @@ namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     /// <summary>
     /// Call OnPositionObjectsInfoSettingsChanged after changing settings to raise the change event;
-    /// setting a property alone is not shown to raise it.
+    /// setting a property alone does not raise it.
     /// </summary>
     public interface IPositionObjectsInfoSettings
     {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Lornevia.CommonAndInterfaces.ManagedInterfaces
 {
     /// <summary>
-    /// The file name misspells Event; the type name is what callers use.
+    /// Hands the lamp group definitions to the listeners of ILampGroupDefinitions.
     /// </summary>
     public delegate void LampGroupDefinitionsEventHandler(object sender, List<ILampGroupDefinition> lampGroupDefinitions);
 }

@@ -29,7 +29,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         public IntListParameter(string name, string description, int[] initialValue)
             : base(System.Runtime.InteropServices.VarEnum.VT_I4, 0, StringToInt, ValueEqual)
         {
-            // Initialize is not shown in this file; the base constructor has already registered
+            // Initialize is ListParameter's; the base constructor has already registered
             // the parser and comparer it relies on.
             Initialize(name, description, initialValue);
         }

@@ -34,7 +34,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
 
         /// <summary>
         /// Always marks a change and raises the event, even for an equal value. From here on
-        /// AcceptChanges sends with a timestamp, since nothing shown clears useSetByTime.
+        /// AcceptChanges sends with a timestamp, since nothing clears useSetByTime.
         /// </summary>
         public void SetValueByTime(double newValue)
         {
