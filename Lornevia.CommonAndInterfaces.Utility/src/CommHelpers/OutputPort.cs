@@ -102,7 +102,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.CommHelpers
     public bool IsValid()
     {
       // True only while a port resolved to an ICommProcess2.
-      return _commProcess != null ? true : false;
+      return _commProcess != null;
     }
 
     /// <summary>

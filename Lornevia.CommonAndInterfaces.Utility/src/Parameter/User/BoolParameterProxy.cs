@@ -36,7 +36,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
         public bool GetValue()
         {
             // Any nonzero value from the service reads as true.
-            return localValue == 0 ? false : true;
+            return localValue != 0;
         }
 
         public override void AcceptChanges()

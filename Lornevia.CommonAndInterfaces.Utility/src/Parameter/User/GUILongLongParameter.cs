@@ -97,7 +97,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
                     checkBox.BeginInvoke(new ValueChangedDelegate(ValueChanged), new Object[] { val, time, pIUnkParam });
                     return;
                 }
-                checkBox.Checked = (GetValue() == 0 ? false : true);
+                checkBox.Checked = GetValue() != 0;
             }
         }
 
