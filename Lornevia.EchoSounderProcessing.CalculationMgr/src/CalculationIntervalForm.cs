@@ -204,7 +204,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 enumTimeUnit intervalUnit = (enumTimeUnit)timeintervalUnit.GetValue();
                 if (intervalUnit != enumTimeUnit.MinuteUnit)
                 {
-                    timeUpDown.DecimalPlaces = (int)2;
+                    timeUpDown.DecimalPlaces = 2;
                     timeUpDown.Increment = (decimal)0.01;
                     // Only the display factor changes; the raw stored time stays the same. For
                     // example, a raw value of 72000000000 shows as 2.00 here.
@@ -219,7 +219,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 enumTimeUnit intervalUnit = (enumTimeUnit)timeintervalUnit.GetValue();
                 if (intervalUnit != enumTimeUnit.SecondUnit)
                 {
-                    timeUpDown.DecimalPlaces = (int)1;
+                    timeUpDown.DecimalPlaces = 1;
                     timeUpDown.Increment = (decimal)0.1;
                     // For example, a raw value of 1200000000 shows as 2.0.
                     timeInterval.scaleFactor = (decimal)1 / (decimal)600000000;
@@ -233,7 +233,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 enumTimeUnit intervalUnit = (enumTimeUnit)timeintervalUnit.GetValue();
                 if (intervalUnit != enumTimeUnit.MilisecondsUnit)
                 {
-                    timeUpDown.DecimalPlaces = (int)0;
+                    timeUpDown.DecimalPlaces = 0;
                     timeUpDown.Increment = (decimal)1.0;
                     // For example, a raw value of 20000000 shows as 2.
                     timeInterval.scaleFactor = (decimal)1 / (decimal)10000000;

@@ -155,11 +155,11 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
 
             Add(_debugFlag.Initialize("Debug",
               "Enable output of debug messages",
-              (int)0));
+              0));
 
             Add(_progressIndicator.Initialize("ProgressIndicator",
                 "Indicates progress of database storage",
-                (int)0));
+                0));
 
             Add(_displayGrid.Initialize(EKText.DisplayGridString,
               "Display grid relative to database grid",
@@ -167,7 +167,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
 
             Add(_logInterval.Initialize("NewLogInterval",
               "Current log interval sequence number",
-              (int)0));
+              0));
 
             // Initialize paramater attributes
             // -
@@ -552,7 +552,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                             span = _minProcessDepth;
                             break;
                         case enumViewAxis.axisGridChannel2:
-                            span = (double)0.0;
+                            span = 0.0;
                             break;
                     }// switch
                 }
@@ -586,25 +586,25 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 // A post-processing system neither loads nor saves the interval type, so the axis
                 // it runs with is not overwritten from persisted state.
                 if (!_bPostProcessingSystem)
-                    _intervalType.Update((int)paramStg.GetLongValue(EKText.HorizontalAxisString, _intervalType));
-                _pingSpan.Update((int)paramStg.GetLongValue(EKText.PingSpanString, _pingSpan));
-                _distanceSpan.Update((double)paramStg.GetDoubleValue(EKText.DistanceSpanString, _distanceSpan));
-                _distanceintervalUnit.Update((int)paramStg.GetLongValue(EKText.DistanceIntervalUnitString, _distanceintervalUnit));
-                _timeintervalUnit.Update((int)paramStg.GetLongValue(EKText.TimeIntervalUnitString, _timeintervalUnit));
+                    _intervalType.Update(paramStg.GetLongValue(EKText.HorizontalAxisString, _intervalType));
+                _pingSpan.Update(paramStg.GetLongValue(EKText.PingSpanString, _pingSpan));
+                _distanceSpan.Update(paramStg.GetDoubleValue(EKText.DistanceSpanString, _distanceSpan));
+                _distanceintervalUnit.Update(paramStg.GetLongValue(EKText.DistanceIntervalUnitString, _distanceintervalUnit));
+                _timeintervalUnit.Update(paramStg.GetLongValue(EKText.TimeIntervalUnitString, _timeintervalUnit));
                 // The minimum process depth is stored as an integer in tenths. For example, 12.34
                 // is saved as 123 and loaded as 12.3.
                 _minProcessDepth = (double)paramStg.GetLongValue("MinProcessDepth", (int)(_minProcessDepth * 10.0)) / 10.0;
-                _pelagicChannelThickness.Update((double)paramStg.GetDoubleValue(EKText.PelagicChannelThicknessString, _pelagicChannelThickness));
-                _bottomChannelThickness.Update((double)paramStg.GetDoubleValue(EKText.BottomChannelThicknessString, _bottomChannelThickness));
-                _pelagicChannelMax.Update((double)paramStg.GetDoubleValue(EKText.PelagicChannelMaxString, _pelagicChannelMax));
-                _bottomChannelMax.Update((double)paramStg.GetDoubleValue(EKText.BottomChannelMaxString, _bottomChannelMax));
+                _pelagicChannelThickness.Update(paramStg.GetDoubleValue(EKText.PelagicChannelThicknessString, _pelagicChannelThickness));
+                _bottomChannelThickness.Update(paramStg.GetDoubleValue(EKText.BottomChannelThicknessString, _bottomChannelThickness));
+                _pelagicChannelMax.Update(paramStg.GetDoubleValue(EKText.PelagicChannelMaxString, _pelagicChannelMax));
+                _bottomChannelMax.Update(paramStg.GetDoubleValue(EKText.BottomChannelMaxString, _bottomChannelMax));
                 // The time span is stored in whole seconds and converted back to 100 ns ticks
                 // here. The default passed in is the current span in seconds, so a missing key
                 // keeps the present value.
                 _timeSpan.Update((ulong)paramStg.GetLongValue(EKText.TimeSpanString, (int)((ulong)_timeSpan / (ulong)(10 * 1000 * 1000)))* 10 * 1000 * 1000);
-                _gridSetting.Update((int)paramStg.GetLongValue(EKText.GridSettingString, _gridSetting));
-                _debugFlag.Update((int)paramStg.GetLongValue("Debug", _debugFlag));
-                _displayGrid.Update((int)paramStg.GetLongValue(EKText.DisplayGridString, _displayGrid));
+                _gridSetting.Update(paramStg.GetLongValue(EKText.GridSettingString, _gridSetting));
+                _debugFlag.Update(paramStg.GetLongValue("Debug", _debugFlag));
+                _displayGrid.Update(paramStg.GetLongValue(EKText.DisplayGridString, _displayGrid));
             }
             catch (System.Exception e)
             {
@@ -693,7 +693,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             // not a new interval.
             LogIntervalEventArgs args = new LogIntervalEventArgs(0);
             args.AxisChanged = true;
-            args.IntervalAxis = (int)axis;
+            args.IntervalAxis = axis;
             if (handler != null)
             {
                 // Send it to Commander
@@ -865,7 +865,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
         {
             // One minute is 600000000 ticks of 100 ns. For example, the default 300 * 10000000
             // ticks gives 5.0 minutes.
-            _timeSpanMinutes.Set((double)parameterValue / (double)(600000000.0));
+            _timeSpanMinutes.Set((double)parameterValue / 600000000.0);
             _gridChanged = true;
         }
 

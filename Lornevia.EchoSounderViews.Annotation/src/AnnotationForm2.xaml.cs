@@ -211,7 +211,7 @@ namespace Lornevia.EchoSounderViews.Annotation
             if (port.StartsWith("Serial"))
             {
                 SensorIoManagement.SensorMMI.SerialPortSetupForm serialPortForm = new SensorIoManagement.SensorMMI.SerialPortSetupForm();
-                serialPortForm.Initialize(ServiceProvider, (IHierarchicalParameterStg)null, new object[] { port, portOverview.TranslateIO(port) });
+                serialPortForm.Initialize(ServiceProvider, null, new object[] { port, portOverview.TranslateIO(port) });
                 serialPortForm.Show(null, false);
             }
             else if (port.StartsWith("Lan"))
@@ -219,7 +219,7 @@ namespace Lornevia.EchoSounderViews.Annotation
                 SensorIoManagement.SensorMMI.LanPortSetup lanPortForm = new SensorIoManagement.SensorMMI.LanPortSetup();
                 // The LAN form gets the port name twice, with two true flags and a null in
                 // between, in the argument order that LanPortSetup.Initialize expects.
-                lanPortForm.Initialize(ServiceProvider, (IHierarchicalParameterStg)null, new object[] { port, true, true, null, port });
+                lanPortForm.Initialize(ServiceProvider, null, new object[] { port, true, true, null, port });
                 lanPortForm.Show(null, false);
             }
         }

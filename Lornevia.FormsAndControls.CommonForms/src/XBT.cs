@@ -470,7 +470,7 @@ namespace Lornevia.FormsAndControls.CommonForms
 			{
 				if (HasSoundSpeed)
 				{
-					parameterValue = (object)this.MeanSoundSpeed;
+					parameterValue = this.MeanSoundSpeed;
 					result = 0;
 					return;
 				}

@@ -207,7 +207,7 @@ namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
             {
                 // Registering for new messages lets this client catch the handles of the alarm
                 // messages it raises, so they can be acknowledged.
-                _statusMessageLogger.AddEventClient(this, (uint)EnStatusMessageEventId.STATUS_MESSAGE_EVENT_ID_NEW_MESSAGE, (string)ParameterText.BottomProfiling.BottomAlarmClientString);
+                _statusMessageLogger.AddEventClient(this, (uint)EnStatusMessageEventId.STATUS_MESSAGE_EVENT_ID_NEW_MESSAGE, ParameterText.BottomProfiling.BottomAlarmClientString);
             }
             return base.OnAcquireServices();
         }
@@ -690,7 +690,7 @@ namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
                 if (profileStatus.Count > 1)
                 {
                     // The value goes through Int16, so a state outside the short range throws.
-                    _bottomProfileActivationDictionary[profileStatus[0]] = (short)Convert.ToInt16(profileStatus[1]);
+                    _bottomProfileActivationDictionary[profileStatus[0]] = Convert.ToInt16(profileStatus[1]);
                 }
             }
 
@@ -773,7 +773,7 @@ namespace Lornevia.TargetsAndMarkers.BottomAlarmManager
                 var profileStatus = new List<string>(profileStatusString.Split(':'));
                 if (profileStatus.Count > 1)
                 {
-                    _bottomProfileActivationDictionary[profileStatus[0]] = (short)Convert.ToInt16(profileStatus[1]);
+                    _bottomProfileActivationDictionary[profileStatus[0]] = Convert.ToInt16(profileStatus[1]);
                 }
             }
         }
