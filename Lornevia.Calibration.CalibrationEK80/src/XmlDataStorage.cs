@@ -980,8 +980,7 @@ namespace Lornevia.Calibration.CalibrationEK80
             // The loop leaves a trailing ';' that is removed here. An empty input makes Substring
             // throw ArgumentOutOfRangeException, which callers catch. For example, [1, 2] becomes
             // "1;2".
-            str = str.Substring(0, str.Length - 1);
-            return str;
+            return str.Substring(0, str.Length - 1);
         }
 
         /// <summary>
@@ -1000,8 +999,7 @@ namespace Lornevia.Calibration.CalibrationEK80
             }
             // As in IntArray2String, an empty input throws here. For example, [1.234, 5] with "F2"
             // becomes "1.23;5.00" under the invariant culture.
-            str = str.Substring(0, str.Length - 1);
-            return str;
+            return str.Substring(0, str.Length - 1);
         }
         #endregion
     }

@@ -65,15 +65,13 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         private static void OnEchoColorsPropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
             var ctrl = d as EchoColorScaleControl;
-            var newBrush = MakeBrush( (List<Color>)e.NewValue, ctrl.Orientation );
-            ctrl._rect.Fill = newBrush;
+            ctrl._rect.Fill = MakeBrush( (List<Color>)e.NewValue, ctrl.Orientation );
         }
 
         private static void OnOrientationPropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
             var ctrl = d as EchoColorScaleControl;
-            var newBrush = MakeBrush( ctrl.EchoColors, (int)e.NewValue );
-            ctrl._rect.Fill = newBrush;
+            ctrl._rect.Fill = MakeBrush( ctrl.EchoColors, (int)e.NewValue );
         }
 
         public static LinearGradientBrush MakeBrush( List<Color> echoColors, int orientation = 0 )

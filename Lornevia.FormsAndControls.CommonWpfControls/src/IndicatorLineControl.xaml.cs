@@ -924,8 +924,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                 deltaX = -deltaX;
             }
 
-            var angle = Math.Atan2((pt2.Y - pt1.Y), deltaX);
-            return angle;
+            return Math.Atan2((pt2.Y - pt1.Y), deltaX);
         }
         
         /// <summary>

@@ -328,9 +328,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
 
         DependencyObject GetChildControl(string ctrlName)
         {
-            DependencyObject ctrl = GetTemplateChild(ctrlName);
-
-            return ctrl;
+            return GetTemplateChild(ctrlName);
         }
 
         public Visibility ConfigureButtonVisibility

@@ -558,9 +558,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.FormBase
 
 		private DependencyObject GetChildControl(string ctrlName)
 		{
-			DependencyObject depObj = this.GetTemplateChild(ctrlName);
-
-			return depObj;
+			return this.GetTemplateChild(ctrlName);
 		}
 
 
