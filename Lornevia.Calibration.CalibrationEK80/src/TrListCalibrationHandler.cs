@@ -162,7 +162,7 @@ namespace Lornevia.Calibration.CalibrationEK80
             List<WBTCalibrationResult> calibrationResults, int refNo, bool clearOldParameters)
         {
             XmlNodeList frequencyCalList;
-            if (calibrationParameters.PulseForm == 1)
+            if (calibrationParameters.PulseForm == (int)enumPulseForm.FM)
             {
                 frequencyCalList = transducerNode.SelectNodes("FrequencyPar");
             }
@@ -331,7 +331,7 @@ namespace Lornevia.Calibration.CalibrationEK80
             if (doc == null) return;
 
             XmlElement freqNode;
-            if (calibrationParameters.PulseForm == 1)
+            if (calibrationParameters.PulseForm == (int)enumPulseForm.FM)
             {
                 freqNode = doc.CreateElement("FrequencyPar");
             }
@@ -355,7 +355,7 @@ namespace Lornevia.Calibration.CalibrationEK80
 
             // Only PulseForm 0 records pulse length and transmit power. That is what makes
             // UpdateFrequencyValue's attribute-count check tell these entries apart.
-            if (calibrationParameters.PulseForm == 0)
+            if (calibrationParameters.PulseForm == (int)enumPulseForm.CW)
             {
                 // Six decimals are kept so the 0.000001 comparison in UpdateFrequencyValue can
                 // find this entry again.

@@ -720,7 +720,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             }
             switch (_intervalType)
             {
-                case 4: // Time
+                case (int)enumViewAxis.axisTime: // Time
                     if ((ulong)_timeSpan == 0)
                         break;
                     if (_nextTimeTic == 0)
@@ -769,7 +769,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                         }
                     }
                     break;
-                case 3: // NM
+                case (int)enumViewAxis.axisVesselDistance: // NM
                     if (_vesselDistance.GetValue() >= _nextDistanceTic) // New log interval
                     {
                         // A forward distance jump of more than one span realigns the tick and

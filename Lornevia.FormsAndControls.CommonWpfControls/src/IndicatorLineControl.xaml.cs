@@ -521,7 +521,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         /// sector between them spans ±π.
         /// </summary>
         private static readonly double[] AnglesForCursorChange = {
-            -22.5 * Math.PI / 180,
+            -Angle22Rad,
             Angle45Rad / 2,
             Angle45Rad + Angle45Rad / 2,
             2 * Angle45Rad + Angle45Rad / 2,
