@@ -859,10 +859,10 @@ namespace Lornevia.Calibration.CalibrationEK80
                     return;
                 }
 
-                var alongArray = new List<double>();
-                var athwartArray = new List<double>();
-                var alongBeamWidthArray = new List<double>();
+                var athwartOffsetArray = new List<double>();
+                var alongOffsetArray = new List<double>();
                 var athwartBeamWidthArray = new List<double>();
+                var alongBeamWidthArray = new List<double>();
                 var saArray = new List<double>();
                 var tsRmsErrorArray = new List<double>();
                 var gainArray = new List<double>();
@@ -883,17 +883,10 @@ namespace Lornevia.Calibration.CalibrationEK80
                         gain = calibrationParameters.NominalGainArray[result.FrequencyIndex];
                         frequency = (int)result.Frequency;
                     }
-                    // The local list names are crossed with the result fields, and the writes
-                    // below cross them back. As a result, each output element holds the result
-                    // field of the same name; for example, AngleOffsetAthwartship receives
-                    // result.AthwartOffset. Any rename has to change the lists and the writes
-                    // together.
-                    alongArray.Add(result.AthwartOffset);
-                    athwartArray.Add(result.AlongOffset);
-                    // As with the offsets, BeamWidthAlongship is written from this list, so it
-                    // receives result.AlongBeamwidth.
-                    alongBeamWidthArray.Add(result.AthwartBeamwidth);
-                    athwartBeamWidthArray.Add(result.AlongBeamwidth);
+                    athwartOffsetArray.Add(result.AthwartOffset);
+                    alongOffsetArray.Add(result.AlongOffset);
+                    athwartBeamWidthArray.Add(result.AthwartBeamwidth);
+                    alongBeamWidthArray.Add(result.AlongBeamwidth);
                     saArray.Add(result.SaCorrection);
                     tsRmsErrorArray.Add(result.TsRmsError);
                     // The reported gain is the nominal gain plus the adjustment, such as 20.30 +
@@ -921,22 +914,22 @@ namespace Lornevia.Calibration.CalibrationEK80
 
                 // BeamWidthAlongship
                 xmlCalibrationResultElement = xmlDocument.CreateElement(EKText.BeamWidthAlongshipString);
-                xmlCalibrationResultElement.InnerText = DoubleArray2String(athwartBeamWidthArray.ToArray());
+                xmlCalibrationResultElement.InnerText = DoubleArray2String(alongBeamWidthArray.ToArray());
                 calibrationResultElement.AppendChild(xmlCalibrationResultElement);
 
                 // BeamWidthAthwartship
                 xmlCalibrationResultElement = xmlDocument.CreateElement(EKText.BeamWidthAthwartshipString);
-                xmlCalibrationResultElement.InnerText = DoubleArray2String(alongBeamWidthArray.ToArray());
+                xmlCalibrationResultElement.InnerText = DoubleArray2String(athwartBeamWidthArray.ToArray());
                 calibrationResultElement.AppendChild(xmlCalibrationResultElement);
 
                 // AngleOffsetAlongship
                 xmlCalibrationResultElement = xmlDocument.CreateElement(EKText.AngleOffsetAlongshipString);
-                xmlCalibrationResultElement.InnerText = DoubleArray2String(athwartArray.ToArray());
+                xmlCalibrationResultElement.InnerText = DoubleArray2String(alongOffsetArray.ToArray());
                 calibrationResultElement.AppendChild(xmlCalibrationResultElement);
 
                 // AngleOffsetAthwartship
                 xmlCalibrationResultElement = xmlDocument.CreateElement(EKText.AngleOffsetAthwartshipString);
-                xmlCalibrationResultElement.InnerText = DoubleArray2String(alongArray.ToArray());
+                xmlCalibrationResultElement.InnerText = DoubleArray2String(athwartOffsetArray.ToArray());
                 calibrationResultElement.AppendChild(xmlCalibrationResultElement);
 
                 // TSRmsError

@@ -71,58 +71,58 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                 }
 
 
-                double cumY = 0;
-                double cumX = 0;
+                double pointX = 0;
+                double pointY = 0;
 
                 foreach (var sample in curve.CurveDataSet.CurveValues)
                 {
                     // In every case x is the index position and y the value position, both
-                    // unclamped. cumY becomes the horizontal and cumX the vertical coordinate of
+                    // unclamped. pointX and pointY are the horizontal and vertical coordinates of
                     // the Point built below.
                     switch (curve.CurveOrientation)
                     {
                         case Curves.EnumCurvesOrientation.Downwards:
-                            cumX = x = (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
-                            cumY = y = (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
+                            pointY = x = (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
+                            pointX = y = (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
                             break;
                         case Curves.EnumCurvesOrientation.Upwards:
-                            cumX = x = pixelsY - (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
-                            cumY = y = (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
+                            pointY = x = pixelsY - (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
+                            pointX = y = (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
                             break;
                         case Curves.EnumCurvesOrientation.Leftwards:
                             // Canvas Y grows downwards, so subtracting from pixelsY puts larger
                             // values higher. Leftwards also counts the index back from the right
                             // edge.
-                            cumY = x = pixelsX - (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;   //Rotate curve 90 deg clockwise
-                            cumX = y = pixelsY - (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
+                            pointX = x = pixelsX - (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;   //Rotate curve 90 deg clockwise
+                            pointY = y = pixelsY - (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
                             break;
                         case Curves.EnumCurvesOrientation.Rightwards:
                         case Curves.EnumCurvesOrientation.Scatter:
-                            cumY = x = (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
-                            cumX = y = pixelsY - (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
+                            pointX = x = (sample.SampleIndex - curve.CurveDataSet.MinIndex) * pixelPerSampleIndex;
+                            pointY = y = pixelsY - (sample.SampleValue - curve.CurveDataSet.MinValue) * pixelPerSampleValue;
                             break;
                     }
 
                     // Samples outside the Min/Max range are pinned to the edge of the drawing
                     // area.
-                    if (cumY < 0)
+                    if (pointX < 0)
                     {
-                        cumY = 0;
+                        pointX = 0;
                     }
 
-                    if (cumY > pixelsX)
+                    if (pointX > pixelsX)
                     {
-                        cumY = pixelsX;
+                        pointX = pixelsX;
                     }
 
-                    if (cumX < 0)
+                    if (pointY < 0)
                     {
-                        cumX = 0;
+                        pointY = 0;
                     }
 
-                    if (cumX > pixelsY)
+                    if (pointY > pixelsY)
                     {
-                        cumX = pixelsY;
+                        pointY = pixelsY;
                     }
 
                     // Thinning compares each sample's unclamped value-axis position with the
@@ -132,7 +132,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                     // on.
                     if ((Math.Abs(y - previousY) > 0.2) || curve.ToolTipEnabled)  // Do not draw overlapping curves
                     {
-                        points.Add(new Point(cumY, cumX));                  
+                        points.Add(new Point(pointX, pointY));                  
                     }
 
                     previousY = y;
@@ -141,7 +141,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
                 // This always appends the last clamped position, so a thinned curve still reaches
                 // its final sample, even if that point is already in the list. With no samples,
                 // this adds a single point at (0,0).
-                points.Add(new Point(cumY, cumX));
+                points.Add(new Point(pointX, pointY));
                 // Setting null first makes CurvePointsChanged run an extra time. That pass changes
                 // nothing because it only acts on a non-null collection.
                 curve.CurvePoints = null;
