@@ -160,29 +160,29 @@ namespace Lornevia.EchoSounderViews.Annotation
         {
             // The annotation settings live under the annotation manager node, for example
             // "<AnnotationManager>/<TimerInterval>".
-            var p = EKText.AnnotationManagerString + "/";
+            var annotationPath = EKText.AnnotationManagerString + "/";
             // The port selection lives under the sensor provider of the sensor I/O control node
             // rather than under the annotation manager.
-            var p2 = EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/";
+            var sensorIoControlPath = EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/";
 
             // The port overview needs the parameter server before its AvailablePorts and
             // AnnotationPort parameters are registered below.
             _portOverview.Initialize((IParameterServerDN)ParameterSet.Server);
 
             AddParameter(_portOverview.AvailablePorts, EKText.SensorIOControlString + "/" + EKText.PortProviderString + "/" + _portOverview.AvailablePortsString);
-            AddParameter(_portOverview.AnnotationPort, p2 + _portOverview.AnnotationSensorString + "/" + _portOverview.SensorPortNoString);
+            AddParameter(_portOverview.AnnotationPort, sensorIoControlPath + _portOverview.AnnotationSensorString + "/" + _portOverview.SensorPortNoString);
 
-            AddParameter(_annotationText, p + EKText.AnnotationTextString);
-            AddParameter(_timerActive, p + EKText.TimerActiveString);
-            AddParameter(_timerInterval, p + EKText.TimerIntervalString);
-            AddParameter(_eventCounterDecrease, p + EKText.EventCounterDecreaseString);
-            AddParameter(_eventCounterAddNumber, p + EKText.EventCounterAddNumberString);
-            AddParameter(_eventCounterAddTime, p + EKText.EventCounterAddTimeString);
-            AddParameter(_eventCounterAddPosition, p + EKText.EventCounterAddPositionString);
-            AddParameter(_eventCounterAddDistance, p + EKText.EventCounterAddDistanceString);
-            AddParameter(_eventCounterAddText, p + EKText.EventCounterAddTextString);
-            AddParameter(_eventCounterText, p + EKText.EventCounterTextString);
-            AddParameter(_eventCounter, p + EKText.EventCounterString);
+            AddParameter(_annotationText, annotationPath + EKText.AnnotationTextString);
+            AddParameter(_timerActive, annotationPath + EKText.TimerActiveString);
+            AddParameter(_timerInterval, annotationPath + EKText.TimerIntervalString);
+            AddParameter(_eventCounterDecrease, annotationPath + EKText.EventCounterDecreaseString);
+            AddParameter(_eventCounterAddNumber, annotationPath + EKText.EventCounterAddNumberString);
+            AddParameter(_eventCounterAddTime, annotationPath + EKText.EventCounterAddTimeString);
+            AddParameter(_eventCounterAddPosition, annotationPath + EKText.EventCounterAddPositionString);
+            AddParameter(_eventCounterAddDistance, annotationPath + EKText.EventCounterAddDistanceString);
+            AddParameter(_eventCounterAddText, annotationPath + EKText.EventCounterAddTextString);
+            AddParameter(_eventCounterText, annotationPath + EKText.EventCounterTextString);
+            AddParameter(_eventCounter, annotationPath + EKText.EventCounterString);
 
             _portOverview.AvailablePorts.ValueChangeEvent += _portOverview.AvailablePortsValueChangeEvent;
             _portOverview.AnnotationPort.ValueChangeEvent += _portOverview.AnnotationPortValueChangeEvent;
@@ -208,37 +208,37 @@ namespace Lornevia.EchoSounderViews.Annotation
         internal void PortSetup()
         {
             // get the selected port
-            var o = _portOverview.AnnotationPort.GetValue();
-            if (o == null)
+            var port = _portOverview.AnnotationPort.GetValue();
+            if (port == null)
                 return;
 
-            if (o == ParameterText.General.NoneString)
+            if (port == ParameterText.General.NoneString)
                 return;
 
             // The form is chosen by the prefix of the port name. The match is ordinal and
             // case-sensitive.
-            if (o.StartsWith("Serial"))
+            if (port.StartsWith("Serial"))
             {
                 var serialPortSetupForm = new SerialPortSetupForm();
                 // The serial form gets the port name and the translated I/O name of that port.
                 var aParams = new object[2];
-                aParams[0] = o;
-                aParams[1] = _portOverview.TranslateIO(o);
+                aParams[0] = port;
+                aParams[1] = _portOverview.TranslateIO(port);
                 serialPortSetupForm.Initialize(ServiceProvider, null, aParams);
                 serialPortSetupForm.Show(null, false);
             }
-            else if (o.StartsWith("Lan"))
+            else if (port.StartsWith("Lan"))
             {
                 var lanSetupForm = new LanPortSetup();
                 // The LAN form gets a fixed five-slot argument list, with the port name in both
                 // the first and the last slot. Its order must match what LanPortSetup.Initialize
                 // reads.
                 var aParams = new object[5];
-                aParams[0] = o;
+                aParams[0] = port;
                 aParams[1] = true;
                 aParams[2] = true;
                 aParams[3] = null;
-                aParams[4] = o;
+                aParams[4] = port;
                 lanSetupForm.Initialize(ServiceProvider, null, aParams);
                 lanSetupForm.Show(null, false);
             }

@@ -60,46 +60,46 @@ namespace Lornevia.EchoSounderViews.Annotation {
                 _languageManager = ServiceLocator.LocateService<ILanguageManager>(_parameterServer);
 
             _portList.Clear();
-            var remoteStr = ParameterText.General.NoneString;
+            var noneText = ParameterText.General.NoneString;
             if (_languageManager != null)
-                remoteStr = _languageManager.GetString(ParameterText.General.NoneString);
+                noneText = _languageManager.GetString(ParameterText.General.NoneString);
             // Maps each displayed text back to the raw port value, so the SelectedPort setter
             // stores the raw value rather than the translated one.
-            _portDictionary[remoteStr] = ParameterText.General.NoneString;
-            _portList.Add(remoteStr); // Add none
+            _portDictionary[noneText] = ParameterText.General.NoneString;
+            _portList.Add(noneText); // Add none
             var io = vl.Split(',');
             foreach (var s in io) {
-                var s2 = TranslateIO(s);
+                var displayName = TranslateIO(s);
                 // Entries whose translated text is already listed are skipped, and the first raw
                 // value keeps the mapping.
-                if (_portList.Contains(s2)) continue;
-                _portDictionary[s2] = s;
-                _portList.Add(s2);
+                if (_portList.Contains(displayName)) continue;
+                _portDictionary[displayName] = s;
+                _portList.Add(displayName);
             }
         }
 
         internal string TranslateIO(string s) {
-            var rt = s;
+            var translated = s;
             if (_languageManager != null && s != null) {
                 if (s.StartsWith("Serial") || s.StartsWith("Lan")) {
                     var ind = s.LastIndexOf(' ');
                     // Keeps the text from the last space on, so "Serial 3" gives index 6 and
                     // becomes the SerialPort string plus " 3".
                     if (ind > 4) {
-                        var rev = s.Substring(ind);
+                        var portNumberSuffix = s.Substring(ind);
                         if (s.StartsWith("Serial")) {
-                            rt = _languageManager.GetString("SerialPort") + rev;
+                            translated = _languageManager.GetString("SerialPort") + portNumberSuffix;
                         }
                         else {
-                            rt = _languageManager.GetString("LANPort") + rev;
+                            translated = _languageManager.GetString("LANPort") + portNumberSuffix;
                         }
                     }
                 }
                 else {
-                    rt = _languageManager.GetString(s);
+                    translated = _languageManager.GetString(s);
                 }
             }
-            return rt;
+            return translated;
         }
 
         public StringParameterProxy AvailablePorts {
