@@ -32,7 +32,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
         private GUIIntParameter pingInterval = new GUIIntParameter();
         private GUIDoubleParameter distanceInterval = new GUIDoubleParameter();
         private GUILongLongParameter timeInterval = new GUILongLongParameter();
-        private IntParameterProxy intervalType2 = new IntParameterProxy();
+        private IntParameterProxy intervalType = new IntParameterProxy();
         private IntParameterProxy distanceintervalUnit = new IntParameterProxy();
         private IntParameterProxy timeintervalUnit = new IntParameterProxy();
 
@@ -73,7 +73,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 
                 paramSet.Add(pingInterval.Initialize(ownerString + EKText.PingSpanString));
                 paramSet.Add(distanceInterval.Initialize(ownerString + EKText.DistanceSpanString));
-                paramSet.Add(intervalType2.Initialize(ownerString + EKText.HorizontalAxisString));
+                paramSet.Add(intervalType.Initialize(ownerString + EKText.HorizontalAxisString));
 				paramSet.Add(timeInterval.Initialize(ownerString + EKText.TimeSpanString));
                 paramSet.Add(distanceintervalUnit.Initialize(ownerString + EKText.DistanceIntervalUnitString));
                 paramSet.Add(timeintervalUnit.Initialize(ownerString + EKText.TimeIntervalUnitString));
@@ -85,11 +85,11 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 distanceInterval.Attach(distanceUpDown);
                 timeInterval.Attach(timeUpDown);
 
-                intervalType2.ParentForm = this; 
+                intervalType.ParentForm = this; 
                 distanceintervalUnit.ParentForm = this;
                 timeintervalUnit.ParentForm = this;
 
-                intervalType2.ValueChangeEvent += new ValueChangeEventHandler(this.IntervalValueChanged);
+                intervalType.ValueChangeEvent += new ValueChangeEventHandler(this.IntervalValueChanged);
                 distanceintervalUnit.ValueChangeEvent += new ValueChangeEventHandler(this.distanceIntervalUnitValueChanged);
                 timeintervalUnit.ValueChangeEvent += new ValueChangeEventHandler(this.timeIntervalUnitValueChanged);
                 // Runs after all handlers are attached, so the first polled values reach the radio
@@ -111,7 +111,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
 		/// </summary>
         protected override void ReleaseServices()
 		{
-            intervalType2.ParentForm = null;
+            intervalType.ParentForm = null;
             distanceintervalUnit.ParentForm = null;
             timeintervalUnit.ParentForm = null;
 		}
@@ -133,7 +133,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             distanceUpDown.Enabled = sendingButton.Checked;
             comboDistanceUnit.Enabled = sendingButton.Checked;
             ButtonApply.Enabled = true;
-            intervalType2.SetValue((int)enumViewAxis.DISTANCE);
+            intervalType.SetValue((int)enumViewAxis.DISTANCE);
         }
 
         private void radioTime_CheckedChanged(object sender, EventArgs e)
@@ -142,7 +142,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             timeUpDown.Enabled = sendingButton.Checked;
             comboTimeUnit.Enabled = sendingButton.Checked;
             ButtonApply.Enabled = true;
-            intervalType2.SetValue((int)enumViewAxis.TIME);
+            intervalType.SetValue((int)enumViewAxis.TIME);
         }
 
         private void radioPing_CheckedChanged(object sender, EventArgs e)
@@ -150,7 +150,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
             RadioButton sendingButton = sender as RadioButton;
             pingUpDown.Enabled = sendingButton.Checked;
             ButtonApply.Enabled = true;
-            intervalType2.SetValue((int)enumViewAxis.PING_NUMBER);
+            intervalType.SetValue((int)enumViewAxis.PING_NUMBER);
         }
 
         private void OnUpDownChanged(object sender, EventArgs e)
@@ -257,7 +257,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
                 distanceInterval.AcceptChanges();
                 timeInterval.AcceptChanges();
                 pingInterval.AcceptChanges();
-                intervalType2.AcceptChanges();
+                intervalType.AcceptChanges();
                 return;
             }
             catch (Exception ex)
@@ -269,7 +269,7 @@ namespace Lornevia.EchoSounderProcessing.CalculationMgr
         private void IntervalValueChanged(Object sender, ValueChangeEventArgs args)
         {
             // An axis value outside the three cases leaves the radio buttons as they are.
-            enumViewAxis _intervalType = (enumViewAxis)intervalType2.GetValue();
+            enumViewAxis _intervalType = (enumViewAxis)intervalType.GetValue();
             switch (_intervalType)
             {
 
