@@ -63,11 +63,11 @@ namespace Lornevia.Calibration.CalibrationEK80
             }
             // The list is materialized once so that Any() and the later enumeration in
             // GenerateTargetHitsXml do not run a lazy sequence twice.
-            IList<SingleTargetData> trList = singleTargetList as IList<SingleTargetData> ?? singleTargetList.ToList();
+            IList<SingleTargetData> targetList = singleTargetList as IList<SingleTargetData> ?? singleTargetList.ToList();
 
             // An empty hit list writes nothing and returns false, in both the full and the
             // results-only paths.
-            if (!trList.Any())
+            if (!targetList.Any())
             {
                 return false;
             }
@@ -159,7 +159,7 @@ namespace Lornevia.Calibration.CalibrationEK80
                 // TargetHits element
                 var xmlTargetHitElement = xmlDocument.CreateElement("TargetHits");
                 xmlCalibrationElement.AppendChild(xmlTargetHitElement);
-                GenerateTargetHitsXml(xmlTargetHitElement, trList, calibrationParameters);
+                GenerateTargetHitsXml(xmlTargetHitElement, targetList, calibrationParameters);
 
                 // CalibrationResults element
                 var xmlCalibrationResultsElement = xmlDocument.CreateElement("CalibrationResults");
@@ -722,11 +722,11 @@ namespace Lornevia.Calibration.CalibrationEK80
 
                 // An array is used as is. Any other sequence is copied once, so the count and the
                 // loop see the same hits.
-                SingleTargetData[] singleTargetArray2 = singleTargetList as SingleTargetData[] ?? singleTargetList.ToArray();
-                int hitCount = singleTargetArray2.Length;
+                SingleTargetData[] singleTargetArray = singleTargetList as SingleTargetData[] ?? singleTargetList.ToArray();
+                int hitCount = singleTargetArray.Length;
                 int hitNo = 0;
 
-                foreach (SingleTargetData hit in singleTargetArray2)
+                foreach (SingleTargetData hit in singleTargetArray)
                 {
                     XmlElement xmlHitDataElement = xmlDocument.CreateElement("HitData");
                     targetHitsElement.AppendChild(xmlHitDataElement);
