@@ -135,13 +135,13 @@ namespace Lornevia.FormsAndControls.CommonForms
 			// This is plain concatenation, so the assembly argument must carry its own leading
 			// backslash.
 			string assemblyFile = ApplicationProperties.ApplicationRootPath + assembly;
-			Assembly a = Assembly.LoadFrom(assemblyFile);
+			Assembly dialogAssembly = Assembly.LoadFrom(assemblyFile);
 				
-			IFormControl soundSpeedProfileForm = a.CreateInstance(typeName) as IFormControl;
-			if (soundSpeedProfileForm != null)
+			IFormControl dialog = dialogAssembly.CreateInstance(typeName) as IFormControl;
+			if (dialog != null)
 			{
-				soundSpeedProfileForm.Initialize(new object[] {parameters[0]});
-				soundSpeedProfileForm.Activate(0);
+				dialog.Initialize(new object[] {parameters[0]});
+				dialog.Activate(0);
 			}
 		}
       private void buttonDataSource_Click(object sender, System.EventArgs e)

@@ -73,15 +73,15 @@ namespace Lornevia.FormsAndControls.CommonForms
         {
             string appPath = Lornevia.CommonAndInterfaces.Utility.ApplicationProperties.ApplicationRootPath;
             string fullAssemblyName = appPath + assembly;
-            Assembly testAssembly = Assembly.LoadFrom(fullAssemblyName);
+            Assembly dialogAssembly = Assembly.LoadFrom(fullAssemblyName);
 
-            IFormControl testObj = testAssembly.CreateInstance(typeName) as IFormControl;
-            if (testObj != null)
+            IFormControl dialog = dialogAssembly.CreateInstance(typeName) as IFormControl;
+            if (dialog != null)
             {
                 // parameters is only set in AcquireServices, so no dialog can be opened before
                 // services are acquired.
-                testObj.Initialize(new Object[] { parameters[0] }); // Use the same parameters as we do
-                testObj.Activate(0);
+                dialog.Initialize(new Object[] { parameters[0] }); // Use the same parameters as we do
+                dialog.Activate(0);
             }
         }
 
@@ -132,8 +132,8 @@ namespace Lornevia.FormsAndControls.CommonForms
             if (args.parameterValue == null)  
                 return;
 
-            IParameterAttribute arr = args.Attributes["ValueList"];
-            string valueList = arr.Value as string;
+            IParameterAttribute valueListAttribute = args.Attributes["ValueList"];
+            string valueList = valueListAttribute.Value as string;
             // ValueList is semicolon separated, so "A;B;C" adds three entries. Empty segments
             // between semicolons are added as empty entries.
             string[] list = valueList.Split(new char[] {';'});
