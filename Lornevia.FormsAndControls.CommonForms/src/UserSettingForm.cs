@@ -73,9 +73,9 @@ namespace Lornevia.FormsAndControls.CommonForms
             object stateList = null;
             stateFileManager.EnumListOfUserStates(ref stateList);
 
-            ComEnumString stateEnumList = new ComEnumString(stateList);
+            ComEnumString userStateEnumList = new ComEnumString(stateList);
 
-            if (stateEnumList.IsOK())
+            if (userStateEnumList.IsOK())
             {
                 // The lists are cleared only when the user enumeration succeeds. The default
                 // states below are always appended after.
@@ -86,7 +86,7 @@ namespace Lornevia.FormsAndControls.CommonForms
                 buttonDelete.Enabled = false;
                 int iUserIndex = 0;
                 int iFactoryIndex = 0;
-                foreach (string settingName in stateEnumList)
+                foreach (string settingName in userStateEnumList)
                 {
                     // This name can arrive in the user enumeration. It goes to the factory list
                     // with its text unchanged.
@@ -118,13 +118,13 @@ namespace Lornevia.FormsAndControls.CommonForms
             stateList = null;
             stateFileManager.EnumListOfDefaultStates(ref stateList);
 
-            ComEnumString stateEnumList2 = new ComEnumString(stateList);
+            ComEnumString defaultStateEnumList = new ComEnumString(stateList);
 
-            if (stateEnumList2.IsOK())
+            if (defaultStateEnumList.IsOK())
             {
                 // Icon numbering starts again at 0 for the default states.
                 int iFactoryIndex = 0;
-                foreach (string settingName in stateEnumList2)
+                foreach (string settingName in defaultStateEnumList)
                 {
                     ListViewItem item = listViewFactoryDefaults.Items.Add(DisplayName(settingName));
                     if (iFactoryIndex < imageListFactoryDefaults.Images.Count)
@@ -240,16 +240,16 @@ namespace Lornevia.FormsAndControls.CommonForms
                     // with no file stays listed.
                     foreach (ListViewItem item in listViewUserSettings.SelectedItems)
                     {
-                        string fullFileName = GetFullSettingFileName(item.Text, false);
-                        string fullFileName2 = GetFullSettingFileName(item.Text, true);
-                        if (System.IO.File.Exists(fullFileName))
+                        string userFileName = GetFullSettingFileName(item.Text, false);
+                        string factoryFileName = GetFullSettingFileName(item.Text, true);
+                        if (System.IO.File.Exists(userFileName))
                         {
-                            System.IO.File.Delete(fullFileName);
+                            System.IO.File.Delete(userFileName);
                             listViewUserSettings.Items.Remove(item);
                         }
-                        if (System.IO.File.Exists(fullFileName2))
+                        if (System.IO.File.Exists(factoryFileName))
                         {
-                            System.IO.File.Delete(fullFileName2);
+                            System.IO.File.Delete(factoryFileName);
                             listViewUserSettings.Items.Remove(item);
                         }
                     }
