@@ -79,13 +79,13 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             {
                 paneView.OnConfigurePane += paneViewModel.ConfigurePane;
                 paneViewModel.TheControl = control;
-                var ContentControl = GetContentViewModel(paneView);
+                var contentViewModel = GetContentViewModel(paneView);
 
-                if (ContentControl != null)
+                if (contentViewModel != null)
                 {
-                    paneViewBase.ConfigureButtonVisibility = ContentControl.ConfigureButtonVisibility;
-                    paneView.OnConfigurePane += ContentControl.ConfigurePane;
-                    ContentControl.Initialize(_viewEchogram, control, ChannelId, _serviceProvider);
+                    paneViewBase.ConfigureButtonVisibility = contentViewModel.ConfigureButtonVisibility;
+                    paneView.OnConfigurePane += contentViewModel.ConfigurePane;
+                    contentViewModel.Initialize(_viewEchogram, control, ChannelId, _serviceProvider);
                 }
 
             }
@@ -225,15 +225,15 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             string id = paneView.PaneId;
             object key = storage.OpenKey(id);
             var dn = paneView as IPersistStateDN;
-            IPaneContentControlViewModelBase ContentViewModel = GetContentViewModel(paneView);
+            IPaneContentControlViewModelBase contentViewModel = GetContentViewModel(paneView);
             int result = 0;
-            if (ContentViewModel != null && dn != null)
+            if (contentViewModel != null && dn != null)
             {
 
                 // The pane's own state is loaded before the content view model's, from the same
                 // key; the result of the first call is overwritten by the second.
                 dn.LoadState_r(key, 0, null, out result);
-                ContentViewModel.LoadState_r(key, 0, null, out result);
+                contentViewModel.LoadState_r(key, 0, null, out result);
 
             }
             else if (dn != null)
