@@ -112,7 +112,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             get { return _comPortInfo.DisplayName; }
         }
 
-        //NT-1562 Check for non-default ports
+        // Check for non-default ports
         public string TranslatedName
         {
             get
