@@ -74,45 +74,45 @@ namespace Lornevia.EchoSounderViews.RegionsManager
         {
             // Layer propeties
             Add(_depthLayerName.Initialize("DepthLayerName", "", "BackgroundLayer"));
-            _depthLayerName.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _depthLayerName.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_biomass.Initialize("Biomass", "Biomass of selected layer", "-"));
-            _biomass.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _biomass.AddAttribute(ParamAttributes.VisibleString, 1);
 
             // Sv is kept within -300 to 100. The upper and lower limits further down allow -1000
             // to 10000.
             Add(_svValue.Initialize("SvValue", "Sv of selected layer", 0, -300, 100, 0));
-            _svValue.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _svValue.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_numberTargets.Initialize("NumberTargets", "Number of targets in layer", 0));
-            _numberTargets.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _numberTargets.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_upperLayerLimit.Initialize("UpperLayerLimit", "Upper border of depth layer", 0, -1000, 10000, 0));
-            _upperLayerLimit.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _upperLayerLimit.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_lowerLayerLimit.Initialize("LowerLayerLimit", "Lower border of depth layer", 0, -1000, 10000, 0));
-            _lowerLayerLimit.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _lowerLayerLimit.AddAttribute(ParamAttributes.VisibleString, 1);
 
             //Max TS attributes
             Add(_maxTsLastPing.Initialize("MaxTsLastPing", "TS for strongest single target last ping", String.Empty));
-            _maxTsLastPing.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsLastPing.AddAttribute(ParamAttributes.VisibleString, 1);
 
             // The TS depth parameters start at 0, which is also the value the handler writes back
             // when there is no valid last-ping target.
             Add(_maxTsPingDepth.Initialize("MaxTsPingDepth", "Depth for strongest single target last ping", 0, 0, 10000, 0));
-            _maxTsPingDepth.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsPingDepth.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_maxTsPingAlong.Initialize("MaxTsPingAlong", "Along angle for strongest single target last ping", String.Empty));
-            _maxTsPingAlong.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsPingAlong.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_maxTsPingAthwart.Initialize("MaxTsPingAthwart", "Athwart angle for strongest single target last ping", String.Empty));
-            _maxTsPingAthwart.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsPingAthwart.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_maxTsLastInterval.Initialize("MaxTsInterval", "TS for strongest single target current interval", String.Empty));
-            _maxTsLastInterval.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsLastInterval.AddAttribute(ParamAttributes.VisibleString, 1);
 
             Add(_maxTsIntervalDepth.Initialize("MaxTsIntervalDepth", "Depth for strongest single target last ping", 0, 0, 10000, 0));
-            _maxTsIntervalDepth.AddAttribute(ParamAttributes.VisibleString, (int) 1);
+            _maxTsIntervalDepth.AddAttribute(ParamAttributes.VisibleString, 1);
         }
 
         #endregion

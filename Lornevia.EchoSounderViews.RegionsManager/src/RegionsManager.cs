@@ -74,7 +74,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager
         public RegionsManager()
         {
             Add(_debugFlag.Initialize(ParameterText.General.DebugFlagString, "Enable output of debug messages",
-                                      (int)0));
+                                      0));
             Add(_onCommandParameter.Initialize("OnCommand", "Send commands", String.Empty));
             Add(_backgroundLayerSelected.Initialize("BackgroundLayerSelected", "Background Layer is selected", 1));
             Add(_backgroundOrCalibrationSelected.Initialize("BackgroundOrCalibrationSelected", "Background Layer or calibration layer is selected", 1));

@@ -77,11 +77,11 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                 // args.Value is the proposed value, so the subscription is made before the change
                 // is committed. portManager is null before services are acquired and after they
                 // are released.
-                if ((string)(object)args.Value != "None" && portManager != null && inCommProcess == null)
+                if ((string)args.Value != "None" && portManager != null && inCommProcess == null)
                 {
                     object commProcess = null;
                     object ui = null;
-                    portManager.GetHWPortProperties((string)(object)args.Value, out commProcess, out ui);
+                    portManager.GetHWPortProperties((string)args.Value, out commProcess, out ui);
                     inCommProcess = commProcess as ICommProcess;
                     ui = null; // Just in case.
                     // Subscription is only possible when the port's process implements
@@ -96,11 +96,11 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             else if (args.Name == outputPort.Name)
             {
                 outCommProcess = null;
-                if ((string)(object)args.Value != "None" && portManager != null)
+                if ((string)args.Value != "None" && portManager != null)
                 {
                     object commProcess;
                     object ui;
-                    portManager.GetHWPortProperties((string)(object)args.Value, out commProcess, out ui);
+                    portManager.GetHWPortProperties((string)args.Value, out commProcess, out ui);
                     outCommProcess = commProcess as ICommProcess;
                 }
             }

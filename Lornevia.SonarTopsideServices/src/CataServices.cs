@@ -222,15 +222,12 @@ namespace Lornevia.SonarTopsideServices
 
     /// <summary>
     /// Converts between the native settings structs and the WCF data types. Each numeric setting
-    /// carries its value plus its max and min limits. The limits are reached by casting to
-    /// WcDoubleValueAttributes or WcIntValueAttributes.
+    /// carries its value plus its max and min limits.
     /// </summary>
     public class CataControlDataConverters
     {
         public DetectorSettings Convert2WcfDetectorSettings(DetectorSettingsStruct detectorSettings)
         {
-            // Only Value can be set in the initializer. The limits need the cast, so they are set
-            // in the statements after it.
             DetectorSettings wcfDetectorSettings = new DetectorSettings
             {
                 DetectorReference =
@@ -238,26 +235,26 @@ namespace Lornevia.SonarTopsideServices
                     Value = detectorSettings.DetectorReference
                 }
             };
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorReference).MaxValue = detectorSettings.DetectorReferenceMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorReference).MinValue = detectorSettings.DetectorReferenceMin;
+            wcfDetectorSettings.DetectorReference.MaxValue = detectorSettings.DetectorReferenceMax;
+            wcfDetectorSettings.DetectorReference.MinValue = detectorSettings.DetectorReferenceMin;
             wcfDetectorSettings.DetectorGuard.Value = detectorSettings.DetectorGuard;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorGuard).MaxValue = detectorSettings.DetectorGuardMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorGuard).MinValue = detectorSettings.DetectorGuardMin;
+            wcfDetectorSettings.DetectorGuard.MaxValue = detectorSettings.DetectorGuardMax;
+            wcfDetectorSettings.DetectorGuard.MinValue = detectorSettings.DetectorGuardMin;
             wcfDetectorSettings.DetectorCut.Value = detectorSettings.DetectorCut;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorCut).MaxValue = detectorSettings.DetectorCutMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorCut).MinValue = detectorSettings.DetectorCutMin;
+            wcfDetectorSettings.DetectorCut.MaxValue = detectorSettings.DetectorCutMax;
+            wcfDetectorSettings.DetectorCut.MinValue = detectorSettings.DetectorCutMin;
             wcfDetectorSettings.BlobAreaMaximum.Value = detectorSettings.BlobAreaMaximum;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMaximum).MaxValue = detectorSettings.BlobAreaMaximumMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMaximum).MinValue = detectorSettings.BlobAreaMaximumMin;
+            wcfDetectorSettings.BlobAreaMaximum.MaxValue = detectorSettings.BlobAreaMaximumMax;
+            wcfDetectorSettings.BlobAreaMaximum.MinValue = detectorSettings.BlobAreaMaximumMin;
             wcfDetectorSettings.BlobAreaMinimum.Value = detectorSettings.BlobAreaMinimum;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMinimum).MaxValue = detectorSettings.BlobAreaMinimumMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMinimum).MinValue = detectorSettings.BlobAreaMinimumMin;
+            wcfDetectorSettings.BlobAreaMinimum.MaxValue = detectorSettings.BlobAreaMinimumMax;
+            wcfDetectorSettings.BlobAreaMinimum.MinValue = detectorSettings.BlobAreaMinimumMin;
             wcfDetectorSettings.DetectorRangeMinimum.Value = detectorSettings.DetectorRangeMinimum;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorRangeMinimum).MaxValue = detectorSettings.DetectorRangeMinimumMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorRangeMinimum).MinValue = detectorSettings.DetectorRangeMinimumMin;
+            wcfDetectorSettings.DetectorRangeMinimum.MaxValue = detectorSettings.DetectorRangeMinimumMax;
+            wcfDetectorSettings.DetectorRangeMinimum.MinValue = detectorSettings.DetectorRangeMinimumMin;
             wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.Value = detectorSettings.DetectorProbabilityOfFalseAlarm;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorProbabilityOfFalseAlarm).MaxValue = detectorSettings.DetectorProbabilityOfFalseAlarmMax;
-            ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorProbabilityOfFalseAlarm).MinValue = detectorSettings.DetectorProbabilityOfFalseAlarmMin;
+            wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.MaxValue = detectorSettings.DetectorProbabilityOfFalseAlarmMax;
+            wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.MinValue = detectorSettings.DetectorProbabilityOfFalseAlarmMin;
             // DetectorMode carries a value only, with no limits.
             wcfDetectorSettings.DetectorMode.Value = detectorSettings.DetectorMode;
             return wcfDetectorSettings;
@@ -269,26 +266,26 @@ namespace Lornevia.SonarTopsideServices
             DetectorSettingsStruct detectorSettings = new DetectorSettingsStruct
             {
                 DetectorReference = wcfDetectorSettings.DetectorReference.Value,
-                DetectorReferenceMax = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorReference).MaxValue,
-                DetectorReferenceMin = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorReference).MinValue,
+                DetectorReferenceMax = wcfDetectorSettings.DetectorReference.MaxValue,
+                DetectorReferenceMin = wcfDetectorSettings.DetectorReference.MinValue,
                 DetectorGuard = wcfDetectorSettings.DetectorGuard.Value,
-                DetectorGuardMax = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorGuard).MaxValue,
-                DetectorGuardMin = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorGuard).MinValue,
+                DetectorGuardMax = wcfDetectorSettings.DetectorGuard.MaxValue,
+                DetectorGuardMin = wcfDetectorSettings.DetectorGuard.MinValue,
                 DetectorCut = wcfDetectorSettings.DetectorCut.Value,
-                DetectorCutMax = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorCut).MaxValue,
-                DetectorCutMin = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorCut).MinValue,
+                DetectorCutMax = wcfDetectorSettings.DetectorCut.MaxValue,
+                DetectorCutMin = wcfDetectorSettings.DetectorCut.MinValue,
                 BlobAreaMaximum = wcfDetectorSettings.BlobAreaMaximum.Value,
-                BlobAreaMaximumMax = ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMaximum).MaxValue,
-                BlobAreaMaximumMin = ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMaximum).MinValue,
+                BlobAreaMaximumMax = wcfDetectorSettings.BlobAreaMaximum.MaxValue,
+                BlobAreaMaximumMin = wcfDetectorSettings.BlobAreaMaximum.MinValue,
                 BlobAreaMinimum = wcfDetectorSettings.BlobAreaMinimum.Value,
-                BlobAreaMinimumMax = ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMinimum).MaxValue,
-                BlobAreaMinimumMin = ((WcDoubleValueAttributes)wcfDetectorSettings.BlobAreaMinimum).MinValue,
+                BlobAreaMinimumMax = wcfDetectorSettings.BlobAreaMinimum.MaxValue,
+                BlobAreaMinimumMin = wcfDetectorSettings.BlobAreaMinimum.MinValue,
                 DetectorRangeMinimum = wcfDetectorSettings.DetectorRangeMinimum.Value,
-                DetectorRangeMinimumMax = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorRangeMinimum).MaxValue,
-                DetectorRangeMinimumMin = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorRangeMinimum).MinValue,
+                DetectorRangeMinimumMax = wcfDetectorSettings.DetectorRangeMinimum.MaxValue,
+                DetectorRangeMinimumMin = wcfDetectorSettings.DetectorRangeMinimum.MinValue,
                 DetectorProbabilityOfFalseAlarm = wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.Value,
-                DetectorProbabilityOfFalseAlarmMax = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorProbabilityOfFalseAlarm).MaxValue,
-                DetectorProbabilityOfFalseAlarmMin = ((WcDoubleValueAttributes)wcfDetectorSettings.DetectorProbabilityOfFalseAlarm).MinValue,
+                DetectorProbabilityOfFalseAlarmMax = wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.MaxValue,
+                DetectorProbabilityOfFalseAlarmMin = wcfDetectorSettings.DetectorProbabilityOfFalseAlarm.MinValue,
                 DetectorMode = wcfDetectorSettings.DetectorMode.Value
             };
             return detectorSettings;
@@ -309,17 +306,17 @@ namespace Lornevia.SonarTopsideServices
                     Value = trackerSettings.TrackerStateCandidateToTracked
                 }
             };
-            ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateCandidateToTracked).MaxValue = trackerSettings.TrackerStateCandidateToTrackedMax;
-            ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateCandidateToTracked).MinValue = trackerSettings.TrackerStateCandidateToTrackedMin;
+            wcfTrackerSettings.TrackerStateCandidateToTracked.MaxValue = trackerSettings.TrackerStateCandidateToTrackedMax;
+            wcfTrackerSettings.TrackerStateCandidateToTracked.MinValue = trackerSettings.TrackerStateCandidateToTrackedMin;
             wcfTrackerSettings.TrackerStateMissingToLost.Value = trackerSettings.TrackerStateMissingToLost;
-            ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateMissingToLost).MaxValue = trackerSettings.TrackerStateMissingToLostMax;
-            ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateMissingToLost).MinValue = trackerSettings.TrackerStateMissingToLostMin;
+            wcfTrackerSettings.TrackerStateMissingToLost.MaxValue = trackerSettings.TrackerStateMissingToLostMax;
+            wcfTrackerSettings.TrackerStateMissingToLost.MinValue = trackerSettings.TrackerStateMissingToLostMin;
             wcfTrackerSettings.TrackerMaxSpeed.Value = trackerSettings.TrackerMaxSpeed;
-            ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMaxSpeed).MaxValue = trackerSettings.TrackerMaxSpeedMax;
-            ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMaxSpeed).MinValue = trackerSettings.TrackerMaxSpeedMin;
+            wcfTrackerSettings.TrackerMaxSpeed.MaxValue = trackerSettings.TrackerMaxSpeedMax;
+            wcfTrackerSettings.TrackerMaxSpeed.MinValue = trackerSettings.TrackerMaxSpeedMin;
             wcfTrackerSettings.TrackerMinSpeed.Value = trackerSettings.TrackerMinSpeed;
-            ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMinSpeed).MaxValue = trackerSettings.TrackerMinSpeedMax;
-            ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMinSpeed).MinValue = trackerSettings.TrackerMinSpeedMin;
+            wcfTrackerSettings.TrackerMinSpeed.MaxValue = trackerSettings.TrackerMinSpeedMax;
+            wcfTrackerSettings.TrackerMinSpeed.MinValue = trackerSettings.TrackerMinSpeedMin;
             return wcfTrackerSettings;
         }
 
@@ -330,17 +327,17 @@ namespace Lornevia.SonarTopsideServices
                 DetectorSettings = Convert2DetectorSettings(wcfTrackerSettings.DetectorSettings),
                 AutoTrackInit = wcfTrackerSettings.AutoTrackInit.Value,
                 TrackerStateCandidateToTracked = wcfTrackerSettings.TrackerStateCandidateToTracked.Value,
-                TrackerStateCandidateToTrackedMax = ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateCandidateToTracked).MaxValue,
-                TrackerStateCandidateToTrackedMin = ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateCandidateToTracked).MinValue,
+                TrackerStateCandidateToTrackedMax = wcfTrackerSettings.TrackerStateCandidateToTracked.MaxValue,
+                TrackerStateCandidateToTrackedMin = wcfTrackerSettings.TrackerStateCandidateToTracked.MinValue,
                 TrackerStateMissingToLost = wcfTrackerSettings.TrackerStateMissingToLost.Value,
-                TrackerStateMissingToLostMax = ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateMissingToLost).MaxValue,
-                TrackerStateMissingToLostMin = ((WcIntValueAttributes)wcfTrackerSettings.TrackerStateMissingToLost).MinValue,
+                TrackerStateMissingToLostMax = wcfTrackerSettings.TrackerStateMissingToLost.MaxValue,
+                TrackerStateMissingToLostMin = wcfTrackerSettings.TrackerStateMissingToLost.MinValue,
                 TrackerMaxSpeed = wcfTrackerSettings.TrackerMaxSpeed.Value,
-                TrackerMaxSpeedMax = ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMaxSpeed).MaxValue,
-                TrackerMaxSpeedMin = ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMaxSpeed).MinValue,
+                TrackerMaxSpeedMax = wcfTrackerSettings.TrackerMaxSpeed.MaxValue,
+                TrackerMaxSpeedMin = wcfTrackerSettings.TrackerMaxSpeed.MinValue,
                 TrackerMinSpeed = wcfTrackerSettings.TrackerMinSpeed.Value,
-                TrackerMinSpeedMax = ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMinSpeed).MaxValue,
-                TrackerMinSpeedMin = ((WcDoubleValueAttributes)wcfTrackerSettings.TrackerMinSpeed).MinValue
+                TrackerMinSpeedMax = wcfTrackerSettings.TrackerMinSpeed.MaxValue,
+                TrackerMinSpeedMin = wcfTrackerSettings.TrackerMinSpeed.MinValue
             };
             return trackerSettings;
         }
@@ -358,8 +355,8 @@ namespace Lornevia.SonarTopsideServices
                     Value = objectAlarmSettings.DetectionThreshold
                 }
             };
-            ((WcDoubleValueAttributes)wcfObjectAlarmSettings.DetectionThreshold).MaxValue = objectAlarmSettings.DetectionThresholdMin;
-            ((WcDoubleValueAttributes)wcfObjectAlarmSettings.DetectionThreshold).MinValue = objectAlarmSettings.DetectionThresholdMax;
+            wcfObjectAlarmSettings.DetectionThreshold.MaxValue = objectAlarmSettings.DetectionThresholdMin;
+            wcfObjectAlarmSettings.DetectionThreshold.MinValue = objectAlarmSettings.DetectionThresholdMax;
             return wcfObjectAlarmSettings;
         }
 
@@ -372,8 +369,8 @@ namespace Lornevia.SonarTopsideServices
             {
                 DetectorSettings = Convert2DetectorSettings(wcfObjectAlarmSettings.DetectorSettings),
                 DetectionThreshold = wcfObjectAlarmSettings.DetectionThreshold.Value,
-                DetectionThresholdMin = ((WcDoubleValueAttributes)wcfObjectAlarmSettings.DetectionThreshold).MaxValue,
-                DetectionThresholdMax = ((WcDoubleValueAttributes)wcfObjectAlarmSettings.DetectionThreshold).MinValue
+                DetectionThresholdMin = wcfObjectAlarmSettings.DetectionThreshold.MaxValue,
+                DetectionThresholdMax = wcfObjectAlarmSettings.DetectionThreshold.MinValue
             };
             return objectAlarmSettings;
         }

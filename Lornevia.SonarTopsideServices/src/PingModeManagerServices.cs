@@ -35,15 +35,15 @@ namespace Lornevia.SonarTopsideServices
             // and only while the back-end reference is still held.
             if (_pAsCallback != null && _pingAdministration != null)
             {
-                _pingAdministration.UnsubscribePingAdministration((IPingAdministrationServiceClient) this);
+                _pingAdministration.UnsubscribePingAdministration(this);
             }
             if (_pCsCallback != null && _pingConfiguration != null)
             {
-                _pingConfiguration.UnsubscribePingConfigurationChanges((IPingConfigurationServiceClient) this);
+                _pingConfiguration.UnsubscribePingConfigurationChanges(this);
             }
             if (_pUsCallback != null && _pingUsage != null)
             {
-                _pingUsage.UnsubscribePingUsageConfiguration((IPingUsageConfigurationServiceClient) this);
+                _pingUsage.UnsubscribePingUsageConfiguration(this);
             }
 
             // Dropping the references after unsubscribing makes a second close a no-op, since

@@ -1028,7 +1028,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._addCommand = new RelayCommand(param => this.AddSensor());
                 }
 
-                return this._addCommand as RelayCommand;
+                return this._addCommand;
             }
         }
 
@@ -1135,7 +1135,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._editCommand = new RelayCommand(param => this.EditSensor());
                 }
 
-                return this._editCommand as RelayCommand;
+                return this._editCommand;
             }
         }
 
@@ -1179,7 +1179,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._removeCommand = new RelayCommand(param => this.RemoveSensor());
                 }
 
-                return this._removeCommand as RelayCommand;
+                return this._removeCommand;
             }
         }
 
@@ -1221,7 +1221,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._saveCommand = new RelayCommand(param => this.SaveSensor());
                 }
 
-                return this._saveCommand as RelayCommand;
+                return this._saveCommand;
             }
         }
 
@@ -1249,7 +1249,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._inspectPortCommand = new RelayCommand((param) => this.InspectPort());
                 }
 
-                return (RelayCommand)this._inspectPortCommand;
+                return this._inspectPortCommand;
             }
         }
 
@@ -1297,7 +1297,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
                     this._monitorPortCommand = new RelayCommand((param) => this.MonitorPort());
                 }
 
-                return (RelayCommand)this._monitorPortCommand;
+                return this._monitorPortCommand;
             }
         }
 
