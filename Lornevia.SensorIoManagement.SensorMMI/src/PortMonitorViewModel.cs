@@ -375,8 +375,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             }
             else if (vPar.GetType() == typeof(string))
             {
-                string text = (string)vPar;
-                return text;
+                return (string)vPar;
             }
             return null;
         }

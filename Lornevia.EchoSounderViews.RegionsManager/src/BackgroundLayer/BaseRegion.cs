@@ -674,8 +674,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
             try
             {
                 Marshal.Copy(rawdatas, 0, buffer, Math.Min(rawdatas.Length, rawsize));
-                object retobj = Marshal.PtrToStructure(buffer, anytype);
-                return retobj;
+                return Marshal.PtrToStructure(buffer, anytype);
             }
             finally
             {

@@ -139,11 +139,9 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
 
         public void NotifyDataChanged(int lCookie, int nBufLength, byte[] pBuf)
         {
-            var data = pBuf;
-
             // A buffer of 18 bytes or fewer is treated as carrying no responses; only the status
             // changes and the history is left alone.
-            if (data == null || data.Length <= 18)
+            if (pBuf == null || pBuf.Length <= 18)
             {
                 _svfResposeStatus = SvfResposeStatus.NoData;
                 return;
@@ -151,7 +149,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
 
             _svfResposeStatus = SvfResposeStatus.WithData;
             // Incoming svf data from decimated channel.
-            var responseData = (StructSvFrequencyResponses)RawSerializing.Deserialize(data, typeof(StructSvFrequencyResponses));
+            var responseData = (StructSvFrequencyResponses)RawSerializing.Deserialize(pBuf, typeof(StructSvFrequencyResponses));
             HandleNewResponses(responseData);
         }
 

@@ -1743,8 +1743,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Installation
         protected string Name2SensorType(string sensorName)
         {
             ComboBoxItemType item = this.SensorTypes.Find(type => type.Name == sensorName);
-            string sensorType = item != null ? item.Type : string.Empty;
-            return sensorType;
+            return item != null ? item.Type : string.Empty;
         }
 
         /// <summary>

@@ -146,9 +146,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
 
         public override bool OnAcceptChanges()
         {
-            var accepted = base.OnAcceptChanges();
-
-            return accepted;
+            return base.OnAcceptChanges();
         }
     }
 }

@@ -60,8 +60,7 @@ namespace SonarTopsideProxies.Ownship
             {
                 try
                 {
-                    var svpConverter = new SoundVelocityProfileConverter(Service.ActiveProfile);
-                    return svpConverter;
+                    return new SoundVelocityProfileConverter(Service.ActiveProfile);
                 }
                 catch (Exception e)
                 {

@@ -37,8 +37,7 @@ namespace SonarTopsideProxies.PingManagement
             string lc = "List of Ping based Rx configurations:";
             foreach (PingRxConfiguration pr in pingRxConfigurations.PingRxConfiguration)
             {
-                string lc2 = pr.PingName + " TvgA: " + pr.TvgA.Value + " Gain: " + pr.Gain.Value;
-                lc = lc + "\n  " + lc2;
+                lc = lc + "\n  " + pr.PingName + " TvgA: " + pr.TvgA.Value + " Gain: " + pr.Gain.Value;
             }
             LogMethodCallInfo(lc);
             // Subscribers run synchronously on the callback thread in registration order; one that
@@ -56,8 +55,7 @@ namespace SonarTopsideProxies.PingManagement
             foreach (TransceiverBasedRxConfiguration tbr in transceiversBasedRxConfiguration.TransceiverBasedRxConfiguration)
             {
                 // Logs all three TVG terms as A/B/C, for example "T1 Tvg: 1/2/3".
-                string lc2 = tbr.TransceiverName + " Tvg: " + tbr.TvgA.Value + "/" + tbr.TvgB.Value + "/" + tbr.TvgC.Value;
-                lc = lc + "\n  " + lc2;
+                lc = lc + "\n  " + tbr.TransceiverName + " Tvg: " + tbr.TvgA.Value + "/" + tbr.TvgB.Value + "/" + tbr.TvgC.Value;
             }
             LogMethodCallInfo(lc);
             foreach (IPingConfigurationServiceClient subscriber in Subscribers())

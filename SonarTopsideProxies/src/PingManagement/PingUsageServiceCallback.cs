@@ -25,8 +25,7 @@ namespace SonarTopsideProxies.PingManagement
             // notified.
             foreach (Lornevia.CommonAndInterfaces.TopsideApiDataTypes.PingProfilingUsageConfiguration pv in pingProfilingUsageConfigurations)
             {
-                String lc2 = pv.PingName + " Profiling usage: " + pv.BottomProfiling.Value;
-                LogMethodCallInfo(lc2);                
+                LogMethodCallInfo(pv.PingName + " Profiling usage: " + pv.BottomProfiling.Value);
             }
             foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations);
@@ -36,8 +35,7 @@ namespace SonarTopsideProxies.PingManagement
             LogMethodCallInfo("List of Tracking usage:");
             foreach (string pv in pingTrackingUsageConfigurations)
             {
-                String lc2 = " Tracking usage: " + pv;
-                LogMethodCallInfo(lc2);
+                LogMethodCallInfo(" Tracking usage: " + pv);
             }
             foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations);
@@ -48,8 +46,7 @@ namespace SonarTopsideProxies.PingManagement
             LogMethodCallInfo("List of Object Alarm usage:");
             foreach (string pv in pingObjectAlarmUsageConfigurations)
             {
-                String lc2 = " Object Alarm usage: " + pv;
-                LogMethodCallInfo(lc2);
+                LogMethodCallInfo(" Object Alarm usage: " + pv);
             }
             foreach (IPingUsageConfigurationServiceClient subscriber in Subscribers())
                 subscriber.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations);

@@ -160,7 +160,7 @@ namespace SonarTopsideProxies.PositionObjects
 		{
 			// The corner and history lists are copied with ToList, so a null CornerPoints or
 			// HistoryPoints throws here.
-			var positionObject = new PositionObject
+			return new PositionObject
 				                     {
 					                     Type = newPositionObject.Type ,
 					                     ReusableIdentifier = newPositionObject.ReusableIdentifier ,
@@ -187,8 +187,6 @@ namespace SonarTopsideProxies.PositionObjects
 
 					                     HistoryPositionInformation = newPositionObject.HistoryPositionInformation ,
 				                     } ;
-
-			return positionObject ;
 		} // end - method
 	} // end - class
 } // end - namespace

@@ -193,9 +193,7 @@ namespace SonarTopsideProxies.StateManagement
         /// <param name="serverState">Name of the new operation mode</param>
         public void NotifyServerStateUpdated(string serverState)
         {
-            var s = " New server state activated: " + serverState;
-
-            LogMessage(s, 0);
+            LogMessage(" New server state activated: " + serverState, 0);
 
             // An exception from one subscriber stops delivery to the rest and propagates to the
             // caller of this callback.
