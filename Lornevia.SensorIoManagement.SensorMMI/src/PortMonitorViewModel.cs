@@ -76,7 +76,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
         /// ISensorControl2 is preferred; the hardware port callback is used only when that service
         /// is absent, and failures there are swallowed.
         /// </summary>
-        private void InializeDataSubscription(string port, string oldPort)
+        private void InitializeDataSubscription(string port, string oldPort)
         {
             if (ServiceProvider == null)
             {
@@ -491,7 +491,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                 ListBoxTx.Clear();
                 // origPort is passed so the previous port's monitoring is stopped with the name it
                 // was started with.
-                InializeDataSubscription(_selectedPort, origPort);
+                InitializeDataSubscription(_selectedPort, origPort);
 
                 Notify("SelectedPort");
             }

@@ -79,11 +79,11 @@ namespace Lornevia.SonarTopsideServices
             }, "ManualDropKeelSettingChanged failed: ");
         }
 
-        internal void ManualRemoteControlSettingChanged(ManualStringSetting manualRemoveControlSetting)
+        internal void ManualRemoteControlSettingChanged(ManualStringSetting manualRemoteControlSetting)
         {
             ServiceBase.RunMethod(() =>
             {
-                _callback.ManualRemoteControlSettingChanged(manualRemoveControlSetting);
+                _callback.ManualRemoteControlSettingChanged(manualRemoteControlSetting);
             }, "ManualRemoteControlSettingChanged failed: ");
         }
 

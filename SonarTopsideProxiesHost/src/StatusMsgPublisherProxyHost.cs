@@ -208,9 +208,9 @@ namespace SonarTopsideProxiesHost
         {
             _proxy = new MessageLogPublisherProxy();
             string address = endpoint.Uri.Authority;
-            var iServuceProxy = _proxy as Lornevia.WcfUtilities.Intranet.IServiceProxy;
-            iServuceProxy.ConnectToServer(address);
-            iServuceProxy.DisconnectedFromServer += ProxyDisconnectedFromServer;
+            var serviceProxy = _proxy as Lornevia.WcfUtilities.Intranet.IServiceProxy;
+            serviceProxy.ConnectToServer(address);
+            serviceProxy.DisconnectedFromServer += ProxyDisconnectedFromServer;
 
             if (_subscribeMessageFeed)
             {
@@ -249,15 +249,15 @@ namespace SonarTopsideProxiesHost
         private void TermMessagePublisherProxy()
         {
 
-            var iServuceProxy = _proxy as Lornevia.WcfUtilities.Intranet.IServiceProxy;
-            if (iServuceProxy == null)
+            var serviceProxy = _proxy as Lornevia.WcfUtilities.Intranet.IServiceProxy;
+            if (serviceProxy == null)
             {
                 return;
             }
             // Detached before Shutdown, so a disconnect raised by the shutdown does not call back
             // in here.
-            iServuceProxy.DisconnectedFromServer -= ProxyDisconnectedFromServer;
-            iServuceProxy.Shutdown();
+            serviceProxy.DisconnectedFromServer -= ProxyDisconnectedFromServer;
+            serviceProxy.Shutdown();
             _proxy = null;
         }
         #endregion

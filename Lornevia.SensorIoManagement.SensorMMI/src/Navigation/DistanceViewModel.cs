@@ -70,7 +70,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
             base.OnAcquireServices(parameters);
             // Set after the base call, which is expected to have prepared the parameter set used
             // for the lookup.
-            TalkerID = GetTakerId("DistanceLog");
+            TalkerID = GetTalkerId("DistanceLog");
         }
 
         /// <summary>

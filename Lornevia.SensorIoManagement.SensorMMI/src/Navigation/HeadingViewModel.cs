@@ -43,7 +43,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
                 Telegram.PropertyChanged += Telegram_PropertyChanged;
                 HasChanges = false;
             }
-            TalkerID = GetTakerId("Gyro");
+            TalkerID = GetTalkerId("Gyro");
         }
 
         public override bool OnAcceptChanges()

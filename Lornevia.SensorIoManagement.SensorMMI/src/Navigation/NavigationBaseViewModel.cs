@@ -267,7 +267,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
         /// The preferred talker id of the sensor (SpeedLog, Gyro, DistanceLog ...) from the sensor
         /// provider; TalkerIdPath when the page set one.
         /// </summary>
-        protected string GetTakerId(string sensor)
+        protected string GetTalkerId(string sensor)
         {
             if (ParameterSet == null)
             {

@@ -66,7 +66,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
                 HasChanges = false;
             }
 
-            TalkerID = GetTakerId("SpeedLog");
+            TalkerID = GetTalkerId("SpeedLog");
         }
 
         public override bool OnAcceptChanges()

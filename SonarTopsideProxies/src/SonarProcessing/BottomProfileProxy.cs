@@ -231,9 +231,9 @@ namespace SonarTopsideProxies.SonarProcessing
                     {
                         snapshot = this._profileSubscribers.ToArray();
                     }
-                    foreach (var theSubscriper in snapshot)
+                    foreach (var theSubscriber in snapshot)
                     {
-                        theSubscriper.NotifyAvailableProfiles(profilearray);
+                        theSubscriber.NotifyAvailableProfiles(profilearray);
                     }
                 }); }
             catch (Exception ex)
