@@ -54,10 +54,10 @@ namespace Lornevia.CommonControls
 
         private void OnTimer(object state)
         {
-            var unitState = state as HullUnit;
+            var hullUnit = state as HullUnit;
             // Brushes and elements belong to the UI thread, so the toggle is marshalled there.
             // Invoke blocks the timer thread until it finishes.
-            unitState?.Dispatcher.Invoke(unitState.ToggleBlink);
+            hullUnit?.Dispatcher.Invoke(hullUnit.ToggleBlink);
         }
 
         [SuppressMessage("ReSharper", "PossibleNullReferenceException")]

@@ -132,10 +132,10 @@ namespace Lornevia.EchoSounderViews.RegionsManager
             {
                 SelectedLayer.LayerTypeChanged -= SelectedLayer_LayerTypeChanged;
 
-                var layerProperties = SelectedLayer as DepthLayer.DepthLayer;
-                if (layerProperties != null)
+                var selectedDepthLayer = SelectedLayer as DepthLayer.DepthLayer;
+                if (selectedDepthLayer != null)
                 {
-                    layerProperties.RangeHistoryChanged -= SelectedLayer_RangeHistoryChanged;
+                    selectedDepthLayer.RangeHistoryChanged -= SelectedLayer_RangeHistoryChanged;
                 }
             }
 
@@ -323,12 +323,12 @@ namespace Lornevia.EchoSounderViews.RegionsManager
                 {
                     // Background limits are read from the selected channel. If no background
                     // channel is selected, the limits keep their previous values.
-                    var backgoundLayer = SelectedLayerChannel as IBackgroundLayerChannel;
+                    var backgroundChannel = SelectedLayerChannel as IBackgroundLayerChannel;
 
-                    if (backgoundLayer != null)
+                    if (backgroundChannel != null)
                     {
-                        _upperLayerLimit.Set(backgoundLayer.RangeStart);
-                        _lowerLayerLimit.Set(backgoundLayer.RangeStart + backgoundLayer.Range);
+                        _upperLayerLimit.Set(backgroundChannel.RangeStart);
+                        _lowerLayerLimit.Set(backgroundChannel.RangeStart + backgroundChannel.Range);
                     }
                 }
             }

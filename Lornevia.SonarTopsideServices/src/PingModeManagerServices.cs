@@ -234,7 +234,7 @@ namespace Lornevia.SonarTopsideServices
             if (pcp != null)
             {
                 double bearingHcs = 0;
-                Object actualBearingHcs;
+                Object currentDataset;
 
                 IParameterProviderDN pp = _pingConfiguration as IParameterProviderDN;
                 if (pp != null)
@@ -247,12 +247,11 @@ namespace Lornevia.SonarTopsideServices
                     if (status >= 0)
                         bearingHcs = (double)parameterValue;
                 }
-                // Despite its name, actualBearingHcs receives the current dataset and is cast to
-                // IPingConfigurationDataset below, so the provider must hand back that type or the
-                // cast throws.
-                pcp.GetCurrentPingConfiguration(out actualBearingHcs);
+                // currentDataset receives the current dataset and is cast to IPingConfigurationDataset
+                // below, so the provider must hand back that type or the cast throws.
+                pcp.GetCurrentPingConfiguration(out currentDataset);
 
-                return new ConfigurationData { ConfigurationHint = "Any", AudioBearing = bearingHcs }.Initialize((IPingConfigurationDataset)actualBearingHcs);
+                return new ConfigurationData { ConfigurationHint = "Any", AudioBearing = bearingHcs }.Initialize((IPingConfigurationDataset)currentDataset);
             }
 
             return _pingConfiguration.GetFanConfiguration();

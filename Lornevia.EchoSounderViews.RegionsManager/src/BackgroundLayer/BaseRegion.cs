@@ -1324,11 +1324,11 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
         /// </summary>
         public string GetTSParameterString()
         {
-            IFormatProvider formatString = CultureInfo.InvariantCulture;
+            IFormatProvider formatProvider = CultureInfo.InvariantCulture;
             // Common parameters for TS detection
-            string correction = EKText.MinTSValueString + "=" + ((double)_minTsValue).ToString("F2", formatString);
+            string correction = EKText.MinTSValueString + "=" + ((double)_minTsValue).ToString("F2", formatProvider);
             correction += "," + EKText.MaxGainCompensationString + "="
-                                + ((double)_maxGainCompensation).ToString("F2", formatString);
+                                + ((double)_maxGainCompensation).ToString("F2", formatProvider);
 
             // Only PT_NB gets echo-length, CW phase and spacing limits. Every other pulse form
             // gets the sweep phase limit and the range around the target.
@@ -1336,19 +1336,19 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
             {
 
                 // CW-specific parameters
-                correction += "," + EKText.MinEchoLengthString + "=" + ((double)_minEchoLength).ToString("F2", formatString);
-                correction += "," + EKText.MaxEchoLengthString + "=" + ((double)_maxEchoLength).ToString("F2", formatString);
+                correction += "," + EKText.MinEchoLengthString + "=" + ((double)_minEchoLength).ToString("F2", formatProvider);
+                correction += "," + EKText.MaxEchoLengthString + "=" + ((double)_maxEchoLength).ToString("F2", formatProvider);
                 correction += "," + EKText.MaxPhaseDeviationString + "="
-                              + ((double)_maxCwPhaseDeviation).ToString("F2", formatString);
-                correction += "," + EKText.MinSpacingString + "=" + ((double)_minEchoSpacing).ToString("F2", formatString);
+                              + ((double)_maxCwPhaseDeviation).ToString("F2", formatProvider);
+                correction += "," + EKText.MinSpacingString + "=" + ((double)_minEchoSpacing).ToString("F2", formatProvider);
             }
             else
             {
                 // FM-specific parameters
                 correction += "," + EKText.MaxPhaseDeviationString + "="
-                              + ((double)_maxSweepPhaseDeviation).ToString("F2", formatString);
-                correction += "," + EKText.RangeBeforeTargetString + "=" + RangeBeforeTarget.ToString("F2", formatString);
-                correction += "," + EKText.RangeAfterTargetString + "=" + RangeAfterTarget.ToString("F2", formatString);
+                              + ((double)_maxSweepPhaseDeviation).ToString("F2", formatProvider);
+                correction += "," + EKText.RangeBeforeTargetString + "=" + RangeBeforeTarget.ToString("F2", formatProvider);
+                correction += "," + EKText.RangeAfterTargetString + "=" + RangeAfterTarget.ToString("F2", formatProvider);
             }
 
             return correction;

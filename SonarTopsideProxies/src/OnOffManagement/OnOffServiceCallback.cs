@@ -50,22 +50,22 @@ namespace SonarTopsideProxies.OnOffManagement
         /// </summary>
         public void NotifyTransceiverUnitStateChanged(TransceiverUnitName transceiverUnitName, TruState onOffStateDataEventArgs)
         {
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
-            if (offOnOffAdapter != null)
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnOnOffData(onOffStateDataEventArgs);
+                onOffAdapter.FireOnOnOffData(onOffStateDataEventArgs);
             }
         }
 
         public void NotifyTransceiverUnitInfoDataChanged(TransceiverUnitName transceiverUnitName,
                                                          TransceiverUnitInfo beamformerInfo)
         {
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
-            if (offOnOffAdapter != null)
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnBeamformerInfoData(new BeamformerInfo(beamformerInfo.IpAddress, beamformerInfo.Name));
+                onOffAdapter.FireOnBeamformerInfoData(new BeamformerInfo(beamformerInfo.IpAddress, beamformerInfo.Name));
             }
         }
 
@@ -84,32 +84,32 @@ namespace SonarTopsideProxies.OnOffManagement
             {
                 subId = transceiverUnitId.SubId;
             }
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
 
-            if (offOnOffAdapter != null)
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnIdChanged(new TruId(transceiverUnitId.MajorId, transceiverUnitId.MinorId, subId));
+                onOffAdapter.FireOnIdChanged(new TruId(transceiverUnitId.MajorId, transceiverUnitId.MinorId, subId));
             }
         }
 
         public void NotifyTransceiverUnitDebugMessage(TransceiverUnitName transceiverUnitName, string message)
         {
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
-            if (offOnOffAdapter != null)
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnDebugMessage(message);
+                onOffAdapter.FireOnDebugMessage(message);
             }
         }
 
         public void NotifyTransceiverUnitErrorMessage(TransceiverUnitName transceiverUnitName, string message)
         {
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
-            if (offOnOffAdapter != null)
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnErrorMessage(message);
+                onOffAdapter.FireOnErrorMessage(message);
             }
         }
 
@@ -132,11 +132,11 @@ namespace SonarTopsideProxies.OnOffManagement
                 lampGroupDefinition.LampToolTips = lampToolTips;
 
             }
-            TransceiverUnitOnOffAdapter offOnOffAdapter;
-            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out offOnOffAdapter);
-            if (offOnOffAdapter != null)
+            TransceiverUnitOnOffAdapter onOffAdapter;
+            _transceiverunitOnOffAdapters.TryGetValue(transceiverUnitName, out onOffAdapter);
+            if (onOffAdapter != null)
             {
-                offOnOffAdapter.FireOnStateLampsDefinition(definitions);
+                onOffAdapter.FireOnStateLampsDefinition(definitions);
             }
         }
 

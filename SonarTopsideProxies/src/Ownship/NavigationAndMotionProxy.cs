@@ -360,7 +360,7 @@ namespace SonarTopsideProxies.Ownship
             _navData = navData;
             // The position is rebuilt before the timer is fed, so VesselPosition already matches
             // when subscribers run.
-            GetCurrentPosition(navData.NavigationData.Position);
+            UpdateCurrentPosition(navData.NavigationData.Position);
             _navDataTimer.ReceiveData(navData);
         }
 
@@ -409,7 +409,7 @@ namespace SonarTopsideProxies.Ownship
         /// Copies latitude, longitude and depth into a new Position instead of updating the
         /// existing one. Holders of an earlier VesselPosition keep their old values.
         /// </summary>
-        void GetCurrentPosition(PositionInfo positionInfo)
+        void UpdateCurrentPosition(PositionInfo positionInfo)
         {
             _currentPosition = new Position()
             {

@@ -118,16 +118,16 @@ namespace SonarTopsideProxies.Ownship
         private string GetLatLon(PositionInfo position)
         {
             // The prefix goes on both coordinates, for example "Manual 60.1, Manual 5.2".
-            string isManual = "Manual ";
+            string manualPrefix = "Manual ";
             if (!position.IsValidSurfacePosition)
             {
                 return "Invalid, Invalid";
             }
             if (!position.IsManualSurfacePosition)
             {
-                isManual = String.Empty;
+                manualPrefix = String.Empty;
             }
-            return isManual + position.SurfacePosition.Latitude.ToString() + ", " + isManual + position.SurfacePosition.Longitude.ToString();
+            return manualPrefix + position.SurfacePosition.Latitude.ToString() + ", " + manualPrefix + position.SurfacePosition.Longitude.ToString();
         }
 
         /// <summary>
