@@ -609,10 +609,10 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             // comes from the output the base already holds.
             if (parameters != null)
             {
-                var o = parameters[0] as BaseOutputConfiguration;
+                var baseOutput = parameters[0] as BaseOutputConfiguration;
                 // A missing element or a non-audit configuration leaves TheAuditOutput null. In
                 // that case no checkbox values are loaded.
-                TheAuditOutput = o?.SpecificOutputConfiguration as AuditOutputConfiguration;
+                TheAuditOutput = baseOutput?.SpecificOutputConfiguration as AuditOutputConfiguration;
                 if (TheAuditOutput != null)
                 {
                     // Channel selection is reset only when a real audit configuration was passed

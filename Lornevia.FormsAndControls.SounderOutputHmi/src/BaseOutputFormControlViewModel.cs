@@ -478,15 +478,15 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
                 // Uses _portListManager, so this setter must not be called before the manager
                 // exists. When no port maps to "Lan Port 1", Remove is given an empty string,
                 // which matches nothing unless the list has an empty entry.
-                var luToBeRemoved = "";
+                var lanPortToBeRemoved = "";
                 foreach (string port in _portList)
                 {
                     if (_portListManager.UntranslateIO(port) == "Lan Port 1")
                     {
-                        luToBeRemoved = port;
+                        lanPortToBeRemoved = port;
                     }
                 }
-                _portList.Remove(luToBeRemoved);
+                _portList.Remove(lanPortToBeRemoved);
                 
                 OnPropertyChanged("AvailablePorts");
             }

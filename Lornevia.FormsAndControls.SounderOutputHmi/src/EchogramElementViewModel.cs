@@ -148,8 +148,8 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             // configuration already held by the base class is used.
             if (parameters != null)
             {
-                BaseOutputConfiguration bo = parameters[0] as BaseOutputConfiguration;
-                TheEchogramOutput = bo?.SpecificOutputConfiguration as EchogramOutputConfiguration;
+                BaseOutputConfiguration baseOutput = parameters[0] as BaseOutputConfiguration;
+                TheEchogramOutput = baseOutput?.SpecificOutputConfiguration as EchogramOutputConfiguration;
                 if (TheEchogramOutput != null)
                 {
                     SelectedTVG = TheEchogramOutput.TVG;
@@ -666,9 +666,9 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             base.OnAcquireServices(parameters);
             if (parameters != null)
             {
-                BaseOutputConfiguration bo = parameters[0] as BaseOutputConfiguration;
+                BaseOutputConfiguration baseOutput = parameters[0] as BaseOutputConfiguration;
                 TheEK500Output = parameters[0] as EK500OutputConfiguration ??
-                    bo?.SpecificOutputConfiguration as EK500OutputConfiguration;
+                    baseOutput?.SpecificOutputConfiguration as EK500OutputConfiguration;
             }
             if (TheEK500Output != null)
             {
@@ -825,8 +825,8 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             base.OnAcquireServices(parameters);
             if (parameters != null)
             {
-                BaseOutputConfiguration bo = parameters[0] as BaseOutputConfiguration;
-                TheEK500Output = bo?.SpecificOutputConfiguration as EK500OutputConfiguration;
+                BaseOutputConfiguration baseOutput = parameters[0] as BaseOutputConfiguration;
+                TheEK500Output = baseOutput?.SpecificOutputConfiguration as EK500OutputConfiguration;
                 if (TheEK500Output != null)
                 {
                     SelectedChannels.Clear();

@@ -216,12 +216,12 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
                         Instantiator.CreateMessageBox().Show(ParentWindow, Properties.Resources.InvalidSettingsMessage, newOutput.OutputName, MessageBoxButton.OK);
                         return false;
                     }
-                    var oc = _sounderOutputManager.AddNewOutputDestination(newOutput);
-                    if (null != oc)
+                    var addedOutput = _sounderOutputManager.AddNewOutputDestination(newOutput);
+                    if (null != addedOutput)
                     {
                         // The name the manager returns is used, because it can differ from the
                         // name the draft output had.
-                        name = oc.OutputName;
+                        name = addedOutput.OutputName;
                     }
                     else
                     {

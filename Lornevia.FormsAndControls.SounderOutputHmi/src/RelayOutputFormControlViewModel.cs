@@ -45,21 +45,21 @@ namespace Lornevia.FormsAndControls.SounderOutputHmi
             if (null == languageManager) return outputTypeName;
 
 
-            string foo = languageManager.GetString(outputTypeName);
+            string translatedName = languageManager.GetString(outputTypeName);
             // If there is no direct translation, the method tries the key with "_Generic" added.
-            if (foo == outputTypeName)
+            if (translatedName == outputTypeName)
             {
-                foo = languageManager.GetString(outputTypeName + "_Generic");
+                translatedName = languageManager.GetString(outputTypeName + "_Generic");
             }
 
             // The first internal name wins. Two types that translate to the same text would both
             // map back to the first one.
-            if (!_translation.ContainsKey(foo))
+            if (!_translation.ContainsKey(translatedName))
             {
-                _translation.Add(foo, outputTypeName);
+                _translation.Add(translatedName, outputTypeName);
             }
 
-            return foo;
+            return translatedName;
         }
 
         protected override string UnTranslateOutputType(string outputTypeName)

@@ -50,13 +50,13 @@ namespace Lornevia.ScreenManagement
                     // Each entry must have at least three comma-separated parts. Fewer parts
                     // throws IndexOutOfRangeException, and text that is not a number throws
                     // FormatException.
-                    string[] tmp = strColors[i].Split(new char[] { ',' });
+                    string[] rgb = strColors[i].Split(new char[] { ',' });
                     // Values outside 0 to 255 make FromArgb throw ArgumentException. Alpha is
                     // always 255, so "255,255,255:200,200,200" gives opaque white for state 0 and
                     // light grey for state 1.
-                    result[i] = Color.FromArgb(Convert.ToInt32(tmp[0]),
-                                               Convert.ToInt32(tmp[1]),
-                                               Convert.ToInt32(tmp[2]));
+                    result[i] = Color.FromArgb(Convert.ToInt32(rgb[0]),
+                                               Convert.ToInt32(rgb[1]),
+                                               Convert.ToInt32(rgb[2]));
                 }
             }
 

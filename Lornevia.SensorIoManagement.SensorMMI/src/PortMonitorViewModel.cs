@@ -36,14 +36,14 @@ namespace Lornevia.SensorIoManagement.SensorMMI
         private int _portCookie;
         private object _currentCommPort;
         /// <summary>
-        /// Display names, index-aligned with portAlternatives2; SelectedPort maps between the two
+        /// Display names, index-aligned with rawPortAlternatives; SelectedPort maps between the two
         /// by position, so both lists must be filled together and in the same order.
         /// </summary>
         private ObservableCollection<String> portAlternatives = new ObservableCollection<String>();
         /// <summary>
         /// Raw port names as passed in, the form the port services expect.
         /// </summary>
-        private List<String> portAlternatives2 = new List<String>();
+        private List<String> rawPortAlternatives = new List<String>();
         private ObservableCollection<String> listBoxTx = new ObservableCollection<String>();
         private ObservableCollection<String> listBoxRx = new ObservableCollection<String>();
         internal FormBase2 Parent;
@@ -67,7 +67,7 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             foreach (string s in portArray)
             {
                 portAlternatives.Add(TranslatePort(s));
-                portAlternatives2.Add(s);
+                rawPortAlternatives.Add(s);
             }
         }
 
@@ -475,14 +475,14 @@ namespace Lornevia.SensorIoManagement.SensorMMI
             set
             {
                 string origPort = _selectedPort;
-                if (portAlternatives2.Contains(value))
+                if (rawPortAlternatives.Contains(value))
                 {
                     _selectedPort = value;
                     _translatedPortName = TranslatePort(_selectedPort);
                 }
                 else if (portAlternatives.Contains(value))
                 {
-                    _selectedPort = portAlternatives2[portAlternatives.IndexOf(value)];
+                    _selectedPort = rawPortAlternatives[portAlternatives.IndexOf(value)];
                     _translatedPortName = value;
                 }
 

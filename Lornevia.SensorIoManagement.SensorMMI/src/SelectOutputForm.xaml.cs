@@ -13,12 +13,12 @@ namespace Lornevia.SensorIoManagement.SensorMMI
     /// </summary>
     public partial class SelectOutputForm : FormBase2
     {
-        public SelectOutputForm(IPortProxy ipp, List<OutputProxy> los)
+        public SelectOutputForm(IPortProxy port, List<OutputProxy> outputs)
         {
             InitializeComponent();
             // The view model owns the port and output lists; the form only wires its controls to
             // it.
-            ViewModel = new SelectOutputFormViewModel(ipp, los);
+            ViewModel = new SelectOutputFormViewModel(port, outputs);
             formBottomLine.Content = ViewModel;
 
             // Selection and button events go straight to view model handlers, so this cast

@@ -40,10 +40,10 @@ namespace Lornevia.SensorIoManagement.SensorMMI
                 {
                     // Only the last space-separated word of the port name is kept after the
                     // translated "SerialPort" text; a one-word name stays untranslated.
-                    var tmp = _serialPort.Split(new char[] { ' ' });
-                    if (tmp.Length > 1)
+                    var words = _serialPort.Split(new char[] { ' ' });
+                    if (words.Length > 1)
                     {
-                        _translatedName = manager.GetString("SerialPort") + " " + tmp[tmp.Length - 1];
+                        _translatedName = manager.GetString("SerialPort") + " " + words[words.Length - 1];
                     }
                 }
                 _comPortInfo = comPortInfo;

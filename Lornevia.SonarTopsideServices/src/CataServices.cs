@@ -17,7 +17,7 @@ namespace Lornevia.SonarTopsideServices
     public class CataServices : ServiceBase, ITrackerConfigurationService, ITrackerSettingsServiceClient, IObjectAlarmSettingsServiceClient
     {
         private ITrackerConfiguration _trackerConfiguration;
-        private ITrackerConfigurationServiceCallback _tCsCallback;
+        private ITrackerConfigurationServiceCallback _trackerConfigurationCallback;
         private bool _trackerSettingsChangesSubscriptionActive;
         private bool _objectAlarmSettingsChangesSubscriptionActive;
 
@@ -33,7 +33,7 @@ namespace Lornevia.SonarTopsideServices
         protected override void OnServiceClosing()
         {
             LogMessage("CataServices.OnServiceClosing");
-            if (_tCsCallback != null)
+            if (_trackerConfigurationCallback != null)
             {
                 if (_trackerSettingsChangesSubscriptionActive)
                 {
@@ -45,7 +45,7 @@ namespace Lornevia.SonarTopsideServices
                 }
                 _trackerSettingsChangesSubscriptionActive = false;
                 _objectAlarmSettingsChangesSubscriptionActive = false;
-                _tCsCallback = null;
+                _trackerConfigurationCallback = null;
             }
             _trackerConfiguration = null;
         }
@@ -84,13 +84,13 @@ namespace Lornevia.SonarTopsideServices
 
         public bool SubscribeTrackerSettingsChanges()
         {
-            if (_tCsCallback == null)
+            if (_trackerConfigurationCallback == null)
             {
                 // The channel is fetched once and reused by both the tracker subscription and the
                 // object alarm subscription.
-                _tCsCallback = GetWcfChannel<ITrackerConfigurationServiceCallback>();
+                _trackerConfigurationCallback = GetWcfChannel<ITrackerConfigurationServiceCallback>();
             }
-            if (_tCsCallback == null)
+            if (_trackerConfigurationCallback == null)
             {
                 return false;
             }
@@ -106,7 +106,7 @@ namespace Lornevia.SonarTopsideServices
             // The channel is kept while the object alarm subscription still needs it.
             if (!_objectAlarmSettingsChangesSubscriptionActive)
             {
-                _tCsCallback = null;
+                _trackerConfigurationCallback = null;
             }
             return _trackerConfiguration.UnsubscribeTrackerSettingsChanges(this);
         }
@@ -145,11 +145,11 @@ namespace Lornevia.SonarTopsideServices
 
         public bool SubscribeObjectAlarmSettingsChanges()
         {
-            if (_tCsCallback == null)
+            if (_trackerConfigurationCallback == null)
             {
-                _tCsCallback = GetWcfChannel<ITrackerConfigurationServiceCallback>();
+                _trackerConfigurationCallback = GetWcfChannel<ITrackerConfigurationServiceCallback>();
             }
-            if (_tCsCallback == null)
+            if (_trackerConfigurationCallback == null)
             {
                 return false;
             }
@@ -164,7 +164,7 @@ namespace Lornevia.SonarTopsideServices
             // The channel is kept while the tracker subscription still needs it.
             if (!_trackerSettingsChangesSubscriptionActive)
             {
-                _tCsCallback = null;
+                _trackerConfigurationCallback = null;
             }
             return _trackerConfiguration.UnsubscribeObjectAlarmSettingsChanges(this);
         }
@@ -179,12 +179,12 @@ namespace Lornevia.SonarTopsideServices
             {
                 // A notification that arrives after both subscriptions have ended, or after
                 // closing, is dropped silently.
-                if (_tCsCallback == null)
+                if (_trackerConfigurationCallback == null)
                 {
                     return;
                 }
                 CataControlDataConverters converter = new CataControlDataConverters();
-                _tCsCallback.NotifyTrackerSettingsUpdated(converter.Convert2WcfTrackerSettings(trackerSettings));
+                _trackerConfigurationCallback.NotifyTrackerSettingsUpdated(converter.Convert2WcfTrackerSettings(trackerSettings));
             }
             catch (System.Exception x)
             {
@@ -203,12 +203,12 @@ namespace Lornevia.SonarTopsideServices
         {
             try
             {
-                if (_tCsCallback == null)
+                if (_trackerConfigurationCallback == null)
                 {
                     return;
                 }
                 CataControlDataConverters converter = new CataControlDataConverters();
-                _tCsCallback.NotifyObjectAlarmSettingsUpdated(converter.Convert2WcfObjectAlarmSettings(objectAlarmSettings));
+                _trackerConfigurationCallback.NotifyObjectAlarmSettingsUpdated(converter.Convert2WcfObjectAlarmSettings(objectAlarmSettings));
             }
             catch (System.Exception x)
             {

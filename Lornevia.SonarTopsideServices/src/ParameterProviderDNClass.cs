@@ -97,14 +97,14 @@ namespace Lornevia.SonarTopsideServices
         {
             // The provider is copied to a local before the fields are cleared, so the queued work
             // item still has a provider to unregister from.
-            var tmp = _parameterProvider;
+            var parameterProvider = _parameterProvider;
             // Unregistering runs on the thread pool, so Terminate returns before the provider has
             // actually dropped this receiver.
             ThreadPool.QueueUserWorkItem(o =>
             {
-                if (tmp != null)
+                if (parameterProvider != null)
                 {
-                    tmp.UnRegisterReceiver_r(_subscriptionCookie);
+                    parameterProvider.UnRegisterReceiver_r(_subscriptionCookie);
                 }
             });
             _parameterProvider = null;

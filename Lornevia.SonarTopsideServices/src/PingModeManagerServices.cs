@@ -16,9 +16,9 @@ namespace Lornevia.SonarTopsideServices
         private IPingAdministration _pingAdministration;
         private IPingConfiguration _pingConfiguration;
         private IPingUsage _pingUsage;
-        private IPingAdministrationServiceCallback _pAsCallback;
-        private IPingConfigurationServiceCallback _pCsCallback;
-        private IPingUsageConfigurationServiceCallback _pUsCallback;
+        private IPingAdministrationServiceCallback _administrationCallback;
+        private IPingConfigurationServiceCallback _configurationCallback;
+        private IPingUsageConfigurationServiceCallback _usageCallback;
 
         public PingModeManagerServices()
         {
@@ -33,15 +33,15 @@ namespace Lornevia.SonarTopsideServices
             LogMessage("PingModeManagerServices.OnServiceClosing", 0);
             // Each back-end unsubscribe is attempted only for callbacks this session actually set,
             // and only while the back-end reference is still held.
-            if (_pAsCallback != null && _pingAdministration != null)
+            if (_administrationCallback != null && _pingAdministration != null)
             {
                 _pingAdministration.UnsubscribePingAdministration(this);
             }
-            if (_pCsCallback != null && _pingConfiguration != null)
+            if (_configurationCallback != null && _pingConfiguration != null)
             {
                 _pingConfiguration.UnsubscribePingConfigurationChanges(this);
             }
-            if (_pUsCallback != null && _pingUsage != null)
+            if (_usageCallback != null && _pingUsage != null)
             {
                 _pingUsage.UnsubscribePingUsageConfiguration(this);
             }
@@ -52,9 +52,9 @@ namespace Lornevia.SonarTopsideServices
             _pingConfiguration = null;
             _pingUsage = null;
 
-            _pAsCallback = null;
-            _pCsCallback = null;
-            _pUsCallback = null;
+            _administrationCallback = null;
+            _configurationCallback = null;
+            _usageCallback = null;
         }
 
         #region IPingAdministrationService Members
@@ -133,18 +133,18 @@ namespace Lornevia.SonarTopsideServices
 
         public bool SubscribePingAdministration()
         {
-            if (_pAsCallback == null)
-                _pAsCallback = GetWcfChannel<IPingAdministrationServiceCallback>();
+            if (_administrationCallback == null)
+                _administrationCallback = GetWcfChannel<IPingAdministrationServiceCallback>();
             // Subscription with the back end happens only once a callback channel exists; a null
             // channel yields false without touching the back end.
-            return _pAsCallback != null && _pingAdministration.SubscribePingAdministration(this);
+            return _administrationCallback != null && _pingAdministration.SubscribePingAdministration(this);
         }
 
         public bool UnsubscribePingAdministration()
         {
             // Clearing the channel first stops notifications to this client even if the back-end
             // unsubscribe then fails.
-            _pAsCallback = null;
+            _administrationCallback = null;
             return _pingAdministration.UnsubscribePingAdministration(this);
         }
 
@@ -160,22 +160,22 @@ namespace Lornevia.SonarTopsideServices
         {
             // RunMethod wraps the callback with the given log prefix, so one failing client
             // channel is handled there instead of here.
-            if (_pAsCallback != null)
-                RunMethod(() => _pAsCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
-            if (_pCsCallback != null)
-                RunMethod(() => _pCsCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
+            if (_administrationCallback != null)
+                RunMethod(() => _administrationCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
+            if (_configurationCallback != null)
+                RunMethod(() => _configurationCallback.NotifyPingTxConfigurationUpdated(pingTxConfigurations, hint), "NotifyPingTxConfigurationUpdated failed: ");
         }
 
         public void NotifyAvailableFansUpdated(string[] availableFans)
         {
-            if (_pAsCallback != null)
-                RunMethod(() => _pAsCallback.NotifyAvailableFansUpdated(availableFans), "NotifyAvailableFansUpdated failed: ");
+            if (_administrationCallback != null)
+                RunMethod(() => _administrationCallback.NotifyAvailableFansUpdated(availableFans), "NotifyAvailableFansUpdated failed: ");
         }
 
         public void NotifyTxDelaysUpdated(PingTxDelay[] pingTxDelays)
         {
-            if (_pAsCallback != null)
-                RunMethod(() => _pAsCallback.NotifyTxDelaysUpdated(pingTxDelays), "NotifyTxDelaysUpdated failed: ");
+            if (_administrationCallback != null)
+                RunMethod(() => _administrationCallback.NotifyTxDelaysUpdated(pingTxDelays), "NotifyTxDelaysUpdated failed: ");
         }
 
         #endregion
@@ -230,26 +230,26 @@ namespace Lornevia.SonarTopsideServices
             // When the configuration object also exposes a provider view, the fan configuration is
             // built here from the live dataset and the audio bearing parameter instead of the
             // plain getter.
-            IPingConfigurationProvider pcp = _pingConfiguration as IPingConfigurationProvider;
-            if (pcp != null)
+            IPingConfigurationProvider configurationProvider = _pingConfiguration as IPingConfigurationProvider;
+            if (configurationProvider != null)
             {
                 double bearingHcs = 0;
                 Object currentDataset;
 
-                IParameterProviderDN pp = _pingConfiguration as IParameterProviderDN;
-                if (pp != null)
+                IParameterProviderDN parameterProvider = _pingConfiguration as IParameterProviderDN;
+                if (parameterProvider != null)
                 {
                     Object parameterValue;
                     int status;
                     // A negative status means the parameter read failed; the bearing then stays 0
                     // rather than casting an unset value.
-                    pp.GetParameter_r("AudioBearing", out parameterValue, out status);
+                    parameterProvider.GetParameter_r("AudioBearing", out parameterValue, out status);
                     if (status >= 0)
                         bearingHcs = (double)parameterValue;
                 }
                 // currentDataset receives the current dataset and is cast to IPingConfigurationDataset
                 // below, so the provider must hand back that type or the cast throws.
-                pcp.GetCurrentPingConfiguration(out currentDataset);
+                configurationProvider.GetCurrentPingConfiguration(out currentDataset);
 
                 return new ConfigurationData { ConfigurationHint = "Any", AudioBearing = bearingHcs }.Initialize((IPingConfigurationDataset)currentDataset);
             }
@@ -259,14 +259,14 @@ namespace Lornevia.SonarTopsideServices
 
         public bool SubscribePingConfigurationChanges()
         {
-            if (_pCsCallback == null)
-                _pCsCallback = GetWcfChannel<IPingConfigurationServiceCallback>();
-            return _pCsCallback != null && _pingConfiguration.SubscribePingConfigurationChanges(this);
+            if (_configurationCallback == null)
+                _configurationCallback = GetWcfChannel<IPingConfigurationServiceCallback>();
+            return _configurationCallback != null && _pingConfiguration.SubscribePingConfigurationChanges(this);
         }
 
         public bool UnsubscribePingConfigurationChanges()
         {
-            _pCsCallback = null;
+            _configurationCallback = null;
             return _pingConfiguration.UnsubscribePingConfigurationChanges(this);
         }
 
@@ -315,11 +315,11 @@ namespace Lornevia.SonarTopsideServices
         {
             // Unlike the RunMethod-based notifications, these rethrow after logging, so a broken
             // client channel propagates the failure to the caller of the notification.
-            if (_pCsCallback != null)
+            if (_configurationCallback != null)
             {
                 try
                 {
-                    _pCsCallback.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
+                    _configurationCallback.NotifyPingRxConfigurationUpdated(pingRxConfigurations, hint);
                 }
                 catch (Exception e)
                 {
@@ -331,11 +331,11 @@ namespace Lornevia.SonarTopsideServices
 
         public void NotifyTransceiverBasedRxConfigurationUpdated(TransceiverBasedRxConfigurations transceiversBasedRxConfiguration, string hint)
         {
-            if (_pCsCallback != null)
+            if (_configurationCallback != null)
             {
                 try
                 {
-                    _pCsCallback.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
+                    _configurationCallback.NotifyTransceiverBasedRxConfigurationUpdated(transceiversBasedRxConfiguration, hint);
                 }
                 catch (Exception e)
                 {
@@ -347,11 +347,11 @@ namespace Lornevia.SonarTopsideServices
 
         public void NotifyFanConfigurationUpdated(ConfigurationData configuration, string hint)
         {
-            if (_pCsCallback != null)
+            if (_configurationCallback != null)
             {
                 try
                 {
-                    _pCsCallback.NotifyFanConfigurationUpdated(configuration, hint);
+                    _configurationCallback.NotifyFanConfigurationUpdated(configuration, hint);
                 }
                 catch (Exception e)
                 {
@@ -393,14 +393,14 @@ namespace Lornevia.SonarTopsideServices
 
         public bool SubscribePingUsageConfiguration()
         {
-            if (_pUsCallback == null)
-                _pUsCallback = GetWcfChannel<IPingUsageConfigurationServiceCallback>();
-            return _pUsCallback != null && _pingUsage.SubscribePingUsageConfiguration(this);
+            if (_usageCallback == null)
+                _usageCallback = GetWcfChannel<IPingUsageConfigurationServiceCallback>();
+            return _usageCallback != null && _pingUsage.SubscribePingUsageConfiguration(this);
         }
 
         public bool UnsubscribePingUsageConfiguration()
         {
-            _pUsCallback = null;
+            _usageCallback = null;
             return _pingUsage.UnsubscribePingUsageConfiguration(this);
         }
 
@@ -410,27 +410,27 @@ namespace Lornevia.SonarTopsideServices
 
         public void NotifyPingProfilingUsageUpdated(PingProfilingUsageConfiguration[] pingProfilingUsageConfigurations)
         {
-            if (_pUsCallback != null)
+            if (_usageCallback != null)
             {
                 // Only sessions that subscribed to usage configuration hold a channel; others are
                 // skipped silently.
-                RunMethod(() => _pUsCallback.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations), "NotifyPingProfilingUsageUpdated failed: ");
+                RunMethod(() => _usageCallback.NotifyPingProfilingUsageUpdated(pingProfilingUsageConfigurations), "NotifyPingProfilingUsageUpdated failed: ");
             }
         }
 
         public void NotifyPingTrackingUsageUpdated(string[] pingTrackingUsageConfigurations)
         {
-            if (_pUsCallback != null)
+            if (_usageCallback != null)
             {
-                RunMethod(() => _pUsCallback.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations), "NotifyPingTrackingUsageUpdated failed: ");
+                RunMethod(() => _usageCallback.NotifyPingTrackingUsageUpdated(pingTrackingUsageConfigurations), "NotifyPingTrackingUsageUpdated failed: ");
             }
         }
 
         public void NotifyPingObjectAlarmUsageUpdated(string[] pingObjectAlarmUsageConfigurations)
         {
-            if (_pUsCallback != null)
+            if (_usageCallback != null)
             {
-                RunMethod(() => _pUsCallback.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations), "NotifyPingObjectAlarmUsageUpdated failed: ");
+                RunMethod(() => _usageCallback.NotifyPingObjectAlarmUsageUpdated(pingObjectAlarmUsageConfigurations), "NotifyPingObjectAlarmUsageUpdated failed: ");
             }
         }
 

@@ -85,10 +85,10 @@ namespace Lornevia.SonarTopsideServices
         {
             // status is 1 when no sensor is resolved, and the method then returns a count of 0.
             status = 1;
-            var t = SensorStatusHolder;
-            if (t != null)
+            var sensorStatusHolder = SensorStatusHolder;
+            if (sensorStatusHolder != null)
             {
-                return t.GetMessageCount(out status);
+                return sensorStatusHolder.GetMessageCount(out status);
             }
 
             return 0;

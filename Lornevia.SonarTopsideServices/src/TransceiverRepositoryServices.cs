@@ -233,10 +233,10 @@ namespace Lornevia.SonarTopsideServices
 
         public int GetMasterTransmitterer()
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                return t.GetMasterTransmitterer();
+                return transceiverRepository.GetMasterTransmitterer();
             }
 
             // 9 is returned when no repository is resolved; the same value is used by
@@ -246,10 +246,10 @@ namespace Lornevia.SonarTopsideServices
 
         public int GetMasterReceiverer()
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                return t.GetMasterReceiverer();
+                return transceiverRepository.GetMasterReceiverer();
             }
 
             return 9;
@@ -257,10 +257,10 @@ namespace Lornevia.SonarTopsideServices
 
         public short[] GetElementStatusRx(out ulong testTime)
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                return t.GetElementStatusRx(out testTime);
+                return transceiverRepository.GetElementStatusRx(out testTime);
             }
 
             // testTime is 0 with a null result when no repository is resolved.
@@ -270,19 +270,19 @@ namespace Lornevia.SonarTopsideServices
 
         public void SetElementStatusRx(ulong testTime, short[] testResult)
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                t.SetElementStatusRx(testTime, testResult);
+                transceiverRepository.SetElementStatusRx(testTime, testResult);
             }
         }
 
         public short[] GetElementStatusTx(out ulong testTime)
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                return t.GetElementStatusTx(out testTime);
+                return transceiverRepository.GetElementStatusTx(out testTime);
             }
 
             testTime = 0;
@@ -291,19 +291,19 @@ namespace Lornevia.SonarTopsideServices
 
         public void SetElementStatusTx(ulong testTime, short[] testResult)
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                t.SetElementStatusTx(testTime, testResult);
+                transceiverRepository.SetElementStatusTx(testTime, testResult);
             }
         }
 
         public BiteTestConfiguration GetBiteTestConfiguration()
         {
-            var t = TransceiverRepository;
-            if (t != null)
+            var transceiverRepository = TransceiverRepository;
+            if (transceiverRepository != null)
             {
-                return t.GetBiteTestConfiguration();
+                return transceiverRepository.GetBiteTestConfiguration();
             }
 
             return new BiteTestConfiguration();

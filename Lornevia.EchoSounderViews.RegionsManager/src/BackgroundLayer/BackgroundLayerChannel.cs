@@ -99,12 +99,12 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
             Echogram = echogram;
             SubscribePingNo();
 
-            var ev = Echogram as IEchogramView;
-            if (ev != null)
+            var echogramView = Echogram as IEchogramView;
+            if (echogramView != null)
             {
                 // EchogramW2V is set only when the echogram implements IEchogramView. Otherwise
                 // the depth layer cannot find this channel by echogram.
-                EchogramW2V = ev.World2View;
+                EchogramW2V = echogramView.World2View;
                 _integrationClient?.AddEchogram(EchogramW2V);
             }
         }
@@ -151,7 +151,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                         {
                             // Only these six fields are copied from the broadband element; the
                             // rest of the trace keeps default values.
-                            var et = new StructEchoTrace
+                            var echoTrace = new StructEchoTrace
                             {
                                 Depth = sts.EchoTraceElement[i].Depth,
                                 TSComp = sts.EchoTraceElement[i].TSComp,
@@ -160,7 +160,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                                 AthwartshipAngle = sts.EchoTraceElement[i].AthwartshipAngle,
                                 sa = sts.EchoTraceElement[i].sa
                             };
-                            _targetList.Add(new SingleTarget(sts.Time, CurrentPing, et));
+                            _targetList.Add(new SingleTarget(sts.Time, CurrentPing, echoTrace));
                         }
                         else
                         {
@@ -195,7 +195,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                 {
                     for (int i = 0; i < count; i++)
                     {
-                        var et = new StructEchoTrace
+                        var echoTrace = new StructEchoTrace
                         {
                             Depth = sts.EchoTraceElement[i].Depth,
                             TSComp = sts.EchoTraceElement[i].TSComp,
@@ -204,7 +204,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                             AthwartshipAngle = sts.EchoTraceElement[i].AthwartshipAngle,
                             sa = sts.EchoTraceElement[i].sa
                         };
-                        _targetList.Add(new SingleTarget(sts.Time, CurrentPing, et));
+                        _targetList.Add(new SingleTarget(sts.Time, CurrentPing, echoTrace));
                     }
 
                     if (_targetList[0].Ping < CurrentPing - 60 * 60)  //Max one hour
@@ -517,24 +517,24 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                 _targetListIndex = 0;
                 targetCount = 0;
                 for (int j = 0; j < 200; j++) echoDistribution[j] = 0;
-                foreach (SingleTarget einGanztolles in _targetList)
+                foreach (SingleTarget target in _targetList)
                 {
                     // Skipped targets are counted into _targetListIndex, so it ends at the first
                     // target in view, provided pings ascend through the list.
-                    if (einGanztolles.Ping < start)
+                    if (target.Ping < start)
                     {
                         _targetListIndex++;
                         continue;
                     }
 
-                    if (!(einGanztolles.Depth > RangeStart && einGanztolles.Depth < RangeStart + Range)) continue;
+                    if (!(target.Depth > RangeStart && target.Depth < RangeStart + Range)) continue;
 
                     targetCount++;
                     // This must stay identical to the bin rule and depth test in
                     // ReduceDistribution, or decrements there will not undo these increments.
-                    int index = 200 + (int)(2 * (einGanztolles.TSComp + 0.5));
+                    int index = 200 + (int)(2 * (target.TSComp + 0.5));
                     if (index >= 0 && index < 200) echoDistribution[index]++;
-                    if (IntervalMaxTrace.TSComp < einGanztolles.TSComp) IntervalMaxTrace = einGanztolles;
+                    if (IntervalMaxTrace.TSComp < target.TSComp) IntervalMaxTrace = target;
                 }
                 _firstPing = start;
                 echoDistribution[200] = targetCount;
@@ -549,13 +549,13 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
             lock (_targetList)
             {
                 IntervalMaxTrace.TSComp = EKConst.ABS_MIN_TS;
-                foreach (SingleTarget einGanztolles in _targetList)
+                foreach (SingleTarget target in _targetList)
                 {
-                    if (einGanztolles.Ping >= start)
+                    if (target.Ping >= start)
                     {
-                        if (einGanztolles.Depth > RangeStart && einGanztolles.Depth < RangeStart + Range)
+                        if (target.Depth > RangeStart && target.Depth < RangeStart + Range)
                         {
-                            if (IntervalMaxTrace.TSComp < einGanztolles.TSComp) IntervalMaxTrace = einGanztolles;
+                            if (IntervalMaxTrace.TSComp < target.TSComp) IntervalMaxTrace = target;
                         }
                     }
                 } 

@@ -27,7 +27,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
         private readonly DoubleParameterProxy _distanceSpan = new DoubleParameterProxy();
         private readonly IntParameterProxy _pingSpan = new IntParameterProxy();
         private readonly LongLongParameterProxy _timeSpan = new LongLongParameterProxy();
-        private readonly IntParameterProxy _timeSpan2 = new IntParameterProxy();
+        private readonly IntParameterProxy _timeSpanSeconds = new IntParameterProxy();
         private readonly IntParameterProxy _timeUnit = new IntParameterProxy();
         private readonly IntParameterProxy _viewRatio = new IntParameterProxy();
         private readonly IntParameterProxy _distanceUnit = new IntParameterProxy();
@@ -84,8 +84,8 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
             }
             else
             {
-                ParameterSet.Add(_timeSpan2.Initialize(calculationManagerName + EKText.TimeSpanString));
-                _timeSpan2.ValueChangeEvent += TimeSpan2_ValueChangeEvent;
+                ParameterSet.Add(_timeSpanSeconds.Initialize(calculationManagerName + EKText.TimeSpanString));
+                _timeSpanSeconds.ValueChangeEvent += TimeSpanSeconds_ValueChangeEvent;
                 ParameterSet.Add(_viewRatio.Initialize(calculationManagerName + "ViewRatio"));
                 _viewRatio.ValueChangeEvent += ViewRatio_ValueChangeEvent;
             }
@@ -168,7 +168,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
             }
         }
 
-        void TimeSpan2_ValueChangeEvent(object sender, ValueChangeEventArgs args)
+        void TimeSpanSeconds_ValueChangeEvent(object sender, ValueChangeEventArgs args)
         {
             if (args.changeType == ChangeType.FromTopside) // Change to model
             {
@@ -415,9 +415,9 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                     // minutes.
                     return (double)(int)(_timeSpan.GetValue() / 10000000u) / _timeFactor;
                 }
-                if (_timeSpan2.IsValid())
+                if (_timeSpanSeconds.IsValid())
                 {
-                    return (double)_timeSpan2.GetValue() / _timeFactor;
+                    return (double)_timeSpanSeconds.GetValue() / _timeFactor;
                 }
                 // Neither span is set up yet, so 0 is shown.
                 return 0;
@@ -432,11 +432,11 @@ namespace Lornevia.EchoSounderViews.RegionsManager.CalculationIntervalForm
                     // then into ticks; 1.25 min becomes 75 s, stored as 750,000,000 ticks.
                     _timeSpan.SetValue(10000000u * ((ulong)(value * _timeFactor)));
                 }
-                if (_timeSpan2.IsValid())
+                if (_timeSpanSeconds.IsValid())
                 {
                     // This span is held in whole seconds, so 0.01 h becomes 36 s and any fraction
                     // of a second is dropped.
-                    _timeSpan2.SetValue((int)(value * _timeFactor));
+                    _timeSpanSeconds.SetValue((int)(value * _timeFactor));
                 }
                 HasChanges = true;
                 OnPropertyChanged("TimeInterval");

@@ -126,8 +126,8 @@ namespace Lornevia.EchoSounderViews.RegionsManager.IntegrationControl
                 // The out value is checked to detect a failed lookup. A negative value means the
                 // current ping has no known time.
                 Int32 pingNumber;
-                UInt64 ti;
-                ti = _echogramW2V.Ping2Time(_currentPing, 0u, out pingNumber);
+                UInt64 pingTime;
+                pingTime = _echogramW2V.Ping2Time(_currentPing, 0u, out pingNumber);
                 if (pingNumber < 0)
                 {
                     MsgLog.LogDebugMessage("Failed to find time of cuttent ping " + _currentPing);
@@ -137,10 +137,10 @@ namespace Lornevia.EchoSounderViews.RegionsManager.IntegrationControl
                 // 100-nanosecond units that the time returned by Ping2Time is compared in. The
                 // subtraction is unsigned, so a span longer than the current ping's time wraps
                 // around instead of going negative.
-                ti = ti - (ulong)(_timeSpan.GetValue() * 10000000L);
+                pingTime = pingTime - (ulong)(_timeSpan.GetValue() * 10000000L);
                 // Max keeps the start within the ping buffer, even when the time lookup gives an
                 // older ping.
-                int newStart = Math.Max(_currentPing - EchogramConstDefines.PingBufferLength, (int)_echogramW2V.Time2Ping(ti, 0u, out pingNumber));
+                int newStart = Math.Max(_currentPing - EchogramConstDefines.PingBufferLength, (int)_echogramW2V.Time2Ping(pingTime, 0u, out pingNumber));
                 if (newStart == _startPing)
                 {
                     //Nothing to do

@@ -316,12 +316,12 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Motion
         /// </summary>
         private void CheckApplications()
         {
-            var reapp = ServiceProvider.GetService(typeof(IRemoteApplicationManager)) as IRemoteApplicationManager;
+            var remoteApplicationManager = ServiceProvider.GetService(typeof(IRemoteApplicationManager)) as IRemoteApplicationManager;
 
-            if (reapp != null)
+            if (remoteApplicationManager != null)
             {
                 object obj;
-                reapp.EnumApplicatons(out obj);
+                remoteApplicationManager.EnumApplicatons(out obj);
 
                 var iterator = new ComEnumUnknown(obj);
                 if (iterator.IsOK())

@@ -56,9 +56,9 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
                 Telegram.Value = _environmentControl.SoundVelocityDataSource;
                 // Manual flag and value arrive together in one ManualSetting and are written back
                 // together in OnAcceptChanges.
-                ManualSetting mr = _environmentControl.ManualSoundVelocity;
-                ManualInternalValue = mr.ManualValue;
-                IsManualValue = mr.IsManual;
+                ManualSetting manualSetting = _environmentControl.ManualSoundVelocity;
+                ManualInternalValue = manualSetting.ManualValue;
+                IsManualValue = manualSetting.IsManual;
                 HasConfiguredPort = true;
                 Telegram.PropertyChanged += Telegram_PropertyChanged;
                 HasChanges = false;
