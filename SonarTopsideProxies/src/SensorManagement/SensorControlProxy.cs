@@ -11,7 +11,7 @@ namespace SonarTopsideProxies.SensorManagement
 {
     /// <summary>
     /// Implements all methods defined in the service interface <see cref="ISensorControlService"/>.
-    /// This class is intended for use in clients that connects to a WCF service using PipingTransport.
+    /// This class is intended for use in clients that connects to a WCF service using NetTcpBinding.
     /// </summary>
     [ServiceProxyBehavior]
     public class SensorControlProxy : IntranetProxyBase<ISensorControlService>
@@ -499,7 +499,7 @@ namespace SonarTopsideProxies.SensorManagement
 
     /// <summary>
     /// Implements all methods defined in the service interface <see cref="ISensorService"/>.
-    /// This class is intended for use in clients that connects to a WCF service using PipingTransport.
+    /// This class is intended for use in clients that connects to a WCF service using NetTcpBinding.
     /// </summary>
     [ServiceProxyBehavior]
     public class SensorProxy : IntranetProxyBase<ISensorService>

@@ -11,7 +11,7 @@ namespace SonarTopsideProxies.SonarProcessing
 {
     /// <summary>
     /// Implements all methods defined in the service interface <see cref="IBottomProfileService"/>.
-    /// This class is intended for use in clients that connects to a WCF service using PipingTransport.
+    /// This class is intended for use in clients that connects to a WCF service using NetTcpBinding.
     /// </summary>
     [ServiceProxyBehavior]
     public class BottomProfileProxy : IntranetProxyBase<IBottomProfileService>

@@ -46,7 +46,7 @@ namespace SonarTopsideProxies.SonarProcessing
 
     /// <summary>
     /// Implements all methods defined in the service interface <see cref="ISonarProcessingService"/>.
-    /// This class is intended for use in clients that connects to a WCF service using PipingTransport.
+    /// This class is intended for use in clients that connects to a WCF service using NetTcpBinding.
     /// </summary>
     [ServiceProxyBehavior]
     public class SonarProcessingProxy : IntranetProxyBase<ISonarProcessingService>

@@ -10,7 +10,7 @@ namespace SonarTopsideProxies.TimeServer
 
     /// <summary>
     /// Implements all methods defined in the service interface <see cref="ITimeServerService"/>.
-    /// This class is intended for use in clients that connects to a WCF service using PipingTransport.
+    /// This class is intended for use in clients that connects to a WCF service using NetTcpBinding.
     /// </summary>
     [ServiceProxyBehavior]
     public class TimeServerProxy : IntranetProxyBase<ITimeServerService>, ITimeServer
