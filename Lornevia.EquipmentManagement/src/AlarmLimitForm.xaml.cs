@@ -97,7 +97,7 @@ namespace Lornevia.EquipmentManagement
                         {
                             try
                             {
-                                sensorNameTmp = Convert.ToString(sensor.Attributes["SensorName"].InnerText);
+                                sensorNameTmp = sensor.Attributes["SensorName"].InnerText;
                             }
                             catch { }
                         }
@@ -314,7 +314,7 @@ namespace Lornevia.EquipmentManagement
                             String sensorLabelId = "empty";
                             try
                             {
-                                sensorLabelId = Convert.ToString(sensor.Attributes["LabelId"].InnerText);
+                                sensorLabelId = sensor.Attributes["LabelId"].InnerText;
                             }
                             catch { }
 
@@ -331,7 +331,7 @@ namespace Lornevia.EquipmentManagement
                                         String sensorValueName = "empty";
                                         try
                                         {
-                                            sensorValueName = Convert.ToString(sensorValue.Attributes["SensorValueName"].InnerText);
+                                            sensorValueName = sensorValue.Attributes["SensorValueName"].InnerText;
                                         }
                                         catch { }
 

@@ -78,7 +78,7 @@ namespace Lornevia.EquipmentManagement
             {
                 return;
             }
-            var temp = Convert.ToString(unit.ToString());
+            var temp = unit.ToString();
             var tempLower = temp.ToLower();
             if(tempLower.StartsWith("") || tempLower.StartsWith(" ") 
                     || tempLower.StartsWith("m") || tempLower.StartsWith("c"))

@@ -238,9 +238,7 @@ namespace Lornevia.EquipmentManagement
 
         private SensorValueBase getConnectedSensorValue(String connectionSensorValueID)
         {
-            // Hard cast: whatever getConnectionSensor returns must be a Sensor or this throws
-            // InvalidCastException.
-            Sensor tmpSensor = (Sensor)iFishingGearMgr.getConnectionSensor(connectionSensorValueID);
+            Sensor tmpSensor = iFishingGearMgr.getConnectionSensor(connectionSensorValueID);
             SensorValueBase returnSensorValue = null;
 
             if (tmpSensor != null)

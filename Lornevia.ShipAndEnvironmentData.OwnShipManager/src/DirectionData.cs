@@ -70,7 +70,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 			// the own ship string is the default until configuration is loaded.
 			HeadingToBeUsed.Initialize(OwnShipParam.HeadingToBeUsedString, "Selections: '" + OwnShipParam.HeadingToBeUsedTowBodyString + "' or '" + OwnShipParam.HeadingToBeUsedOwnShipString + "'", OwnShipParam.HeadingToBeUsedOwnShipString);
 			string valueList = OwnShipParam.HeadingToBeUsedTowBodyString + ParamAttributes.ValueListSeparator + OwnShipParam.HeadingToBeUsedOwnShipString;
-			((ParameterBase)HeadingToBeUsed).AddAttribute(ParamAttributes.ValueList, valueList);
+			HeadingToBeUsed.AddAttribute(ParamAttributes.ValueList, valueList);
 
 			HeadingToBeUsed.ValueChanged += HeadingToBeUsedValueChanged;
 

@@ -10,7 +10,7 @@ namespace MsgLogMediator
   /// </summary>
   internal static class AppUtil
   {
-    public const uint MessageTypesToSubscribeOn = (uint) byte.MaxValue;
+    public const uint MessageTypesToSubscribeOn = byte.MaxValue;
     /// <summary>
     /// Created once per process, so all entries from one run share the same instance id.
     /// </summary>
@@ -36,7 +36,7 @@ namespace MsgLogMediator
         // Any other configuration object type leaves the name unset.
         if (!(ppUnk is IHierarchicalParameterStg3 hierarchicalParameterStg3))
           return;
-        AppUtil.ApplicationName = ((IHierarchicalParameterStg) hierarchicalParameterStg3).GetValue("AppName", "");
+        AppUtil.ApplicationName = hierarchicalParameterStg3.GetValue("AppName", "");
       }
     }
   }

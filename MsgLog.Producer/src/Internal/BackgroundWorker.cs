@@ -83,7 +83,7 @@ namespace MsgLog.Producer.Internal
                     case 1: // terminate
                         exit = true;
                         break;
-                    case (int)WaitHandle.WaitTimeout: //timed out
+                    case WaitHandle.WaitTimeout: //timed out
                         RaisePeriodElapsedEvent();
                         break;
                 }
