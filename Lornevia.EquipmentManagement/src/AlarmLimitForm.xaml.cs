@@ -305,8 +305,6 @@ namespace Lornevia.EquipmentManagement
                     XmlNodeList node = sensorGroup.SelectNodes("Sensor");
                     foreach (XmlNode sensor in node)
                     {
-                        XmlAttributeCollection SensorAttributes = sensor.Attributes;
-
                         // Rows are matched to XML by LabelId text and SensorValueName. Every
                         // SensorValue with the same name under that sensor gets the same values.
                         if (AttributeExcist(sensor.Attributes, "LabelId"))
@@ -324,8 +322,6 @@ namespace Lornevia.EquipmentManagement
                                 XmlNodeList nodeSensorValue = sensor.SelectNodes(EKText.SensorValueString);
                                 foreach (XmlNode sensorValue in nodeSensorValue)
                                 {
-                                    XmlAttributeCollection SensorValueAttributes = sensorValue.Attributes;
-
                                     if (AttributeExcist(sensorValue.Attributes, "SensorValueName"))
                                     {
                                         String sensorValueName = "empty";

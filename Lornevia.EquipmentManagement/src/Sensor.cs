@@ -243,9 +243,7 @@ namespace Lornevia.EquipmentManagement
 
             if (tmpSensor != null)
             {
-                SortedDictionary<string, SensorValueBase> tmpDictionary = tmpSensor.sensorValueDictionarySorted;
-
-                foreach (var item in tmpDictionary.Values)
+                foreach (var item in tmpSensor.sensorValueDictionarySorted.Values)
                 {
                     // Rebuilds the key the same way CreateSensorValue builds it, e.g. sensor 3,
                     // measurement 1, type "S3" gives "031_S3"; returns null if no value matches.

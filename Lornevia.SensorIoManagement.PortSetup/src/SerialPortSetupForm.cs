@@ -55,9 +55,8 @@ namespace Lornevia.SensorIoManagement.PortSetup
 
 			ServiceLocator locator = new ServiceLocator(integrator);
 
-			object par = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.InteropInterfaces.IParameterServer));
 			// If the located service is not an IParameterServer, "as" yields null.
-			IParameterServer parameterServer = par as IParameterServer;
+			IParameterServer parameterServer = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.InteropInterfaces.IParameterServer)) as IParameterServer;
 
 			// This can be null, and the Help button then does nothing.
 			helpManager = locator.LocateService(typeof(Lornevia.CommonAndInterfaces.Interop.HelpManagement.IHelpMgr)) as IHelpMgr;

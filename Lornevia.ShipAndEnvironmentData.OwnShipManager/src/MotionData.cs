@@ -503,7 +503,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     roolTimeStamp = (ulong)_timeServer.GetFileTimeAsLong();
                 }
 
-                var lastMotionData = new MotionDataWithTimeStamp
+                return new MotionDataWithTimeStamp
                 {
                     MotionData = new Lornevia.CommonAndInterfaces.TopsideApiDataTypes.NavigationAndMotion.MotionData
                     {
@@ -517,8 +517,6 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     Time = new Time { Filetime = roolTimeStamp },
                     HasTimedOut = CheckTimeOut(_roll.Timestamp, MruDataDeltaTime)
                 };
-
-                return lastMotionData;
             }
         }
 

@@ -533,8 +533,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
       // what is already in memory.
       var tmp = paramStg.GetValue(name, defstr);
 
-      var list = StringToDoubleList(tmp);
-      return list;
+      return StringToDoubleList(tmp);
     }
 
     public class DoubleListParameterStateHelper
