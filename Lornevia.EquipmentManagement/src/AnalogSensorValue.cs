@@ -120,7 +120,7 @@ namespace Lornevia.EquipmentManagement
                 AlarmProcess(sensorDatagram);
             }
             SetSensorValueNewBase(sensorDatagram);
-            SetValue(rateValue, sensorDatagram[8], historyRateValues, sampleTime);
+            SetValue(rateValue, sensorDatagram[(int)DataTelegram.RateValue], historyRateValues, sampleTime);
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace Lornevia.EquipmentManagement
             double alarmLo = alarmSettings.AlarmLimitLo[sensorValueIndex];
             if(alarmHi != alarmLo)
             {
-                double analogValue = Convert.ToDouble(sensorDatagram[7]);
-                int sensorQuality = Convert.ToInt32(sensorDatagram[9]);
+                double analogValue = Convert.ToDouble(sensorDatagram[(int)DataTelegram.SensorValue]);
+                int sensorQuality = Convert.ToInt32(sensorDatagram[(int)DataTelegram.Quality]);
                 if(22 == sensorQuality)
                 {
                     // The bounds are exclusive. With lo 2.0 and hi 8.0, a reading of 8.0 raises no

@@ -119,9 +119,9 @@ namespace Lornevia.EquipmentManagement
                     oldValue = (int)sensorValue.Value;
                 }
             }
-            if(22 == Convert.ToInt32(sensorDatagram[9]))
+            if(22 == Convert.ToInt32(sensorDatagram[(int)DataTelegram.Quality]))
             {
-                newValue = Convert.ToInt32(sensorDatagram[7]);
+                newValue = Convert.ToInt32(sensorDatagram[(int)DataTelegram.SensorValue]);
             }
             // Any value other than 0 or 1 is treated as unknown, so a value of 2 raises no alarm.
             if(0 == newValue || 1 == newValue)

@@ -229,10 +229,10 @@ namespace Lornevia.EquipmentManagement
             string libraryKey = newSensorLibraryKey ?? FindLibrarySensor(sensorDatagram);
             if (libraryKey == null || !libraryData.librarySensorDictionary.ContainsKey(libraryKey))
             {
-                MsgLog.LogDebugMessage("FishingGearManager: no library sensor for the definition of sensor " + sensorDatagram[0]);
+                MsgLog.LogDebugMessage("FishingGearManager: no library sensor for the definition of sensor " + sensorDatagram[(int)DefinitionTelegram.SensorNumber]);
                 return;
             }
-            string sensorKey = Convert.ToInt32(sensorDatagram[0], CultureInfo.InvariantCulture).ToString("D2");
+            string sensorKey = Convert.ToInt32(sensorDatagram[(int)DefinitionTelegram.SensorNumber], CultureInfo.InvariantCulture).ToString("D2");
             Sensor previous;
             if (sensors.TryGetValue(sensorKey, out previous))
             {
@@ -256,7 +256,7 @@ namespace Lornevia.EquipmentManagement
         public void makeGearSensor(object[] sensorDatagram)
         {
             Sensor sensor;
-            string sensorKey = Convert.ToInt32(sensorDatagram[0], CultureInfo.InvariantCulture).ToString("D2");
+            string sensorKey = Convert.ToInt32(sensorDatagram[(int)DefinitionTelegram.SensorNumber], CultureInfo.InvariantCulture).ToString("D2");
             if (sensors.TryGetValue(sensorKey, out sensor))
             {
                 sensor.DefinitionCount++;

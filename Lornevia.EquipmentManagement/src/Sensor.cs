@@ -56,11 +56,11 @@ namespace Lornevia.EquipmentManagement
 
             SensorKey = sensorKey;
             
-            int sensorNo = Convert.ToInt32(sensorDatagram[0]);
+            int sensorNo = Convert.ToInt32(sensorDatagram[(int)DefinitionTelegram.SensorNumber]);
             string sensorNumberString = sensorNo.ToString("D2");
 
             SensorListName = "Sensor_" + sensorNumberString;
-            dataUpdateRate.Value = Convert.ToString(sensorDatagram[1]);
+            dataUpdateRate.Value = Convert.ToString(sensorDatagram[(int)DefinitionTelegram.DataUpdateRate]);
 
             InitializeParameters(SensorListName, "PI-Sensor", sensorNumberString, dataUpdateRate.Value, visible);
             DefinitionCount = 0;
@@ -127,11 +127,11 @@ namespace Lornevia.EquipmentManagement
             SensorValueBase sensorValue = null;
 
             if (sensorValueDictionarySorted.TryGetValue(sensorValueKey, out sensorValue) &&
-                sensorValue.channel == Convert.ToInt32(sensorDatagram[6]))
+                sensorValue.channel == Convert.ToInt32(sensorDatagram[(int)DataTelegram.Channel]))
             {
                 if (sensorValue != null)
                 {
-                    if (sensorValue.channel.Value == Convert.ToInt32(sensorDatagram[6]))
+                    if (sensorValue.channel.Value == Convert.ToInt32(sensorDatagram[(int)DataTelegram.Channel]))
                     {
                         sensorValue.UpdateSensorValue(sensorDatagram);
                         long v = DateTime.Now.ToFileTime();
@@ -426,15 +426,15 @@ namespace Lornevia.EquipmentManagement
                         // Two datagram layouts are accepted: with 33 fields, channels start at
                         // index 12 and offsets at 22; with 21 fields, channels start at 8 and
                         // offsets at 14. Both are indexed by library position j.
-                        if (sensorDatagram.Length == 33 && sensorDatagram[12 + j] != null && sensorDatagram[22 + j] != null)
+                        if (sensorDatagram.Length == (int)DefinitionTelegram.NoOfMessages && sensorDatagram[(int)DefinitionTelegram.Measurement1Channel + j] != null && sensorDatagram[(int)DefinitionTelegram.Measurement1Offset + j] != null)
                         {
-                            channel = Convert.ToInt32(sensorDatagram[12 + j].ToString());
-                            offset = Convert.ToDouble(sensorDatagram[22 + j].ToString());
+                            channel = Convert.ToInt32(sensorDatagram[(int)DefinitionTelegram.Measurement1Channel + j].ToString());
+                            offset = Convert.ToDouble(sensorDatagram[(int)DefinitionTelegram.Measurement1Offset + j].ToString());
                         }
-                        else if (sensorDatagram.Length == 21 && sensorDatagram[8 + j] != null && sensorDatagram[14 + j] != null)
+                        else if (sensorDatagram.Length == (int)DefinitionTelegramPiReceiver.NoOfMessages && sensorDatagram[(int)DefinitionTelegramPiReceiver.Measurement1Channel + j] != null && sensorDatagram[(int)DefinitionTelegramPiReceiver.Measurement1Offset + j] != null)
                         {
-                            channel = Convert.ToInt32(sensorDatagram[8 + j].ToString());
-                            offset = Convert.ToDouble(sensorDatagram[14 + j].ToString());
+                            channel = Convert.ToInt32(sensorDatagram[(int)DefinitionTelegramPiReceiver.Measurement1Channel + j].ToString());
+                            offset = Convert.ToDouble(sensorDatagram[(int)DefinitionTelegramPiReceiver.Measurement1Offset + j].ToString());
                         }
                         else
                         {

@@ -792,16 +792,16 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     double f = frequency/1000;
                     double d = depth/1000;
 
-                    double A1 = 0.78*Math.Pow(salin/35, 0.5) * Math.Pow(2.718281828459045, temp/26);
-                    double A2 = 42*Math.Pow(2.718281828459045, temp/17);
+                    double A1 = 0.78*Math.Pow(salin/35, 0.5) * Math.Pow(Math.E, temp/26);
+                    double A2 = 42*Math.Pow(Math.E, temp/17);
 
                     double p1 = 0.106 * ((A1*(f*f))/((A1*A1) + (f*f)));
-                    double p1x = Math.Pow(2.718281828459045, ((pH - 8)/0.56));
+                    double p1x = Math.Pow(Math.E, ((pH - 8)/0.56));
 
                     double p2 = 0.52 * (1 + temp / 43) * (salin /35) *((A2* (f*f))/((A2*A2) +(f*f)));
-                    double p2x = Math.Pow(2.718281828459045, -d/6);
+                    double p2x = Math.Pow(Math.E, -d/6);
 
-                    double p3  = 0.00049* (f*f)*Math.Pow(2.718281828459045, -((temp/27) + (d/17)));
+                    double p3  = 0.00049* (f*f)*Math.Pow(Math.E, -((temp/27) + (d/17)));
 
                     // SUM OF CONTRIBUTION 
                     absorption = (p1*p1x + p2*p2x + p3)/ decibelsPerKiloMeter;

@@ -23,7 +23,7 @@ namespace MsgLogMediator
         {
             _internalMessageLogger = internalMessageLogger;
             // A null logger leaves the subscriber unsubscribed and raises no error.
-            _internalMessageLogger?.AddEventClient(this, 0xff, null);
+            _internalMessageLogger?.AddEventClient(this, AppUtil.MessageTypesToSubscribeOn, null);
         }
 
         public void NotifyNewMessage(IStatusMessage statusMessage)
