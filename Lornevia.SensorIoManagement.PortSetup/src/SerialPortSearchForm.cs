@@ -236,7 +236,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 			// Available Serial Ports
 			paramSet.Add(availableSerialPorts.Initialize(
 				EKText.SensorIOControlString + @"/"
-				+ EKText.PortProviderString + @"/AvailableSerialPorts"));
+				+ EKText.PortProviderString + @"/" + AvailableSerialPortsString));
 
 			// Create SerialPort
 			execute_CreateSerialPort.Initialize(

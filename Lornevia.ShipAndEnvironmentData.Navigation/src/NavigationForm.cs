@@ -766,7 +766,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
 
          paramSet.Add(operationMode.Initialize(EKText.SounderOperationControlString + "/" + EKText.OperationModeString));
 
-         paramSet.Add(availablePorts.Initialize(EKText.SensorIOControlString + "/" + EKText.PortProviderString + "/AvailablePorts"));
+         paramSet.Add(availablePorts.Initialize(EKText.SensorIOControlString + "/" + EKText.PortProviderString + "/" + AvailablePortsString));
 
          // ME70 and MS70 do not read installed transceivers, so Hardware mode then lists serial
          // ports only.
@@ -1107,7 +1107,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
 
                   foreach (string s in sensors)
                   {
-                     string path = EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/" + s + "/" + "PortNo";
+                     string path = EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/" + s + "/" + SensorPortNoString;
                      // These releases go into paramSet, so they take effect together with the
                      // other paramSet changes when Apply accepts them.
                      paramSet.SetStr(path, "None");
@@ -1261,7 +1261,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
                SerialPortProtocolParameter p = new SerialPortProtocolParameter();
                p.serialPort = port; 
 
-               paramSetPortProtocols.Add(p.Initialize(EKText.SensorIOControlString + "/" + EKText.PortProviderString + "/" + port + "/" + "Protocol"));
+               paramSetPortProtocols.Add(p.Initialize(EKText.SensorIOControlString + "/" + EKText.PortProviderString + "/" + port + "/" + ProtocolString));
             }
 
             paramSetPortProtocols.ParameterChanged += new ParameterChangeEventHandler(SerialPortProtocolChanged);
@@ -1303,7 +1303,7 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
 
                p.sensor = sensor; 
 
-               paramSetSensorPorts.Add(p.Initialize(EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/" + sensor + "/PortNo"));
+               paramSetSensorPorts.Add(p.Initialize(EKText.SensorIOControlString + "/" + EKText.SensorProviderString + "/" + sensor + "/" + SensorPortNoString));
             }
 
             paramSetSensorPorts.ParameterChanged += new ParameterChangeEventHandler(SensorPortsChanged);
