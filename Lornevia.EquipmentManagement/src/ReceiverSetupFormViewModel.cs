@@ -49,19 +49,19 @@ namespace Lornevia.EquipmentManagement
             ParameterSet = new ParameterProxySet(ParameterServer);
             // Paths are relative, as FishingGearManager/<name>; Subscribe adds
             // ServerApplicationPrefix. The reset path in reset_Click builds the full path itself.
-            string testPathPrefix = ""; 
-            testPathPrefix += EKText.FishingGearManagerString + "/";
+            string pathPrefix = ""; 
+            pathPrefix += EKText.FishingGearManagerString + "/";
             
-            ParameterSet.Add(interferenceFilterProxy.Initialize(testPathPrefix + EKText.InterferenceFilterString));
-            ParameterSet.Add(interferenceFilterLevelProxy.Initialize(testPathPrefix + EKText.InterferenceFilterLevelString));
-            ParameterSet.Add(sensorFilterProxy.Initialize(testPathPrefix + EKText.AnalogFilterString));
-            ParameterSet.Add(catchFilterProxy.Initialize(testPathPrefix + EKText.DigitalFilterString));
-            ParameterSet.Add(agcProxy.Initialize(testPathPrefix + EKText.AGCString));
-            ParameterSet.Add(manualGainProxy.Initialize(testPathPrefix + EKText.ManualGainString));
-            ParameterSet.Add(multipathFilterProxy.Initialize(testPathPrefix +  EKText.MultiPathFilterString));
-            ParameterSet.Add(waterProfileProxy.Initialize(testPathPrefix + EKText.WaterTypeString));
-            ParameterSet.Add(detectionThresholdProxy.Initialize(testPathPrefix + EKText.ReceiverDetectionThresholdString));
-            ParameterSet.Add(shootingSpeedProxy.Initialize(testPathPrefix + EKText.MaxVesselSpeedString));
+            ParameterSet.Add(interferenceFilterProxy.Initialize(pathPrefix + EKText.InterferenceFilterString));
+            ParameterSet.Add(interferenceFilterLevelProxy.Initialize(pathPrefix + EKText.InterferenceFilterLevelString));
+            ParameterSet.Add(sensorFilterProxy.Initialize(pathPrefix + EKText.AnalogFilterString));
+            ParameterSet.Add(catchFilterProxy.Initialize(pathPrefix + EKText.DigitalFilterString));
+            ParameterSet.Add(agcProxy.Initialize(pathPrefix + EKText.AGCString));
+            ParameterSet.Add(manualGainProxy.Initialize(pathPrefix + EKText.ManualGainString));
+            ParameterSet.Add(multipathFilterProxy.Initialize(pathPrefix +  EKText.MultiPathFilterString));
+            ParameterSet.Add(waterProfileProxy.Initialize(pathPrefix + EKText.WaterTypeString));
+            ParameterSet.Add(detectionThresholdProxy.Initialize(pathPrefix + EKText.ReceiverDetectionThresholdString));
+            ParameterSet.Add(shootingSpeedProxy.Initialize(pathPrefix + EKText.MaxVesselSpeedString));
 
             interferenceFilterProxy.ValueChangeEvent += parameter_ValueChangeEvent;
             interferenceFilterLevelProxy.ValueChangeEvent += interferenceFilterLevelProxy_ValueChangeEvent;
@@ -174,12 +174,12 @@ namespace Lornevia.EquipmentManagement
 
         internal void reset_Click(object sender, RoutedEventArgs e)
         {
-            int videoServiceRes = 0;
+            int result = 0;
             // Writes true to the sensor timer reset parameter directly on the server, outside
             // ParameterSet, so it takes effect at once without Apply. The result code is not
             // checked.
             ParameterServer.SetParameterNC_r(ServerApplicationPrefix + "/" + EKText.FishingGearManagerString + "/" + EKText.SensorNumber4TimeResetString,
-                true, ref videoServiceRes);
+                true, ref result);
         }
         public WpfStringParameter InterferenceFilter
         {

@@ -66,7 +66,7 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 		/// <summary>
 		/// This is set only when a GPT or WBT entry is chosen outside replay.
 		/// </summary>
-		private bool GPSPortSelected = false;
+		private bool TransceiverPortSelected = false;
 		private bool bReplay = false;
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 			// Do not allow to change sensor or port while in replay mode.
 			comboBoxMotionPort.Enabled = ! bReplay;
 			// The protocol box is cleared and locked for transceiver sources and during replay.
-			if (GPSPortSelected || bReplay)
+			if (TransceiverPortSelected || bReplay)
 			{
 				ProtocolBoxEnable(false);
 			}
@@ -605,12 +605,12 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 
 		private void CheckOKStatus()
 		{
-			// Index 0 needs no protocol, and a transceiver (GPSPortSelected) needs none either.
+			// Index 0 needs no protocol, and a transceiver (TransceiverPortSelected) needs none either.
 			if(comboBoxMotionPort.SelectedIndex==0)
 				OK.Enabled=true;
 			else if(-1!=comboBoxMotionPort.SelectedIndex && -1!=comboBoxMotionProtocol.SelectedIndex)
 			OK.Enabled=true;
-			else if(-1!=comboBoxMotionPort.SelectedIndex && GPSPortSelected) // Stepper does not need protocol.
+			else if(-1!=comboBoxMotionPort.SelectedIndex && TransceiverPortSelected) // Stepper does not need protocol.
 				OK.Enabled=true;
 			else
 				OK.Enabled=false;
@@ -771,12 +771,12 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 				motionPortInitialized = true;
 			}
 
-			GPSPortSelected = false;
+			TransceiverPortSelected = false;
 			if ("GPT" == portString.Substring(0, 3) || ("WBT" == portString.Substring(0, 3)))
 			{
 				// Should not be changed while in replay mode.
 				if(! bReplay) {
-					GPSPortSelected = true;
+					TransceiverPortSelected = true;
 					ProtocolBoxEnable(false);
 					// A transceiver source uses neither the protocol nor the port proxy, so their
 					// pending edits are dropped.

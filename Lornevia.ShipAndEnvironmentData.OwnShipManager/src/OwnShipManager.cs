@@ -426,23 +426,21 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             {
                 if (null != storage) storage = storage.Clone("DistanceLog");
                 _navigation.DistanceLog.LoadReplayConfiguration(storage);
-                // The variable names are swapped: the first search reads the configured list and
-                // the second the available list.
-                var availableDistanceLog =_dynamicSensorManager.ConfiguredSensorList.FirstOrDefault(sens => sens.SensorType == "DistanceLog");
-                var distanceLog = _dynamicSensorManager.AvailableSensorList.FirstOrDefault(sens => sens.SensorType == "DistanceLog");
+                var configuredDistanceLog =_dynamicSensorManager.ConfiguredSensorList.FirstOrDefault(sens => sens.SensorType == "DistanceLog");
+                var availableDistanceLog = _dynamicSensorManager.AvailableSensorList.FirstOrDefault(sens => sens.SensorType == "DistanceLog");
 
                 // If the replay holds an available distance log that is not yet configured, one is
                 // configured on the fly with fixed port and name values and is not saved.
-                if (distanceLog != null && availableDistanceLog == null)
+                if (availableDistanceLog != null && configuredDistanceLog == null)
                 {
-                    availableDistanceLog = new ConfiguredSensor()
+                    configuredDistanceLog = new ConfiguredSensor()
                     {
                         SensorType = "DistanceLog",
                         Port = "Lan Port 1",
                         CustomName = "DistanceLog",
-                        SensorBase = distanceLog
+                        SensorBase = availableDistanceLog
                     };
-                    AddConfiguredSensor(availableDistanceLog, null, false);
+                    AddConfiguredSensor(configuredDistanceLog, null, false);
                 }
             }
         }
@@ -2166,23 +2164,22 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         public void SetShipData(OffsetAndDimension offsetAndDimension)
         {
-            // The names are swapped: offsetValues holds the ship size and dimensionValues holds
-            // the offset; height is always 0.
-            var offsetValues = new Size1
+            // The height is always 0.
+            var shipDimension = new Size1
             {
                 Hei = 0,
                 Len = offsetAndDimension.Dimension.Length,
                 Wid = offsetAndDimension.Dimension.Width
             };
 
-            var dimensionValues = new Vector1
+            var originOffset = new Vector1
             {
                 X = offsetAndDimension.Offset.X,
                 Y = offsetAndDimension.Offset.Y,
                 Z = offsetAndDimension.Offset.Z
             };
 
-            _vessel.SetShipParameters(offsetValues, dimensionValues);
+            _vessel.SetShipParameters(shipDimension, originOffset);
 
             if (null != NotifyShipDataChanged)
                 NotifyShipDataChanged(offsetAndDimension);
@@ -2579,32 +2576,32 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// </summary>
         private void SetNavigationSources(bool replay)
         {
-            const string ExtPos = "Auto";
+            const string AutoSource = "Auto";
 
             if (replay)
             {
                 _previousCurrentPositionSource = CurrentPositionSource;
-                CurrentPositionSource = ExtPos;
+                CurrentPositionSource = AutoSource;
                 _previousCurrentHeadingSource = CurrentHeadingSource;
-                CurrentHeadingSource = ExtPos;
+                CurrentHeadingSource = AutoSource;
                 _previousCurrentSpeedSource = CurrentSpeedSource;
-                CurrentSpeedSource = ExtPos;
+                CurrentSpeedSource = AutoSource;
                 _previousCurrentVesselDepthSource = CurrentVesselDepthSource;
-                CurrentVesselDepthSource = ExtPos;
+                CurrentVesselDepthSource = AutoSource;
                 _previousCurrentEchoDepthSource = CurrentEchoDepthSource;
-                CurrentEchoDepthSource = ExtPos;
+                CurrentEchoDepthSource = AutoSource;
             }
             else
             {
-                if (CurrentPositionSource == ExtPos)
+                if (CurrentPositionSource == AutoSource)
                     CurrentPositionSource = _previousCurrentPositionSource;
-                if (CurrentHeadingSource == ExtPos)
+                if (CurrentHeadingSource == AutoSource)
                     CurrentHeadingSource = _previousCurrentHeadingSource;
-                if (CurrentSpeedSource == ExtPos)
+                if (CurrentSpeedSource == AutoSource)
                     CurrentSpeedSource = _previousCurrentSpeedSource;
-                if (CurrentVesselDepthSource == ExtPos)
+                if (CurrentVesselDepthSource == AutoSource)
                     CurrentVesselDepthSource = _previousCurrentVesselDepthSource;
-                if (CurrentEchoDepthSource == ExtPos)
+                if (CurrentEchoDepthSource == AutoSource)
                     CurrentEchoDepthSource = _previousCurrentEchoDepthSource;
             }
         }

@@ -145,12 +145,12 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// TransducerChannel writes it with drop keel added for draught mountings; the layback Z is
         /// then added on top at read time.
         /// </summary>
-        private double _zOffsetWithLaybackApplied;
+        private double _zOffsetWithoutLayback;
         public double ZOffsetWithExtraOffset
         {
             get
             {
-                var zOffset = _zOffsetWithLaybackApplied;
+                var zOffset = _zOffsetWithoutLayback;
                 if (Layback != null)
                 {
                     zOffset += Layback.ZOffset;
@@ -159,7 +159,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             }
             set
             {
-                _zOffsetWithLaybackApplied = value;
+                _zOffsetWithoutLayback = value;
             }
         }
 
