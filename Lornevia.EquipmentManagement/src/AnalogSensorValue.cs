@@ -78,12 +78,12 @@ namespace Lornevia.EquipmentManagement
             {
                 return;
             }
-            var temp = unit.ToString();
-            var tempLower = temp.ToLower();
-            if(tempLower.StartsWith("") || tempLower.StartsWith(" ") 
-                    || tempLower.StartsWith("m") || tempLower.StartsWith("c"))
+            var unitText = unit.ToString();
+            var lowerUnitText = unitText.ToLower();
+            if(lowerUnitText.StartsWith("") || lowerUnitText.StartsWith(" ") 
+                    || lowerUnitText.StartsWith("m") || lowerUnitText.StartsWith("c"))
             {
-                this.unit.Value = temp;
+                this.unit.Value = unitText;
             }
             else
             {

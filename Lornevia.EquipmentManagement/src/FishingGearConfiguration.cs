@@ -442,7 +442,7 @@ namespace Lornevia.EquipmentManagement
         // Numbers are written with the invariant culture so the reader's InvariantCulture parse
         // accepts them whatever the UI culture is.
         parameterServer.SetParameter_r(serverApplicationPrefix + "/" + FishingGearManagerPath +
-              EKText.SensorStateXMLString, doc.InnerXml, this, out var par1, out var par2);
+              EKText.SensorStateXMLString, doc.InnerXml, this, out _, out _);
       }
       catch (Exception ex)
       {

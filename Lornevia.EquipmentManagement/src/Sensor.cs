@@ -238,18 +238,18 @@ namespace Lornevia.EquipmentManagement
 
         private SensorValueBase getConnectedSensorValue(String connectionSensorValueID)
         {
-            Sensor tmpSensor = iFishingGearMgr.getConnectionSensor(connectionSensorValueID);
+            Sensor connectedSensor = iFishingGearMgr.getConnectionSensor(connectionSensorValueID);
             SensorValueBase returnSensorValue = null;
 
-            if (tmpSensor != null)
+            if (connectedSensor != null)
             {
-                foreach (var item in tmpSensor.sensorValueDictionarySorted.Values)
+                foreach (var item in connectedSensor.sensorValueDictionarySorted.Values)
                 {
                     // Rebuilds the key the same way CreateSensorValue builds it, e.g. sensor 3,
                     // measurement 1, type "S3" gives "031_S3"; returns null if no value matches.
-                    String tmpSensorValueKey = tmpSensor.sensorNumber.Value.ToString("D02") + item.measurementNo.ToString() + "_" + item.sensorType;
+                    String sensorValueKey = connectedSensor.sensorNumber.Value.ToString("D02") + item.measurementNo.ToString() + "_" + item.sensorType;
 
-                    if (tmpSensorValueKey == connectionSensorValueID)
+                    if (sensorValueKey == connectionSensorValueID)
                     {
                         returnSensorValue = item;
                         break;

@@ -332,8 +332,8 @@ namespace Lornevia.EquipmentManagement
 
             // Splits on every comma: "Fast,Normal,Slow" gives three alternatives, and an empty
             // string gives one alternative with an empty name.
-            Regex cks = new Regex(",");
-            MakeUpdateRateList(cks.Split(dataUpdateRateAlternativesString));
+            Regex commaSplitter = new Regex(",");
+            MakeUpdateRateList(commaSplitter.Split(dataUpdateRateAlternativesString));
         }
 
         void MakeUpdateRateList(string[] updateRateList)

@@ -294,15 +294,15 @@ namespace Lornevia.SensorIoManagement.PortSetup
 			}
 
 			// AvailableSerialPorts
-			string[] tempStrArr = null;
+			string[] portNames = null;
 			if (args.parameterValue!=null)
 			{
 				// For example, "PortA,PortB" gives two entries. Split never returns an empty
 				// array, so an empty value still yields one empty name.
-				tempStrArr = args.parameterValue.ToString().Split(',');
+				portNames = args.parameterValue.ToString().Split(',');
 			}
 
-			if (tempStrArr!=null && tempStrArr.Length > 0)
+			if (portNames!=null && portNames.Length > 0)
 			{
 				if (paramSetPorts==null)
 				{
@@ -320,7 +320,7 @@ namespace Lornevia.SensorIoManagement.PortSetup
 				// The list is refilled by SerialPortNoChanged once the new set's values arrive.
 				listBoxExistingPorts.Items.Clear();
 
-				foreach (string serialPort in tempStrArr)
+				foreach (string serialPort in portNames)
 				{
 					SerialPortNoParameter port = new SerialPortNoParameter();
 					port.serialPort = serialPort;

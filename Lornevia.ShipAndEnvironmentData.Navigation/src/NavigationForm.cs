@@ -656,15 +656,15 @@ namespace Lornevia.ShipAndEnvironmentData.Navigation
 
             // AppName from the global configuration replaces the "ER60" default and decides
             // whether installed transceivers are read.
-            IComponentIntegrator2 i2 = handle[0] as IComponentIntegrator2;
-            if (null != i2)
+            IComponentIntegrator2 integrator2 = handle[0] as IComponentIntegrator2;
+            if (null != integrator2)
             {
                Object objGlobalConfig = null;
-               i2.GetGlobalConfiguration(out objGlobalConfig);
-               IStructuredParameterStorage tempIParamStg = objGlobalConfig as IStructuredParameterStorage;
-               if (null != tempIParamStg)
+               integrator2.GetGlobalConfiguration(out objGlobalConfig);
+               IStructuredParameterStorage globalConfigStorage = objGlobalConfig as IStructuredParameterStorage;
+               if (null != globalConfigStorage)
                {
-                  applicationName = tempIParamStg.GetStrValue("AppName");
+                  applicationName = globalConfigStorage.GetStrValue("AppName");
                }
             }
 

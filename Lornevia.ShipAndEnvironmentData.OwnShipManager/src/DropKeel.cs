@@ -382,8 +382,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 attributeValue += telegramValue.TelegramName;
             }
             int functionResult = 0;
-            string s_r = String.Empty;
-            priorityOverruleParameter.SetAttribute_r(Lornevia.CommonAndInterfaces.Interop.ParameterText.ParamAttributes.ValueList, attributeValue, out functionResult, out s_r);
+            string errorText = String.Empty;
+            priorityOverruleParameter.SetAttribute_r(Lornevia.CommonAndInterfaces.Interop.ParameterText.ParamAttributes.ValueList, attributeValue, out functionResult, out errorText);
 
             // Use "Auto" if no value is set
             if (string.IsNullOrEmpty(priorityOverruleParameter))

@@ -109,7 +109,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// Remembers the last telegram-derived average speed, so it can be restored when the source
         /// is switched back to Calculated.
         /// </summary>
-        private double _tempOldsoundVelocity;
+        private double _lastCalculatedSoundVelocity;
 
         private AllChannelParametersTracker<double> _allChannelRangesTracker;
         private double _maxRange;
@@ -1177,8 +1177,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             // Copying the delegate to a local guards against unsubscribe between the null check
             // and the call.
-            SoundVelocityProfileChangedDelegate socp = SoundVelocityProfileChanged;
-            if (socp != null) socp(profile);
+            SoundVelocityProfileChangedDelegate handler = SoundVelocityProfileChanged;
+            if (handler != null) handler(profile);
         }
 
         public bool SoundVelocityCorrectionsEnabled { get; private set; }
@@ -1204,7 +1204,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
             if (_currentSoundVelocitySource == SourceOfSoundVelocityAtTransducerFace.Calculated)
             {
                 DeriveBestValue(_soundVelocityValueList, _soundVelocity, true, SoundVelocityDataSource);
-                _tempOldsoundVelocity = _soundVelocity.Value;
+                _lastCalculatedSoundVelocity = _soundVelocity.Value;
             }
         }
 
@@ -1212,14 +1212,14 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         {
             if (_currentTemperatureSource == SourceOfSoundVelocityAtTransducerFace.Calculated)
             {
-                double tempOld = _waterTemperature.Value;
+                double previousTemperature = _waterTemperature.Value;
                 DeriveBestValue(_temperatureValueList, _waterTemperature);
 
                 if (_currentSoundVelocitySource == SourceOfSoundVelocityAtTransducerFace.Manual)
                 {
                     // Compares boxed doubles. Any change, however small, triggers a recomputation
                     // of the average speed.
-                    if (!object.Equals(tempOld, _waterTemperature.Value) )
+                    if (!object.Equals(previousTemperature, _waterTemperature.Value) )
                     {
                         _soundVelocity.Value = CalculateSoundSpeed(_waterQuality.Value == 1, _salinity.Value,
                                   _depthForCalculations.Value, _waterTemperature.Value);
@@ -1325,8 +1325,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                     SetUniformProfile(_uniformProfileFromTransducer? SoundVelocityTransducer : _soundVelocity.Value);
                     // Restores the last telegram-derived average, since a manual or profile value
                     // may have overwritten it.
-                    if(_tempOldsoundVelocity>0)
-                        _soundVelocity.Value = _tempOldsoundVelocity;
+                    if(_lastCalculatedSoundVelocity>0)
+                        _soundVelocity.Value = _lastCalculatedSoundVelocity;
                 
                 }
                 else if (svAtTransducerSrc == SourceOfSoundVelocityAtTransducerFace.Probe)

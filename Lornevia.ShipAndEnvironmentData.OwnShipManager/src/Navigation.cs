@@ -370,9 +370,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
 
         public void NewDatasetCallback(IPingInfoDataset pingInfo)
         {
-            SPingInfo tmpInfo;
-            pingInfo.GetPingInfo(out tmpInfo);
-            HandleNewPingInfo(tmpInfo);
+            SPingInfo ping;
+            pingInfo.GetPingInfo(out ping);
+            HandleNewPingInfo(ping);
         }
 
         public void HandleNewPingInfo(SPingInfo pingInfo)
@@ -936,9 +936,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 sourceText += valueList[i].TelegramName;
             }
 
-            int ec;
-            string et;
-            priorityOverruleParameter.SetAttribute_r(ParamAttributes.ValueList, sourceText, out ec, out et);
+            int errorCode;
+            string errorText;
+            priorityOverruleParameter.SetAttribute_r(ParamAttributes.ValueList, sourceText, out errorCode, out errorText);
             // An empty or null current choice falls back to "Auto", so a source is always selected
             // after the list is refreshed.
             if (string.IsNullOrEmpty(priorityOverruleParameter))

@@ -501,12 +501,12 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
     /// Reverses DoubleListToString. An empty string gives an empty list, and any token that fails
     /// to parse logs an error and makes the whole result null.
     /// </summary>
-    private IList<double> StringToDoubleList(string tmp)
+    private IList<double> StringToDoubleList(string text)
     {
       var doubleList = new List<double>();
-      if (tmp == string.Empty)
+      if (text == string.Empty)
         return doubleList;
-      foreach (var c in tmp.Split(';'))
+      foreach (var c in text.Split(';'))
       {
         try
         {
@@ -531,9 +531,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
       var defstr = DoubleListToString(parameter.Values);
       // The stored string is read with the current values as the fallback, so a missing key keeps
       // what is already in memory.
-      var tmp = paramStg.GetValue(name, defstr);
+      var storedText = paramStg.GetValue(name, defstr);
 
-      return StringToDoubleList(tmp);
+      return StringToDoubleList(storedText);
     }
 
     public class DoubleListParameterStateHelper

@@ -286,8 +286,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
     {
       if (string.IsNullOrEmpty(groups) || string.IsNullOrEmpty(telegramName)) return null;
       List<IValueGroup> valueGroups = new List<IValueGroup>();
-      char[] uddeliidsymbol ={';'};
-      foreach (string group in groups.Split(uddeliidsymbol))
+      char[] separators ={';'};
+      foreach (string group in groups.Split(separators))
       {
         
         valueGroups.Add(new ValueGroup(group, GroupDefinitions[group], telegramName));

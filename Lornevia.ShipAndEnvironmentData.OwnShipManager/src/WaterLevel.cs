@@ -19,7 +19,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         #region eventhandler
 
         /// <summary>
-        /// eventhandle for the Draft chaise
+        /// eventhandle for the water level change
         /// </summary>
         public event EventHandler<DepthEventArgs> WaterLevelUpdateEvent;
 
@@ -29,10 +29,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// </summary>
         protected void OnWaterLevelUpdateEvent(Object sender, DepthEventArgs eventArgs)
         {
-            var draftchaise = WaterLevelUpdateEvent;
-            if (draftchaise != null)
+            var waterLevelChange = WaterLevelUpdateEvent;
+            if (waterLevelChange != null)
             {
-                draftchaise(sender, eventArgs);
+                waterLevelChange(sender, eventArgs);
             }
         }
 
@@ -382,8 +382,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 attributeValue += telegramValue.TelegramName;
             }
             int functionResult = 0;
-            string s_r = String.Empty;
-            priorityOverruleParameter.SetAttribute_r(Lornevia.CommonAndInterfaces.Interop.ParameterText.ParamAttributes.ValueList, attributeValue, out functionResult, out s_r);
+            string errorText = String.Empty;
+            priorityOverruleParameter.SetAttribute_r(Lornevia.CommonAndInterfaces.Interop.ParameterText.ParamAttributes.ValueList, attributeValue, out functionResult, out errorText);
 
             // Use "Auto" if no value is set
             if (string.IsNullOrEmpty(priorityOverruleParameter))

@@ -125,7 +125,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
                 return null;
             }
 
-            List<PrioritizedTelegram> tempPrioritizedTelegramList = new List<PrioritizedTelegram>();
+            List<PrioritizedTelegram> prioritizedTelegramList = new List<PrioritizedTelegram>();
             foreach (var configuredSensor in _configuredSensorList)
             {
                 if (configuredSensor.ConfiguredTelegrams == null)
@@ -167,7 +167,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
                                             Name = configuredTelegram.CustomName
                                         };
 
-                                        tempPrioritizedTelegramList.Add(telegram);
+                                        prioritizedTelegramList.Add(telegram);
                                     }
                                 }
                             }
@@ -186,7 +186,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
                                         Name = configuredTelegram.CustomName
                                     };
 
-                                    tempPrioritizedTelegramList.Add(telegram);
+                                    prioritizedTelegramList.Add(telegram);
                                 }
                             }
                         }
@@ -196,7 +196,7 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
 
             // OrderBy is a stable sort, so telegrams with equal priority keep the order in which
             // they were collected. A lower Priority value means a more preferred telegram.
-            var ordered = tempPrioritizedTelegramList.OrderBy(tel => tel.Priority);
+            var ordered = prioritizedTelegramList.OrderBy(tel => tel.Priority);
             var sortedList = new List<string>();
 
             foreach (var telegram in ordered)
@@ -309,17 +309,17 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             if (storage.NavigateDown("AvailableSensors"))
             {
                 var availableSensorList = new List<AvailableSensor>();
-                foreach (var tmpStg in storage.SubStorages) //availableSensors
+                foreach (var sensorStg in storage.SubStorages) //availableSensors
                 {
-                    if (tmpStg == null)
+                    if (sensorStg == null)
                     {
                         continue;
                     }
-                    var storageName = tmpStg.NameOfCurrentStg;
+                    var storageName = sensorStg.NameOfCurrentStg;
                     var sensor = new AvailableSensor { SensorType = storageName };
 
                     // Sensors whose configuration fails to load are left out of the list silently.
-                    if (sensor.LoadConfiguration(tmpStg))
+                    if (sensor.LoadConfiguration(sensorStg))
                     {
                         availableSensorList.Add(sensor);
                     }
@@ -352,16 +352,16 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             if (storage != null && _sensorControl != null && availableSensors != null &&
                 availableSensors.Length != 0 && storage.NavigateDown("ConfiguredSensors"))
             {
-                foreach (var tmpStg in storage.SubStorages) //Sensors
+                foreach (var sensorStg in storage.SubStorages) //Sensors
                 {
-                    if (tmpStg == null)
+                    if (sensorStg == null)
                     {
                         continue;
                     }
-                    string sensorCustomName = tmpStg.NameOfCurrentStg;
+                    string sensorCustomName = sensorStg.NameOfCurrentStg;
                     var configuredSensor = new ConfiguredSensor {SensorType = sensorCustomName};
 
-                    if (configuredSensor.LoadConfiguration(tmpStg, availableSensors))
+                    if (configuredSensor.LoadConfiguration(sensorStg, availableSensors))
                     {
                         // For unique sensors an earlier entry with the same port and type is
                         // removed before adding, so the last one in storage wins. Remove(null) is
