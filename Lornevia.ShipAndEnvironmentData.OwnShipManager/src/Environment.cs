@@ -180,8 +180,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
                 "Source of Sound Velocity [Manual/Profile/Calculated/Probe]",
                 SourceOfSoundVelocityAtTransducerFace.Manual.ToString()));
 
-            // Permitted values for the average-speed source. Line 180 later adds a second
-            // ValueList attribute built from every enum name.
+            // Permitted values for the average-speed source. Further down a second ValueList
+            // attribute, built from every enum name, is added to it.
             string vList = SourceOfSoundVelocityAtTransducerFace.Manual +
                 ParameterText.ParamAttributes.ValueListSeparator +
                 SourceOfSoundVelocityAtTransducerFace.Profile +
