@@ -370,7 +370,7 @@ namespace Lornevia.EquipmentManagement
                 parameterServer.SetParameter_r(serverApplicationPrefix + "/" + FishingGearManagerPath + EKText.SensorStateModificationString, EKText.AlarmModificationString, this, out pmRet, out merr); // in thread
 
                 /* Save new state XML */
-                parameterServer.SetParameter_r(serverApplicationPrefix + "/" + FishingGearManagerPath + EKText.SensorStateXMLString, sensorStateXmlString, this, out pmRet, out merr); ;
+                parameterServer.SetParameter_r(serverApplicationPrefix + "/" + FishingGearManagerPath + EKText.SensorStateXMLString, sensorStateXmlString, this, out pmRet, out merr);
                 // The modification marker is sent before the new XML. Both return codes are
                 // ignored, so a server-side failure still lets the form accept.
                 return base.AcceptChanges();

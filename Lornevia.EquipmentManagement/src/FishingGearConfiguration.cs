@@ -435,7 +435,7 @@ namespace Lornevia.EquipmentManagement
               sensorValue.SetAttribute(EKText.RangeStepString, sv.RangeStep.ToString(CultureInfo.InvariantCulture));
               sensorValue.SetAttribute(EKText.ManualValueString, sv.ManualValue.ToString(CultureInfo.InvariantCulture));
               sensorValue.SetAttribute(EKText.ExtSensorTextString, sv.SensorText);
-            };
+            }
             sensor.AppendChild(sensorValue);
           }
         }

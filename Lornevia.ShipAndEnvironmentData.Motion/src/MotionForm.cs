@@ -529,7 +529,7 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 							buttonMotionSetup.Enabled = false;
 						}
 					} else {
-						buttonMotionSetup.Enabled = true;;
+						buttonMotionSetup.Enabled = true;
 					}
 				}
 			}
