@@ -297,8 +297,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
         public void EnumComponents(out IEnumUnknown ppIEnumUnk)
         {
             var runningInstances = RunningInstancesInAllGroups;
-            var enumerator = new IEnumUnknownImpl(runningInstances.GetEnumerator());
-            ppIEnumUnk = enumerator;
+            ppIEnumUnk = new IEnumUnknownImpl(runningInstances.GetEnumerator());
         }
 
         public void GetGlobalConfiguration(out object ppIUnk)
@@ -360,8 +359,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
 
         public void EnumSubObjects(out object ppIUnkEnum)
         {
-            var arrayList = new ArrayList(RunningInstancesInAllGroups);
-            ppIUnkEnum = arrayList;
+            ppIUnkEnum = new ArrayList(RunningInstancesInAllGroups);
         }
 
         public int ID {

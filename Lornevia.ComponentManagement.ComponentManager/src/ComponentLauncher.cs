@@ -340,8 +340,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
                 // IObjectInfo.EnumSubObjects, which skips them.
                 runningComponents.Add(sci.RunningInstance);
             }
-            var enumUnknownImpl = new IEnumUnknownImpl(runningComponents.GetEnumerator());
-            ppIEnumUnk = enumUnknownImpl;
+            ppIEnumUnk = new IEnumUnknownImpl(runningComponents.GetEnumerator());
         }
 
         void IComponentIntegrator.QueryComponentService(string pbstrComponentName, ref Guid riid, out object ppIUnkService)
@@ -936,8 +935,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
             result = 0;
             List<object> runningComponents = _components.Select(componentInfo => componentInfo.RunningInstance).ToList();
 
-            var enumUnknownImpl = new IEnumUnknownImpl(runningComponents.GetEnumerator());
-            ppIEnumUnk = enumUnknownImpl;
+            ppIEnumUnk = new IEnumUnknownImpl(runningComponents.GetEnumerator());
         }
 
         public void GetGlobalConfiguration_r(out object ppIUnk, out int result)

@@ -290,12 +290,9 @@ namespace Lornevia.ComponentManagement.ComponentManager
 
         internal string ToString() 
         {
-
-            string outString = "SystemComponentInfo - Name:" + Name
+            return "SystemComponentInfo - Name:" + Name
                 + " CLSID:" + CLSID
                 + " StartOrder:" + StartOrder.ToString(CultureInfo.InvariantCulture);
-
-            return outString;
         }
 
         /// <summary>
@@ -477,8 +474,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
             if (string.IsNullOrEmpty(ModuleName) == false)
             {
                 //Not Absolute
-                string modName = binFolder + @"/" + ModuleName;
-                ModuleName = modName;
+                ModuleName = binFolder + @"/" + ModuleName;
             }
         }
     }

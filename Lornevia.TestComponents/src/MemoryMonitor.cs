@@ -156,9 +156,7 @@ namespace Lornevia.TestComponents
 
         private void LogValues()
         {
-            StringBuilder text = new StringBuilder(string.Empty);
-            text.Append(_memoryMonitor.GetMemoryUsage());
-            _logMemory.WriteLine(text.ToString());
+            _logMemory.WriteLine(_memoryMonitor.GetMemoryUsage());
         }
 
         /// <summary>

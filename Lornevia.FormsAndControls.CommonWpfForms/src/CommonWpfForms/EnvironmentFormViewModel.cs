@@ -177,8 +177,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             }
             get
             {
-                double temp = soundSpeed.GetValue();
-                return temp;
+                return soundSpeed.GetValue();
             }
         }
 

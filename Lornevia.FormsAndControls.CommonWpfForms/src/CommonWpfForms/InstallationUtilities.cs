@@ -203,8 +203,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
         public static Dictionary<string, string> GetTransducerModelArticleNoDictionary()
         {
             var transducerDescriptions = GetListOfTransducers(false);
-            var dictionary = transducerDescriptions.ToDictionary(transducer => transducer.Name, transducer => transducer.ArticleNumber);
-            return dictionary;
+            return transducerDescriptions.ToDictionary(transducer => transducer.Name, transducer => transducer.ArticleNumber);
         }
 
         /// <summary>
@@ -285,15 +284,13 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
         private static string TransceiverBaseIdAndHwCode(string transceiverId)
         {
             int muxNo;
-            var t = TransceiverIdExTdCode(transceiverId, true, out muxNo);
-            return t;
+            return TransceiverIdExTdCode(transceiverId, true, out muxNo);
         }
 
         private static string TransceiverBaseId(string transceiverId)
         {
             int muxNo;
-            var t = TransceiverIdExTdCode(transceiverId, false, out muxNo);
-            return t;
+            return TransceiverIdExTdCode(transceiverId, false, out muxNo);
         }
         public static int GetTransceiverMuxNo(string transceiverId)
         {

@@ -23,8 +23,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
         public void DownloadTransceiverSoftware(Transceiver selectedTransceiver)
         {
-            var sTransceiver = selectedTransceiver;
-            if (sTransceiver == null) return;
+            if (selectedTransceiver == null) return;
 
             var ofd = new OpenFileDialog
             {
@@ -33,15 +32,15 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
             // For other types no filter or default file name is set. A null Type throws at the
             // Contains check.
-            if (sTransceiver.Type == @"GPT")
+            if (selectedTransceiver.Type == @"GPT")
             {
                 ofd.Filter = @"GPT prog hex files (*.hex)|*.hex";
                 ofd.FileName = @"GPTProg.hex";
             }
-            else if (sTransceiver.Type.Contains(@"WBT"))
+            else if (selectedTransceiver.Type.Contains(@"WBT"))
             {
                 ofd.Filter = @"WBT software files (*.fwu)|*.fwu";
-                ofd.FileName = sTransceiver.Type + @".fwu";
+                ofd.FileName = selectedTransceiver.Type + @".fwu";
             }
 
             if (DialogResult.OK == ofd.ShowDialog())
@@ -52,7 +51,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                     // form itself is not shown here.
                     var progressForm = new ProgressForm();
 
-                    object[] args = { sTransceiver, ofd.FileName, progressForm.ViewModel };
+                    object[] args = { selectedTransceiver, ofd.FileName, progressForm.ViewModel };
 
                     // Programming runs off the UI thread so the dialog returns at once. Nothing
                     // waits for the thread, and an exception there is reported to the user.

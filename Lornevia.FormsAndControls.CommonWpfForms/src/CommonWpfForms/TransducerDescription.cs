@@ -153,8 +153,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             parameters.FrequencyMinimum = stg.GetValue(EKText.FrequencyMinimumString, 0);
             parameters.FrequencyMaximum = stg.GetValue(EKText.FrequencyMaximumString, 0);
             parameters.Beamtype = stg.GetValue(EKText.BeamTypeString, "");
-            string beamId = stg.GetValue(EKText.BeamIdString, "");
-            parameters.BeamId = beamId;
+            parameters.BeamId = stg.GetValue(EKText.BeamIdString, "");
             parameters.Equivalent2WayBeamAngle = stg.GetValue(EKText.EquivalentBeamAngleString, 0d);
 
             _gain = stg.GetValue(EKText.GainString, "");

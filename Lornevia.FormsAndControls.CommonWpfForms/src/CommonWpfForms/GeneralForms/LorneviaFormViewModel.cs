@@ -38,8 +38,6 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             {
                 this._formService = formService;
                 this._formService.FrameViewModel = this;
-
-                var window = this._formService.ParentWindow;
             }
         }
 

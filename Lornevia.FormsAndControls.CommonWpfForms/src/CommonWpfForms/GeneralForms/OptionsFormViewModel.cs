@@ -345,8 +345,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
 
                 // Groups without a groupName are dropped, and pages without a controlName, path or
                 // namespace are dropped.
-                var tmp = GetGroups(_groups.SelectNodes("Group")).Select(menuItem => new MenuItemViewModel(menuItem, null)).ToList();
-                _topLevelMenuItems = new ObservableCollection<MenuItemViewModel>(tmp);
+                _topLevelMenuItems = new ObservableCollection<MenuItemViewModel>(GetGroups(_groups.SelectNodes("Group")).Select(menuItem => new MenuItemViewModel(menuItem, null)).ToList());
                 string defaultSelectedPath = _groups.GetXmlAttribute("defaultSelected");
                 if (!string.IsNullOrEmpty(defaultSelectedPath))
                 {

@@ -410,8 +410,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.MorseDialog
                 // The progress is a percentage of total time. For example, 3 s elapsed of 12 s
                 // gives 100 * 3 / 12 = 25. A zero TotalTime gives NaN or infinity under double
                 // division.
-                Double percentageCompleted = 100 * args.ElapsedTime.TotalSeconds / args.TotalTime.TotalSeconds;
-                ProgressPerCent = percentageCompleted;
+                ProgressPerCent = 100 * args.ElapsedTime.TotalSeconds / args.TotalTime.TotalSeconds;
 
                 // At 100 or more, the view swaps back from Abort to Transmit.
                 if (ProgressPerCent >= 100)
