@@ -83,7 +83,7 @@ namespace Lornevia.TestComponents.PerformanceMonitor
     {
       // Only a change to 0 marks a ping; the gap between two such marks goes to the control point.
       // The first mark only stores its time.
-      if ((int)(object)args.parameterValue == 0)
+      if ((int)args.parameterValue == 0)
       {
         if (_lastTime > 0 && ControlPoint != null)
         {

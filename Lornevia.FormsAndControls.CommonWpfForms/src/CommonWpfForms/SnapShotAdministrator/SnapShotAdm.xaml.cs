@@ -135,7 +135,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
         /// </summary>
         public object GetChildByName(String child)
         {
-            foreach (object obj in ((IComponentInfo)this).Children)
+            foreach (object obj in Children)
             {
                 IComponentInfo configObj = obj as IComponentInfo;
                 if (configObj != null) // if obj is Config component
@@ -177,7 +177,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
                     folderParameterString = serverApplicationPrefix + "/" + mainFramePath + "SnapShotFolder";
                     // The returned cookie is what NotifyValueChanged compares against to recognise
                     // folder updates.
-                    parameterServer.Subscribe_r(folderParameterString, this as IParameterSubscriber2, out folderCookie, out existingValue); // Snapshot folder
+                    parameterServer.Subscribe_r(folderParameterString, this, out folderCookie, out existingValue); // Snapshot folder
                 }
                 // Advice registers this control for OnLanguageChanged. LoadTexts runs immediately
                 // so the captions match the current language without waiting for a change.

@@ -56,7 +56,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.StatusMessageViewer.LoggerHan
             {
                 var statusMessage = item as IStatusMessage3;
                 if(statusMessage != null)
-                    NotifyNewMessage(statusMessage as IStatusMessage);
+                    NotifyNewMessage(statusMessage);
             }
         }
 
@@ -88,7 +88,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.StatusMessageViewer.LoggerHan
             if (_logger == null || statusMessage == null) return;
             var statusLogMessage = statusMessage as IStatusMessageContainter;
             if(statusLogMessage != null)
-                _logger.DeleteMessage(statusLogMessage.StatusMessage3 as IStatusMessage);
+                _logger.DeleteMessage(statusLogMessage.StatusMessage3);
         }
 
         public void AcknowledgeMessage(IViewLogMessage statusMessage)
