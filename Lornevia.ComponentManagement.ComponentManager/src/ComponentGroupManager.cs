@@ -119,12 +119,12 @@ namespace Lornevia.ComponentManagement.ComponentManager
         {
             get
             {
-                var runningInstances = new List<SystemComponentInfo>();
+                var componentInfos = new List<SystemComponentInfo>();
                 foreach (var group in _groups)
                 {
-                    runningInstances.AddRange(group.ComponentsInCurrentGroup.Where(componentInfo => componentInfo.RunningInstance != null));
+                    componentInfos.AddRange(group.ComponentsInCurrentGroup.Where(componentInfo => componentInfo.RunningInstance != null));
                 }
-                return runningInstances;
+                return componentInfos;
             }
         }
 

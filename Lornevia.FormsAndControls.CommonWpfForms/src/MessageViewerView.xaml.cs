@@ -68,9 +68,9 @@ namespace Lornevia.FormsAndControls
                 }
                 else
                 {
-                    List<MessageViewModel> deleteMessageList =
+                    List<MessageViewModel> acknowledgeMessageList =
                         new List<MessageViewModel>(listView1.SelectedItems.OfType<MessageViewModel>());
-                    messageViewerViewModel.AckMessages(deleteMessageList);
+                    messageViewerViewModel.AckMessages(acknowledgeMessageList);
                 }
             }
         }

@@ -383,10 +383,10 @@ namespace Lornevia.FormsAndControls
                 selectedEntries.Add(entry);
             }
 
-            var indexOfFirstSelected = ListOfFiles.IndexOf(selectedEntries[selectedEntries.Count - 1]);
+            var indexOfLastSelected = ListOfFiles.IndexOf(selectedEntries[selectedEntries.Count - 1]);
             // The guard is the last valid index minus one. For example, with 5 files an entry at
             // index 3 or 4 blocks the move.
-            if (indexOfFirstSelected > (ListOfFiles.Count - 2)) return;
+            if (indexOfLastSelected > (ListOfFiles.Count - 2)) return;
 
             selectedEntries.Reverse();
 

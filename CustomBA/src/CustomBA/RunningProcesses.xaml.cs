@@ -41,7 +41,7 @@ namespace CustomBA
     {
         #region Private Fields
 
-        private readonly List<string> _packetIds;
+        private readonly List<string> _processNames;
         private ObservableCollection<string> _runningProcesses = new ObservableCollection<string>();
 
         #endregion Private Fields
@@ -51,10 +51,10 @@ namespace CustomBA
 
         #region Public Constructors
 
-        public RunningProcessesViewModel(List<string> packetIds)
+        public RunningProcessesViewModel(List<string> processNames)
         {
             ProcessesState = RunningProcessesState.Running;
-            _packetIds = packetIds;
+            _processNames = processNames;
 
             // Each command calls CloseAction directly, so it must be set before any command runs;
             // the window constructor sets it.
@@ -151,17 +151,17 @@ namespace CustomBA
         }
 
         /// <summary>
-        /// Empties the list, then adds each packet id that has at least one process with that name;
-        /// duplicate ids are added again.
+        /// Empties the list, then adds each process name that has at least one process running;
+        /// duplicate names are added again.
         /// </summary>
         public void CalculateRunningProcesses()
         {
             _runningProcesses.Clear();
-            foreach (var id in _packetIds)
+            foreach (var processName in _processNames)
             {
-                if (Process.GetProcessesByName(id).Length > 0)
+                if (Process.GetProcessesByName(processName).Length > 0)
                 {
-                    _runningProcesses.Add(id);
+                    _runningProcesses.Add(processName);
                 }
             }
             // Raised once after the whole refresh, since the collection instance itself does not

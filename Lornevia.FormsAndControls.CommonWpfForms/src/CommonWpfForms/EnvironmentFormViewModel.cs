@@ -355,13 +355,13 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                         double value = (double)args.parameterValue;
 
                         long changetime = (long)args.parameterTime;
-                        // FromFileTime yields local time despite the variable name; parameterTime
-                        // is read as a Windows file time.
-                        DateTime DateFromFileTimeUtc = DateTime.FromFileTime(changetime);
+                        // FromFileTime yields local time; parameterTime is read as a Windows file
+                        // time.
+                        DateTime localChangeTime = DateTime.FromFileTime(changetime);
 
                         // Newest reading goes first, e.g. "12:03:07.25: 11.6 °C"; invariant
                         // culture keeps the decimal point.
-                        temperatures.Insert(0, DateFromFileTimeUtc.ToString("HH:mm:ss.ff") + ": " + value.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " °C");
+                        temperatures.Insert(0, localChangeTime.ToString("HH:mm:ss.ff") + ": " + value.ToString("F1", System.Globalization.CultureInfo.InvariantCulture) + " °C");
                         Notify("Temperatures");
                     }
                     return null;

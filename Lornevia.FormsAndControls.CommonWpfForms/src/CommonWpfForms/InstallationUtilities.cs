@@ -52,27 +52,27 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                     // If transducers in the standard list should also be available in the products
                     // Update the standard properties (e.g. number of tx power)
 
-                    var tempTransducers = transducerList.Find(td => td.Name == tdProduct.Name);
+                    var standardTransducer = transducerList.Find(td => td.Name == tdProduct.Name);
 
                     // Product entries are matched by exact, case-sensitive name. Only matches go
                     // on to the result, and the standard object is changed in place.
-                    if (tempTransducers != null)
+                    if (standardTransducer != null)
                     {
                         // A value of zero or less in the product file means "not set" and keeps
                         // the standard value. Only the first parameter set of each transducer is
                         // read or changed.
                         if (tdProduct.TransducerParametersList[0].MaxTxPower > 0)
-                            tempTransducers.TransducerParametersList[0].MaxTxPower = tdProduct.TransducerParametersList[0].MaxTxPower;
+                            standardTransducer.TransducerParametersList[0].MaxTxPower = tdProduct.TransducerParametersList[0].MaxTxPower;
                         if (tdProduct.TransducerParametersList[0].FrequencyMinimum > 0)
-                            tempTransducers.TransducerParametersList[0].FrequencyMinimum = tdProduct.TransducerParametersList[0].FrequencyMinimum;
+                            standardTransducer.TransducerParametersList[0].FrequencyMinimum = tdProduct.TransducerParametersList[0].FrequencyMinimum;
                         if (tdProduct.TransducerParametersList[0].FrequencyMaximum > 0)
-                            tempTransducers.TransducerParametersList[0].FrequencyMaximum = tdProduct.TransducerParametersList[0].FrequencyMaximum;
+                            standardTransducer.TransducerParametersList[0].FrequencyMaximum = tdProduct.TransducerParametersList[0].FrequencyMaximum;
                         if (tdProduct.TransducerParametersList[0].FrequencyParameters.Count > 0)
-                            MergeFrequencyDependentParameters(tempTransducers, tdProduct);
+                            MergeFrequencyDependentParameters(standardTransducer, tdProduct);
 
                         // If a name appears twice in the product file, the same object is added
                         // twice.
-                        transducerDescriptionList.Add(tempTransducers);
+                        transducerDescriptionList.Add(standardTransducer);
                     }
                     else
                     {

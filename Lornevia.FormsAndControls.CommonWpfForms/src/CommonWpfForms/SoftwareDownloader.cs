@@ -59,7 +59,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                     {
                         try
                         {
-                            ExecuteCalc(state);
+                            ProgramTransceiver(state);
                         }
                         catch (Exception ex)
                         {
@@ -75,7 +75,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
         /// state must be an object array of transceiver, file name and progress view model, in that
         /// order.
         /// </summary>
-        public void ExecuteCalc(object state)
+        public void ProgramTransceiver(object state)
         {
             var args = state as object[];
             if (args == null) return;

@@ -635,7 +635,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                 sern = -1;
                 MsgLog.LogDebugMessage("Transceiver Installation detected transducer with invalid serial no.: " + transducerChipSerNoString);
             }
-            var customName = InstallationUtilities.FindTransducerCustomName(TransducerList, transducerChipArticleNo, sern, out var articleNoChecksumError);
+            var customName = InstallationUtilities.FindTransducerCustomName(TransducerList, transducerChipArticleNo, sern, out var automaticallyInstalledFromChipInfo);
 
             var trasducerModel = InstallationUtilities.GetTransducerModelFromArticleNo(transducerModelArticleNoDictionary,
                                                                                        transducerChipArticleNo);

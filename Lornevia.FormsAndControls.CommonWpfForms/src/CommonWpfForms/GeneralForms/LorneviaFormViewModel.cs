@@ -44,7 +44,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
         public override void LoadState(object pUnkStateContext, bool bPartialLoad, object pIUnkClientsEnum)
         {
             // A partial load is passed to the control as 2 and a full load as 0.
-            int LoadState = bPartialLoad ? 2 : 0;
+            int persistStateFlag = bPartialLoad ? 2 : 0;
             // State is forwarded only when the config sets useState to 1 and the control view
             // model supports IPersistStateDN.
             if (this._useState && this._controlViewModel != null)
@@ -53,7 +53,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
                 if (state != null)
                 {
                     int pResult;
-                    state.LoadState_r(pUnkStateContext, LoadState, pIUnkClientsEnum, out pResult);
+                    state.LoadState_r(pUnkStateContext, persistStateFlag, pIUnkClientsEnum, out pResult);
                 }
             }
             base.LoadState(pUnkStateContext, bPartialLoad, pIUnkClientsEnum);
@@ -62,14 +62,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
         public override void SaveState(object pUnkStateContext, bool bPartialSave, object pIUnkClientsEnum)
         {
             // Uses the same mapping as LoadState: partial save becomes 2, full save 0.
-            int LoadState = bPartialSave ? 2 : 0;
+            int persistStateFlag = bPartialSave ? 2 : 0;
             if (this._useState && this._controlViewModel != null)
             {
                 var state = this._controlViewModel as IPersistStateDN;
                 if (state != null)
                 {
                     int pResult;
-                    state.SaveState_r(pUnkStateContext, LoadState, pIUnkClientsEnum, out pResult);
+                    state.SaveState_r(pUnkStateContext, persistStateFlag, pIUnkClientsEnum, out pResult);
                 }
             }
             base.SaveState(pUnkStateContext, bPartialSave, pIUnkClientsEnum);

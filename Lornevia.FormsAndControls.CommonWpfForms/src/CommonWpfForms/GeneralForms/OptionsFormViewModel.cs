@@ -600,10 +600,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
 
         private void GetGroupItems(IList<MenuItem> subMenuItems, XmlNode group)
         {
-            var groups = group.SelectNodes("UserControl");
-            if (groups != null)
+            var userControls = group.SelectNodes("UserControl");
+            if (userControls != null)
             {
-                foreach (XmlNode userControl in groups)
+                foreach (XmlNode userControl in userControls)
                 {
                     AddGroupItem(subMenuItems, userControl);
                 }

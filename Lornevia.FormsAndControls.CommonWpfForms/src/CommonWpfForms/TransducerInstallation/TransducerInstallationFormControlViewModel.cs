@@ -1370,10 +1370,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.TransducerInstallation
         /// </summary>
         protected void UpdateTransceiverInstallation()
         {
-                TransceiverInstallationSetupViewModel transducerInstallation = new TransceiverInstallationSetupViewModel();
-                if (null != transducerInstallation)
+                TransceiverInstallationSetupViewModel transceiverInstallation = new TransceiverInstallationSetupViewModel();
+                if (null != transceiverInstallation)
                 {
-                    transducerInstallation.UpdateConfiguration(ServiceProvider);
+                    transceiverInstallation.UpdateConfiguration(ServiceProvider);
 
                     // Set the sounder to inactive if it is running in normal mode
                     IParameterProviderDN sounderOperation = LocateService<ISounderOperationControl>() as IParameterProviderDN;
