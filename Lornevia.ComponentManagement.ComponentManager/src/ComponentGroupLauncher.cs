@@ -404,15 +404,15 @@ namespace Lornevia.ComponentManagement.ComponentManager
             if (serviceType.IsInstanceOfType(this))
                 return this;
 
-            var service2 = QueryComponentGroupsForServiceByType(serviceType);
-            if (null == service2)
+            var groupService = QueryComponentGroupsForServiceByType(serviceType);
+            if (null == groupService)
             {
                 var stackTrace = new StackTrace(true);
                 var messageStackTrace = GetTopEntries(stackTrace.ToString(),10);
                 Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogDebugMessage(String.Format("GetService failed: {0}. \nStackTrace:\n{1}", serviceType, messageStackTrace));
             }
             
-            return service2;
+            return groupService;
         }
 
         object IComponentManager.Components {

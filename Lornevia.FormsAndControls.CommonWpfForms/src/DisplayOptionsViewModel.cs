@@ -790,13 +790,13 @@ namespace Lornevia.FormsAndControls
         private string GenerateTranslatedString(string name)
         {
             string nameText;
-            string[] actual = name.Split(' ');
-            if (actual.Length > 1)
+            string[] words = name.Split(' ');
+            if (words.Length > 1)
             {
-                nameText = _languageManager.GetString(actual[0]);
-                for (int nameCnt = 1; nameCnt < actual.Length; nameCnt++)
+                nameText = _languageManager.GetString(words[0]);
+                for (int nameCnt = 1; nameCnt < words.Length; nameCnt++)
                 {
-                    nameText = nameText + " " + actual[nameCnt];
+                    nameText = nameText + " " + words[nameCnt];
                 }
             }
             else

@@ -1048,11 +1048,11 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
         {
             bool matchFound;
             // Match article no and ser no with tramsducer list.
-            string transInstallationChanels = InstallationUtilities.FindTransducerCustomName(
+            string customName = InstallationUtilities.FindTransducerCustomName(
                 transducerList, transducerModel, transducerSerNo, out matchFound);
 
             // Only whether a custom name was found matters here, not the match flag.
-            if (string.IsNullOrEmpty(transInstallationChanels))
+            if (string.IsNullOrEmpty(customName))
             {
                 return false;
             }

@@ -19,7 +19,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 		#region Fields
 
 		private int _selectedSonarPalette;
-		private bool _scurveEnablede;
+		private bool _scurveEnabled;
 		private bool color64;
 		private IOptionsManager _optionManager;
 		private IConfigurableItem _paletteManager;
@@ -140,11 +140,11 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 		{
 			get
 			{
-				return _scurveEnablede;
+				return _scurveEnabled;
 			}
 			set
 			{
-				_scurveEnablede = value;
+				_scurveEnabled = value;
 				Notify("ScurveEnabled");
 			}
 		}

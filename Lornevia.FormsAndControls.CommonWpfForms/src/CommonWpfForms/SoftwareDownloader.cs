@@ -55,7 +55,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
                     // Programming runs off the UI thread so the dialog returns at once. Nothing
                     // waits for the thread, and an exception there is reported to the user.
-                    var ct = new Thread(state =>
+                    var programmingThread = new Thread(state =>
                     {
                         try
                         {
@@ -66,7 +66,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                             MessageBox.Show(ex.Message);
                         }
                     });
-                    ct.Start(args);
+                    programmingThread.Start(args);
                 }
             }
         }

@@ -32,7 +32,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
         private bool _viewModelInitialized; // This is set to True the first time OnAcquireServices is called
         private bool _suspendReleaseUntilSaveCompleted;
-        private bool _pendingRelase;
+        private bool _pendingRelease;
 
         private ILanguageManager _languageManager;
 
@@ -91,7 +91,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             // and carried out by SaveConfiguration when it completes.
             if (_suspendReleaseUntilSaveCompleted)
             {
-                _pendingRelase = true;
+                _pendingRelease = true;
                 return;
             }
 
@@ -109,7 +109,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
             _transducersAutomaticallyInstalled.Clear();
 
             base.OnReleaseServices();
-            _pendingRelase = false;
+            _pendingRelease = false;
         }
 
         /// <summary>
@@ -487,18 +487,18 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
 
         private void EditIPAddress()
         {
-            var tran = _selectedTransceiver;
-            if (tran == null)
+            var transceiver = _selectedTransceiver;
+            if (transceiver == null)
             {
                 return;
             }
             IInputIPAddressForm inputForm = Instantiator.CreateInputIPAddressForm();
             inputForm.InputLabel = "";
-            inputForm.InputString = tran.IPAddress;
+            inputForm.InputString = transceiver.IPAddress;
             var isOK = inputForm.Show(ParentWindow, false);
             if(isOK)
             {
-                tran.IPAddress = inputForm.InputString;
+                transceiver.IPAddress = inputForm.InputString;
             }
         }
 
@@ -528,20 +528,20 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
         public void UpdateTransceiverList()
         {
             _transceiverManager.BuildListOfInstalledTransceivers();
-            object transcivers;
-            _transceiverManager.EnumInstalledTransceivers(out transcivers);
+            object transceivers;
+            _transceiverManager.EnumInstalledTransceivers(out transceivers);
 
             _transceiverList.Clear();
-            foreach (var transceiverInfo in new ComEnumUnknown(transcivers))
+            foreach (var transceiverInfo in new ComEnumUnknown(transceivers))
             {
                 var transceiver = new Transceiver(transceiverInfo as ITransceiverAvailable, _transceiverManager, _optionManager, TransducerList, _transducerModelArticleNoDictionary, _formService);
                 _transceiverList.Add(transceiver);
             }
             SetButtonUpDownEnable();
 
-            _transceiverManager.EnumAvailableTransceivers(out transcivers);
+            _transceiverManager.EnumAvailableTransceivers(out transceivers);
             var availableTransceivers = new ObservableCollection<Transceiver>();
-            foreach (var transceiverInfo in new ComEnumUnknown(transcivers))
+            foreach (var transceiverInfo in new ComEnumUnknown(transceivers))
             {
                 var available = transceiverInfo as ITransceiverAvailable;
                 if (available != null)
@@ -625,35 +625,35 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                 return false;
             }
 
-            int sern;
+            int serialNumber;
             try
             {
-                sern = Convert.ToInt32(transducerChipSerNoString);
+                serialNumber = Convert.ToInt32(transducerChipSerNoString);
             }
             catch (Exception)
             {
-                sern = -1;
+                serialNumber = -1;
                 MsgLog.LogDebugMessage("Transceiver Installation detected transducer with invalid serial no.: " + transducerChipSerNoString);
             }
-            var customName = InstallationUtilities.FindTransducerCustomName(TransducerList, transducerChipArticleNo, sern, out var automaticallyInstalledFromChipInfo);
+            var customName = InstallationUtilities.FindTransducerCustomName(TransducerList, transducerChipArticleNo, serialNumber, out var automaticallyInstalledFromChipInfo);
 
-            var trasducerModel = InstallationUtilities.GetTransducerModelFromArticleNo(transducerModelArticleNoDictionary,
+            var transducerModel = InstallationUtilities.GetTransducerModelFromArticleNo(transducerModelArticleNoDictionary,
                                                                                        transducerChipArticleNo);
             // GetTransducerModelFromArticleNo returns the article number itself when no model
             // matches; that is the only "not found" signal.
-            if (trasducerModel == transducerChipArticleNo)
+            if (transducerModel == transducerChipArticleNo)
             {
                 MsgLog.LogDebugMessage("Transceiver Installation detected tranducer article number (" +
                                        transducerChipArticleNo + ") not found in TrList.");
             }
             var installationChanged = false;
-            if (string.IsNullOrEmpty(customName) && trasducerModel != transducerChipArticleNo && sern >=0)
+            if (string.IsNullOrEmpty(customName) && transducerModel != transducerChipArticleNo && serialNumber >=0)
             {
                 var td = new Transducer
                          {
-                             SerialNumber = sern,
-                             Name = trasducerModel,
-                             CustomName = InstallationUtilities.MakeCustomName(trasducerModel, sern, LanguageManager)
+                             SerialNumber = serialNumber,
+                             Name = transducerModel,
+                             CustomName = InstallationUtilities.MakeCustomName(transducerModel, serialNumber, LanguageManager)
                          };
                 if (_ownShipManager != null)
                 {
@@ -873,7 +873,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                 // between runs now. If an exception is thrown above, this is skipped and the flag
                 // stays set.
                 _suspendReleaseUntilSaveCompleted = false;
-                if (_pendingRelase)
+                if (_pendingRelease)
                 {
                     ReleaseServices();
                 }
@@ -971,40 +971,40 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                 var identity = transceiver.Identity;
                 var portNmeaName = "";
 
-                var prts = _sensorControl.EnumLanPorts();
+                var lanPorts = _sensorControl.EnumLanPorts();
                 // Only the first ValidPorts entries are read, capped by the array length so a
                 // count larger than the array cannot index past it.
-                var nPorts = Math.Min(prts.Ports.Length, prts.ValidPorts);
+                var nPorts = Math.Min(lanPorts.Ports.Length, lanPorts.ValidPorts);
 
                 int i;
                 var portExists = false;
-                var n0 = 0;
+                var newPortNumber = 0;
 
                 for (i = 0; i < nPorts; i++)
                 {
-                    var str1 = prts.Ports[i].PortName;
+                    var portName = lanPorts.Ports[i].PortName;
 
                     // Strips everything before the last space but keeps the space itself;
                     // int.Parse accepts the leading space, so "Lan Port 3" yields 3. A name
                     // without a space makes LastIndexOf return -1 and Remove throw, and a
                     // non-numeric tail makes int.Parse throw; neither is caught here.
-                    var str2 = str1.Remove(0, str1.LastIndexOf(' '));
-                    str2.Trim();
-                    var n5 = int.Parse(str2);
-                    if (n5 > n0)
+                    var portNumberText = portName.Remove(0, portName.LastIndexOf(' '));
+                    portNumberText.Trim();
+                    var portNumber = int.Parse(portNumberText);
+                    if (portNumber > newPortNumber)
                     {
-                        n0 = n5;
+                        newPortNumber = portNumber;
                     }
-                    if (identity == prts.Ports[i].DisplayName)
+                    if (identity == lanPorts.Ports[i].DisplayName)
                     {
                         portExists = true;
-                        portNmeaName = str1;
+                        portNmeaName = portName;
                     }
                 }
 
-                // n0 becomes one more than the highest port number seen, so with ports numbered 1,
-                // 2 and 5 the next name is "Lan Port 6". With no ports it is "Lan Port 1".
-                n0 += 1;
+                // newPortNumber becomes one more than the highest port number seen, so with ports
+                // numbered 1, 2 and 5 the next name is "Lan Port 6". With no ports it is "Lan Port 1".
+                newPortNumber += 1;
 
                 // Connected to transducer ??
                 var connectedToTransducers = false;
@@ -1028,14 +1028,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                     // Port don't exist, so create it
                     if (!portExists)
                     {
-                        _sensorControl.CreateLanPort("Lan Port " + n0);
-                        prts = _sensorControl.EnumLanPorts();
+                        _sensorControl.CreateLanPort("Lan Port " + newPortNumber);
+                        lanPorts = _sensorControl.EnumLanPorts();
                         // Assumes the port just created is the last valid entry in the fresh
                         // enumeration. The port is matched to its transceiver only through
                         // DisplayName = Identity.
-                        prts.Ports[prts.ValidPorts - 1].DisplayName = identity;
-                        prts.Ports[prts.ValidPorts - 1].Protocol = "Nmea";
-                        _sensorControl.SetLanPort(prts.Ports[prts.ValidPorts - 1]);
+                        lanPorts.Ports[lanPorts.ValidPorts - 1].DisplayName = identity;
+                        lanPorts.Ports[lanPorts.ValidPorts - 1].Protocol = "Nmea";
+                        _sensorControl.SetLanPort(lanPorts.Ports[lanPorts.ValidPorts - 1]);
                     }
                 }
             }

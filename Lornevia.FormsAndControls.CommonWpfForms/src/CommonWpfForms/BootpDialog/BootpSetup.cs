@@ -21,7 +21,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 		private readonly IntParameterProxy _bootpActive = new IntParameterProxy();
 		private readonly IntParameterProxy _minHostIp = new IntParameterProxy();
 		private readonly IntParameterProxy _maxHostIp = new IntParameterProxy();
-		private readonly StringParameterProxy _LocalIp = new StringParameterProxy();
+		private readonly StringParameterProxy _localIp = new StringParameterProxy();
 		private string _ipPairString;
 		private string _hostIpRange = "";
 		private ObservableCollection<IpPair> _ipPairCollection;
@@ -199,12 +199,12 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 			AddParameter(_bootpActive, BootpServer.BootpServerString + "/" + BootpServer.BootpActiveString);
 			AddParameter(_minHostIp, BootpServer.BootpServerString + "/" + BootpServer.IpRangeLowerLimitString);
 			AddParameter(_maxHostIp, BootpServer.BootpServerString + "/" + BootpServer.IpRangeUpperLimitString);
-			AddParameter(_LocalIp, BootpServer.BootpServerString + "/BootpIP");
+			AddParameter(_localIp, BootpServer.BootpServerString + "/BootpIP");
 
 			_bootpActive.ValueChangeEvent += BootpActiveValueChangeEvent;
 			_minHostIp.ValueChangeEvent += MinHostIpValueChangeEvent;
 			_maxHostIp.ValueChangeEvent += MaxHostIpValueChangeEvent;
-			_LocalIp.ValueChangeEvent += LocalIppValueChangeEvent;
+			_localIp.ValueChangeEvent += LocalIpValueChangeEvent;
 
 			// Parameters must be registered and handlers hooked before the base acquires, so the
 			// first values already raise change events.
@@ -216,7 +216,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 			_bootpActive.ValueChangeEvent -= BootpActiveValueChangeEvent;
 			_minHostIp.ValueChangeEvent -= MinHostIpValueChangeEvent;
 			_maxHostIp.ValueChangeEvent -= MaxHostIpValueChangeEvent;
-			_LocalIp.ValueChangeEvent -= LocalIppValueChangeEvent;
+			_localIp.ValueChangeEvent -= LocalIpValueChangeEvent;
 
 			_bootpServer = null;
 			base.OnReleaseServices();
@@ -289,7 +289,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.BootpDialog
 			}
 		}
 
-		private void LocalIppValueChangeEvent(object sender, ValueChangeEventArgs args)
+		private void LocalIpValueChangeEvent(object sender, ValueChangeEventArgs args)
 		{
 			OnPropertyChanged("IpSubnetMap");
 		}

@@ -625,7 +625,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             {
                 return;
             }
-            var helper = TopLevelMenuItems;
+            var topLevelMenuItems = TopLevelMenuItems;
             foreach (var tli in _topLevelMenuItems)
             {
                 if (tli.Name == groupName)
@@ -674,7 +674,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
             // Setting the property to null and back raises two change notifications, so bindings
             // re-read the same collection after its nested lists changed in place.
             TopLevelMenuItems = null;
-            TopLevelMenuItems = helper;
+            TopLevelMenuItems = topLevelMenuItems;
         }
 
         private bool RemoveSubItem(string itemName, MenuItemViewModel menuItemViewModel)
@@ -730,7 +730,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
 
         public void RemoveItemFromGroup(string groupName, string itemName)
         {
-            var helper = TopLevelMenuItems;
+            var topLevelMenuItems = TopLevelMenuItems;
             foreach (var tli in _topLevelMenuItems)
             {
                 if (tli.Name == groupName)
@@ -747,7 +747,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
                 }
             }
             TopLevelMenuItems = null;
-            TopLevelMenuItems = helper;
+            TopLevelMenuItems = topLevelMenuItems;
         }
 
         private MenuItem GetGroupItem(XmlNode userControl)

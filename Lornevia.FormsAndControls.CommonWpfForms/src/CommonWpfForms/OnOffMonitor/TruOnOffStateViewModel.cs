@@ -579,9 +579,9 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.OnOffMonitor
                 transceiverName = _languageManager.GetString("Transceiver_Generic");
             }
 
-            string baseMame = name.Replace("BeamFormer", transceiverName);
-            baseMame = baseMame.Replace("Beamformer", transceiverName);
-            return baseMame;
+            string baseName = name.Replace("BeamFormer", transceiverName);
+            baseName = baseName.Replace("Beamformer", transceiverName);
+            return baseName;
         }
     }
 }
