@@ -87,7 +87,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
                     // is no fallback to IComponentInfo in that case.
                     try
                     {
-                        return oi != null ? oi.Name : null;
+                        return oi.Name;
                     }
                     catch (COMException x)
                     {
@@ -109,7 +109,7 @@ namespace Lornevia.ComponentManagement.ComponentManager
                 {
                     try
                     {
-                        if (oi != null) oi.Name = value;
+                        oi.Name = value;
                     }
                     catch (COMException x)
                     {

@@ -61,7 +61,7 @@ namespace Lornevia.FormsAndControls
         /// Only the exact string "1" means visible; "true", " 1", null and every other value give
         /// false.
         /// </summary>
-        public ValueItem(string name, string translatedName, string visible):this(name, translatedName, "1" == visible ? true : false)
+        public ValueItem(string name, string translatedName, string visible):this(name, translatedName, "1" == visible)
         {
         }
 

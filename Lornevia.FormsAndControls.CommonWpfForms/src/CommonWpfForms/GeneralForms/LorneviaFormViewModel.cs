@@ -194,7 +194,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
                 this._controlViewModel.AcquireServices(serviceProvider, parameters);
                 // The title is translated only when a language manager exists; with none the title
                 // stays unset.
-                if (this.LanguageManager != null) this.Title = this.LanguageManager != null ? this.LanguageManager.GetString(this._untranslatedTitle) : this._untranslatedTitle;
+                if (this.LanguageManager != null) this.Title = this.LanguageManager.GetString(this._untranslatedTitle);
             }
 
             base.AcquireServices(serviceProvider, parameters);
