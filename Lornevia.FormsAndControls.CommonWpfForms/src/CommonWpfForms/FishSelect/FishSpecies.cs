@@ -93,14 +93,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
             // Stays -2 only when the storage wrapper could not be used; otherwise a child's
             // LoadState_r can overwrite it, so the last child's result is the one returned.
             result = -2;
-            var unknown = new ParamStg(pUnkStateContext);
-            if (unknown != null)
+            var stateStorage = new ParamStg(pUnkStateContext);
+            if (stateStorage != null)
             {
                 result = 0;
                 // The stored index is read first, with the current value as the default, but the
                 // derived current* values are refreshed only at the end, after every child has
                 // loaded its offsets.
-                selectedSpecies.Set(unknown.GetLongValue(selectedSpecies.Name, selectedSpecies));
+                selectedSpecies.Set(stateStorage.GetLongValue(selectedSpecies.Name, selectedSpecies));
 
                 foreach (var item in _specieList)
                 {
@@ -109,7 +109,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
                     {
                         // Each preset loads from its own subkey named after its dictionary key, so
                         // renaming a preset orphans its saved offsets.
-                        persistStateDN.LoadState_r(unknown.OpenKey(item.Key), persistStateFlag, pIUnkClientsEnum, out result);
+                        persistStateDN.LoadState_r(stateStorage.OpenKey(item.Key), persistStateFlag, pIUnkClientsEnum, out result);
                     }
                 }
 
@@ -130,13 +130,13 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
         public void SaveState_r(object pUnkStateContext, int persistStateFlag, object pIUnkClientsEnum, out int result)
         {
             result = -2;
-            var unknown = new ParamStg(pUnkStateContext);
-            if (unknown != null)
+            var stateStorage = new ParamStg(pUnkStateContext);
+            if (stateStorage != null)
             {
                 result = 0;
                 // Only the index is written, not the name or the current* values, because those
                 // are rebuilt from the index on load.
-                unknown.SetLongValue(selectedSpecies.Name, selectedSpecies);
+                stateStorage.SetLongValue(selectedSpecies.Name, selectedSpecies);
             }
 
             foreach (var item in _specieList)
@@ -145,7 +145,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
                 if (persistStateDN != null)
                 {
                     // Preset values go under per-preset subkeys, mirroring LoadState_r.
-                    persistStateDN.SaveState_r(unknown.OpenKey(item.Key), persistStateFlag, pIUnkClientsEnum, out result);
+                    persistStateDN.SaveState_r(stateStorage.OpenKey(item.Key), persistStateFlag, pIUnkClientsEnum, out result);
                 }
             }
         }

@@ -124,15 +124,15 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
         public void LoadState_r(object pUnkStateContext, int persistStateFlag, object pIUnkClientsEnum, out int result)
         {
             result = -2;
-            var unknown = new ParamStg(pUnkStateContext);
-            if (unknown != null)
+            var stateStorage = new ParamStg(pUnkStateContext);
+            if (stateStorage != null)
             {
                 result = 0;
                 // Each value falls back to its current value when the key is absent, so a missing
                 // entry keeps the preset.
-                _lengthOffset.Set(unknown.GetDoubleValue(_lengthOffset.Name, _lengthOffset));
-                _weightExponent.Set(unknown.GetDoubleValue(_weightExponent.Name, _weightExponent));
-                _weightFactor.Set(unknown.GetDoubleValue(_weightFactor.Name, _weightFactor));
+                _lengthOffset.Set(stateStorage.GetDoubleValue(_lengthOffset.Name, _lengthOffset));
+                _weightExponent.Set(stateStorage.GetDoubleValue(_weightExponent.Name, _weightExponent));
+                _weightFactor.Set(stateStorage.GetDoubleValue(_weightFactor.Name, _weightFactor));
             }
         }
 
@@ -147,14 +147,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.FishSelect
         public void SaveState_r(object pUnkStateContext, int persistStateFlag, object pIUnkClientsEnum, out int result)
         {
             result = -2;
-            var unknown = new ParamStg(pUnkStateContext);
-            if (unknown != null)
+            var stateStorage = new ParamStg(pUnkStateContext);
+            if (stateStorage != null)
             {
                 result = 0;
                 // LengthConversion is not stored; the preset constructor supplies it.
-                unknown.SetDoubleValue(_lengthOffset.Name, _lengthOffset);
-                unknown.SetDoubleValue(_weightExponent.Name, _weightExponent);
-                unknown.SetDoubleValue(_weightFactor.Name, _weightFactor);
+                stateStorage.SetDoubleValue(_lengthOffset.Name, _lengthOffset);
+                stateStorage.SetDoubleValue(_weightExponent.Name, _weightExponent);
+                stateStorage.SetDoubleValue(_weightFactor.Name, _weightFactor);
             }
         }
 

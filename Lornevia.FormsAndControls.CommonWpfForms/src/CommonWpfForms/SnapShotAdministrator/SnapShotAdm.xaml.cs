@@ -301,11 +301,11 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
         {
             try
             {
-                // With nothing selected, ss is null. The exception is swallowed by the catch below
-                // and the full-size view does not open. A double-click anywhere in the list opens
-                // the currently selected item.
-                SnapShot ss = SnapShotListBox.SelectedItem as SnapShot;
-                String FileName = ss.SnapShotFullName; ;
+                // With nothing selected, snapShot is null. The exception is swallowed by the catch
+                // below and the full-size view does not open. A double-click anywhere in the list
+                // opens the currently selected item.
+                SnapShot snapShot = SnapShotListBox.SelectedItem as SnapShot;
+                String fileName = snapShot.SnapShotFullName;
                 
                 // ImageView shares grid row 1 with the list and covers it. OpenBrowser is hidden
                 // so that only Back is offered while a capture is shown.
@@ -317,10 +317,10 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.SnapShotAdministrator
                 // For example, "Stored Screen Captures" becomes "Stored Screen Captures
                 // C:\caps\shot1.jpg" and is restored afterwards.
                 captionCopy = Caption;
-                Caption = captionCopy + " " + FileName;
+                Caption = captionCopy + " " + fileName;
                 Notify("Caption");
                 
-                image.Source = BitmapFrame.Create(new Uri(FileName), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
+                image.Source = BitmapFrame.Create(new Uri(fileName), BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
             }
             catch
             {}
