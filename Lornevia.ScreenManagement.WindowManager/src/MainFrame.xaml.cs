@@ -1185,7 +1185,7 @@ namespace Lornevia.ScreenManagement.WindowManager
 
             // EK60/EK80/ES60/ES70 specific configuration
 
-            // These are old MAUA components, see STIL-4399
+            // These are old MAUA components
             _mefComponentNamesList = GetMefComponentNames(_rootConfiguration);
 
             // EnterKey returns whether the key exists, so the chart XML stays empty when there is
@@ -2082,7 +2082,7 @@ namespace Lornevia.ScreenManagement.WindowManager
 
                     _windowProperties.LoadState_r(_rootState.OpenKey(_windowProperties.Name), persistStateFlag, pIUnkClientsEnum, out result);
 
-                    // Activation screen (PREQ-51/PREQ-117)
+                    // Activation screen
                     if (null != ViewManager && null != _modeControl)
                     {
                         var part = _modeControl.DataContext as IPartRunControl ?? _modeControl as IPartRunControl;
