@@ -21,11 +21,9 @@ namespace Lornevia.EchoSounderProcessing.Calibration
 
 		private unsafe void DeleteCalibrationLib()
 		{
-			WBTCalibrationLib* lib;
-			WBTCalibrationLib* current = _wbtCalibrationLib;
-			if (current != null)
+			WBTCalibrationLib* lib = _wbtCalibrationLib;
+			if (lib != null)
 			{
-				lib = current;
 				Module1.ach(lib);
 				Module1.delete(lib, 96u);
 				// Clearing the pointer makes a repeated Dispose a no-op and makes the query

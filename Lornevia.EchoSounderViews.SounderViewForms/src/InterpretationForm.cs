@@ -551,11 +551,9 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 			float [,]assignment = null;
 			try
 			{
-				object output = null;
 				// A value that is not a float[,] becomes null, and the shares cleared by
 				// SetNewRegion stay at zero.
-				output = currentRegion.SpeciesAssignment as float[,];
-				assignment = output as float[,];
+				assignment = currentRegion.SpeciesAssignment as float[,];
 			}
 			catch (Exception e)
 			{

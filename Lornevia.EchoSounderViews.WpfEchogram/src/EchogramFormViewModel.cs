@@ -1061,8 +1061,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             var name = p.Path;
             // Returns the text after the last slash. A path with no slash is returned whole.
             var split = name.LastIndexOf("/") + 1;
-            var paramName = name.Substring(split, name.Length - split);
-            return paramName;
+            return name.Substring(split, name.Length - split);
            
         }
 

@@ -1215,31 +1215,25 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
             {
                 // Cards count from the last element backwards in groups of 4*mod. With 800
                 // elements and mod 20, element 0 is card 9.
-                int ret1 = (NoOfTdElements - element - 1) / (4 * mod);
-                return ret1;
+                return (NoOfTdElements - element - 1) / (4 * mod);
             }
             else if (systemName.GetValue() == "SH90")
             {
                 if (NoOfTdElements == 32)
                     return 0;
-                int ret1 = 0;
                 // With element 75 this gives ((11-1)%8)*2 + (2%2) = 4.
-                ret1 = ((11 - element / 60) % 8) * 2 + (element / 30) % 2;
-                return ret1;
+                return ((11 - element / 60) % 8) * 2 + (element / 30) % 2;
             }
             else if (systemName.GetValue() == "ME70" && mod == 16)
             {
-                int ret1 = 0;
                 // The card depends only on the position within a column of 16, so element 5 is
                 // card 7 - 2 = 5.
-                ret1 = (7 - ((element % mod) / 2));
-                return ret1;
+                return (7 - ((element % mod) / 2));
             }
             else if (systemName.GetValue() == "ME70" && NoOfTdElements == 384)
             {
                 // Cards are groups of 32 counted from the end, so element 0 is card 11.
-                int ret1 = (NoOfTdElements - element - 1) / 32;
-                return ret1;
+                return (NoOfTdElements - element - 1) / 32;
             }
             else
             {
@@ -1261,8 +1255,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 int ret2 = ret1 + (firstElementShown + elementH) % 60;
                 return ret2;
             }
-            int ret = firstElementShown + elementH;
-            return ret;
+            return firstElementShown + elementH;
         }
 
         public delegate void SizeDelegate(object sender, EventArgs e);

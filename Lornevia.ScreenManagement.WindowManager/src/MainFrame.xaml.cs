@@ -419,14 +419,13 @@ namespace Lornevia.ScreenManagement.WindowManager
         /// <returns> A Color. </returns>
         private static Color ConvertToWpfColor(System.Drawing.Color oldColor)
         {
-            var newColor = new Color
+            return new Color
             {
                 R = oldColor.R,
                 G = oldColor.G,
                 B = oldColor.B, 
                 A = oldColor.A
             };
-            return newColor;
         }
 
         /// <summary>

@@ -125,8 +125,7 @@ namespace Lornevia.StatusAndDebugMessageManagement.StatusMessageEventLogRouter
 
         protected override bool OnStart() 
         { 
-            bool success = base.OnStart(); 
-            return success; 
+            return base.OnStart(); 
         }
 
         protected override bool OnStop() 

@@ -76,11 +76,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr.IppWrappers
         /// </summary>
         public unsafe Ipp32fc* ElementsPtr()
         { 
-            Ipp32fc* elementsTemp = null;
-
-            Ipp32fc* elements = (Ipp32fc*)(_elements == null ? (IntPtr)elementsTemp : (IntPtr)_elements);
-
-            return elements;
+            return _elements;
         }
 
         public unsafe float AbsValue(int index)

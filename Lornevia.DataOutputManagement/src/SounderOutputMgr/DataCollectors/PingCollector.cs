@@ -604,8 +604,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
       {
         return null;
       }
-      var channelInfo = channelCollectibles.GetChannelInfoForPingTime(pingTime);
-      return channelInfo;
+      return channelCollectibles.GetChannelInfoForPingTime(pingTime);
     }
     #endregion
 

@@ -87,8 +87,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             
             if (depthTelegram != null)
             {
-                Byte[] returnArray = System.Text.Encoding.ASCII.GetBytes(depthTelegram);
-                return returnArray;
+                return System.Text.Encoding.ASCII.GetBytes(depthTelegram);
             }
             return null;
         }

@@ -650,9 +650,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
         {
             if (pingData == null) return null;
 
-            byte[] returnByteArray = new byte[0];
-
-            return returnByteArray;
+            return new byte[0];
         }
         #endregion
     }

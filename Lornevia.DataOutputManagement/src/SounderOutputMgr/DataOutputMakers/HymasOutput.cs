@@ -59,8 +59,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             String HymasTelegram = MakeHymasTelegram(pingInfo);
             if (HymasTelegram != null)
             {
-                byte[] bytesToSend = Encoding.ASCII.GetBytes(HymasTelegram);
-                return bytesToSend;
+                return Encoding.ASCII.GetBytes(HymasTelegram);
             }
             return null;
         }

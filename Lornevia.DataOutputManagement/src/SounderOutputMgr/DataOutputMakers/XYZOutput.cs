@@ -36,8 +36,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             // The date format has three 'y', so the year prints with at least three digits.
             string telegram = string.Format(CultureInfo.InvariantCulture, "{0:0000.0000000} {1:0000.0000000} {2:F2} {3:ddMMyyy} {3:HHmmss.ff} {4:F3}{5}",
                                             (channelInfo.TransducerLatitude * 100.0), (channelInfo.TransducerLongitude * 100.0), (channelInfo.BottomDepth), pingTime, (channelInfo.TransducerDepth), Environment.NewLine);
-            byte[] returnArray = Encoding.ASCII.GetBytes(telegram);
-            return returnArray;
+            return Encoding.ASCII.GetBytes(telegram);
         }
         public byte[] MakeInitData(String filename)
         {
