@@ -148,10 +148,10 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
             _listOfSphereNames.Clear();
             for (int i = 0; i < _listOfSpheres.Count; i++)
             {
-                ISphere tmp = _listOfSpheres[i];
-                if (tmp != null)
+                ISphere sphere = _listOfSpheres[i];
+                if (sphere != null)
                 {
-                    _listOfSphereNames.Add(tmp.Name);
+                    _listOfSphereNames.Add(sphere.Name);
                 }
             }
 
@@ -203,13 +203,13 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
             {
                 for (int i = 0; i < _listOfSpheres.Count; i++)
                 {
-                    ISphere tmp = _listOfSpheres[i];
+                    ISphere sphere = _listOfSpheres[i];
                     // Names are compared exactly and case-sensitively, and the first match wins.
                     // AddNewSphere does not check for duplicate names, so with duplicates only the
                     // first one is found or removed.
-                    if (tmp.Name == selectedSphere)
+                    if (sphere.Name == selectedSphere)
                     {
-                        return tmp;
+                        return sphere;
                     }
                 }
             }

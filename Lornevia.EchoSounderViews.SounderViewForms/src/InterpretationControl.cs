@@ -1116,9 +1116,9 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
             }
             catch (Exception e)
             {
-                System.Text.StringBuilder nuba = new System.Text.StringBuilder("InterpretationControl: LoadState caught execption: ");
-                nuba.Append(e);
-                MsgLog.LogDebugMessage(nuba.ToString());
+                System.Text.StringBuilder message = new System.Text.StringBuilder("InterpretationControl: LoadState caught execption: ");
+                message.Append(e);
+                MsgLog.LogDebugMessage(message.ToString());
             }
 		}
 		public void SaveState(object pUnkStateContext, bool bPartialSave, object pIUnkClientsEnum)
@@ -1171,9 +1171,9 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
             }
             catch (Exception e)
             {
-                System.Text.StringBuilder nu = new System.Text.StringBuilder("InterpretationControl: SaveState caught execption: ");
-                nu.Append(e);
-                MsgLog.LogDebugMessage(nu.ToString());
+                System.Text.StringBuilder message = new System.Text.StringBuilder("InterpretationControl: SaveState caught execption: ");
+                message.Append(e);
+                MsgLog.LogDebugMessage(message.ToString());
             }
 		}
 

@@ -61,21 +61,19 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
 			_palette = palette;
 
 			// need to store the pixel data before things are set up
-			int _maxHeight = _writableBitmap.PixelWidth;
-			// Width and height are swapped in these local names, but they are passed back in the
-			// same order, so the created bitmap keeps its real size.
-			int _maxWidth = _writableBitmap.PixelHeight;
+			int pixelWidth = _writableBitmap.PixelWidth;
+			int pixelHeight = _writableBitmap.PixelHeight;
 
 			if (_pixelData == null)
 			{
-				_pixelData = new byte[_maxHeight * _maxWidth];
+				_pixelData = new byte[pixelWidth * pixelHeight];
 			}
 			// Copying the pixels out before the WriteableBitmap is replaced keeps the echogram
 			// visible under the new palette.
-			_writableBitmap.CopyPixels(new Int32Rect(0, 0, _maxHeight, _maxWidth), _pixelData, _viewStride, 0);
+			_writableBitmap.CopyPixels(new Int32Rect(0, 0, pixelWidth, pixelHeight), _pixelData, _viewStride, 0);
 
 			//Make a new one with the new palette
-			BitmapSource bmp = BitmapSource.Create(_maxHeight, _maxWidth, 96, 96, System.Windows.Media.PixelFormats.Indexed8, _palette, _pixelData, _viewStride);
+			BitmapSource bmp = BitmapSource.Create(pixelWidth, pixelHeight, 96, 96, System.Windows.Media.PixelFormats.Indexed8, _palette, _pixelData, _viewStride);
 			_writableBitmap = new WriteableBitmap(bmp);
 
 			return _writableBitmap;

@@ -413,7 +413,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                     int elementsPerGroup = (*((int*)up));
                     up += 4;
                     // index of the first sample in this datagram
-                    int lastBlockTmp = (*((int*)up));
+                    int sampleIndex = (*((int*)up));
                     up += 4;
                     // NumberOfElementSamples in this datagram
                     int noOfElementSamples = (*((int*)up));
@@ -448,9 +448,9 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                             Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal Element number: " + elementNumber.ToString());
                             return;
                         }
-                        if (lastBlockTmp < 0)
+                        if (sampleIndex < 0)
                         {
-                            Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal sample index: " + lastBlockTmp.ToString());
+                            Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal sample index: " + sampleIndex.ToString());
                             return;
                         }
 
@@ -459,11 +459,11 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                         {
                             // Samples beyond the array width are dropped, and the rest of the
                             // datagram is ignored.
-                            if (lastBlockTmp >= ElementAmplitudeData.MaxNumberOfSamples)
+                            if (sampleIndex >= ElementAmplitudeData.MaxNumberOfSamples)
                                 break;
-                            eAD.f[elementNumber, lastBlockTmp++] = *(float*)up;
+                            eAD.f[elementNumber, sampleIndex++] = *(float*)up;
                             up += 4;
-                            _amplitudeSamplesReceived[elementNumber] = lastBlockTmp;     // count no. of samples per element
+                            _amplitudeSamplesReceived[elementNumber] = sampleIndex;     // count no. of samples per element
                         }
                         // write common data
                         if (eAD.FirstElementSample < 0)
@@ -521,23 +521,23 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                             Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal Element number: " + elementNumber.ToString());
                             return;
                         }
-                        if (lastBlockTmp < 0)
+                        if (sampleIndex < 0)
                         {
-                            Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal sample index: " + lastBlockTmp.ToString());
+                            Lornevia.CommonAndInterfaces.Utility.Logging.MsgLog.LogWarningMessage(Thread.CurrentThread.Name + " : Illegal sample index: " + sampleIndex.ToString());
                             return;
                         }
                         // read the data
                         for (int i = 0; i < noOfElementSamples; i++)
                         {
                             // Samples beyond the array width of 600 are dropped.
-                            if (lastBlockTmp >= ElementComplexData.MaxNumberOfSamples)
+                            if (sampleIndex >= ElementComplexData.MaxNumberOfSamples)
                                 break;
                             // The first float goes to plane 0 and the second to plane 1.
-                            eCD.f[elementNumber, 0, lastBlockTmp] = *(float*)up;
+                            eCD.f[elementNumber, 0, sampleIndex] = *(float*)up;
                             up += 4;
-                            eCD.f[elementNumber, 1, lastBlockTmp++] = *(float*)up;
+                            eCD.f[elementNumber, 1, sampleIndex++] = *(float*)up;
                             up += 4;
-                            _complexSamplesReceived[elementNumber] = lastBlockTmp;     // count no. of samples per element
+                            _complexSamplesReceived[elementNumber] = sampleIndex;     // count no. of samples per element
                         }
 
                         // write common data

@@ -141,7 +141,7 @@ namespace Lornevia.ScreenManagement.WindowManager
         /// <summary> The menu off delay </summary>
         private int _msMenuOffDelay = 3000;
         /// <summary> MousePos will track where the mouse is </summary>
-        private ScreenPostition _mouseInScreenPosition = ScreenPostition.Center;
+        private ScreenPosition _mouseInScreenPosition = ScreenPosition.Center;
         /// <summary>
         /// previous mouse position.
         /// </summary>
@@ -180,7 +180,7 @@ namespace Lornevia.ScreenManagement.WindowManager
 
         private string _screenDumpFolder = "ScreenDumps";
 
-        enum ScreenPostition
+        enum ScreenPosition
         {
             Left,
             Right,
@@ -612,28 +612,28 @@ namespace Lornevia.ScreenManagement.WindowManager
                 // The timer is restarted only when the area changes, so continuous movement inside
                 // one edge band does not keep postponing the tick; the interval is still updated
                 // on every call.
-                if (ScreenPostition.Left != _mouseInScreenPosition)
+                if (ScreenPosition.Left != _mouseInScreenPosition)
                 {
                     _menuTimer.Stop();
-                    _mouseInScreenPosition = ScreenPostition.Left;
+                    _mouseInScreenPosition = ScreenPosition.Left;
                     _menuTimer.Start();
                 }
             }
             else if (mousePoint.X >= grid.ActualWidth - HorizontalMargin && mousePoint.X < grid.ActualWidth + 50)
             {
                 _menuTimer.Interval = new TimeSpan(0, 0, 0, 0, _msMenuRightOnDelay);
-                if (ScreenPostition.Right != _mouseInScreenPosition)
+                if (ScreenPosition.Right != _mouseInScreenPosition)
                 {
                     _menuTimer.Stop();
-                    _mouseInScreenPosition = ScreenPostition.Right;
+                    _mouseInScreenPosition = ScreenPosition.Right;
                     _menuTimer.Start();
                 }
             }
-            else if (ScreenPostition.Center != _mouseInScreenPosition)
+            else if (ScreenPosition.Center != _mouseInScreenPosition)
             {
                 _menuTimer.Interval = new TimeSpan(0, 0, 0, 0, _msMenuOffDelay);
                 _menuTimer.Stop();
-                _mouseInScreenPosition = ScreenPostition.Center;
+                _mouseInScreenPosition = ScreenPosition.Center;
                 _menuTimer.Start();
             }
         }
@@ -647,16 +647,16 @@ namespace Lornevia.ScreenManagement.WindowManager
             // changes; repeated Left or Right ticks re-apply the same floating layout.
             switch (_mouseInScreenPosition)
             {
-                case ScreenPostition.Left:
+                case ScreenPosition.Left:
                     SetMenuFloat(true, MenuPosition.Left);
                     break;
-                case ScreenPostition.Right:
+                case ScreenPosition.Right:
                     SetMenuFloat(true, MenuPosition.Right);
                     break;
                 // The menu is hidden only if the pointer is not over it. For a right-hand menu the
                 // X coordinate is mirrored against the grid width before hit-testing the menu
                 // control.
-                case ScreenPostition.Center:
+                case ScreenPosition.Center:
                     var menuControl = MenuSystem as UserControl;
                     if (null != menuControl && menuControl.Visibility == Visibility.Visible)
                     {
@@ -1497,10 +1497,10 @@ namespace Lornevia.ScreenManagement.WindowManager
                 _nodeTopLine = doc.SelectSingleNode("SOS/TopLine");
                 _nodeBottomLine = doc.SelectSingleNode("SOS/BottomLine");
                 // The top bar acquires services before Load, since Load uses them.
-                IComponentRunControl icInitAcq = _topBar;
-                if (null != icInitAcq)
+                IComponentRunControl topBarRunControl = _topBar;
+                if (null != topBarRunControl)
                 {
-                    icInitAcq.AcquireServices(Integrator);
+                    topBarRunControl.AcquireServices(Integrator);
                 }
                 _topBar.Load(_nodeTopLine, serviceLocator);
 
@@ -1531,10 +1531,10 @@ namespace Lornevia.ScreenManagement.WindowManager
                 // Skin users get a null manager when the skin service is missing.
                 _skinUsers.ForEach(s => s.InitializeSkin(_skinManager));
 
-                IComponentRunControl ardyn = MenuSystem;
-                if (null != ardyn)
+                IComponentRunControl menuRunControl = MenuSystem;
+                if (null != menuRunControl)
                 {
-                    _objectInfoControls.Add(new RunControlWrapper(null, ardyn));
+                    _objectInfoControls.Add(new RunControlWrapper(null, menuRunControl));
                 }
                 // Menu administrator
                 MenuSystem.MenuAdministrator = MenuAdministrator;

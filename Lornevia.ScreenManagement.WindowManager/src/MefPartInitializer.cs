@@ -38,34 +38,34 @@ namespace Lornevia.ScreenManagement.WindowManager
             if (parameterServerDn != null)
                 mefBootstrapper.AddExportedValue(parameterServerDn);
 
-            var wd = integrator.GetService(typeof(IWorkspaceDataModel)) as IWorkspaceDataModel;
-            if (wd != null)
+            var workspaceDataModel = integrator.GetService(typeof(IWorkspaceDataModel)) as IWorkspaceDataModel;
+            if (workspaceDataModel != null)
             {
-                mefBootstrapper.AddExportedValue(wd);
+                mefBootstrapper.AddExportedValue(workspaceDataModel);
                 // The subscription factory and ping controller come from the workspace model's own
                 // repository, so they are exported only when that model exists.
-                if (wd.ServiceRepository != null)
+                if (workspaceDataModel.ServiceRepository != null)
                 {
-                    var fsf = wd.ServiceRepository.Resolve<IFanSubscriptionFactory>();
-                    if (fsf != null)
-                        mefBootstrapper.AddExportedValue(fsf);
-                    var pic = wd.ServiceRepository.Resolve<IPingInfoController>();
-                    if (pic != null)
-                        mefBootstrapper.AddExportedValue(pic);
+                    var fanSubscriptionFactory = workspaceDataModel.ServiceRepository.Resolve<IFanSubscriptionFactory>();
+                    if (fanSubscriptionFactory != null)
+                        mefBootstrapper.AddExportedValue(fanSubscriptionFactory);
+                    var pingInfoController = workspaceDataModel.ServiceRepository.Resolve<IPingInfoController>();
+                    if (pingInfoController != null)
+                        mefBootstrapper.AddExportedValue(pingInfoController);
                 }
 
                 // The workspace model may also act as the process proxy manager; only then are it
                 // and its position objects adapter exported.
-                var plmg = wd as IProcessProxyManager;
+                var processProxyManager = workspaceDataModel as IProcessProxyManager;
 
-                if (plmg != null)
+                if (processProxyManager != null)
                 {
-                    mefBootstrapper.AddExportedValue(plmg);
+                    mefBootstrapper.AddExportedValue(processProxyManager);
 
-                    var pao = plmg.PositionObjectsAdapter();
-                    if (pao != null)
+                    var positionObjectsAdapter = processProxyManager.PositionObjectsAdapter();
+                    if (positionObjectsAdapter != null)
                     {
-                        mefBootstrapper.AddExportedValue(pao);
+                        mefBootstrapper.AddExportedValue(positionObjectsAdapter);
                     }
                 }
             }

@@ -122,7 +122,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 encoder.CameraModel = "Ping " + firstPingInBitmapIndex.ToString(System.Globalization.CultureInfo.InvariantCulture)
                 + " to " + (_parent.CurrentPingNumber - 1).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
-                RenderTargetBitmap test1;
+                RenderTargetBitmap annotatedImage;
                 try
                 {
                     int height = _parent.PixelHeight;
@@ -202,14 +202,14 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                     // case the outer catch returns null.
                     MsgLog.LogDebugMessage("EchogramView:Exception in RedrawHistogram " + ex.Message);
                 }
-                test1 = AddAnnotation(HistoryBitmap);
+                annotatedImage = AddAnnotation(HistoryBitmap);
                 // _firstHistoryPing is the ping at x = 0 for trawl lines, biomass and annotations.
                 // It is set after AddAnnotation, so those overlays use the value left by the
                 // previous call.
                 _firstHistoryPing = _parent.CurrentPingNumber2 + 1;
                 if (_parent != null) _parent.HistoryPixel = 0; // Assuming for now that History keeps up by itself
 
-                return BitmapFrame.Create(test1, null, encoder, null);
+                return BitmapFrame.Create(annotatedImage, null, encoder, null);
             }
             catch (Exception ex)
             {
@@ -244,26 +244,26 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
             grid.Children.Add(header);
 
             // Near range
-            var tmp = new TextBlock();
-            tmp.Text = Grand.DepthUnit.DisplayValueWithUnit(_parent.RangeStart);
-            tmp.FontSize = 14;
-            tmp.Foreground = Application.Current.Resources["SolidContrastBrush"] as Brush;
-            tmp.Background = Application.Current.Resources["SemitransBackground"] as Brush;
-            tmp.VerticalAlignment = VerticalAlignment.Top;
-            tmp.HorizontalAlignment = HorizontalAlignment.Right;
-            tmp.Margin = new Thickness(5, 2, 0, 0);
-            grid.Children.Add(tmp);
+            var nearRangeText = new TextBlock();
+            nearRangeText.Text = Grand.DepthUnit.DisplayValueWithUnit(_parent.RangeStart);
+            nearRangeText.FontSize = 14;
+            nearRangeText.Foreground = Application.Current.Resources["SolidContrastBrush"] as Brush;
+            nearRangeText.Background = Application.Current.Resources["SemitransBackground"] as Brush;
+            nearRangeText.VerticalAlignment = VerticalAlignment.Top;
+            nearRangeText.HorizontalAlignment = HorizontalAlignment.Right;
+            nearRangeText.Margin = new Thickness(5, 2, 0, 0);
+            grid.Children.Add(nearRangeText);
 
             // Far range
-            var textBlock2 = new TextBlock();
-            textBlock2.Text = Grand.DepthUnit.DisplayValueWithUnit(_parent.RangeStart + _parent.Range);
-            textBlock2.FontSize = 14;
-            textBlock2.Foreground = Application.Current.Resources["SolidContrastBrush"] as Brush;
-            textBlock2.Background = Application.Current.Resources["SemitransBackground"] as Brush;
-            textBlock2.VerticalAlignment = VerticalAlignment.Bottom;
-            textBlock2.HorizontalAlignment = HorizontalAlignment.Right;
-            textBlock2.Margin = new Thickness(5, 2, 0, 2);
-            grid.Children.Add(textBlock2);
+            var farRangeText = new TextBlock();
+            farRangeText.Text = Grand.DepthUnit.DisplayValueWithUnit(_parent.RangeStart + _parent.Range);
+            farRangeText.FontSize = 14;
+            farRangeText.Foreground = Application.Current.Resources["SolidContrastBrush"] as Brush;
+            farRangeText.Background = Application.Current.Resources["SemitransBackground"] as Brush;
+            farRangeText.VerticalAlignment = VerticalAlignment.Bottom;
+            farRangeText.HorizontalAlignment = HorizontalAlignment.Right;
+            farRangeText.Margin = new Thickness(5, 2, 0, 2);
+            grid.Children.Add(farRangeText);
 
             // Scale lines
             DrawingVisual dv = new DrawingVisual();
