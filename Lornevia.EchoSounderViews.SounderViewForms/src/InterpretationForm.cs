@@ -586,7 +586,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 				// Unboxing needs the exact boxed type, so the value must arrive as an int. Any
 				// other type lands in the catch, and the write-back is skipped.
 				flags=(uint)(int)obj;
-				if((flags & 1) == 0)
+				if((flags & (uint)EditIntStatusBits.RIDF_EXCLUDED) == 0)
 				{
 					SetAssignmentData();
 				}
@@ -617,7 +617,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 			double sa = 0;
 			// totalSa must be set before GetAssignmentData runs, because the relValue setter turns
 			// percentages into absolute sA using owner.totalSa.
-			currentRegion.GetSaValue(ref sa, 0, 0, (Lornevia.CommonAndInterfaces.Interop.OutputShared.EchoIntegrationOutputConstants.SA_CATEGORY)16);
+			currentRegion.GetSaValue(ref sa, 0, 0, Lornevia.CommonAndInterfaces.Interop.OutputShared.EchoIntegrationOutputConstants.SA_CATEGORY.TOTAL);
 			totalSa = sa;
 			labelTatalsA.Text = totalSa.ToString("f0");
 			double dBegin = 0.0, dEnd = 0.0;
@@ -625,7 +625,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 
 			if (enumViewAxis.enumEVAxisPingTime != horizontalAxisEnum)	// get time as reference
 			{ 
-				currentRegion.GetExtension(4, ref objBegin, ref objEnd, ref dBegin, ref dEnd);
+				currentRegion.GetExtension((uint)enumViewAxis.enumEVAxisPingTime, ref objBegin, ref objEnd, ref dBegin, ref dEnd);
 				long llTemp = System.Convert.ToInt64(objBegin);
 				// FromFileTime takes 100 ns ticks since 1601, so the value here is in
 				// milliseconds. For example, 1 ms becomes 10000 ticks.
