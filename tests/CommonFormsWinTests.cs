@@ -324,7 +324,7 @@ namespace Lornevia.Tests
 
         private static void Slide(GlacialList list, int row, int percent)
         {
-            var slider = (UserControl1)list.Items[row].SubItems[2].Control;
+            var slider = (PercentSlider)list.Items[row].SubItems[2].Control;
             ((TrackBar)slider.Controls[0]).Value = percent;
             Application.DoEvents();
         }

@@ -57,7 +57,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 		{
 			private ISpecies species;
 			private GLItem item;
-			private UserControl1 control;
+			private PercentSlider control;
 			private InterpretationControl owner;
 			private NumericUpDown edit;
 
@@ -86,12 +86,12 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 					{
 						this.item = value;
 
-						control = new UserControl1();
+						control = new PercentSlider();
 
 						control.Value = 0.0f;
 						control.Tag = this;
 
-						control.ValueChangedEvent += new UserControl1.ValueChangedEventHandler(AssignmentChangedEventHandler);
+						control.ValueChangedEvent += new PercentSlider.ValueChangedEventHandler(AssignmentChangedEventHandler);
 
 						// Sub-item 1 is the Purpose column, 2 is the sA Assignment slider and 3 is
 						// the Abs editor, in the column order set in InitializeComponent.

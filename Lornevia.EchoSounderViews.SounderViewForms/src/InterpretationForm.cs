@@ -731,13 +731,13 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 		#region SpeciesAssignmentInfo class
 		/// <summary>
 		/// One instance per species row. It links the species to its list item and its two editors.
-		/// The percentage lives in the UserControl1 value and the absolute sA in absAssignment.
+		/// The percentage lives in the PercentSlider value and the absolute sA in absAssignment.
 		/// </summary>
 		class SpeciesAssignmentInfo
 		{
 			ISpecies species;
 			GLItem item;
-			UserControl1 control;
+			PercentSlider control;
 			InterpretationForm owner;
 			double absAssignment;
 			int sortOrder;
@@ -763,11 +763,11 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 					try
 					{
 						item = value;
-						//Create the UserControl1 for the assignment column
-						control = new UserControl1();
+						//Create the PercentSlider for the assignment column
+						control = new PercentSlider();
 						control.Value = 0;
 						control.Tag = this;
-						control.ValueChangedEvent +=new UserControl1.ValueChangedEventHandler(AssignmentChangedEventHandler);
+						control.ValueChangedEvent +=new PercentSlider.ValueChangedEventHandler(AssignmentChangedEventHandler);
 						// SubItems 1, 2 and 3 are the Purpose, sA Assignment and Abs columns. The
 						// item needs at least four subitems.
 						item.SubItems[2].Control = control;

@@ -7,7 +7,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
     /// The percent slider of an interpretation row (0 to 100). Moving the slider raises
     /// ValueChangedEvent; setting Value from code does not.
     /// </summary>
-    public class UserControl1 : UserControl
+    public class PercentSlider : UserControl
     {
         public delegate void ValueChangedEventHandler(object sender, EventArgs args);
 
@@ -17,7 +17,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
         private float value;
         private bool settingValue;
 
-        public UserControl1()
+        public PercentSlider()
         {
             trackBar.Minimum = 0;
             trackBar.Maximum = 100;
