@@ -8,13 +8,13 @@ using Lornevia.CommonAndInterfaces.Interop.NotifyCommunication;
 
 namespace Lornevia.PerformancePrediction.TdElementInfo
 {
-    public class MyUdpClientDerivedClass : UdpClient
+    public class BiteUdpClient : UdpClient
     {
         /// <summary>
         /// A null or empty ip binds to all local interfaces. Any other value must parse as an IP
         /// address or the constructor throws.
         /// </summary>
-        public MyUdpClientDerivedClass(string ip, int port)
+        public BiteUdpClient(string ip, int port)
         {
             IPEndPoint ipep;
             if (String.IsNullOrEmpty(ip))
@@ -51,7 +51,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
         int _biteReceivePort = 23400;
 
         private Thread receiveBITEThread;
-        private MyUdpClientDerivedClass receiveBITEUdpClient;
+        private BiteUdpClient receiveBITEUdpClient;
 
         /// <summary>
         /// A single instance fills amplitude samples across datagrams until a datagram with the
@@ -326,7 +326,7 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
         {
             try
             {
-                receiveBITEUdpClient = new MyUdpClientDerivedClass(BITEReceiveIP, BITEReceivePort);
+                receiveBITEUdpClient = new BiteUdpClient(BITEReceiveIP, BITEReceivePort);
                 IPEndPoint remoteEp = null;
                 // Receive blocks until a datagram arrives. Closing the client from another thread
                 // ends the loop through an exception.
