@@ -260,7 +260,7 @@ namespace Lornevia.EchoSounderProcessing.SphereCalculationsMgr
             {
                 // Child storages are renamed on every save, so three spheres are written as
                 // Sphere1, Sphere2 and Sphere3 whatever names they were loaded from.
-                string storageName = "Sphere" + ((int)(n + 1));
+                string storageName = "Sphere" + (n + 1);
                 hParStg3.AppendStorageAndNavigateInto(storageName);
                 ISphere sphere = _listOfSpheres[i];
                 // A null entry still gets an empty child storage, so the numbering stays in step

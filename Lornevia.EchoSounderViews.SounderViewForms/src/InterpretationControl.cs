@@ -799,7 +799,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 				if(enumViewAxis.TIME != this.horizontalAxisEnum)
 				{
 					currentRegion.GetExtension((uint) enumViewAxis.TIME, ref origStart, ref origEnd, ref origVal1, ref origVal2);
-					long ll = System.Convert.ToInt64( (object) origStart);
+					long ll = System.Convert.ToInt64( origStart);
 					DateTime stime = DateTime.FromFileTime(ll*10000);
 					stime = TimeZone.CurrentTimeZone.ToLocalTime(stime);
 				}
@@ -814,7 +814,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 					case enumViewAxis.TIME:
 						if(origStart != null)
 						{
-							long ll = System.Convert.ToInt64( (object) origStart);
+							long ll = System.Convert.ToInt64( origStart);
 							// The value is scaled by 10000 before FromFileTime, which counts
 							// 100-ns ticks since 1601. One unit of the stored value is therefore 1
 							// ms.
@@ -824,7 +824,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 						}
 						if(origEnd != null)
 						{
-							long ll = System.Convert.ToInt64( (object) origEnd);
+							long ll = System.Convert.ToInt64( origEnd);
 							DateTime etime = DateTime.FromFileTime(ll*10000);
 							etime = TimeZone.CurrentTimeZone.ToLocalTime(etime);
 							endString = etime.ToLongDateString();

@@ -438,7 +438,7 @@ namespace Lornevia.EchoSounderViews.SounderViewForms
 			{
 				// The cast to object makes this a reference comparison, so only a different region
 				// object triggers a reload.
-				if ((object)currentRegion != (object)args.attributeValue)
+				if ((object)currentRegion != args.attributeValue)
 					SetNewRegion(args.attributeValue);
 			}
 			// Passing null re-reads the current region instead of replacing it.

@@ -3287,38 +3287,38 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
          _rootState = new ParamStg(pUnkStateContext);
          if (_rootState.IsOk)
          {
-            debugFlag.Set((int)_rootState.GetLongValue(General.DebugFlagString, debugFlag));
+            debugFlag.Set(_rootState.GetLongValue(General.DebugFlagString, debugFlag));
             biomassScaleFactor.Set(_rootState.GetDoubleValue(biomassScaleFactor.Name, biomassScaleFactor));
-            thresholdIndex.Set((int)_rootState.GetLongValue(thresholdIndex.Name, thresholdIndex));
-            axisLabel.Set((int)_rootState.GetLongValue(axisLabel.Name, axisLabel));
+            thresholdIndex.Set(_rootState.GetLongValue(thresholdIndex.Name, thresholdIndex));
+            axisLabel.Set(_rootState.GetLongValue(axisLabel.Name, axisLabel));
             axisLabelRelative.Set(_rootState.GetLongValue(axisLabelRelative.Name, axisLabelRelative ? 1 : 0) != 0);
-            advanceSpeed.Set((int)_rootState.GetLongValue(advanceSpeed.Name, advanceSpeed));
-            pingSpan.Set((int)_rootState.GetLongValue(pingSpan.Name, pingSpan));
-            timeSpan.Set((int)_rootState.GetLongValue(timeSpan.Name, timeSpan));
+            advanceSpeed.Set(_rootState.GetLongValue(advanceSpeed.Name, advanceSpeed));
+            pingSpan.Set(_rootState.GetLongValue(pingSpan.Name, pingSpan));
+            timeSpan.Set(_rootState.GetLongValue(timeSpan.Name, timeSpan));
             distanceSpan.Set(_rootState.GetDoubleValue(distanceSpan.Name, distanceSpan));
-            horizontalAxis.Set((int)_rootState.GetLongValue(horizontalAxis.Name, horizontalAxis));
+            horizontalAxis.Set(_rootState.GetLongValue(horizontalAxis.Name, horizontalAxis));
             // Applies the ping compression for the restored axis at once, since Set alone does not
             // run InternalParameterChanged here.
             InternalParameterChanged(horizontalAxis.Name);
             // Add before bottnom line since it has to be restored when a parameter change notification is sent
-            bottomLine.Set((int)_rootState.GetLongValue(bottomLine.Name, bottomLine));
+            bottomLine.Set(_rootState.GetLongValue(bottomLine.Name, bottomLine));
 
             showBiomass.Set(_rootState.GetBoolValue(showBiomass.Name, showBiomass));
 
             LoadBoolState(showTrawl);
 
-            showAnnotation.Set((int)_rootState.GetLongValue(showAnnotation.Name, showAnnotation));
+            showAnnotation.Set(_rootState.GetLongValue(showAnnotation.Name, showAnnotation));
 
             LoadBoolState(depthMarkerEnabled);
             LoadBoolState(upwardLooking);
 
-            tickEnabled.Set((int)_rootState.GetLongValue(tickEnabled.Name, tickEnabled));
+            tickEnabled.Set(_rootState.GetLongValue(tickEnabled.Name, tickEnabled));
             otherViewDisplay.Set(_rootState.GetBoolValue(otherViewDisplay.Name, otherViewDisplay));
             // Called directly so the border lines and subscriptions match the restored value even
             // when it did not change.
             InternalParameterChanged(otherViewDisplay.Name);
 
-            _rangeScaleNumber.Set((int)_rootState.GetLongValue(_rangeScaleNumber.Name, _rangeScaleNumber));
+            _rangeScaleNumber.Set(_rootState.GetLongValue(_rangeScaleNumber.Name, _rangeScaleNumber));
             _rangeScaleActive.Set(_rootState.GetBoolValue(_rangeScaleActive.Name, _rangeScaleActive));
             InternalParameterChanged(_rangeScaleNumber.Name);
 

@@ -385,7 +385,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             {
                 if (IsVisible || !_closeOnHide)
                 {
-                    IFanSubscriber subscriber = (IFanSubscriber)_controller.Unsubscribe(String.Empty, _pingId);
+                    IFanSubscriber subscriber = _controller.Unsubscribe(String.Empty, _pingId);
                     if (subscriber != null)
                     {
                         subscriber.FanParcel -= ControllerFanParcel;
@@ -458,7 +458,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             }
             else
             {
-                IFanSubscriber subscriber = (IFanSubscriber)this._controller.Unsubscribe(String.Empty, _pingId);
+                IFanSubscriber subscriber = this._controller.Unsubscribe(String.Empty, _pingId);
                 _controller.PingStartEvent -= ControllerPingStartEvent;
                 if (sonarEchogram)
                 {

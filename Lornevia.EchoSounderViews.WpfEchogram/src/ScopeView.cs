@@ -76,7 +76,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
             InitializeComponent();
 
             SizeChanged += ScopeView_SizeChanged;
-            paramProv.Add(debug.Initialize(ParameterText.General.DebugFlagString, "Enable output of debug messages", (int)0));
+            paramProv.Add(debug.Initialize(ParameterText.General.DebugFlagString, "Enable output of debug messages", 0));
             paramProv.Add(bottomExpansion.Initialize(EKText.EchogramTypeString, "Surface echogram(0) or bottom expansion(1)", 0));
         }
 

@@ -654,10 +654,10 @@ namespace Lornevia.EquipmentManagement.Trawl
             {
                 if (p.serialPort == port)
                 {
-                    if ("None" == (string)p.GetValue()) 
+                    if ("None" == p.GetValue()) 
                         return true;
 
-                    if ((string)p.GetValue() == protocol )
+                    if (p.GetValue() == protocol )
                         return true;
 
                     string portUsers = null;
@@ -665,7 +665,7 @@ namespace Lornevia.EquipmentManagement.Trawl
                     if (paramSetSensorPorts != null)
                     foreach (SensorPortParameter sp in paramSetSensorPorts.Parameters)
                     {
-                        if (((string)sp.GetValue()) == port)
+                        if (sp.GetValue() == port)
                         {
                             if (null == portUsers)
                                 portUsers = sp.sensor;

@@ -124,8 +124,8 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
             }
             else
             {
-                specialProcessing = (SpecialProcessingType)NoneSpecialProcessing;
-                elementSampleMethod = (ElementSampleMethodType)NoneElementSampleMethod;
+                specialProcessing = NoneSpecialProcessing;
+                elementSampleMethod = NoneElementSampleMethod;
             }
             topLevelManager.SetInfo("BScanActive", bITEMode);
             startSample = StartSample;
@@ -600,8 +600,8 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 }
                 else
                 {
-                    specialProcessing = (SpecialProcessingType)NoneSpecialProcessing;
-                    elementSampleMethod = (ElementSampleMethodType)NoneElementSampleMethod;
+                    specialProcessing = NoneSpecialProcessing;
+                    elementSampleMethod = NoneElementSampleMethod;
                 }
                 topLevelManager.SetInfo("BScanActive", bITEMode);
                 // The mode is sent only to proxies that are already bound. Before that,
@@ -1188,8 +1188,8 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
             }
             // A pixel is mapped to an element and sample the same way the bitmap is drawn, with
             // sample 0 at the bottom row.
-            var elementNo = ElementNumber((int)(e.X / duplicateElementPixels));
-            int sampNo = (int)((pictureBox1.Height - e.Y - 1) / duplicateSamplePixels);
+            var elementNo = ElementNumber(e.X / duplicateElementPixels);
+            int sampNo = (pictureBox1.Height - e.Y - 1) / duplicateSamplePixels;
             if (sampNo >= 0 && sampNo < sampleArray.NoOfSamples && elementNo >= 0 && elementNo < sampleArray.NumberOfElements)
             {
                 float sampleValue = sampleArray.f[elementNo, sampNo];

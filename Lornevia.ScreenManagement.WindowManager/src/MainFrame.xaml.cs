@@ -1018,7 +1018,7 @@ namespace Lornevia.ScreenManagement.WindowManager
                     _componentContainer.ShutdownComponents();
                     Application.Current.Shutdown();
                 }
-                return (object)null;
+                return null;
             }, null);
         }
 

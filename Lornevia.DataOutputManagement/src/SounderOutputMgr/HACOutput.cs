@@ -373,8 +373,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             paramProv.Add(echoTraceMaxPhaseDev.Initialize(EKText.MaxPhaseDeviationString, "Max. Phase Deviation", (double)0));
             paramProv.Add(echoTraceMaxGainComp.Initialize(EKText.MaxGainCompensationString, "Max. Gain Compensation", (double)0));
             paramProv.Add(echoTraceMinSpacing.Initialize(EKText.MinSpacingString, "Min. Spacing", (double)0));
-            paramProv.Add(maxFileSize.Initialize(maxFileSizeString, "Max. size of HAC file", (int)0));
-            paramProv.Add(debug.Initialize("Debug", "Enable output of debug messages", (int)0));
+            paramProv.Add(maxFileSize.Initialize(maxFileSizeString, "Max. size of HAC file", 0));
+            paramProv.Add(debug.Initialize("Debug", "Enable output of debug messages", 0));
         }
 
         #region IObjectInfo Interface
@@ -1839,7 +1839,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             // ByValTStr fixes the field at 40 bytes, so a longer version string is cut to fit.
             structEK60EchoSounderTuple.Remarks = applicationVersion;
             structEK60EchoSounderTuple.TupleAttribute = 0;
-            structEK60EchoSounderTuple.BackLink = (UInt32)(structEK60EchoSounderTuple.TupleSize + 10);
+            structEK60EchoSounderTuple.BackLink = structEK60EchoSounderTuple.TupleSize + 10;
             byte[] buf = RawSerializing.Serialize(structEK60EchoSounderTuple);
             WriteBufferToFile(buf);
         }
@@ -1904,7 +1904,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 structEK60ChannelTuple.BottomDetectionMinimumLevel = Convert.ToInt32(channel.bottomDetectionBackstepMinimumLevel * 10000);
                 structEK60ChannelTuple.Remarks = "ChannelTuple comment";
                 structEK60ChannelTuple.TupleAttribute = 0;
-                structEK60ChannelTuple.BackLink = (UInt32)(structEK60ChannelTuple.TupleSize + 10);
+                structEK60ChannelTuple.BackLink = structEK60ChannelTuple.TupleSize + 10;
                 byte[] buf = RawSerializing.Serialize(structEK60ChannelTuple);
                 WriteBufferToFile(buf);
             }
@@ -2005,7 +2005,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 structPingU16Tuple.TupleAttribute = 0;
                 // In every tuple here, BackLink equals TupleSize + 10, which is the full
                 // serialized byte count of the tuple. For example, a TupleSize of 622 gives 632.
-                structPingU16Tuple.BackLink = (uint)(structPingU16Tuple.TupleSize + 10);
+                structPingU16Tuple.BackLink = structPingU16Tuple.TupleSize + 10;
 
                 // This is the byte count of the trailing TupleAttribute and BackLink fields, which
                 // are moved to after the appended data.
@@ -2048,7 +2048,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             structStandardPositionTuple.Latitude = (Int32)(latitude * 1000000);
             structStandardPositionTuple.Longitude = (Int32)(longitude * 1000000);
             structStandardPositionTuple.TupleAttribute = 0;
-            structStandardPositionTuple.BackLink = (UInt32)(structStandardPositionTuple.TupleSize + 10);
+            structStandardPositionTuple.BackLink = structStandardPositionTuple.TupleSize + 10;
             byte[] buf = RawSerializing.Serialize(structStandardPositionTuple);
             WriteBufferToFile(buf);
         }
@@ -2096,7 +2096,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             for (int i = 0; i < size; i++)
                 structSignatureTuple.AcquisitionSWId += ((UInt32)applicationName[i] << (i * 8));
             structSignatureTuple.TupleAttribute = 0;
-            structSignatureTuple.BackLink = (UInt32)(structSignatureTuple.TupleSize + 10);
+            structSignatureTuple.BackLink = structSignatureTuple.TupleSize + 10;
             byte[] buf = RawSerializing.Serialize(structSignatureTuple);
             WriteBufferToFile(buf);
         }
@@ -2117,7 +2117,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             // The mode comes from enumFileClosingMode: Manual = 0, Automatic = 1, Error = 2.
             structEndOfFileTuple.ClosingMode = (UInt16)closingMode; // 0: by the user, 1: auto by HACOutputMgr COM object
             structEndOfFileTuple.TupleAttribute = 0;
-            structEndOfFileTuple.BackLink = (UInt32)(structEndOfFileTuple.TupleSize + 10);
+            structEndOfFileTuple.BackLink = structEndOfFileTuple.TupleSize + 10;
             byte[] buf = RawSerializing.Serialize(structEndOfFileTuple);
             WriteBufferToFile(buf);
         }
@@ -2143,7 +2143,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 singleTargetParametersSubChannelTuple.MaximumPhaseCompensation = (UInt16)((double)echoTraceMaxPhaseDev * 100);
                 singleTargetParametersSubChannelTuple.Remarks = "SingleTarget Par SC comment";
                 singleTargetParametersSubChannelTuple.TupleAttribute = 0;
-                singleTargetParametersSubChannelTuple.BackLink = (UInt32)(singleTargetParametersSubChannelTuple.TupleSize + 10);
+                singleTargetParametersSubChannelTuple.BackLink = singleTargetParametersSubChannelTuple.TupleSize + 10;
                 byte[] buf = RawSerializing.Serialize(singleTargetParametersSubChannelTuple);
                 WriteBufferToFile(buf);
             }
@@ -2187,7 +2187,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     singleTargetTuple.BottomRange = int.MaxValue;
                 singleTargetTuple.NoOfDetectedSingleTargets = noOfTraces;
                 singleTargetTuple.TupleAttribute = 0;
-                singleTargetTuple.BackLink = (uint)(singleTargetTuple.TupleSize + 10);
+                singleTargetTuple.BackLink = singleTargetTuple.TupleSize + 10;
 
                 int backLinkSiz = sizeof(Int32) + sizeof(UInt32); // TupleAttribute and BackLink
                 byte[] buf1 = RawSerializing.Serialize(singleTargetTuple);

@@ -108,7 +108,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr.IppWrappers
             {
                 var elements = _elements;
                 if (elements != null)
-                    re = (float)elements[index].re;
+                    re = elements[index].re;
             }
             return re;
         }
@@ -120,7 +120,7 @@ namespace Lornevia.EchoSounderProcessing.WBTFilterMgr.IppWrappers
             {
                 var elements = _elements;
                 if (elements != null)
-                    im = (float)elements[index].im;
+                    im = elements[index].im;
             }
             return im;
         }

@@ -808,7 +808,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 _bottomDetectorActive.Set(1);
             }
 
-            _bottomDetectorActive.Set((int)ps.GetLongValue(_bottomDetectorActive.Name, _bottomDetectorActive));
+            _bottomDetectorActive.Set(ps.GetLongValue(_bottomDetectorActive.Name, _bottomDetectorActive));
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
         public HistoryProvider(EchogramDataModel parent)
         {
             _parent = parent;
-            _axisMarks = new AxisMarks(EngineeringUnitHelper.Depth as CommonAndInterfaces.Utility.IEngineeringUnit, true);
+            _axisMarks = new AxisMarks(EngineeringUnitHelper.Depth, true);
         }
 
         internal void Release()

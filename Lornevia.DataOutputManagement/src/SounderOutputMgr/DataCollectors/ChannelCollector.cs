@@ -259,7 +259,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             IOwnShipTransducerDepth ownShipTransducerDepthM = _ownShipManager as IOwnShipTransducerDepth;
             if (ownShipTransducerDepthM != null)
             {
-                var transducer = ownShipTransducerDepthM.GetTransducer(channelInfo.ChannelId) as ITransducer2;
+                var transducer = ownShipTransducerDepthM.GetTransducer(channelInfo.ChannelId);
                 // With no transducer the channel is treated as a surface echogram. For an
                 // orientation not listed below, EchogramType and SideScanSide keep ChannelInfo's
                 // defaults.

@@ -492,7 +492,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             configurationHeader = new StructConfigurationHeader();
 
             datagramHeader.lDatagramType = lConfigurationDatagramType;
-            datagramHeader.ftTime = (ulong)pingInfo.PingTime;
+            datagramHeader.ftTime = pingInfo.PingTime;
 
             // The 128-character survey name field is left unset for names of 128 characters or
             // more.
@@ -583,7 +583,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             sampleHeader = new StructSampleHeader();
 
             datagramHeader.lDatagramType = lSampleDatagramType;
-            datagramHeader.ftTime = (ulong) channelInfo.PingTime; 
+            datagramHeader.ftTime = channelInfo.PingTime; 
 
             // Channel number is cast to short, so it must stay within the short range.
             sampleHeader.nChannel = (short) channelNumber;

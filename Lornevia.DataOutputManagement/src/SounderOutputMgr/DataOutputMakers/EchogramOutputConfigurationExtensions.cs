@@ -53,8 +53,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             config.RangeBottomStart = stateStorage.GetValue("RangeBottomStart", (double)0);
             config.RangeSurface = stateStorage.GetValue("RangeSurface", (double)0);
             config.RangeSurfaceStart = stateStorage.GetValue("RangeSurfaceStart", (double)0);
-            config.EchogramBottomCount = stateStorage.GetValue("EchogramBottomCount", (int)0);
-            config.EchogramSurfaceCount = stateStorage.GetValue("EchogramSurfaceCount", (int)0);
+            config.EchogramBottomCount = stateStorage.GetValue("EchogramBottomCount", 0);
+            config.EchogramSurfaceCount = stateStorage.GetValue("EchogramSurfaceCount", 0);
         }
 
         public static void SaveState(this EchogramOutputConfiguration dstConfig,  IHierarchicalParameterStg2 stateStorage)

@@ -455,7 +455,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
             xtfPingChanHeader.Reserved2 = 0;
             xtfPingChanHeader.FixedVSOP = 0;
 
-            return (byte[])RawSerializing.Serialize(xtfPingChanHeader);
+            return RawSerializing.Serialize(xtfPingChanHeader);
         }
 
         /// <summary>
