@@ -476,153 +476,153 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     this.CheckOpenCloseSubscriptions();
                     return;
                 }
-                foreach (Channel channel2 in this.channelList)
+                foreach (Channel channel in this.channelList)
                 {
                     // The list position gives the channel index used in the datagram text. The
                     // datagram shows it 1-based.
-                    int num3 = this.channelList.IndexOf(channel2);
-                    if (lCookie == channel2.absorptionCoefficientCookie)
+                    int channelIndex = this.channelList.IndexOf(channel);
+                    if (lCookie == channel.absorptionCoefficientCookie)
                     {
                         flag = true;
-                        channel2.absorptionCoefficient = (double)vPar;
+                        channel.absorptionCoefficient = (double)vPar;
                         // Absorption, bandwidth, power and pulse length are only reported when
                         // they are positive. Zero or negative updates are stored but not sent.
-                        if (channel2.absorptionCoefficient > 0.0)
+                        if (channel.absorptionCoefficient > 0.0)
                         {
-                            this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500AbsorptionCoefficient);
+                            this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500AbsorptionCoefficient);
                         }
                         continue;
                     }
-                    if (lCookie == channel2.angleOffsetAlongshipCookie)
+                    if (lCookie == channel.angleOffsetAlongshipCookie)
                     {
                         flag = true;
-                        channel2.angleOffsetAlongship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500AlongshipOffset);
+                        channel.angleOffsetAlongship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500AlongshipOffset);
                         continue;
                     }
-                    if (lCookie == channel2.angleOffsetAthwartshipCookie)
+                    if (lCookie == channel.angleOffsetAthwartshipCookie)
                     {
                         flag = true;
-                        channel2.angleOffsetAthwartship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500AthwartshipOffset);
+                        channel.angleOffsetAthwartship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500AthwartshipOffset);
                         continue;
                     }
-                    if (lCookie == channel2.angleSensitivityAlongshipCookie)
+                    if (lCookie == channel.angleSensitivityAlongshipCookie)
                     {
                         flag = true;
-                        channel2.angleSensitivityAlongship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500AngleSensitivityAlong);
+                        channel.angleSensitivityAlongship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500AngleSensitivityAlong);
                         continue;
                     }
-                    if (lCookie == channel2.angleSensitivityAthwartshipCookie)
+                    if (lCookie == channel.angleSensitivityAthwartshipCookie)
                     {
                         flag = true;
-                        channel2.angleSensitivityAthwartship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500AngleSensitivtyAthwart);
+                        channel.angleSensitivityAthwartship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500AngleSensitivtyAthwart);
                         continue;
                     }
-                    if (lCookie == channel2.bandWidthCookie)
+                    if (lCookie == channel.bandWidthCookie)
                     {
                         flag = true;
-                        channel2.bandWidth = (double)vPar;
-                        if (channel2.bandWidth > 0.0)
+                        channel.bandWidth = (double)vPar;
+                        if (channel.bandWidth > 0.0)
                         {
-                            this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500BandWidth);
+                            this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500BandWidth);
                         }
                         continue;
                     }
-                    if (lCookie == channel2.beamWidthAlongshipCookie)
+                    if (lCookie == channel.beamWidthAlongshipCookie)
                     {
                         flag = true;
-                        channel2.beamWidthAlongship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500BeamWidthAlong);
+                        channel.beamWidthAlongship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500BeamWidthAlong);
                         continue;
                     }
-                    if (lCookie == channel2.beamWidthAthwartshipCookie)
+                    if (lCookie == channel.beamWidthAthwartshipCookie)
                     {
                         flag = true;
-                        channel2.beamWidthAthwartship = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500BeamWidthAthwart);
+                        channel.beamWidthAthwartship = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500BeamWidthAthwart);
                         continue;
                     }
-                    if (lCookie == channel2.equivalentBeamAngleCookie)
+                    if (lCookie == channel.equivalentBeamAngleCookie)
                     {
                         flag = true;
-                        channel2.equivalentBeamAngle = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500TwoWayBeamAngle);
+                        channel.equivalentBeamAngle = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500TwoWayBeamAngle);
                         continue;
                     }
-                    if (lCookie == channel2.frequencyCookie)
+                    if (lCookie == channel.frequencyCookie)
                     {
                         flag = true;
-                        channel2.frequency = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500Frequency);
+                        channel.frequency = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500Frequency);
                         continue;
                     }
-                    if (lCookie == channel2.gainCookie)
+                    if (lCookie == channel.gainCookie)
                     {
                         flag = true;
-                        channel2.gain = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500TSTransducerGain);
+                        channel.gain = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500TSTransducerGain);
                         continue;
                     }
-                    if (lCookie == channel2.modeCookie)
+                    if (lCookie == channel.modeCookie)
                     {
                         flag = true;
-                        channel2.modeIndex = Convert.ToInt16(vPar);
+                        channel.modeIndex = Convert.ToInt16(vPar);
                         // An out-of-range mode index falls back to 0, so the mode name lookup can
                         // never index outside the array.
-                        if ((channel2.modeIndex < 0) || (channel2.modeIndex >= channel2.mode.Length))
+                        if ((channel.modeIndex < 0) || (channel.modeIndex >= channel.mode.Length))
                         {
-                            channel2.modeIndex = 0;
+                            channel.modeIndex = 0;
                         }
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500ChannelMode);
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500ChannelMode);
                         continue;
                     }
-                    if (lCookie == channel2.powerCookie)
+                    if (lCookie == channel.powerCookie)
                     {
                         flag = true;
-                        channel2.power = (double)vPar;
-                        if (channel2.power > 0.0)
+                        channel.power = (double)vPar;
+                        if (channel.power > 0.0)
                         {
-                            this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500MaxPower);
-                        }
-                        continue;
-                    }
-                    if (lCookie == channel2.pulseDurationCookie)
-                    {
-                        flag = true;
-                        channel2.pulseDuration = (double)vPar;
-                        if (channel2.pulseDuration > 0.0)
-                        {
-                            this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500PulseLength);
+                            this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500MaxPower);
                         }
                         continue;
                     }
-                    if (lCookie == channel2.saCorrectionCookie)
+                    if (lCookie == channel.pulseDurationCookie)
                     {
                         flag = true;
-                        channel2.saCorrection = (double)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500SvTransducerGain);
+                        channel.pulseDuration = (double)vPar;
+                        if (channel.pulseDuration > 0.0)
+                        {
+                            this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500PulseLength);
+                        }
                         continue;
                     }
-                    if (lCookie == channel2.sampleIntervalCookie)
+                    if (lCookie == channel.saCorrectionCookie)
                     {
                         flag = true;
-                        channel2.sampleInterval = (double)vPar;
+                        channel.saCorrection = (double)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500SvTransducerGain);
+                        continue;
+                    }
+                    if (lCookie == channel.sampleIntervalCookie)
+                    {
+                        flag = true;
+                        channel.sampleInterval = (double)vPar;
                         // The sample interval is reported as a distance, which needs a sound
                         // velocity. No datagram is sent until the velocity is positive.
-                        if ((channel2.sampleInterval > 0.0) && (this.soundVelocity > 0.0))
+                        if ((channel.sampleInterval > 0.0) && (this.soundVelocity > 0.0))
                         {
-                            this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500SampleInterval);
+                            this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500SampleInterval);
                         }
                         continue;
                     }
-                    if (lCookie == channel2.transducerNameCookie)
+                    if (lCookie == channel.transducerNameCookie)
                     {
                         flag = true;
-                        channel2.transducerName = (string)vPar;
-                        this.SendParameterTransceiverDatagram(dwlTime, num3, "PE", EK500TransducerType);
+                        channel.transducerName = (string)vPar;
+                        this.SendParameterTransceiverDatagram(dwlTime, channelIndex, "PE", EK500TransducerType);
                     }
                 }
                 if (!flag && ((int)this.debug != 0))
@@ -661,27 +661,27 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
         {
             try
             {
-                ulong num;
+                ulong pingTime;
                 foreach (Channel channel in this.channelList)
                 {
                     int nChannelNumber = this.channelList.IndexOf(channel);
                     if (lCookie == channel.bottomDetectionCookie)
                     {
-                        num = 0L;
+                        pingTime = 0L;
                         unsafe
                         {
-                            fixed (byte* numRef = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
                                 // Every data buffer starts with an 8-byte FILETIME ping time. The
                                 // bottom detection payload then holds the depth at offset 8 and
                                 // the reflectivity at offset 16, so it needs at least 24 bytes.
-                                num = (ulong)(*((long*)numRef));
-                                channel.bottomDepth = *((double*)(numRef + 8));
-                                channel.bottomReflectivity = *((double*)(numRef + 0x10));
+                                pingTime = (ulong)(*((long*)bufferStart));
+                                channel.bottomDepth = *((double*)(bufferStart + 8));
+                                channel.bottomReflectivity = *((double*)(bufferStart + 0x10));
                             }
                         }
                         // The datagram channel number is 1-based, while the list index is 0-based.
-                        this.SendDepthDatagram(nChannelNumber + 1, num, channel.bottomDepth, channel.bottomReflectivity);
+                        this.SendDepthDatagram(nChannelNumber + 1, pingTime, channel.bottomDepth, channel.bottomReflectivity);
                         continue;
                     }
                     if (lCookie == channel.echogramSurfaceCookie)
@@ -691,9 +691,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         channel.surfaceEchogramSize = pBuf.Length - 8;
                         unsafe
                         {
-                            fixed (byte* numRef2 = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
-                                channel.echogramPingTime = (ulong)(*((long*)numRef2));
+                                channel.echogramPingTime = (ulong)(*((long*)bufferStart));
                             }
                         }
                         Array.Copy(pBuf, 8, channel.surfaceEchogram, 0, channel.surfaceEchogramSize);
@@ -708,9 +708,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         channel.bottomEchogramSize = pBuf.Length - 8;
                         unsafe
                         {
-                            fixed (byte* numRef3 = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
-                                channel.echogramPingTime = (ulong)(*((long*)numRef3));
+                                channel.echogramPingTime = (ulong)(*((long*)bufferStart));
                             }
                         }
                         // The bottom echogram is only stored here. It goes out with the next
@@ -720,42 +720,42 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     }
                     if (lCookie == channel.echoTraceCookie)
                     {
-                        num = 0L;
+                        pingTime = 0L;
                         int bstrTableLength = pBuf.Length - 8;
                         unsafe
                         {
-                            fixed (byte* numRef4 = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
-                                num = (ulong)(*((long*)numRef4));
+                                pingTime = (ulong)(*((long*)bufferStart));
                             }
                         }
                         byte[] traceBuffer = new byte[bstrTableLength];
                         Array.Copy(pBuf, 8, traceBuffer, 0, bstrTableLength);
-                        this.SendEchoTraceDatagram(nChannelNumber + 1, num, traceBuffer);
+                        this.SendEchoTraceDatagram(nChannelNumber + 1, pingTime, traceBuffer);
                         continue;
                     }
                     if (lCookie == channel.sampleDataAngleCookie)
                     {
-                        num = 0L;
+                        pingTime = 0L;
                         if (pBuf.Length >= 8)
                         {
-                            int num4 = pBuf.Length - 8;
+                            int dataLength = pBuf.Length - 8;
                             unsafe
                             {
-                                fixed (byte* numRef5 = pBuf)
+                                fixed (byte* bufferStart = pBuf)
                                 {
-                                    num = (ulong)(*((long*)numRef5));
+                                    pingTime = (ulong)(*((long*)bufferStart));
                                 }
                             }
-                            byte[] sampleData = new byte[num4];
-                            for (int i = 0; i < num4; i++)
+                            byte[] sampleData = new byte[dataLength];
+                            for (int i = 0; i < dataLength; i++)
                             {
                                 // Each angle byte is signed and is re-encoded one byte at a time,
                                 // so the output length equals the input length.
                                 sbyte angle = (sbyte)pBuf[i + 8];
                                 sampleData[i] = (byte)Convert2EK500Angle(angle);
                             }
-                            this.SendSampleDatagram(nChannelNumber + 1, num, sampleData, "B");
+                            this.SendSampleDatagram(nChannelNumber + 1, pingTime, sampleData, "B");
                         }
                         else if ((int)this.debug != 0)
                         {
@@ -765,20 +765,20 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     }
                     if (lCookie == channel.sampleDataPowerCookie)
                     {
-                        num = 0L;
+                        pingTime = 0L;
                         if (pBuf.Length >= 8)
                         {
-                            int num5 = pBuf.Length - 8;
+                            int dataLength = pBuf.Length - 8;
                             unsafe
                             {
-                                fixed (byte* numRef6 = pBuf)
+                                fixed (byte* bufferStart = pBuf)
                                 {
-                                    num = (ulong)(*((long*)numRef6));
+                                    pingTime = (ulong)(*((long*)bufferStart));
                                 }
                             }
-                            byte[] buffer4 = new byte[num5];
-                            Array.Copy(pBuf, 8, buffer4, 0, num5);
-                            this.SendSampleDatagram(nChannelNumber + 1, num, buffer4, "W");
+                            byte[] sampleBytes = new byte[dataLength];
+                            Array.Copy(pBuf, 8, sampleBytes, 0, dataLength);
+                            this.SendSampleDatagram(nChannelNumber + 1, pingTime, sampleBytes, "W");
                         }
                         else if ((int)this.debug != 0)
                         {
@@ -788,23 +788,23 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     }
                     if (lCookie == channel.sampleDataComplexCookie)
                     {
-                        num = 0L;
+                        pingTime = 0L;
                         if (pBuf.Length >= 8)
                         {
                             // Complex data begins at byte 20, so the 12 bytes that follow the
                             // 8-byte time are not sent. This branch checks for at least 8 bytes.
                             int srcOffset = 0x14;
-                            int num7 = pBuf.Length - srcOffset;
+                            int dataLength = pBuf.Length - srcOffset;
                             unsafe
                             {
-                                fixed (byte* numRef7 = pBuf)
+                                fixed (byte* bufferStart = pBuf)
                                 {
-                                    num = (ulong)(*((long*)numRef7));
+                                    pingTime = (ulong)(*((long*)bufferStart));
                                 }
                             }
-                            byte[] buffer5 = new byte[num7];
-                            Array.Copy(pBuf, srcOffset, buffer5, 0, num7);
-                            this.SendSampleDatagram(nChannelNumber + 1, num, buffer5, "X");
+                            byte[] sampleBytes = new byte[dataLength];
+                            Array.Copy(pBuf, srcOffset, sampleBytes, 0, dataLength);
+                            this.SendSampleDatagram(nChannelNumber + 1, pingTime, sampleBytes, "X");
                         }
                         else if ((int)this.debug != 0)
                         {
@@ -814,33 +814,33 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     }
                     if (lCookie == channel.sampleDataSvCookie)
                     {
-                        num = 0L;
-                        int num8 = pBuf.Length - 8;
+                        pingTime = 0L;
+                        int dataLength = pBuf.Length - 8;
                         unsafe
                         {
-                            fixed (byte* numRef8 = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
-                                num = (ulong)(*((long*)numRef8));
+                                pingTime = (ulong)(*((long*)bufferStart));
                             }
                         }
-                        byte[] buffer7 = new byte[num8];
-                        Array.Copy(pBuf, 8, buffer7, 0, num8);
-                        this.SendSampleDatagram(nChannelNumber + 1, num, buffer7, "V");
+                        byte[] sampleBytes = new byte[dataLength];
+                        Array.Copy(pBuf, 8, sampleBytes, 0, dataLength);
+                        this.SendSampleDatagram(nChannelNumber + 1, pingTime, sampleBytes, "V");
                     }
                     else if (lCookie == channel.sampleDataSpCookie)
                     {
-                        num = 0L;
-                        int num9 = pBuf.Length - 8;
+                        pingTime = 0L;
+                        int dataLength = pBuf.Length - 8;
                         unsafe
                         {
-                            fixed (byte* numRef9 = pBuf)
+                            fixed (byte* bufferStart = pBuf)
                             {
-                                num = (ulong)(*((long*)numRef9));
+                                pingTime = (ulong)(*((long*)bufferStart));
                             }
                         }
-                        byte[] buffer9 = new byte[num9];
-                        Array.Copy(pBuf, 8, buffer9, 0, num9);
-                        this.SendSampleDatagram(nChannelNumber + 1, num, buffer9, "P");
+                        byte[] sampleBytes = new byte[dataLength];
+                        Array.Copy(pBuf, 8, sampleBytes, 0, dataLength);
+                        this.SendSampleDatagram(nChannelNumber + 1, pingTime, sampleBytes, "P");
                     }
                 }
             }
@@ -2868,8 +2868,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 // The text has the form "PE|PR,<HHmmssff>,/TRANSCEIVER MENU/Transceiver-<n>
                 // Menu/<name>=<value>". "PE" marks an update driven by a change, and "PR" marks a
                 // reply to a request.
-                string str = datagramType + "," + gmtTime.ToString("HHmmssff") + ",/TRANSCEIVER MENU/Transceiver-" + (channelIndex + 1).ToString() + " Menu/" + parameter + "=";
-                string str2 = "";
+                string prefix = datagramType + "," + gmtTime.ToString("HHmmssff") + ",/TRANSCEIVER MENU/Transceiver-" + (channelIndex + 1).ToString() + " Menu/" + parameter + "=";
+                string valueText = "";
                 double depth = 0.0;
                 if (this.ownShipManagerTransducerDepth != null)
                 {
@@ -2882,101 +2882,101 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     case "Absorption Coef.":
                         // Absorption is scaled by 1000 and sent with the unit "dBkm". For example,
                         // 0.01 becomes "10.00 dBkm".
-                        str2 = (channel.absorptionCoefficient * 1000.0).ToString("F2", this.cultureInfo) + " dBkm";
+                        valueText = (channel.absorptionCoefficient * 1000.0).ToString("F2", this.cultureInfo) + " dBkm";
                         break;
 
                     case "Alongship Offset":
-                        str2 = channel.angleOffsetAlongship.ToString("F2", this.cultureInfo) + " dg";
+                        valueText = channel.angleOffsetAlongship.ToString("F2", this.cultureInfo) + " dg";
                         break;
 
                     case "Athw.ship Offset":
-                        str2 = channel.angleOffsetAthwartship.ToString("F2", this.cultureInfo) + " dg";
+                        valueText = channel.angleOffsetAthwartship.ToString("F2", this.cultureInfo) + " dg";
                         break;
 
                     case "Angle Sens.Along":
-                        str2 = channel.angleSensitivityAlongship.ToString("F2", this.cultureInfo);
+                        valueText = channel.angleSensitivityAlongship.ToString("F2", this.cultureInfo);
                         break;
 
                     case "Angle Sens.Athw.":
-                        str2 = channel.angleSensitivityAthwartship.ToString("F2", this.cultureInfo);
+                        valueText = channel.angleSensitivityAthwartship.ToString("F2", this.cultureInfo);
                         break;
 
                     case "Bandwidth":
-                        str2 = channel.bandWidth.ToString("F0", this.cultureInfo) + " Hz";
+                        valueText = channel.bandWidth.ToString("F0", this.cultureInfo) + " Hz";
                         break;
 
                     case "3 dB Beamw.Along":
-                        str2 = channel.beamWidthAlongship.ToString("F2", this.cultureInfo) + " dg";
+                        valueText = channel.beamWidthAlongship.ToString("F2", this.cultureInfo) + " dg";
                         break;
 
                     case "3 dB Beamw.Athw.":
-                        str2 = channel.beamWidthAthwartship.ToString("F2", this.cultureInfo) + " dg";
+                        valueText = channel.beamWidthAthwartship.ToString("F2", this.cultureInfo) + " dg";
                         break;
 
                     case "2-Way Beam Angle":
-                        str2 = channel.equivalentBeamAngle.ToString("F2", this.cultureInfo) + " dB";
+                        valueText = channel.equivalentBeamAngle.ToString("F2", this.cultureInfo) + " dB";
                         break;
 
                     case "Frequency":
                         // Frequency is sent in kHz with no decimals. For example, 38000 becomes
                         // "38 kHz".
-                        str2 = (channel.frequency / 1000.0).ToString("F0", this.cultureInfo) + " kHz";
+                        valueText = (channel.frequency / 1000.0).ToString("F0", this.cultureInfo) + " kHz";
                         break;
 
                     case "TS Transd. Gain":
-                        str2 = channel.gain.ToString("F2", this.cultureInfo) + " dB";
+                        valueText = channel.gain.ToString("F2", this.cultureInfo) + " dB";
                         break;
 
                     case "Mode":
                         if ((channel.modeIndex < 0) || (channel.modeIndex >= channel.mode.Length))
                         {
-                            str2 = channel.mode[0];
+                            valueText = channel.mode[0];
                             break;
                         }
-                        str2 = channel.mode[channel.modeIndex];
+                        valueText = channel.mode[channel.modeIndex];
                         break;
 
                     case "Max. Power":
-                        str2 = channel.power.ToString("F0", this.cultureInfo) + " W";
+                        valueText = channel.power.ToString("F0", this.cultureInfo) + " W";
                         break;
 
                     case "Pulse Length":
                         // Pulse length is sent in milliseconds. For example, 0.001024 becomes
                         // "1.024 ms".
-                        str2 = (1000.0 * channel.pulseDuration).ToString("F3", this.cultureInfo) + " ms";
+                        valueText = (1000.0 * channel.pulseDuration).ToString("F3", this.cultureInfo) + " ms";
                         break;
 
                     case "Sv Transd. Gain":
                         // The Sv gain is reported as gain plus the sa correction. For example,
                         // 25.00 + (-0.70) gives "24.30 dB".
-                        str2 = (channel.gain + channel.saCorrection).ToString("F2", this.cultureInfo) + " dB";
+                        valueText = (channel.gain + channel.saCorrection).ToString("F2", this.cultureInfo) + " dB";
                         break;
 
                     case "Sample Interval":
                         {
                             // Sample interval in metres is t * c / 2. For example, 0.000128 s *
                             // 1500 m/s / 2 = 0.0960 m.
-                            double num2 = (channel.sampleInterval * this.soundVelocity) / 2.0;
-                            str2 = num2.ToString("F4", this.cultureInfo) + " m";
+                            double sampleIntervalMetres = (channel.sampleInterval * this.soundVelocity) / 2.0;
+                            valueText = sampleIntervalMetres.ToString("F4", this.cultureInfo) + " m";
                             break;
                         }
                     case "Transducer Depth":
-                        str2 = depth.ToString("F2", this.cultureInfo) + " m";
+                        valueText = depth.ToString("F2", this.cultureInfo) + " m";
                         break;
 
                     case "Transducer Type":
-                        str2 = channel.transducerName;
+                        valueText = channel.transducerName;
                         break;
 
                     default:
                         MsgLog.LogDebugMessage("EthernetOutput:SendParameterTransceiverDatagram: Unknown parameter: " + parameter);
                         // An unknown parameter empties the prefix, so nothing is sent.
-                        str = "";
+                        prefix = "";
                         break;
                 }
-                if (str.Length > 0)
+                if (prefix.Length > 0)
                 {
-                    this.SendBuffer(Encoding.ASCII.GetBytes(str + str2));
+                    this.SendBuffer(Encoding.ASCII.GetBytes(prefix + valueText));
                 }
             }
         }
