@@ -365,7 +365,7 @@ namespace Lornevia.DataOutputManagement.Output
 
         /// <summary>
         /// Each write passes this form, wrapped as an IUnknown, together with a cookie field by
-        /// ref, and NotifyValueChanged matches incoming cookies against those fields. tmpCookie
+        /// ref, and NotifyValueChanged matches incoming cookies against those fields. result
         /// only takes the second ref value, which is then discarded. With the default prefix, a
         /// path reads
         /// "Local/&lt;SounderOutputManagerString&gt;/&lt;HACOutputString&gt;/&lt;name&gt;". If one
@@ -375,19 +375,19 @@ namespace Lornevia.DataOutputManagement.Output
         private void SetParameters(object sender, System.EventArgs e)
         {
             string parent;
-            int tmpCookie = 0;
+            int result = 0;
             try
             {
                 // With no parameter server, Apply and OK send nothing and log nothing.
                 if (parameterServer != null)
                 {
                     parent = serverApplicationPrefix + "/" + EKText.SounderOutputManagerString + "/" + EKText.HACOutputString + "/";
-                    parameterServer.SetParameter_r(parent + EKText.SaveEchoTraceDatagramString, checkBoxEchoTrace.Checked, new UnknownWrapper(this), out saveEchoTraceDatagramCookie, out tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SavePositionTupleString, checkBoxPosition.Checked, new UnknownWrapper(this), out savePositionTupleCookie, out tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataAngleDatagramString, checkBoxSampleDataAngle.Checked, new UnknownWrapper(this), out saveSampleDataAngleDatagramCookie, out tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataPowerDatagramString, checkBoxSampleDataPower.Checked, new UnknownWrapper(this), out saveSampleDataPowerDatagramCookie, out tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSvDatagramString, checkBoxSampleDataSv.Checked, new UnknownWrapper(this), out saveSampleDataSvDatagramCookie, out tmpCookie);
-                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSpDatagramString, checkBoxSampleDataSp.Checked, new UnknownWrapper(this), out saveSampleDataSpDatagramCookie, out tmpCookie);
+                    parameterServer.SetParameter_r(parent + EKText.SaveEchoTraceDatagramString, checkBoxEchoTrace.Checked, new UnknownWrapper(this), out saveEchoTraceDatagramCookie, out result);
+                    parameterServer.SetParameter_r(parent + EKText.SavePositionTupleString, checkBoxPosition.Checked, new UnknownWrapper(this), out savePositionTupleCookie, out result);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataAngleDatagramString, checkBoxSampleDataAngle.Checked, new UnknownWrapper(this), out saveSampleDataAngleDatagramCookie, out result);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataPowerDatagramString, checkBoxSampleDataPower.Checked, new UnknownWrapper(this), out saveSampleDataPowerDatagramCookie, out result);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSvDatagramString, checkBoxSampleDataSv.Checked, new UnknownWrapper(this), out saveSampleDataSvDatagramCookie, out result);
+                    parameterServer.SetParameter_r(parent + EKText.SaveSampleDataSpDatagramString, checkBoxSampleDataSp.Checked, new UnknownWrapper(this), out saveSampleDataSpDatagramCookie, out result);
                 }
             }
             catch (Exception ex)

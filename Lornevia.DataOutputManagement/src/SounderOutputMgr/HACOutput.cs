@@ -1148,7 +1148,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
         /// </summary>
         private void GetChannels()
         {
-            int tmpCookie = 0;
+            int result = 0;
 
             try
             {
@@ -1158,7 +1158,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         MsgLog.LogDebugMessage("HACOutput trying to open already existing Channels subscription!");
                     // '/TransceiverMgr'
                     string trMgrSubsPath = serverApplicationPrefix + "/" + EKText.TransceiverMgrString;
-                    parameterServer.GetParameter_r(trMgrSubsPath + "/" + EKText.ChannelsString, this, ref channelsCookie, ref tmpCookie);
+                    parameterServer.GetParameter_r(trMgrSubsPath + "/" + EKText.ChannelsString, this, ref channelsCookie, ref result);
                 }
 
                 if (debug)
@@ -1189,16 +1189,16 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 return;
             }
 
-            int tmpCookie = 0;
+            int result = 0;
             if (parameterServer != null)
             {
-                parameterServer.Subscribe_r(subsPath, this, out cookie, out tmpCookie);
+                parameterServer.Subscribe_r(subsPath, this, out cookie, out result);
 
                 // A negative status means the subscription failed. The cookie is left as the
                 // server returned it.
-                if (tmpCookie < 0)
+                if (result < 0)
                 {
-                    MsgLog.LogDebugMessage("HACOutput Subscribe on " + server + subsPath + " failed, returned " + tmpCookie);
+                    MsgLog.LogDebugMessage("HACOutput Subscribe on " + server + subsPath + " failed, returned " + result);
                     return;
                 }
                 else if (debug)
