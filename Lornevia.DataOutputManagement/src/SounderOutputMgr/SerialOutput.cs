@@ -497,25 +497,25 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             {
               continue;
             }
-            bool newobject = false;
-            // Despite its name, newobject is true when a port with this name already exists;
+            bool portExists = false;
+            // portExists is true when a port with this name already exists;
             // existing ports are kept so their state and settings survive the change.
             foreach (SerialOutputPort depthport in subObjects)	// Find if we already have an output (keep it in case)
             {
               if (depthport.Name == s)
               {
-                newobject = true;
+                portExists = true;
                 break;
               }
             }
-            if (!newobject)
+            if (!portExists)
             {
-              SerialOutputPort tmp = new SerialOutputPort();
-              tmp.Name = s;
+              SerialOutputPort newPort = new SerialOutputPort();
+              newPort.Name = s;
               // A new port gets its services here because Start is not called again for ports
               // added after the component has started.
-              tmp.AcquireServices(loc.LocateService(typeof(IComponentIntegrator)));
-              subObjects.Add(tmp);
+              newPort.AcquireServices(loc.LocateService(typeof(IComponentIntegrator)));
+              subObjects.Add(newPort);
               // StartOperation is re-run on every port, not only the new one, so existing ports
               // get StartOperation a second time while an operation is active; with currentMode 0
               // nothing is started.
@@ -529,8 +529,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
               }
               // Options are set after the port has been started, so the port runs briefly with its
               // own defaults.
-              tmp.BiomassOption = biomassOption;
-              tmp.HardnessOption = hardnessOption;
+              newPort.BiomassOption = biomassOption;
+              newPort.HardnessOption = hardnessOption;
             }
           }
 
