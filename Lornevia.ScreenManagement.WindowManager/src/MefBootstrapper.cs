@@ -17,13 +17,13 @@ namespace Lornevia.ScreenManagement.WindowManager
     {
         private CompositionContainer _container;
 
-        public MefBootstrapper(List<string> _mefComponentList)
+        public MefBootstrapper(List<string> mefComponentList)
         {
             //Load MEF aggregate catalog
             var catalog = new AggregateCatalog();
             try
             {
-                foreach (var component in _mefComponentList)
+                foreach (var component in mefComponentList)
                 {
                     // Plug-in names resolve against the current working directory, not the
                     // executable's folder, so the process must start there.
