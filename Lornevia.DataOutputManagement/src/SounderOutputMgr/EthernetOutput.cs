@@ -185,9 +185,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     if (strArray.Length != 0)
                     {
                         bool flag = false;
-                        foreach (string str2 in strArray)
+                        foreach (string address in strArray)
                         {
-                            if ((str2.Length > 0) && (str2 == this.localIPAddress.Value))
+                            if ((address.Length > 0) && (address == this.localIPAddress.Value))
                             {
                                 flag = true;
                                 break;
@@ -1390,24 +1390,24 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 {
                     foreach (Channel channel in this.channelList)
                     {
-                        string str = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString + "/" + channel.id + "/";
-                        this.parameterServer.Subscribe_r(str + EKText.AbsorptionCoefficientString, this, out channel.absorptionCoefficientCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.AngleOffsetAlongshipString, this, out channel.angleOffsetAlongshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.AngleOffsetAthwartshipString, this, out channel.angleOffsetAthwartshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.AngleSensitivityAlongshipString, this, out channel.angleSensitivityAlongshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.AngleSensitivityAthwartshipString, this, out channel.angleSensitivityAthwartshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.BandWidthString, this, out channel.bandWidthCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.BeamWidthAlongshipString, this, out channel.beamWidthAlongshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.BeamWidthAthwartshipString, this, out channel.beamWidthAthwartshipCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.EquivalentBeamAngleString, this, out channel.equivalentBeamAngleCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.FrequencyString, this, out channel.frequencyCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.GainString, this, out channel.gainCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.ChannelModeString, this, out channel.modeCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.TransmitPowerString, this, out channel.powerCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.PulseLengthString, this, out channel.pulseDurationCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.SaCorrectionString, this, out channel.saCorrectionCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.SampleIntervalString, this, out channel.sampleIntervalCookie, out result);
-                        this.parameterServer.Subscribe_r(str + EKText.TransducerNameString, this, out channel.transducerNameCookie, out result);
+                        string channelPath = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString + "/" + channel.id + "/";
+                        this.parameterServer.Subscribe_r(channelPath + EKText.AbsorptionCoefficientString, this, out channel.absorptionCoefficientCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.AngleOffsetAlongshipString, this, out channel.angleOffsetAlongshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.AngleOffsetAthwartshipString, this, out channel.angleOffsetAthwartshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.AngleSensitivityAlongshipString, this, out channel.angleSensitivityAlongshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.AngleSensitivityAthwartshipString, this, out channel.angleSensitivityAthwartshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.BandWidthString, this, out channel.bandWidthCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.BeamWidthAlongshipString, this, out channel.beamWidthAlongshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.BeamWidthAthwartshipString, this, out channel.beamWidthAthwartshipCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.EquivalentBeamAngleString, this, out channel.equivalentBeamAngleCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.FrequencyString, this, out channel.frequencyCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.GainString, this, out channel.gainCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.ChannelModeString, this, out channel.modeCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.TransmitPowerString, this, out channel.powerCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.PulseLengthString, this, out channel.pulseDurationCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.SaCorrectionString, this, out channel.saCorrectionCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.SampleIntervalString, this, out channel.sampleIntervalCookie, out result);
+                        this.parameterServer.Subscribe_r(channelPath + EKText.TransducerNameString, this, out channel.transducerNameCookie, out result);
                     }
                     if ((int)this.debug != 0)
                     {
@@ -1445,107 +1445,107 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 {
                     foreach (Channel channel in this.channelList)
                     {
-                        string str = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString + "/" + channel.id + "/";
+                        string channelPath = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString + "/" + channel.id + "/";
                         if (channel.modeCookie != 0)
                         {
-                            int num;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.ChannelModeString, channel.modeCookie, out num);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.ChannelModeString, channel.modeCookie, out result);
                             channel.modeCookie = 0;
                         }
                         if (channel.powerCookie != 0)
                         {
-                            int num2;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.TransmitPowerString, channel.powerCookie, out num2);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.TransmitPowerString, channel.powerCookie, out result);
                             channel.powerCookie = 0;
                         }
                         if (channel.sampleIntervalCookie != 0)
                         {
-                            int num3;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.SampleIntervalString, channel.sampleIntervalCookie, out num3);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.SampleIntervalString, channel.sampleIntervalCookie, out result);
                             channel.sampleIntervalCookie = 0;
                         }
                         if (channel.bandWidthCookie != 0)
                         {
-                            int num4;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.BandWidthString, channel.bandWidthCookie, out num4);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.BandWidthString, channel.bandWidthCookie, out result);
                             channel.bandWidthCookie = 0;
                         }
                         if (channel.pulseDurationCookie != 0)
                         {
-                            int num5;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.PulseLengthString, channel.pulseDurationCookie, out num5);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.PulseLengthString, channel.pulseDurationCookie, out result);
                             channel.pulseDurationCookie = 0;
                         }
                         if (channel.frequencyCookie != 0)
                         {
-                            int num6;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.FrequencyString, channel.frequencyCookie, out num6);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.FrequencyString, channel.frequencyCookie, out result);
                             channel.frequencyCookie = 0;
                         }
                         if (channel.absorptionCoefficientCookie != 0)
                         {
-                            int num7;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.AbsorptionCoefficientString, channel.absorptionCoefficientCookie, out num7);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.AbsorptionCoefficientString, channel.absorptionCoefficientCookie, out result);
                             channel.absorptionCoefficientCookie = 0;
                         }
                         if (channel.angleSensitivityAlongshipCookie != 0)
                         {
-                            int num8;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.AngleSensitivityAlongshipString, channel.angleSensitivityAlongshipCookie, out num8);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.AngleSensitivityAlongshipString, channel.angleSensitivityAlongshipCookie, out result);
                             channel.angleSensitivityAlongshipCookie = 0;
                         }
                         if (channel.angleSensitivityAthwartshipCookie != 0)
                         {
-                            int num9;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.AngleSensitivityAthwartshipString, channel.angleSensitivityAthwartshipCookie, out num9);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.AngleSensitivityAthwartshipString, channel.angleSensitivityAthwartshipCookie, out result);
                             channel.angleSensitivityAthwartshipCookie = 0;
                         }
                         if (channel.angleOffsetAlongshipCookie != 0)
                         {
-                            int num10;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.AngleOffsetAlongshipString, channel.angleOffsetAlongshipCookie, out num10);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.AngleOffsetAlongshipString, channel.angleOffsetAlongshipCookie, out result);
                             channel.angleOffsetAlongshipCookie = 0;
                         }
                         if (channel.angleOffsetAthwartshipCookie != 0)
                         {
-                            int num11;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.AngleOffsetAthwartshipString, channel.angleOffsetAthwartshipCookie, out num11);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.AngleOffsetAthwartshipString, channel.angleOffsetAthwartshipCookie, out result);
                             channel.angleOffsetAthwartshipCookie = 0;
                         }
                         if (channel.beamWidthAlongshipCookie != 0)
                         {
-                            int num12;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.BeamWidthAlongshipString, channel.beamWidthAlongshipCookie, out num12);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.BeamWidthAlongshipString, channel.beamWidthAlongshipCookie, out result);
                             channel.beamWidthAlongshipCookie = 0;
                         }
                         if (channel.beamWidthAthwartshipCookie != 0)
                         {
-                            int num13;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.BeamWidthAthwartshipString, channel.beamWidthAthwartshipCookie, out num13);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.BeamWidthAthwartshipString, channel.beamWidthAthwartshipCookie, out result);
                             channel.beamWidthAthwartshipCookie = 0;
                         }
                         if (channel.equivalentBeamAngleCookie != 0)
                         {
-                            int num14;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.EquivalentBeamAngleString, channel.equivalentBeamAngleCookie, out num14);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.EquivalentBeamAngleString, channel.equivalentBeamAngleCookie, out result);
                             channel.equivalentBeamAngleCookie = 0;
                         }
                         if (channel.gainCookie != 0)
                         {
-                            int num15;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.GainString, channel.gainCookie, out num15);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.GainString, channel.gainCookie, out result);
                             channel.gainCookie = 0;
                         }
                         if (channel.saCorrectionCookie != 0)
                         {
-                            int num16;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.SaCorrectionString, channel.saCorrectionCookie, out num16);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.SaCorrectionString, channel.saCorrectionCookie, out result);
                             channel.saCorrectionCookie = 0;
                         }
                         if (channel.transducerNameCookie != 0)
                         {
-                            int num17;
-                            this.parameterServer.CloseSubscriptionNC_r(str + EKText.TransducerNameString, channel.transducerNameCookie, out num17);
+                            int result;
+                            this.parameterServer.CloseSubscriptionNC_r(channelPath + EKText.TransducerNameString, channel.transducerNameCookie, out result);
                             channel.transducerNameCookie = 0;
                         }
                     }
@@ -2362,23 +2362,23 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 bool flag = false;
                 if (this.parameterServer != null)
                 {
-                    int num;
+                    int result;
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.TransceiverMgrString;
                     if (this.heaveCookie != 0)
                     {
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.HeaveString, this.heaveCookie, out num);
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.HeaveString, this.heaveCookie, out result);
                         this.heaveCookie = 0;
                         flag = true;
                     }
                     if (this.rollCookie != 0)
                     {
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.RollString, this.rollCookie, out num);
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.RollString, this.rollCookie, out result);
                         this.rollCookie = 0;
                         flag = true;
                     }
                     if (this.pitchCookie != 0)
                     {
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.PitchString, this.pitchCookie, out num);
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.PitchString, this.pitchCookie, out result);
                         this.pitchCookie = 0;
                         flag = true;
                     }
@@ -2404,17 +2404,17 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 bool flag = false;
                 if (this.parameterServer != null)
                 {
-                    int num;
+                    int result;
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.OwnShipString;
                     if (this.latitudeCookie != 0)
                     {
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.LatitudeString, this.latitudeCookie, out num);
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.LatitudeString, this.latitudeCookie, out result);
                         this.latitudeCookie = 0;
                         flag = true;
                     }
                     if (this.longitudeCookie != 0)
                     {
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.LongitudeString, this.longitudeCookie, out num);
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.LongitudeString, this.longitudeCookie, out result);
                         this.longitudeCookie = 0;
                         flag = true;
                     }
@@ -2443,8 +2443,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.OwnShipString + "/" + EKText.EnvironmentDataString;
                     if (this.soundVelocityCookie != 0)
                     {
-                        int num;
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.SoundVelocityString, this.soundVelocityCookie, out num);
+                        int result;
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.SoundVelocityString, this.soundVelocityCookie, out result);
                         this.soundVelocityCookie = 0;
                         flag = true;
                     }
@@ -2473,8 +2473,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.OwnShipString;
                     if (this.distanceCookie != 0)
                     {
-                        int num;
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.VesselDistanceString, this.distanceCookie, out num);
+                        int result;
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.VesselDistanceString, this.distanceCookie, out result);
                         this.distanceCookie = 0;
                         flag = true;
                     }
@@ -2503,8 +2503,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     string paramPath = this.serverApplicationPrefix + "/" + EKText.SounderStorageManagerString;
                     if (this.saveSounderStorageCookie != 0)
                     {
-                        int num;
-                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.SaveEK500String, this.saveSounderStorageCookie, out num);
+                        int result;
+                        this.parameterServer.CloseSubscriptionNC_r(paramPath + "/" + EKText.SaveEK500String, this.saveSounderStorageCookie, out result);
                         this.saveSounderStorageCookie = 0;
                         flag = true;
                     }
@@ -2535,7 +2535,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 DateTime gmtTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                 StructDepthDg dg = new StructDepthDg();
                 // Only the first two characters of "D" + channel number fit in the header.
-                string str = "D" + nChannelNumber.ToString();
+                string fieldText = "D" + nChannelNumber.ToString();
                 dg.Header = new byte[2];
                 int index = 0;
                 while (true)
@@ -2543,7 +2543,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     if (index >= dg.Header.Length)
                     {
                         dg.Separator1 = ',';
-                        str = gmtTime.ToString("HHmmssff");
+                        fieldText = gmtTime.ToString("HHmmssff");
                         dg.PingTime = new byte[8];
                         index = 0;
                         while (true)
@@ -2561,12 +2561,12 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                             }
                             // The ping time is UTC, formatted as "HHmmssff": 8 ASCII digits, with
                             // hundredths of a second last.
-                            dg.PingTime[index] = Convert.ToByte(str[index]);
+                            dg.PingTime[index] = Convert.ToByte(fieldText[index]);
                             index++;
                         }
                         break;
                     }
-                    dg.Header[index] = Convert.ToByte(str[index]);
+                    dg.Header[index] = Convert.ToByte(fieldText[index]);
                     index++;
                 }
             }
@@ -2589,7 +2589,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 }
                 DateTime gmtTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                 StructEchogramDg dg = new StructEchogramDg();
-                string str = "Q" + nChannelNumber.ToString();
+                string fieldText = "Q" + nChannelNumber.ToString();
                 dg.Header = new byte[2];
                 int index = 0;
                 while (true)
@@ -2597,7 +2597,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     if (index >= dg.Header.Length)
                     {
                         dg.Separator1 = ',';
-                        str = gmtTime.ToString("HHmmssff");
+                        fieldText = gmtTime.ToString("HHmmssff");
                         dg.PingTime = new byte[8];
                         index = 0;
                         while (true)
@@ -2633,22 +2633,22 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                                 dg.fBottomUpper = (float)-bottomRangeStart;
                                 dg.fBottomLower = (float)-(bottomRange + bottomRangeStart);
                                 dg.lBottomCount = ((uint)bottomEchogramSize) / 2;
-                                byte[] buffer = RawSerializing.Serialize(dg);
+                                byte[] headerBytes = RawSerializing.Serialize(dg);
                                 // The datagram is the serialized header followed directly by the
                                 // surface bytes and then the bottom bytes.
-                                byte[] buffer2 = new byte[(buffer.Length + surfaceEchogramSize) + bottomEchogramSize];
-                                buffer.CopyTo(buffer2, 0);
-                                Array.Copy(surfaceEchogram, 0, buffer2, buffer.Length, surfaceEchogramSize);
-                                Array.Copy(bottomEchogram, 0, buffer2, buffer.Length + surfaceEchogramSize, bottomEchogramSize);
-                                this.SendBuffer(buffer2);
+                                byte[] datagram = new byte[(headerBytes.Length + surfaceEchogramSize) + bottomEchogramSize];
+                                headerBytes.CopyTo(datagram, 0);
+                                Array.Copy(surfaceEchogram, 0, datagram, headerBytes.Length, surfaceEchogramSize);
+                                Array.Copy(bottomEchogram, 0, datagram, headerBytes.Length + surfaceEchogramSize, bottomEchogramSize);
+                                this.SendBuffer(datagram);
                                 break;
                             }
-                            dg.PingTime[index] = Convert.ToByte(str[index]);
+                            dg.PingTime[index] = Convert.ToByte(fieldText[index]);
                             index++;
                         }
                         break;
                     }
-                    dg.Header[index] = Convert.ToByte(str[index]);
+                    dg.Header[index] = Convert.ToByte(fieldText[index]);
                     index++;
                 }
             }
@@ -2676,11 +2676,11 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                         DateTime localTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                         // The echo trace payload is prefixed with an ASCII header of the form
                         // "E<channel>,<HHmmssff>,".
-                        byte[] buffer = Encoding.ASCII.GetBytes("E" + nChannelNumber.ToString() + "," + localTime.ToString("HHmmssff") + ",");
-                        byte[] buffer2 = new byte[buffer.Length + traceBuffer.Length];
-                        buffer.CopyTo(buffer2, 0);
-                        traceBuffer.CopyTo(buffer2, buffer.Length);
-                        this.SendBuffer(buffer2);
+                        byte[] headerBytes = Encoding.ASCII.GetBytes("E" + nChannelNumber.ToString() + "," + localTime.ToString("HHmmssff") + ",");
+                        byte[] datagram = new byte[headerBytes.Length + traceBuffer.Length];
+                        headerBytes.CopyTo(datagram, 0);
+                        traceBuffer.CopyTo(datagram, headerBytes.Length);
+                        this.SendBuffer(datagram);
                     }
                 }
             }
@@ -2704,16 +2704,16 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 DateTime localTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                 // The floats are appended in the order heave, roll, pitch, four bytes each in
                 // machine byte order.
-                byte[] bytes = BitConverter.GetBytes((float)heave);
-                byte[] buffer2 = BitConverter.GetBytes((float)roll);
-                byte[] buffer3 = BitConverter.GetBytes((float)pitch);
-                byte[] buffer4 = Encoding.ASCII.GetBytes("MS," + localTime.ToString("HHmmssff") + ",");
-                byte[] buffer5 = new byte[((buffer4.Length + bytes.Length) + buffer3.Length) + buffer2.Length];
-                buffer4.CopyTo(buffer5, 0);
-                bytes.CopyTo(buffer5, buffer4.Length);
-                buffer2.CopyTo(buffer5, buffer4.Length + bytes.Length);
-                buffer3.CopyTo(buffer5, buffer4.Length + bytes.Length + buffer2.Length);
-                this.SendBuffer(buffer5);
+                byte[] heaveBytes = BitConverter.GetBytes((float)heave);
+                byte[] rollBytes = BitConverter.GetBytes((float)roll);
+                byte[] pitchBytes = BitConverter.GetBytes((float)pitch);
+                byte[] headerBytes = Encoding.ASCII.GetBytes("MS," + localTime.ToString("HHmmssff") + ",");
+                byte[] datagram = new byte[((headerBytes.Length + heaveBytes.Length) + pitchBytes.Length) + rollBytes.Length];
+                headerBytes.CopyTo(datagram, 0);
+                heaveBytes.CopyTo(datagram, headerBytes.Length);
+                rollBytes.CopyTo(datagram, headerBytes.Length + heaveBytes.Length);
+                pitchBytes.CopyTo(datagram, headerBytes.Length + heaveBytes.Length + rollBytes.Length);
+                this.SendBuffer(datagram);
             }
             catch (Exception exception)
             {
@@ -2728,24 +2728,24 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
         {
             try
             {
-                int num;
+                int paddedLength;
                 if (!(bool)this.saveNavigationDatagram)
                 {
                     return;
                 }
                 DateTime localTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
-                string s = Position2String(latitude, longitude, "0000.0000", "00000.0000");
+                string positionText = Position2String(latitude, longitude, "0000.0000", "00000.0000");
                 // This rounds the text length up to the next multiple of 4. The bytes after the
                 // text stay zero from array creation, so the payload is padded with NULs. For
                 // example, a length of 25 gives 28.
-                for (num = s.Length; (num % 4) != 0; num++)
+                for (paddedLength = positionText.Length; (paddedLength % 4) != 0; paddedLength++)
                 {
                 }
-                byte[] buffer = Encoding.ASCII.GetBytes("GL," + localTime.ToString("HHmmssff") + ",");
-                byte[] buffer2 = new byte[buffer.Length + num];
-                buffer.CopyTo(buffer2, 0);
-                Encoding.ASCII.GetBytes(s).CopyTo(buffer2, buffer.Length);
-                this.SendBuffer(buffer2);
+                byte[] headerBytes = Encoding.ASCII.GetBytes("GL," + localTime.ToString("HHmmssff") + ",");
+                byte[] datagram = new byte[headerBytes.Length + paddedLength];
+                headerBytes.CopyTo(datagram, 0);
+                Encoding.ASCII.GetBytes(positionText).CopyTo(datagram, headerBytes.Length);
+                this.SendBuffer(datagram);
             }
             catch (Exception exception)
             {
@@ -2765,14 +2765,14 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     return;
                 }
                 DateTime time = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
-                byte[] buffer = BitConverter.GetBytes((float)distance);
+                byte[] distanceBytes = BitConverter.GetBytes((float)distance);
                 // The vessel log header also carries the UTC date as "yyMMdd" and ends with a
                 // comma and a space before the float distance.
-                byte[] buffer2 = Encoding.ASCII.GetBytes("VL," + time.ToString("HHmmssff") + "," + time.ToString("yyMMdd") + ", ");
-                byte[] buffer3 = new byte[buffer2.Length + buffer.Length];
-                buffer2.CopyTo(buffer3, 0);
-                buffer.CopyTo(buffer3, buffer2.Length);
-                this.SendBuffer(buffer3);
+                byte[] headerBytes = Encoding.ASCII.GetBytes("VL," + time.ToString("HHmmssff") + "," + time.ToString("yyMMdd") + ", ");
+                byte[] datagram = new byte[headerBytes.Length + distanceBytes.Length];
+                headerBytes.CopyTo(datagram, 0);
+                distanceBytes.CopyTo(datagram, headerBytes.Length);
+                this.SendBuffer(datagram);
             }
             catch (Exception exception)
             {
@@ -2789,7 +2789,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             {
                 DateTime gmtTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                 StructSampleDg dg = new StructSampleDg();
-                string str = dgType + nChannelNumber.ToString();
+                string fieldText = dgType + nChannelNumber.ToString();
                 dg.Header = new byte[2];
                 int index = 0;
                 while (true)
@@ -2798,50 +2798,50 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     // 2-byte header. A channel number of 10 or more keeps only its first digit.
                     if (index < dg.Header.Length)
                     {
-                        dg.Header[index] = Convert.ToByte(str[index]);
+                        dg.Header[index] = Convert.ToByte(fieldText[index]);
                         index++;
                         continue;
                     }
                     dg.Separator1 = ',';
                     // "HHmmssff" always yields exactly 8 characters, which matches the 8-byte
                     // PingTime array the serializer expects.
-                    str = gmtTime.ToString("HHmmssff");
+                    fieldText = gmtTime.ToString("HHmmssff");
                     dg.PingTime = new byte[8];
                     for (index = 0; index < dg.PingTime.Length; index++)
                     {
-                        dg.PingTime[index] = Convert.ToByte(str[index]);
+                        dg.PingTime[index] = Convert.ToByte(fieldText[index]);
                     }
                     dg.Separator2 = ',';
                     dg.nBlockNumber = 0;
                     dg.nOffset = 0;
                     dg.nNoOfBytes = 0;
-                    int num2 = sampleData.Length;
+                    int bytesLeft = sampleData.Length;
                     int srcOffset = 0;
                     // The samples are split into blocks of at most 1454 (0x5ae) bytes, one
                     // datagram each. Empty sample data sends nothing.
-                    while (num2 > 0)
+                    while (bytesLeft > 0)
                     {
-                        if (num2 > 0x5ae)
+                        if (bytesLeft > 0x5ae)
                         {
                             dg.nNoOfBytes = (ushort)0x5ae;
-                            num2 -= 0x5ae;
+                            bytesLeft -= 0x5ae;
                         }
                         else
                         {
-                            dg.nNoOfBytes = (ushort)num2;
+                            dg.nNoOfBytes = (ushort)bytesLeft;
                             // The last block is marked by setting the top bit of the block number.
                             // For example, 3000 bytes go out as block 0 (1454 bytes), block 1
                             // (1454 bytes) and block 0x8002 (92 bytes).
                             dg.nBlockNumber = (ushort)(dg.nBlockNumber | 0x8000);
-                            num2 = 0;
+                            bytesLeft = 0;
                         }
-                        byte[] buffer = RawSerializing.Serialize(dg);
-                        byte[] buffer3 = new byte[buffer.Length + dg.nNoOfBytes];
-                        buffer.CopyTo(buffer3, 0);
-                        Array.Copy(sampleData, srcOffset, buffer3, buffer.Length, (int)dg.nNoOfBytes);
-                        this.SendBuffer(buffer3);
-                        ushort num4 = dg.nBlockNumber;
-                        dg.nBlockNumber = (ushort)(num4 + 1);
+                        byte[] headerBytes = RawSerializing.Serialize(dg);
+                        byte[] datagram = new byte[headerBytes.Length + dg.nNoOfBytes];
+                        headerBytes.CopyTo(datagram, 0);
+                        Array.Copy(sampleData, srcOffset, datagram, headerBytes.Length, (int)dg.nNoOfBytes);
+                        this.SendBuffer(datagram);
+                        ushort blockNumber = dg.nBlockNumber;
+                        dg.nBlockNumber = (ushort)(blockNumber + 1);
                         // nOffset is a ushort, so it wraps modulo 65536. After 45 full blocks the
                         // offset goes from 65430 to 1348.
                         dg.nOffset += 0x5ae;
@@ -2998,40 +2998,40 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             {
                 DateTime gmtTime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
                 Channel channel = this.channelList[channelIndex];
-                string str = datagramType + "," + gmtTime.ToString("HHmmssff") + ",/TS DETECTION MENU/TS Detection-" + (channelIndex + 1).ToString() + " Menu/" + parameter + "=";
-                string str2 = "";
+                string prefix = datagramType + "," + gmtTime.ToString("HHmmssff") + ",/TS DETECTION MENU/TS Detection-" + (channelIndex + 1).ToString() + " Menu/" + parameter + "=";
+                string valueText = "";
                 switch (parameter)
                 {
                     case "Min. Value":
                         // The TS detection values come from this object's own parameters, so they
                         // are the same for every channel index.
-                        str2 = ((double)this.echoTraceMinTsValue).ToString("F0", this.cultureInfo) + " dB";
+                        valueText = ((double)this.echoTraceMinTsValue).ToString("F0", this.cultureInfo) + " dB";
                         break;
 
                     case "Min. Echo Length":
-                        str2 = ((double)this.echoTraceMinEchoLength).ToString("F1", this.cultureInfo);
+                        valueText = ((double)this.echoTraceMinEchoLength).ToString("F1", this.cultureInfo);
                         break;
 
                     case "Max. Echo Length":
-                        str2 = ((double)this.echoTraceMaxEchoLength).ToString("F1", this.cultureInfo);
+                        valueText = ((double)this.echoTraceMaxEchoLength).ToString("F1", this.cultureInfo);
                         break;
 
                     case "Max. Gain Comp.":
-                        str2 = ((double)this.echoTraceMaxGainComp).ToString("F1", this.cultureInfo) + " dB";
+                        valueText = ((double)this.echoTraceMaxGainComp).ToString("F1", this.cultureInfo) + " dB";
                         break;
 
                     case "Max. Phase Dev.":
-                        str2 = ((double)this.echoTraceMaxPhaseDev).ToString("F1", this.cultureInfo) + " dB";
+                        valueText = ((double)this.echoTraceMaxPhaseDev).ToString("F1", this.cultureInfo) + " dB";
                         break;
 
                     default:
                         MsgLog.LogDebugMessage("EthernetOutput:SendParameterTransceiverDatagram: Unknown parameter: " + parameter);
-                        str = "";
+                        prefix = "";
                         break;
                 }
-                if (str.Length > 0)
+                if (prefix.Length > 0)
                 {
-                    this.SendBuffer(Encoding.ASCII.GetBytes(str + str2));
+                    this.SendBuffer(Encoding.ASCII.GetBytes(prefix + valueText));
                 }
             }
         }
@@ -3076,11 +3076,11 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                                 string path = parameter.ToString();
                                 DateTime now = DateTime.Now;
                                 ulong time = (ulong)now.ToFileTime();
-                                string str2 = this.ConstructFileName(path, time, "dg");
+                                string fileName = this.ConstructFileName(path, time, "dg");
                                 // FileMode.Create truncates an existing file. Two sessions started in
                                 // the same UTC second therefore share a name, and the second one
                                 // overwrites the first.
-                                this.fsEK500 = new FileStream(str2, FileMode.Create);
+                                this.fsEK500 = new FileStream(fileName, FileMode.Create);
                             }
                             if (this.fsEK500 != null)
                             {
@@ -3107,27 +3107,27 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
 
         public static string Position2String(double latitude, double longitude, string formatLatitude, string formatLongitude)
         {
-            string str = "N";
+            string latitudeHemisphere = "N";
             // The DDMM value keeps the sign of the input, so the hemisphere letter is chosen
             // afterwards and the magnitude is made positive. For example, -1015 is written as
             // "1015.0000,S".
             latitude = Pos2Deg(latitude);
             if (latitude < 0.0)
             {
-                str = "S";
+                latitudeHemisphere = "S";
                 latitude = -latitude;
             }
-            string str2 = "E";
+            string longitudeHemisphere = "E";
             longitude = Pos2Deg(longitude);
             if (longitude < 0.0)
             {
-                str2 = "W";
+                longitudeHemisphere = "W";
                 longitude = -longitude;
             }
             // The invariant culture always gives a '.' decimal separator whatever the machine
             // locale is. The format pads with zeros, so 5930.5 becomes "5930.5000" and a longitude
             // of 1015 becomes "01015.0000".
-            return (latitude.ToString(formatLatitude, CultureInfo.InvariantCulture.NumberFormat) + "," + str + "," + longitude.ToString(formatLongitude, CultureInfo.InvariantCulture.NumberFormat) + "," + str2);
+            return (latitude.ToString(formatLatitude, CultureInfo.InvariantCulture.NumberFormat) + "," + latitudeHemisphere + "," + longitude.ToString(formatLongitude, CultureInfo.InvariantCulture.NumberFormat) + "," + longitudeHemisphere);
         }
 
         private static double Pos2Deg(double pos)
@@ -3135,8 +3135,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             // This converts decimal degrees into degrees times 100 plus minutes. The int cast
             // truncates toward zero, so the fraction keeps the sign of the input. For example,
             // 59.5 becomes 5900 + 30 = 5930, and -10.25 becomes -1000 - 15 = -1015.
-            double num = 60.0 * (pos - ((int)pos));
-            return ((100 * ((int)pos)) + num);
+            double minutes = 60.0 * (pos - ((int)pos));
+            return ((100 * ((int)pos)) + minutes);
         }
 
         private string ConstructFileName(string path, ulong dwlTime, string extension)
@@ -3144,8 +3144,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             DateTime utctime = DateTime.FromFileTime((long)dwlTime).ToUniversalTime();
             // The file name comes from UTC time. For example, a start at 14:05:09 UTC gives
             // "D20240101-T140509.dg" in the configured path.
-            string str = "D" + utctime.ToString("yyyyMMdd") + "-T" + utctime.ToString("HHmmss");
-            return (path + "/" + str + "." + extension);
+            string baseName = "D" + utctime.ToString("yyyyMMdd") + "-T" + utctime.ToString("HHmmss");
+            return (path + "/" + baseName + "." + extension);
         }
 
         private void InitializeCommunication()
@@ -3191,9 +3191,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     MsgLog.LogWarningMessage(exception.ToString());
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                MsgLog.LogWarningMessage(exception2.ToString());
+                MsgLog.LogWarningMessage(exception.ToString());
             }
         }
 
@@ -3251,9 +3251,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             try
             {
                 byte[] bytes;
-                string str;
-                bool flag;
-                bool flag2;
+                string request;
+                bool handled;
+                bool isRequest;
                 IPEndPoint remoteEP = null;
                 // Parameter requests are received on UDP port 2000 (0x7d0), on all local
                 // interfaces.
@@ -3261,156 +3261,156 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                 while (true)
                 {
                     bytes = client.Receive(ref remoteEP);
-                    str = Encoding.ASCII.GetString(bytes);
-                    flag = false;
-                    flag2 = false;
+                    request = Encoding.ASCII.GetString(bytes);
+                    handled = false;
+                    isRequest = false;
                     // Only text starting with "/" is treated as a request. Any other datagram is
                     // ignored and, when debug is on, logged.
-                    if (str.StartsWith("/"))
+                    if (request.StartsWith("/"))
                     {
-                        flag2 = true;
+                        isRequest = true;
                         DateTime now = DateTime.Now;
                         ulong dwlTime = (ulong)now.ToFileTime();
-                        if (str.ToUpper().StartsWith("/TR"))
+                        if (request.ToUpper().StartsWith("/TR"))
                         {
                             for (int i = 0; i < this.channelList.Count; i++)
                             {
                                 // The channel is chosen by whether its 1-based number appears
                                 // anywhere after the first character of the request.
-                                if (str.IndexOf((i + 1).ToString()) > 0)
+                                if (request.IndexOf((i + 1).ToString()) > 0)
                                 {
                                     // The first parameter name found wins, so the order of these
                                     // checks decides which parameter is answered.
-                                    if (str.IndexOf("Absorption Coef.") > 0)
+                                    if (request.IndexOf("Absorption Coef.") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Absorption Coef.");
                                     }
-                                    else if (str.IndexOf("Alongship Offset") > 0)
+                                    else if (request.IndexOf("Alongship Offset") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Alongship Offset");
                                     }
-                                    else if (str.IndexOf("Athw.ship Offset") > 0)
+                                    else if (request.IndexOf("Athw.ship Offset") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Athw.ship Offset");
                                     }
-                                    else if (str.IndexOf("Angle Sens.Along") > 0)
+                                    else if (request.IndexOf("Angle Sens.Along") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Angle Sens.Along");
                                     }
-                                    else if (str.IndexOf("Angle Sens.Athw.") > 0)
+                                    else if (request.IndexOf("Angle Sens.Athw.") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Angle Sens.Athw.");
                                     }
-                                    else if (str.IndexOf("Bandwidth") > 0)
+                                    else if (request.IndexOf("Bandwidth") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Bandwidth");
                                     }
-                                    else if (str.IndexOf("3 dB Beamw.Along") > 0)
+                                    else if (request.IndexOf("3 dB Beamw.Along") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "3 dB Beamw.Along");
                                     }
-                                    else if (str.IndexOf("3 dB Beamw.Athw.") > 0)
+                                    else if (request.IndexOf("3 dB Beamw.Athw.") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "3 dB Beamw.Athw.");
                                     }
-                                    else if (str.IndexOf("2-Way Beam Angle") > 0)
+                                    else if (request.IndexOf("2-Way Beam Angle") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "2-Way Beam Angle");
                                     }
-                                    else if (str.IndexOf("Frequency") > 0)
+                                    else if (request.IndexOf("Frequency") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Frequency");
                                     }
-                                    else if (str.IndexOf("TS Transd. Gain") > 0)
+                                    else if (request.IndexOf("TS Transd. Gain") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "TS Transd. Gain");
                                     }
-                                    else if (str.IndexOf("Mode") > 0)
+                                    else if (request.IndexOf("Mode") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Mode");
                                     }
-                                    else if (str.IndexOf("Max. Power") > 0)
+                                    else if (request.IndexOf("Max. Power") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Max. Power");
                                     }
-                                    else if (str.IndexOf("Pulse Length") > 0)
+                                    else if (request.IndexOf("Pulse Length") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Pulse Length");
                                     }
-                                    else if (str.IndexOf("Sv Transd. Gain") > 0)
+                                    else if (request.IndexOf("Sv Transd. Gain") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Sv Transd. Gain");
                                     }
-                                    else if (str.IndexOf("Sample Interval") > 0)
+                                    else if (request.IndexOf("Sample Interval") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Sample Interval");
                                     }
-                                    else if (str.IndexOf("Transducer Depth") > 0)
+                                    else if (request.IndexOf("Transducer Depth") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Transducer Depth");
                                     }
-                                    else if (str.IndexOf("Transducer Type") > 0)
+                                    else if (request.IndexOf("Transducer Type") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTransceiverDatagram(dwlTime, i, "PR", "Transducer Type");
                                     }
                                 }
                             }
                         }
-                        else if (str.ToUpper().StartsWith("/TS"))
+                        else if (request.ToUpper().StartsWith("/TS"))
                         {
                             for (int j = 0; j < this.channelList.Count; j++)
                             {
-                                if (str.IndexOf((j + 1).ToString()) > 0)
+                                if (request.IndexOf((j + 1).ToString()) > 0)
                                 {
-                                    if (str.IndexOf("Min. Value") > 0)
+                                    if (request.IndexOf("Min. Value") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTSDetectionDatagram(dwlTime, j, "PR", "Min. Value");
                                     }
-                                    else if (str.IndexOf("Min. Echo Length") > 0)
+                                    else if (request.IndexOf("Min. Echo Length") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTSDetectionDatagram(dwlTime, j, "PR", "Min. Echo Length");
                                     }
-                                    else if (str.IndexOf("Max. Echo Length") > 0)
+                                    else if (request.IndexOf("Max. Echo Length") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTSDetectionDatagram(dwlTime, j, "PR", "Max. Echo Length");
                                     }
-                                    else if (str.IndexOf("Max. Gain Comp.") > 0)
+                                    else if (request.IndexOf("Max. Gain Comp.") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTSDetectionDatagram(dwlTime, j, "PR", "Max. Gain Comp.");
                                     }
-                                    else if (str.IndexOf("Max. Phase Dev.") > 0)
+                                    else if (request.IndexOf("Max. Phase Dev.") > 0)
                                     {
-                                        flag = true;
+                                        handled = true;
                                         this.SendParameterTSDetectionDatagram(dwlTime, j, "PR", "Max. Phase Dev.");
                                     }
                                 }
                             }
                         }
-                        else if (str.ToUpper().IndexOf("Sound Velocity".ToUpper()) >= 0)
+                        else if (request.ToUpper().IndexOf("Sound Velocity".ToUpper()) >= 0)
                         {
-                            flag = true;
+                            handled = true;
                             this.SendParameterSoundVelocityDatagram(dwlTime, "PR", this.soundVelocity);
                         }
                     }
@@ -3418,15 +3418,15 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     // recognised but unhandled are always logged as warnings.
                     if ((int)this.debug == 0)
                     {
-                        if (flag)
+                        if (handled)
                         {
                             continue;
                         }
                     }
                     string bstrMessage = "Parameter request ";
-                    bstrMessage = bstrMessage + (flag ? "executed" : "ignored");
-                    bstrMessage = bstrMessage + " from " + remoteEP.Address + ":" + remoteEP.Port + ": " + str;
-                    if (flag2 && !flag)
+                    bstrMessage = bstrMessage + (handled ? "executed" : "ignored");
+                    bstrMessage = bstrMessage + " from " + remoteEP.Address + ":" + remoteEP.Port + ": " + request;
+                    if (isRequest && !handled)
                     {
                         MsgLog.LogWarningMessage(bstrMessage);
                         continue;
@@ -3442,21 +3442,21 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
                     MsgLog.LogDebugMessage(exception.ToString());
                 }
             }
-            catch (SocketException exception2)
+            catch (SocketException exception)
             {
-                if (exception2.ErrorCode == 0x2740)
+                if (exception.ErrorCode == 0x2740)
                 {
                     string bstrMessage = Thread.CurrentThread.Name + " : Socket address " + 0x7d0 + " already in use";
                     MsgLog.LogWarningMessage(bstrMessage);
                 }
                 else
                 {
-                    MsgLog.LogWarningMessage(exception2.ToString());
+                    MsgLog.LogWarningMessage(exception.ToString());
                 }
             }
-            catch (Exception exception3)
+            catch (Exception exception)
             {
-                MsgLog.LogDebugMessage(exception3.ToString());
+                MsgLog.LogDebugMessage(exception.ToString());
             }
             finally
             {
