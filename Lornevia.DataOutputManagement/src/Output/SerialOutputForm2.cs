@@ -763,14 +763,14 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
                     setup.AvailablePortsChanged(availablePortsList);
 
                     // create parameter for this item
-                    LineOutputParameter p1 = new LineOutputParameter { OutputNo = s, parameterName = "Port", ParentForm = this };
-                    paramSetLineOutputData.Add(p1.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/Port"));
-                    LineOutputParameter p2 = new LineOutputParameter { OutputNo = s, parameterName = EKText.ChannelIDString, ParentForm = this };
-                    paramSetLineOutputData.Add(p2.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + EKText.ChannelIDString));
-                    LineOutputParameter p3 = new LineOutputParameter { OutputNo = s, parameterName = EKText.DepthTelegramFormatString, ParentForm = this };
-                    paramSetLineOutputData.Add(p3.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + EKText.DepthTelegramFormatString));
-                    LineOutputParameter p4 = new LineOutputParameter { OutputNo = s, parameterName = "TalkerID", ParentForm = this };
-                    paramSetLineOutputData.Add(p4.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + p4.parameterName));
+                    LineOutputParameter portParameter = new LineOutputParameter { OutputNo = s, parameterName = "Port", ParentForm = this };
+                    paramSetLineOutputData.Add(portParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/Port"));
+                    LineOutputParameter channelParameter = new LineOutputParameter { OutputNo = s, parameterName = EKText.ChannelIDString, ParentForm = this };
+                    paramSetLineOutputData.Add(channelParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + EKText.ChannelIDString));
+                    LineOutputParameter telegramParameter = new LineOutputParameter { OutputNo = s, parameterName = EKText.DepthTelegramFormatString, ParentForm = this };
+                    paramSetLineOutputData.Add(telegramParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + EKText.DepthTelegramFormatString));
+                    LineOutputParameter talkerIdParameter = new LineOutputParameter { OutputNo = s, parameterName = "TalkerID", ParentForm = this };
+                    paramSetLineOutputData.Add(talkerIdParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + s + "/" + talkerIdParameter.parameterName));
 
                 }
 
@@ -903,37 +903,37 @@ void textBoxTalkerId_Click(object sender, EventArgs e)
             lineOutputs.SetValue(s);
 
             // create parameters for this item
-            LineOutputParameter lop1 = new LineOutputParameter();
-            lop1.OutputNo = id;
-            lop1.parameterName = "Port";
-            lop1.DataSource = serverApplicationPrefix;
+            LineOutputParameter portParameter = new LineOutputParameter();
+            portParameter.OutputNo = id;
+            portParameter.parameterName = "Port";
+            portParameter.DataSource = serverApplicationPrefix;
             // Each parameter is handed to the row before it is initialized, so the row's proxy
             // references are set before any value arrives.
-            setup.LineOutputParameterChanged(lop1);
-            paramSetLineOutputData.Add(lop1.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + "Port"));
+            setup.LineOutputParameterChanged(portParameter);
+            paramSetLineOutputData.Add(portParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + "Port"));
 
-            LineOutputParameter lop2 = new LineOutputParameter();
-            lop2.OutputNo = id;
-            lop2.parameterName = EKText.ChannelIDString;
-            lop2.DataSource = serverApplicationPrefix;
-            setup.LineOutputParameterChanged(lop2);
-            paramSetLineOutputData.Add(lop2.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + EKText.ChannelIDString));
+            LineOutputParameter channelParameter = new LineOutputParameter();
+            channelParameter.OutputNo = id;
+            channelParameter.parameterName = EKText.ChannelIDString;
+            channelParameter.DataSource = serverApplicationPrefix;
+            setup.LineOutputParameterChanged(channelParameter);
+            paramSetLineOutputData.Add(channelParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + EKText.ChannelIDString));
 
-            LineOutputParameter lop3 = new LineOutputParameter();
-            lop3.OutputNo = id;
-            lop3.parameterName = EKText.DepthTelegramFormatString;
-            lop3.DataSource = serverApplicationPrefix;
-            setup.LineOutputParameterChanged(lop3);
-            paramSetLineOutputData.Add(lop3.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + EKText.DepthTelegramFormatString));
+            LineOutputParameter telegramParameter = new LineOutputParameter();
+            telegramParameter.OutputNo = id;
+            telegramParameter.parameterName = EKText.DepthTelegramFormatString;
+            telegramParameter.DataSource = serverApplicationPrefix;
+            setup.LineOutputParameterChanged(telegramParameter);
+            paramSetLineOutputData.Add(telegramParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + EKText.DepthTelegramFormatString));
 
-            LineOutputParameter lop4 = new LineOutputParameter();
-            lop4.OutputNo = id;
-            lop4.parameterName = "TalkerID";
-            lop4.DataSource = serverApplicationPrefix;
+            LineOutputParameter talkerIdParameter = new LineOutputParameter();
+            talkerIdParameter.OutputNo = id;
+            talkerIdParameter.parameterName = "TalkerID";
+            talkerIdParameter.DataSource = serverApplicationPrefix;
             // New lines default to talker ID "SD", set before the row sees it so the box shows it.
-            lop4.SetValue("SD");
-            setup.LineOutputParameterChanged(lop4);
-            paramSetLineOutputData.Add(lop4.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + lop4.parameterName));
+            talkerIdParameter.SetValue("SD");
+            setup.LineOutputParameterChanged(talkerIdParameter);
+            paramSetLineOutputData.Add(talkerIdParameter.Initialize(EKText.SounderOutputManagerString + "/" + EKText.DepthOutputString + "/" + id + "/" + talkerIdParameter.parameterName));
 
             // Commits paramSet, which holds the enlarged ID list. The new line's own parameters
             // wait in paramSetLineOutputData for Apply.
