@@ -283,16 +283,16 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 Graphics graphics = e.Graphics;
                 Pen pen = new Pen(Color.White);
                 pen.Width = 2f;
-                Point point1 = new Point(pictureBoxStartOffsetX + 1, pictureBoxStartOffsetY + 1);
-                Point point2 = new Point(pictureBoxStartOffsetX + pictureBox1.Width - 1, pictureBoxStartOffsetY + 1);
-                Point point3 = new Point(pictureBoxStartOffsetX + pictureBox1.Width - 1, pictureBoxStartOffsetY + pictureBox1.Height - 1);
-                Point point4 = new Point(pictureBoxStartOffsetX + 1, pictureBoxStartOffsetY + pictureBox1.Height - 1);
-                graphics.DrawLine(pen, point1, point3);
-                graphics.DrawLine(pen, point2, point4);
-                graphics.DrawLine(pen, point1, point2);
-                graphics.DrawLine(pen, point2, point3);
-                graphics.DrawLine(pen, point3, point4);
-                graphics.DrawLine(pen, point4, point1);
+                Point topLeft = new Point(pictureBoxStartOffsetX + 1, pictureBoxStartOffsetY + 1);
+                Point topRight = new Point(pictureBoxStartOffsetX + pictureBox1.Width - 1, pictureBoxStartOffsetY + 1);
+                Point bottomRight = new Point(pictureBoxStartOffsetX + pictureBox1.Width - 1, pictureBoxStartOffsetY + pictureBox1.Height - 1);
+                Point bottomLeft = new Point(pictureBoxStartOffsetX + 1, pictureBoxStartOffsetY + pictureBox1.Height - 1);
+                graphics.DrawLine(pen, topLeft, bottomRight);
+                graphics.DrawLine(pen, topRight, bottomLeft);
+                graphics.DrawLine(pen, topLeft, topRight);
+                graphics.DrawLine(pen, topRight, bottomRight);
+                graphics.DrawLine(pen, bottomRight, bottomLeft);
+                graphics.DrawLine(pen, bottomLeft, topLeft);
             }
             else
                 pictureBox1.Visible = true;
@@ -308,67 +308,67 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 Graphics graphics = e.Graphics;
                 Font defaultFont = Control.DefaultFont;
                 SolidBrush solidBrush = new SolidBrush(Control.DefaultForeColor);
-                string s1 = ElementNumber(0).ToString();
+                string firstElementLabel = ElementNumber(0).ToString();
                 PointF point = new PointF(pictureBoxStartOffsetX, pictureBoxStartOffsetY + pictureBox1.Height + hScrollBarStartOffsetY + hScrollBarHeight + infoTextStartOffsetY);
-                graphics.DrawString(s1, defaultFont, (Brush)solidBrush, point);
-                string s2 = "Elements";
-                SizeF sizeF = graphics.MeasureString(s2, defaultFont);
+                graphics.DrawString(firstElementLabel, defaultFont, (Brush)solidBrush, point);
+                string elementsTitle = "Elements";
+                SizeF sizeF = graphics.MeasureString(elementsTitle, defaultFont);
                 point = new PointF(pictureBoxStartOffsetX + (pictureBox1.Width - (int)sizeF.Width) / 2, pictureBoxStartOffsetY + pictureBox1.Height + hScrollBarStartOffsetY + hScrollBarHeight + infoTextStartOffsetY);
-                graphics.DrawString(s2, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(elementsTitle, defaultFont, (Brush)solidBrush, point);
                 // This is the index of the last column shown, clamped to the last element.
                 int numberOfShownElements = firstElementShown + noOfElementsShown - 1;
                 if (numberOfShownElements == NoOfTdElements)
                     numberOfShownElements = NoOfTdElements - 1;
                 // The argument is the offset from firstElementShown, so the label passes through
                 // the same display-to-element mapping as the bitmap.
-                string s3 = ElementNumber(numberOfShownElements - firstElementShown).ToString();
-                sizeF = graphics.MeasureString(s3, defaultFont);
+                string lastElementLabel = ElementNumber(numberOfShownElements - firstElementShown).ToString();
+                sizeF = graphics.MeasureString(lastElementLabel, defaultFont);
                 point = new PointF((float)(pictureBoxStartOffsetX + pictureBox1.Width - (int)sizeF.Width), pictureBoxStartOffsetY + pictureBox1.Height + hScrollBarStartOffsetY + hScrollBarHeight + infoTextStartOffsetY);
-                graphics.DrawString(s3, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(lastElementLabel, defaultFont, (Brush)solidBrush, point);
                 // This is the sample number of the top row. For example, a first sample of 100
                 // with 400 rows and factor 2 gives 100 + 399*2 = 898.
                 int sampleNumberTop = sampleArray.FirstElementSample + (noOfSamplesShown - 1) * sampleArray.DecimationFactor;
-                string s4 = sampleNumberTop.ToString();
-                sizeF = graphics.MeasureString(s4, defaultFont);
+                string topSampleLabel = sampleNumberTop.ToString();
+                sizeF = graphics.MeasureString(topSampleLabel, defaultFont);
                 point = new PointF((pictureBoxStartOffsetX - sizeF.Width) / 2f, pictureBoxStartOffsetY);
-                graphics.DrawString(s4, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(topSampleLabel, defaultFont, (Brush)solidBrush, point);
                 if (!locallyActivated)
                 {
                     // The metre label multiplies the sample number by 0.01184 and rounds it, so
                     // sample 400 gives "(5m)".
-                    string s5 = "(" + (Convert.ToDouble(sampleNumberTop) * 0.01184).ToString("f0") + "m)";
-                    sizeF = graphics.MeasureString(s5, defaultFont);
+                    string topMetreLabel = "(" + (Convert.ToDouble(sampleNumberTop) * 0.01184).ToString("f0") + "m)";
+                    sizeF = graphics.MeasureString(topMetreLabel, defaultFont);
                     point = new PointF((pictureBoxStartOffsetX - sizeF.Width) / 2f, pictureBoxStartOffsetY + defaultFont.GetHeight());
-                    graphics.DrawString(s5, defaultFont, (Brush)solidBrush, point);
+                    graphics.DrawString(topMetreLabel, defaultFont, (Brush)solidBrush, point);
                 }
-                string s6 = sampleArray.FirstElementSample.ToString();
-                sizeF = graphics.MeasureString(s6, defaultFont);
+                string bottomSampleLabel = sampleArray.FirstElementSample.ToString();
+                sizeF = graphics.MeasureString(bottomSampleLabel, defaultFont);
                 point = new PointF((pictureBoxStartOffsetX - sizeF.Width) / 2f, pictureBoxStartOffsetY + pictureBox1.Height - defaultFont.GetHeight());
-                graphics.DrawString(s6, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(bottomSampleLabel, defaultFont, (Brush)solidBrush, point);
                 if (!locallyActivated)
                 {
-                    string s5 = "(" + (Convert.ToDouble(sampleArray.FirstElementSample) * 0.01184).ToString("f0") + "m)";
-                    sizeF = graphics.MeasureString(s5, defaultFont);
+                    string bottomMetreLabel = "(" + (Convert.ToDouble(sampleArray.FirstElementSample) * 0.01184).ToString("f0") + "m)";
+                    sizeF = graphics.MeasureString(bottomMetreLabel, defaultFont);
                     point = new PointF((pictureBoxStartOffsetX - sizeF.Width) / 2f, pictureBoxStartOffsetY + pictureBox1.Height);
-                    graphics.DrawString(s5, defaultFont, (Brush)solidBrush, point);
+                    graphics.DrawString(bottomMetreLabel, defaultFont, (Brush)solidBrush, point);
                 }
 
-                string s7 = "Samples";
-                sizeF = graphics.MeasureString(s7, defaultFont);
+                string samplesTitle = "Samples";
+                sizeF = graphics.MeasureString(samplesTitle, defaultFont);
                 point = new PointF(pictureBoxStartOffsetY + (pictureBox1.Height - sizeF.Width) / 2f, -(pictureBoxStartOffsetX + defaultFont.GetHeight()) / 2f);
                 // After a 90° rotation, x runs downwards and y runs leftwards. The point therefore
                 // centres the text vertically on the box and horizontally in the left margin. The
                 // rotation is undone at once so that the following strings are drawn normally.
                 graphics.RotateTransform(90f);
-                graphics.DrawString(s7, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(samplesTitle, defaultFont, (Brush)solidBrush, point);
                 graphics.RotateTransform(-90f);
-                string s8 = ((int)scaleMethodShown == (int)Double2LevelConverter.ScaleMethodType.Logarithmic ? "Logarithmic" : "Linear") + " scale from " + scaleMinShown.ToString() + (scaleMinShown > 0.0 ? " (" + Double2LevelConverter.dB(scaleMinShown).ToString("f2") + " dB)" : "") + " to " + scaleMaxShown.ToString() + (scaleMaxShown > 0.0 ? " (" + Double2LevelConverter.dB(scaleMaxShown).ToString("f2") + " dB)" : "");
+                string scaleText = ((int)scaleMethodShown == (int)Double2LevelConverter.ScaleMethodType.Logarithmic ? "Logarithmic" : "Linear") + " scale from " + scaleMinShown.ToString() + (scaleMinShown > 0.0 ? " (" + Double2LevelConverter.dB(scaleMinShown).ToString("f2") + " dB)" : "") + " to " + scaleMaxShown.ToString() + (scaleMaxShown > 0.0 ? " (" + Double2LevelConverter.dB(scaleMaxShown).ToString("f2") + " dB)" : "");
                 point = new PointF(pictureBoxStartOffsetX, pictureBoxStartOffsetY + pictureBox1.Height + hScrollBarStartOffsetY + hScrollBarHeight + infoTextStartOffsetY + defaultFont.GetHeight() + infoTextsSpacingY);
-                graphics.DrawString(s8, defaultFont, (Brush)solidBrush, point);
-                string s9 = "Min.non-zero:" + smallestNonZeroValueReceived.ToString() + (smallestNonZeroValueReceived > 0.0 ? " (" + Double2LevelConverter.dB(smallestNonZeroValueReceived).ToString("f2") + " dB)" : "") + " Max.:" + largestValueReceived.ToString() + (largestValueReceived > 0.0 ? " (" + Double2LevelConverter.dB(largestValueReceived).ToString("f2") + " dB)" : "") + " Non-zeroes:" + nonZeroValuesReceived.ToString() + " Zeroes:" + zeroValuesReceived.ToString();
+                graphics.DrawString(scaleText, defaultFont, (Brush)solidBrush, point);
+                string statisticsText = "Min.non-zero:" + smallestNonZeroValueReceived.ToString() + (smallestNonZeroValueReceived > 0.0 ? " (" + Double2LevelConverter.dB(smallestNonZeroValueReceived).ToString("f2") + " dB)" : "") + " Max.:" + largestValueReceived.ToString() + (largestValueReceived > 0.0 ? " (" + Double2LevelConverter.dB(largestValueReceived).ToString("f2") + " dB)" : "") + " Non-zeroes:" + nonZeroValuesReceived.ToString() + " Zeroes:" + zeroValuesReceived.ToString();
 
                 point = new PointF(point.X, point.Y + defaultFont.GetHeight() + infoTextsSpacingY);
-                graphics.DrawString(s9, defaultFont, (Brush)solidBrush, point);
+                graphics.DrawString(statisticsText, defaultFont, (Brush)solidBrush, point);
             }
             catch
             {
@@ -429,41 +429,41 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 // after a resize.
                 if (m_bmBScan == null || m_bmBScan.Height != pictureBox1.Height || m_bmBScan.Width != pictureBox1.Width)
                     m_bmBScan = new Bitmap(pictureBox1.Width, pictureBox1.Height, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
-                System.Drawing.Size size1 = new System.Drawing.Size(pictureBox1.Width, pictureBox1.Height);
+                System.Drawing.Size bitmapSize = new System.Drawing.Size(pictureBox1.Width, pictureBox1.Height);
                 Point point = new Point();
-                Rectangle rect = new Rectangle(point, size1);
+                Rectangle rect = new Rectangle(point, bitmapSize);
                 System.Drawing.Imaging.BitmapData bitmapdata = m_bmBScan.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 try
                 {
-                byte* numPtr = (byte*)bitmapdata.Scan0.ToPointer();
+                byte* pixels = (byte*)bitmapdata.Scan0.ToPointer();
                 firstElementShown = hScrollBar1.Value;
-                int num1 = 0;
+                int sampleIndex = 0;
                 // Each sample fills duplicateSamplePixels rows and each element fills
                 // duplicateElementPixels columns; both must be at least 1, because a zero leaves
-                // index1 or index3 unchanged and the loop never ends.
-                for (int index1 = 0; index1 < pictureBox1.Height; )
+                // row or column unchanged and the loop never ends.
+                for (int row = 0; row < pictureBox1.Height; )
                 {
-                    for (int index2 = 0; index2 < duplicateSamplePixels && index1 < pictureBox1.Height; ++index2, ++index1)
+                    for (int rowRepeat = 0; rowRepeat < duplicateSamplePixels && row < pictureBox1.Height; ++rowRepeat, ++row)
                     {
                         noOfElementsShown = 0;
-                        for (int index3 = 0; index3 < pictureBox1.Width; ++noOfElementsShown)
+                        for (int column = 0; column < pictureBox1.Width; ++noOfElementsShown)
                         {
                             int elementNumber = ElementNumber(noOfElementsShown);
-                            byte num3 = 0;
+                            byte level = 0;
                             // An element or sample outside the received data gets level 0, the
                             // first palette entry.
-                            if (elementNumber < sampleArray.NumberOfElements && elementNumber >= 0 && num1 < sampleArray.NoOfSamples)
-                                num3 = (byte)double2LevelConverter.Level(sampleArray.f[elementNumber, num1]);
-                            for (int index4 = 0; index4 < duplicateElementPixels && index3 < pictureBox1.Width; ++index4, ++index3)
-                                numPtr[(m_bmBScan.Height - index1 - 1) * bitmapdata.Stride + index3] = num3;
+                            if (elementNumber < sampleArray.NumberOfElements && elementNumber >= 0 && sampleIndex < sampleArray.NoOfSamples)
+                                level = (byte)double2LevelConverter.Level(sampleArray.f[elementNumber, sampleIndex]);
+                            for (int columnRepeat = 0; columnRepeat < duplicateElementPixels && column < pictureBox1.Width; ++columnRepeat, ++column)
+                                pixels[(m_bmBScan.Height - row - 1) * bitmapdata.Stride + column] = level;
                         }
                     }
-                    ++num1;
+                    ++sampleIndex;
                 }
                 // This is the number of sample rows actually used. For example, a height of 300
                 // with 2 pixels per sample gives 150, and an odd height rounds up, so 301 gives
                 // 151. The axis label and the tooltip depend on it.
-                noOfSamplesShown = num1;
+                noOfSamplesShown = sampleIndex;
                 // Bitmap.Palette returns a copy, so a prepared palette takes effect only when it
                 // is assigned back like this.
                 if (scaleColor == ScaleColorType.Color256)
@@ -509,20 +509,20 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
             nonZeroValuesReceived = 0;
             smallestNonZeroValueReceived = 0.0;
             largestValueReceived = 0.0;
-            for (int index1 = 0; index1 < sampleArray.NumberOfElements; ++index1)
+            for (int element = 0; element < sampleArray.NumberOfElements; ++element)
             {
-                for (int index2 = 0; index2 < sampleArray.NoOfSamples; ++index2)
+                for (int sample = 0; sample < sampleArray.NoOfSamples; ++sample)
                 {
-                    double num = (double)sampleArray.f[index1, index2];
-                    if (num == 0.0)
+                    double value = (double)sampleArray.f[element, sample];
+                    if (value == 0.0)
                         ++zeroValuesReceived;
                     else
                     {
                         ++nonZeroValuesReceived;
-                        if (num < smallestNonZeroValueReceived || smallestNonZeroValueReceived == 0.0)
-                            smallestNonZeroValueReceived = num;
-                        if (num > largestValueReceived)
-                            largestValueReceived = num;
+                        if (value < smallestNonZeroValueReceived || smallestNonZeroValueReceived == 0.0)
+                            smallestNonZeroValueReceived = value;
+                        if (value > largestValueReceived)
+                            largestValueReceived = value;
                     }
                 }
             }
@@ -696,9 +696,9 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 // The synthetic block is capped at 1200 samples.
                 if (testSampleArray.NoOfSamples > 1200)
                     testSampleArray.NoOfSamples = 1200;
-                for (int index1 = 0; index1 < testSampleArray.NumberOfElements; ++index1)
-                    for (int index2 = 0; index2 < testSampleArray.NoOfSamples; ++index2)
-                        testSampleArray.f[index1, index2] = (float)(index1 + index2) / 2000f;
+                for (int element = 0; element < testSampleArray.NumberOfElements; ++element)
+                    for (int sample = 0; sample < testSampleArray.NoOfSamples; ++sample)
+                        testSampleArray.f[element, sample] = (float)(element + sample) / 2000f;
                 AddSamplesToArray((object)testSampleArray);
             }
             else
@@ -782,32 +782,32 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
                 {
                     // Remote paths go through the chosen transceiver. The system name is then
                     // fixed locally instead of being read from a parameter.
-                    string str = EKText.TransceiverMgrString + "/" + Transceiver + "/";
+                    string transceiverPath = EKText.TransceiverMgrString + "/" + Transceiver + "/";
 
-                    paramSet.Add(BITEFirstElementSample.Initialize(str + BeamFormer.BITEFirstElementSampleString));
-                    paramSet.Add(BITELastElementSample.Initialize(str + BeamFormer.BITELastElementSampleString));
-                    paramSet.Add(BITEDecimationMethod.Initialize(str + BeamFormer.BITEDecimationMethodString));
-                    paramSet.Add(BITEDecimationFactor.Initialize(str + BeamFormer.BITEDecimationFactorString));
-                    paramSet.Add(BITEPort.Initialize(str + BeamFormer.BITEPortString));
-                    paramSet.Add(SpecialProcessing.Initialize(str + BeamFormer.SpecialProcessingString));
-                    paramSet.Add(ElementSampleMethod.Initialize(str + BeamFormer.BITETypeString));
-                    paramSet.Add(ElementNumberX.Initialize(str + NTR.WeightSetsX_ElementCountString));
-                    paramSet.Add(ElementNumberY.Initialize(str + NTR.WeightSetsY_ElementCountString));
+                    paramSet.Add(BITEFirstElementSample.Initialize(transceiverPath + BeamFormer.BITEFirstElementSampleString));
+                    paramSet.Add(BITELastElementSample.Initialize(transceiverPath + BeamFormer.BITELastElementSampleString));
+                    paramSet.Add(BITEDecimationMethod.Initialize(transceiverPath + BeamFormer.BITEDecimationMethodString));
+                    paramSet.Add(BITEDecimationFactor.Initialize(transceiverPath + BeamFormer.BITEDecimationFactorString));
+                    paramSet.Add(BITEPort.Initialize(transceiverPath + BeamFormer.BITEPortString));
+                    paramSet.Add(SpecialProcessing.Initialize(transceiverPath + BeamFormer.SpecialProcessingString));
+                    paramSet.Add(ElementSampleMethod.Initialize(transceiverPath + BeamFormer.BITETypeString));
+                    paramSet.Add(ElementNumberX.Initialize(transceiverPath + NTR.WeightSetsX_ElementCountString));
+                    paramSet.Add(ElementNumberY.Initialize(transceiverPath + NTR.WeightSetsY_ElementCountString));
                     systemName.SetValue("ME70");
                 }
                 else
                 {
-                    string str1 = BeamFormer.BeamFormerString + "/";
-                    string str2 = NTR.NTRCommunicationManagerString + "/";
-                    paramSet.Add(BITEFirstElementSample.Initialize(str1 + BeamFormer.BITEFirstElementSampleString));
-                    paramSet.Add(BITELastElementSample.Initialize(str1 + BeamFormer.BITELastElementSampleString));
-                    paramSet.Add(BITEDecimationMethod.Initialize(str1 + BeamFormer.BITEDecimationMethodString));
-                    paramSet.Add(BITEDecimationFactor.Initialize(str1 + BeamFormer.BITEDecimationFactorString));
-                    paramSet.Add(SpecialProcessing.Initialize(str1 + BeamFormer.SpecialProcessingString));
-                    paramSet.Add(ElementSampleMethod.Initialize(str1 + BeamFormer.BITETypeString));
-                    paramSet.Add(ElementNumberX.Initialize(str2 + NTR.WeightSetsX_ElementCountString));
-                    paramSet.Add(ElementNumberY.Initialize(str2 + NTR.WeightSetsY_ElementCountString));
-                    paramSet.Add(systemName.Initialize(str2 + NTR.SystemNameString));
+                    string beamFormerPath = BeamFormer.BeamFormerString + "/";
+                    string ntrPath = NTR.NTRCommunicationManagerString + "/";
+                    paramSet.Add(BITEFirstElementSample.Initialize(beamFormerPath + BeamFormer.BITEFirstElementSampleString));
+                    paramSet.Add(BITELastElementSample.Initialize(beamFormerPath + BeamFormer.BITELastElementSampleString));
+                    paramSet.Add(BITEDecimationMethod.Initialize(beamFormerPath + BeamFormer.BITEDecimationMethodString));
+                    paramSet.Add(BITEDecimationFactor.Initialize(beamFormerPath + BeamFormer.BITEDecimationFactorString));
+                    paramSet.Add(SpecialProcessing.Initialize(beamFormerPath + BeamFormer.SpecialProcessingString));
+                    paramSet.Add(ElementSampleMethod.Initialize(beamFormerPath + BeamFormer.BITETypeString));
+                    paramSet.Add(ElementNumberX.Initialize(ntrPath + NTR.WeightSetsX_ElementCountString));
+                    paramSet.Add(ElementNumberY.Initialize(ntrPath + NTR.WeightSetsY_ElementCountString));
+                    paramSet.Add(systemName.Initialize(ntrPath + NTR.SystemNameString));
                 }
                 BITEFirstElementSample.ValueChangeEvent += new ValueChangeEventHandler(this.BITEFirstElementSampleChanged);
                 BITELastElementSample.ValueChangeEvent += new ValueChangeEventHandler(this.BITELastElementSampleChanged);
@@ -1239,9 +1239,9 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
             {
                 // Integer operations run left to right. With mod 20, element 165 gives (8/8)*20/4
                 // = 5 plus (5)/4 = 1, which is card 6. mod must not be zero.
-                int ret1 = (element / mod) / 8 * mod / 4;
-                ret1 += (element % mod) / 4;
-                return ret1;
+                int card = (element / mod) / 8 * mod / 4;
+                card += (element % mod) / 4;
+                return card;
             }
         }
 
@@ -1249,11 +1249,11 @@ namespace Lornevia.PerformancePrediction.TdElementInfo
         {
             if (systemName.GetValue() == "SH90")
             {
-                int ret1 = 0;
+                int groupStart = 0;
                 if (NoOfTdElements == 480)
-                    ret1 = (7 - ((firstElementShown + elementH) / 60 + 4) % 8) * 60;
-                int ret2 = ret1 + (firstElementShown + elementH) % 60;
-                return ret2;
+                    groupStart = (7 - ((firstElementShown + elementH) / 60 + 4) % 8) * 60;
+                int elementNumber = groupStart + (firstElementShown + elementH) % 60;
+                return elementNumber;
             }
             return firstElementShown + elementH;
         }
