@@ -291,13 +291,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
                 // Format "CS,HHmmssff,text"; the time is a FILETIME turned into UTC, for example
                 // 13:45:07.25 becomes "13450725".
-                string str = "CS,";
+                string telegram = "CS,";
                 DateTime dateTime = DateTime.FromFileTime((long)time).ToUniversalTime();
-                string sTmp = dateTime.ToString("HHmmssff");
-                str += sTmp;
-                str += ",";
-                str += annotation;
-                return str;
+                string timeText = dateTime.ToString("HHmmssff");
+                telegram += timeText;
+                telegram += ",";
+                telegram += annotation;
+                return telegram;
             }
             catch (Exception ex)
             {
@@ -375,13 +375,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
                 return null;
             }
 
-            string str = "GL,";
+            string telegram = "GL,";
             DateTime dateTime = DateTime.FromFileTime((long)time).ToUniversalTime();
-            string sTmp = dateTime.ToString("HHmmssff");
-            str += sTmp;
-            str += ",";
-            str += EthernetOutput.Position2String(currentPositionDegrees.Latitude, currentPositionDegrees.Longitude, "0000.0000", "0000.0000");
-            return str;
+            string timeText = dateTime.ToString("HHmmssff");
+            telegram += timeText;
+            telegram += ",";
+            telegram += EthernetOutput.Position2String(currentPositionDegrees.Latitude, currentPositionDegrees.Longitude, "0000.0000", "0000.0000");
+            return telegram;
         }
 
         private void CloseNavigationSubscriptions()
@@ -444,13 +444,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             if (args == null) return;
             // Pitch drives the motion telegram; heave and roll are the latest values held by their
             // proxies.
-            byte[] buffer1 = CreateMotionBytes(args.parameterTime, HeaveDoubleParameterProxy.GetValue(), RollDoubleParameterProxy.GetValue(), (Double)args.parameterValue);
-            if (buffer1 == null)
+            byte[] datagram = CreateMotionBytes(args.parameterTime, HeaveDoubleParameterProxy.GetValue(), RollDoubleParameterProxy.GetValue(), (Double)args.parameterValue);
+            if (datagram == null)
             {
                 return;
             }
 
-            SendBufferToOutput(buffer1, args.parameterTime, EnumRelayType.MotionSensor.ToString());
+            SendBufferToOutput(datagram, args.parameterTime, EnumRelayType.MotionSensor.ToString());
         }
 
         private void CloseMotionSubscriptions()
@@ -489,13 +489,13 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
             // Only the total length is taken from the pitch array; the copy order below places
             // roll before pitch.
-            var buffer1 = new byte[timeBytes.Length + heaveBytes.Length + pitchBytes.Length + rollBytes.Length];
+            var datagram = new byte[timeBytes.Length + heaveBytes.Length + pitchBytes.Length + rollBytes.Length];
 
-            timeBytes.CopyTo(buffer1, 0);
-            heaveBytes.CopyTo(buffer1, timeBytes.Length);
-            rollBytes.CopyTo(buffer1, timeBytes.Length + heaveBytes.Length);
-            pitchBytes.CopyTo(buffer1, timeBytes.Length + heaveBytes.Length + rollBytes.Length);
-            return buffer1;
+            timeBytes.CopyTo(datagram, 0);
+            heaveBytes.CopyTo(datagram, timeBytes.Length);
+            rollBytes.CopyTo(datagram, timeBytes.Length + heaveBytes.Length);
+            pitchBytes.CopyTo(datagram, timeBytes.Length + heaveBytes.Length + rollBytes.Length);
+            return datagram;
         }
 
         #endregion
@@ -637,10 +637,10 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
             DateTime dateTime = DateTime.FromFileTime((long)time).ToUniversalTime();
             // For example 1487.6 m/s gives "PR,HHmmssff,/UTILITY MENU/Sound Velocity=1488 m/s";
             // the invariant culture keeps the decimal separator independent of locale.
-            string str = "PR," + dateTime.ToString("HHmmssff") + ",/UTILITY MENU/Sound Velocity=";
-            str += soundVelocity.ToString("F0", CultureInfo.InvariantCulture) + " m/s";
+            string telegram = "PR," + dateTime.ToString("HHmmssff") + ",/UTILITY MENU/Sound Velocity=";
+            telegram += soundVelocity.ToString("F0", CultureInfo.InvariantCulture) + " m/s";
 
-            return str;
+            return telegram;
         }
         #endregion
 
@@ -709,15 +709,15 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
 
             // The checksum is an XOR over the characters between the leading '$' and the '*', as
             // in the other NMEA telegrams.
-            string str = "$SDMTW,";
+            string telegram = "$SDMTW,";
             DateTime dateTime = DateTime.FromFileTime((long)time).ToUniversalTime();
-            string sTmp = dateTime.ToString("HHmmssff");
-            str += sTmp;
-            str += ",";
-            str += temperature.ToString("F2", CultureInfo.InvariantCulture);
-            str += ",C*";
-            str += GetCheckSum(str.Substring(1, str.Length - 2)).ToString("X2");
-            return str;
+            string timeText = dateTime.ToString("HHmmssff");
+            telegram += timeText;
+            telegram += ",";
+            telegram += temperature.ToString("F2", CultureInfo.InvariantCulture);
+            telegram += ",C*";
+            telegram += GetCheckSum(telegram.Substring(1, telegram.Length - 2)).ToString("X2");
+            return telegram;
         }
         #endregion
 
