@@ -2291,8 +2291,8 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
       {
          try
          {
-            string s = "";
-            string s2 = "";
+            string leftLabel = "";
+            string rightLabel = "";
 
             PingInfo piFirst = _echogramDataModel.DataContainer.FirstPingInView();
 
@@ -2307,9 +2307,9 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                   {
                      // In relative distance mode the right label is the zero point and the left
                      // label is the distance travelled since the first ping in view.
-                     s2 = _distanceUnit.DisplayValueWithUnit(0);
+                     rightLabel = _distanceUnit.DisplayValueWithUnit(0);
                      if (_distanceUnit != null)
-                        s = _distanceUnit.DisplayValueWithUnit(pi.LogDistance - piFirst.LogDistance);
+                        leftLabel = _distanceUnit.DisplayValueWithUnit(pi.LogDistance - piFirst.LogDistance);
                   }
                   else if (4 == (int)axisLabel || 1 == (int)axisLabel)
                   {
@@ -2319,8 +2319,8 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                      DateTime pingTime = DateTime.FromFileTimeUtc((long)pi.PingTime);
                      TimeSpan ts = pingTime.Subtract(pingTimeF);
                      // Example: 2 min 7 s between the first ping in view and the latest ping gives
-                     // "2:07min". In relative time mode s2 stays empty.
-                     s = ts.Minutes + ":" + Math.Abs(ts.Seconds).ToString("D2") + "min";
+                     // "2:07min". In relative time mode rightLabel stays empty.
+                     leftLabel = ts.Minutes + ":" + Math.Abs(ts.Seconds).ToString("D2") + "min";
                   }
                }
                else
@@ -2329,8 +2329,8 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                   {
                      // In absolute mode the left label shows the first ping in view and the right
                      // label shows the latest ping.
-                     s2 = pi.LogDistance.ToString("F3") + "nmi";
-                     s = piFirst.LogDistance.ToString("F3") + "nmi";
+                     rightLabel = pi.LogDistance.ToString("F3") + "nmi";
+                     leftLabel = piFirst.LogDistance.ToString("F3") + "nmi";
                   }
                   else if (4 == (int)axisLabel || 1 == (int)axisLabel)
                   {
@@ -2339,18 +2339,18 @@ namespace Lornevia.EchoSounderViews.WpfEchogram
                         pingTimeL = DateTime.FromFileTimeUtc((long)piFirst.PingTime);
                      else
                         pingTimeL = DateTime.FromFileTime((long)piFirst.PingTime);
-                     s = pingTimeL.ToLongTimeString();
+                     leftLabel = pingTimeL.ToLongTimeString();
                      DateTime pingTimeR;
                      if (useUTC.GetValue())
                         pingTimeR = DateTime.FromFileTimeUtc((long)pi.PingTime);
                      else
                         pingTimeR = DateTime.FromFileTime((long)pi.PingTime);
-                     s2 = pingTimeR.ToLongTimeString();
+                     rightLabel = pingTimeR.ToLongTimeString();
                   }
                }
             }
-            TimeL = s;
-            TimeR = s2;
+            TimeL = leftLabel;
+            TimeR = rightLabel;
          }
          catch (Exception e)
          {
