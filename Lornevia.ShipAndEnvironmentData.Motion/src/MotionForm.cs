@@ -825,12 +825,12 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 				availablePortsList = args.parameterValue.ToString().Split(new Char [] {','});
 				if (availablePortsList != null)
 				{
-					foreach ( string s2 in availablePortsList )
+					foreach ( string portName in availablePortsList )
 					{
 						// Any entry containing "eplay" is skipped, whether it is spelled "Replay"
 						// or "replay".
-						if(! s2.Contains("eplay")) // Remove EM1000hw_ReplayPort2 from list. Not to be used here.
-							comboBoxMotionPort.Items.Add(s2);
+						if(! portName.Contains("eplay")) // Remove EM1000hw_ReplayPort2 from list. Not to be used here.
+							comboBoxMotionPort.Items.Add(portName);
 					}
 				}
 
@@ -983,9 +983,9 @@ namespace Lornevia.ShipAndEnvironmentData.Motion
 				
 				// Transceiver names are appended to the port combo and are told apart by their
 				// "GPT" or "WBT" prefix.
-				foreach ( string s2 in installedTransceiversList )
+				foreach ( string transceiverName in installedTransceiversList )
 				{
-					comboBoxMotionPort.Items.Add(s2);		
+					comboBoxMotionPort.Items.Add(transceiverName);		
 				}
 			} // end else
 		}
