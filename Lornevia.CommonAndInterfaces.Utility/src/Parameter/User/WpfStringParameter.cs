@@ -130,19 +130,19 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
             if (string.IsNullOrEmpty(vl)) return;
 
             List<string> values = new List<string>();
-            foreach (string s in vl.Split(ParamAttributes.ValueListSeparator[0]))
+            foreach (string entry in vl.Split(ParamAttributes.ValueListSeparator[0]))
             {
-                string s2 = s;
+                string translated = entry;
                 if(languageManager != null)
                 {
-                    s2 = languageManager.GetString(s);
+                    translated = languageManager.GetString(entry);
                 }
                 // Entries that translate to the same text appear once; the first raw entry keeps
                 // the mapping.
-                if (!values.Contains(s2))
+                if (!values.Contains(translated))
                 {
-                    valueDictionary[s2] = s;
-                    values.Add(s2);
+                    valueDictionary[translated] = entry;
+                    values.Add(translated);
                 }
             }
 
