@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.Text;
 using Lornevia.CommonAndInterfaces.Interop;
 using Lornevia.CommonAndInterfaces.Interop.EKDefinitions;
+using Lornevia.CommonAndInterfaces.Interop.RegionManagement;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
 using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
@@ -13,9 +14,11 @@ using Lornevia.CommonAndInterfaces.TopsideApiDataTypes.Common;
 using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.CommonAndInterfaces.Utility.Logging;
+using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderProcessing.Calibration;
 using Lornevia.EchoSounderProcessing.SphereCalculationsMgr;
+using Lornevia.EchoSounderViews.RegionsManager.DepthLayer;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.BackEnd.Controllers;
 using Lornevia.TopsideApiInterfaces.OwnShip;
@@ -24,6 +27,18 @@ using Environment = Lornevia.ShipAndEnvironmentData.OwnShipManager.Environment;
 
 namespace Lornevia.Tests
 {
+    /// <summary>
+    /// Stands in for the core's transceiver manager (a host): one channel sending an HFM pulse, a
+    /// pulse form for the narrowband target detection.
+    /// </summary>
+    public class HfmTransceiverStandIn : ParameterProviderComponent
+    {
+        public HfmTransceiverStandIn()
+        {
+            Add(new IntParameter().Initialize("WBT 1-1 ES38/" + EKText.PulseFormString, "Pulse form", (int)enumPulseForm.HFM));
+        }
+    }
+
     /// <summary>
     /// Server-side joins: the integration layer's threshold and margin (041), the reflector's input
     /// port (043), the wide-band calibration's beam compensation (059), and the own ship's profile,
@@ -47,6 +62,43 @@ namespace Lornevia.Tests
                 Assert.Contains(integration + ":" + EKText.SvThresholdString + "=-60.00", publisher.Changes);
                 Assert.Contains(integration + ":" + EKText.MarginString + "=2.0", publisher.Changes);
             });
+        }
+
+        /// <summary>
+        /// A layer's channel started while the core serves no processing manager (the processed
+        /// data publisher) starts without its subscriptions.
+        /// </summary>
+        [Fact]
+        public void ALayersChannelStartsWithoutAProcessingManager()
+        {
+            Lornevia.SonarCoreStandIns.ParameterAttributeKeys.Supply();
+            MsgLog.Initialize(null);
+            var manager = new ComponentManager();
+            manager.InstallationRootCatalog = Path.GetTempPath();
+            manager.GlobalParameterStorage = (IHierarchicalParameterStg)XmlStructuredStorage.CreateFromString("<ApplicationConfiguration/>");
+            manager.ConfigurationParameterStorage = (IHierarchicalParameterStg)XmlStructuredStorage.CreateFromString(
+                "<ApplicationConfiguration><Components>" +
+                "<StatusMessageLogger Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.StatusMessageLogger\" StartOrder=\"0\"/>" +
+                "<ParameterServer Type=\"SonarCoreStandIns.dll;Lornevia.SonarCoreStandIns.ParameterServer\" StartOrder=\"1\"/>" +
+                "<" + EKText.TransceiverMgrString + " Type=\"Lornevia.Tests.dll;Lornevia.Tests.HfmTransceiverStandIn\" StartOrder=\"10\"/>" +
+                "<RegionsManager Type=\"RegionsManager.dll;Lornevia.EchoSounderViews.RegionsManager.RegionsManager\" StartOrder=\"30\"/>" +
+                "</Components><" + EKText.TransceiverMgrString + "/><RegionsManager/></ApplicationConfiguration>");
+            try
+            {
+                Assert.True(manager.LaunchComponents(ApplicationProperties.ApplicationBinPath));
+                var regions = (IRegionsManager)manager.GetService(typeof(IRegionsManager));
+                IDepthLayer layer = regions.AddRegion(new StructIntegrationLayer { LayerType = EKText.PelagicString, StartRange = 10.0, Range = 40.0, SvThreshold = -70.0 });
+                var channel = new DepthLayerChannel(layer) { ChannelId = "WBT 1-1 ES38" };
+                ((IComponentRunControl)channel).AcquireServices(manager);
+
+                Assert.True(((IComponentRunControl)channel).Start());
+                Assert.True(((IComponentRunControl)channel).Stop());
+            }
+            finally
+            {
+                manager.ShutdownComponents();
+                MsgLog.Initialize(null);
+            }
         }
 
         [Fact]

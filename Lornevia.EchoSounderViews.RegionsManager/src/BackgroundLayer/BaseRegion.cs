@@ -1285,8 +1285,8 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
         {
             lock (ChannelId)
             {
-                // Does nothing when already subscribed.
-                if (_singleTargetCookie != 0)
+                // Does nothing when already subscribed or while no publisher is available.
+                if (_singleTargetCookie != 0 || ProcessingMgr == null)
                     return;
 
                 double rangeStart = RangeStart;
@@ -1303,8 +1303,7 @@ namespace Lornevia.EchoSounderViews.RegionsManager.BackgroundLayer
                 correction += "," + GetTSParameterString();
                 try
                 {
-                    // ProcessingMgr is not checked here and must be set. Only COM and argument
-                    // exceptions are caught, and the cookie then stays 0.
+                    // Only COM and argument exceptions are caught, and the cookie then stays 0.
                     ProcessingMgr.OpenSubscription(correction, this, out _singleTargetCookie);
                 }
                 catch (COMException)
