@@ -66,8 +66,9 @@ namespace Lornevia.SonarTopsideServices
         }
         
         /// <summary>
-        /// Points the package's pointer fields at pinned copies of its own sample arrays. A null
-        /// dataset or a dataset with zero beams returns the package untouched.
+        /// Points the package's pointer fields at its own sample arrays, each address taken while
+        /// the array is pinned. A null dataset or a dataset with zero beams returns the package
+        /// untouched.
         /// </summary>
         public static SonarDataPackage Initialize(SonarDataPackage package, ISampleDataset dataset)
         {
@@ -76,22 +77,25 @@ namespace Lornevia.SonarTopsideServices
                 return package;
             }
 
-            // The array is pinned so its address stays fixed while the pointer is in use. The
-            // handle is never freed here, so the array stays pinned.
+            // The array is pinned only while its address is taken: the pointer fields are not
+            // sent with the package, so each handle is freed at once and no array stays pinned.
             GCHandle int32Handle = GCHandle.Alloc(package.SampleData.Int32Array, GCHandleType.Pinned);
             package.SampleData.SampleCount0 = dataset.Int32Array.Length;
             package.SampleData.ArrayDataType0 = (uint)SonarArrayDataType.Integer32;
             package.SampleData.Int32ArrayPtr = int32Handle.AddrOfPinnedObject();
+            int32Handle.Free();
 
             GCHandle byteHandle = GCHandle.Alloc(package.SampleData.ByteArray, GCHandleType.Pinned);
             package.SampleData.SampleCount1 = dataset.ByteArray.Length;
             package.SampleData.ArrayDataType1 = (uint)SonarArrayDataType.Byte;
             package.SampleData.BytesPtr = byteHandle.AddrOfPinnedObject();
+            byteHandle.Free();
 
             GCHandle int16Handle = GCHandle.Alloc(package.SampleData.Int16Array, GCHandleType.Pinned);
             package.SampleData.SampleCount2 = dataset.Int16Array.Length;
             package.SampleData.ArrayDataType2 = (uint)SonarArrayDataType.Integer16;
             package.SampleData.Int16ArrayPtr = int16Handle.AddrOfPinnedObject();
+            int16Handle.Free();
             return package;
         }
     }
