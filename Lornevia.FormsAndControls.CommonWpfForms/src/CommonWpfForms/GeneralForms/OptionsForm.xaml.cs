@@ -58,13 +58,24 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.GeneralForms
                 // Only the first matching process is ended, even if several keyboards are running.
                 if (proc.ProcessName == "osk")
                 {
-                    if (!proc.HasExited)
+                    // A keyboard that exits meanwhile or runs at a higher privilege than this
+                    // application makes these calls throw; it is then left as it is.
+                    try
                     {
-                        // A polite close is tried first, but Kill follows regardless, so the
-                        // keyboard is always forced down.
-                        proc.CloseMainWindow();
+                        if (!proc.HasExited)
+                        {
+                            // A polite close is tried first, but Kill follows regardless, so the
+                            // keyboard is forced down when it may be.
+                            proc.CloseMainWindow();
+                        }
+                        proc.Kill();
                     }
-                    proc.Kill();
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
                     break;
                 }
             }
