@@ -355,10 +355,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
         #region Handle parameter changes
         private void WaterQualityChanged(object sender, ValueChangeEventArgs args)
         {
-            // This checks NotifyParameterChanged but then invokes NotifyWaterQualityChanged, so it
-            // throws when only the general callback is set and does nothing when only the
-            // water-quality callback is set.
-            if (NotifyParameterChanged == null)
+            if (NotifyWaterQualityChanged == null)
                 return;
             // The cast assumes the water-quality parameter delivers an int.
             NotifyWaterQualityChanged((int)args.parameterValue);
