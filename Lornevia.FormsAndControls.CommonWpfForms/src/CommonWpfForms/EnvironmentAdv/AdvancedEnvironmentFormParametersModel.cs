@@ -441,16 +441,18 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
                 NotifyParameterChanged("DepthForCalculations",false);
 
             // Unlike the other range handlers, this block runs even when NotifyParameterChanged is
-            // null and then invokes it unguarded, so it throws if a FullCircle change arrives with
-            // no callback set.
+            // null; the bounds are then cached without being announced.
             if (args.changeType == ChangeType.FullCircle)
             {
                 DepthForCalculationsMax = (double)(args.Attributes["Maximum"].Value);
                 DepthForCalculationsMin = (double)(args.Attributes["Minimum"].Value);
                 // The remote depth value itself is always reported as a non-local change, but the
                 // bounds keep the change's own flag.
-                NotifyParameterChanged("DepthForCalculationsMax", args.IsLocalChange);
-                NotifyParameterChanged("DepthForCalculationsMin", args.IsLocalChange);
+                if (NotifyParameterChanged != null)
+                {
+                    NotifyParameterChanged("DepthForCalculationsMax", args.IsLocalChange);
+                    NotifyParameterChanged("DepthForCalculationsMin", args.IsLocalChange);
+                }
             }
         }
 
@@ -459,14 +461,17 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
             if (NotifyParameterChanged != null)
                 NotifyParameterChanged("LatitudeForCalculations", false);
 
-            // The same unguarded call as in the depth handler: a FullCircle change with no
-            // NotifyParameterChanged callback throws here.
+            // As in the depth handler, a FullCircle change with no NotifyParameterChanged callback
+            // caches the bounds without announcing them.
             if (args.changeType == ChangeType.FullCircle)
             {
                 LatitudeForCalculationsMax = (double)(args.Attributes["Maximum"].Value);
                 LatitudeForCalculationsMin = (double)(args.Attributes["Minimum"].Value);
-                NotifyParameterChanged("LatitudeForCalculationsMax", args.IsLocalChange);
-                NotifyParameterChanged("LatitudeForCalculationsMin", args.IsLocalChange);
+                if (NotifyParameterChanged != null)
+                {
+                    NotifyParameterChanged("LatitudeForCalculationsMax", args.IsLocalChange);
+                    NotifyParameterChanged("LatitudeForCalculationsMin", args.IsLocalChange);
+                }
             }
         }
 
