@@ -555,6 +555,14 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.Text
             var valueFieldControl = d as ValueField;
             if (valueFieldControl != null)
             {
+                // The subscription to the previous unit is closed first, so only the current unit
+                // notifies the control.
+                var previousUnit = valueFieldControl._engineeringUnit as IEngineeringUnit;
+                if (previousUnit != null)
+                {
+                    ((ISubscriptionServer)previousUnit).CloseSubscription(
+                        valueFieldControl._unitChangeSubscription);
+                }
                 // The displayed text is not refreshed here. The new unit shows at the next Value
                 // change or unit-change notification.
                 valueFieldControl._engineeringUnit = ConvertFromEnumToEngineeringUnitDisplatValue[valueFieldControl.EngineeringUnitType];
@@ -562,7 +570,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.Text
                 // unit-change notifications.
                 var unit = valueFieldControl._engineeringUnit as IEngineeringUnit;
                 // The delegate refers to this instance, so the unit keeps the control reachable
-                // for as long as the subscription holds.
+                // for as long as the subscription holds; it is closed while the control is
+                // unloaded.
                 valueFieldControl._unitChangeSubscription = valueFieldControl.OnUnitChange;
                 // A unit reaching this point must also implement ISubscriptionServer, because the
                 // direct cast throws InvalidCastException otherwise.
@@ -669,6 +678,26 @@ namespace Lornevia.FormsAndControls.CommonWpfControls.Text
             TimeoutInSeconds = 0;
             // OneDecimal replaces the registered default of NoDecimals for every instance.
             ValueFormat = ValueFormat.OneDecimal;
+
+            // The unit's subscription is closed while the control is unloaded, so a discarded
+            // control is not kept alive by the unit, and opened again when it is loaded.
+            Loaded += (sender, args) =>
+                {
+                    var unit = _engineeringUnit as IEngineeringUnit;
+                    if (unit != null)
+                    {
+                        ((ISubscriptionServer)unit).CloseSubscription(_unitChangeSubscription);
+                        ((ISubscriptionServer)unit).Subscribe(_unitChangeSubscription);
+                    }
+                };
+            Unloaded += (sender, args) =>
+                {
+                    var unit = _engineeringUnit as IEngineeringUnit;
+                    if (unit != null)
+                    {
+                        ((ISubscriptionServer)unit).CloseSubscription(_unitChangeSubscription);
+                    }
+                };
         }
 
         /// <summary>
