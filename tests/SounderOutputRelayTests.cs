@@ -222,6 +222,12 @@ namespace Lornevia.Tests
                 Assert.Equal(38000f, BitConverter.ToSingle(telegram, 50));
                 Assert.Equal(100.0, BitConverter.ToDouble(telegram, 78));
                 Assert.Equal(1, BitConverter.ToUInt16(telegram, 86));
+
+                // Closed, then opened again to replay: the telegram after the next reports it opened.
+                ((IOperationControlObserver)run.Outputs).TerminateOperation();
+                ((IOperationControlObserver)run.Outputs).StartOperation(true, "");
+                lan.ReceiveBytes();
+                Assert.Equal(1, lan.ReceiveBytes()[3]);
             }
         }
 

@@ -330,8 +330,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataCollectors
         /// <param name="bstrFiles"></param>
         public override void StartOperation(bool bReplay, string bstrFiles)
         {
-            // The state is set to 1 when the sounder starts pinging live; a replay leaves it as it was.
-            if (!bReplay && _preInformationTelegram != null)
+            // The state is set to 1 whenever an operation starts, live or replay.
+            if (_preInformationTelegram != null)
             {
                 _preInformationTelegram.SonarState = 1;
             }
