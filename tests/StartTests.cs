@@ -163,7 +163,7 @@ namespace Lornevia.Tests
         /// in a temporary root, checks the launch, then shuts the components down and returns the
         /// calls of the shutdown. prepare gets the dynamic configuration's path before the start.
         /// </summary>
-        private static string[] Launch(Dictionary<string, string> settingsFiles, string[] commandLine, Action<SosComponentLauncher> check, Action<string> prepare = null)
+        private static string[] Launch(Dictionary<string, string> settingsFiles, string[] commandLine, Action<SosComponentLauncher> check, Action<string> prepare = null, string dynamicConfigurationFile = "StartDynamic.xml")
         {
             string previousRoot = ApplicationProperties.ApplicationRootPath;
             string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "lornevia-start-" + Guid.NewGuid().ToString("N"));
@@ -192,7 +192,7 @@ namespace Lornevia.Tests
                     {
                         ApplicationName = AppName,
                         ConfigurationFile = "Start.xml",
-                        DynamicConfigurationFile = "StartDynamic.xml",
+                        DynamicConfigurationFile = dynamicConfigurationFile,
                         CommonAppDataFolder = Path.GetFileName(dataFolder)
                     };
                     var launcher = new SosComponentLauncher(arguments, new CommandLineInterpreter(commandLine));
@@ -287,6 +287,15 @@ namespace Lornevia.Tests
             {
                 Assert.Equal(new[] { "A configured", "B configured", "A served", "B served", "A started", "B started" }, StartRecorder.Take());
             });
+        }
+
+        [Fact]
+        public void WithoutADynamicConfigurationTheConfigurationIsReadFromTheSettingsFolder()
+        {
+            Launch(Files(Configuration(Entry("A", 10) + Sink, "A")), new string[0], launcher =>
+            {
+                Assert.Equal(new[] { "A configured", "A served", "A started" }, StartRecorder.Take());
+            }, dynamicConfigurationFile: null);
         }
 
         [Fact]

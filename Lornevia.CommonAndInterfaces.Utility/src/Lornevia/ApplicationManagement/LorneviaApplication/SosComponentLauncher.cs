@@ -114,12 +114,7 @@ namespace Lornevia.ApplicationManagement.LorneviaApplication
             }
 
             // for configuration stuff
-            if (!string.IsNullOrEmpty(applicationArguments.DynamicConfigurationFile))
-            {
-                // Without a dynamic configuration file this root stays empty, and the component
-                // manager gets an empty settings catalog.
-                configSettingsRootPath = ApplicationProperties.ApplicationRootPath + "\\" + configSettingsSubPath + applicationArguments.ApplicationName + "_Settings";
-            }
+            configSettingsRootPath = ApplicationProperties.ApplicationRootPath + "\\" + configSettingsSubPath + applicationArguments.ApplicationName + "_Settings";
 
             string configFileName = configSettingsRootPath + "\\" + applicationArguments.ConfigurationFile;
             List<string> errorsOnStartup = new List<string>();
