@@ -280,6 +280,34 @@ namespace Lornevia.Tests
             Assert.All(fast.Received, data => Assert.Equal(7, data));
         }
 
+        private sealed class ThrowingOnceCallback : ICallback<int>
+        {
+            public int Calls;
+
+            public void Callback(int data)
+            {
+                if (++Calls == 2)
+                    throw new InvalidOperationException("subscriber gone");
+            }
+        }
+
+        [Fact]
+        public void CyclicTimerGoesOnAfterACallbackThrows()
+        {
+            var timer = new CyclicTimer<int>(TimeSpan.FromMilliseconds(100));
+            var failing = new ThrowingOnceCallback();
+            var counting = new CountingCallback();
+            timer.AddCallback(TimeSpan.FromMilliseconds(100), failing);
+            timer.AddCallback(TimeSpan.FromMilliseconds(100), counting);
+            timer.Start();
+            Thread.Sleep(1050);
+            timer.Dispose();
+
+            // The first timed update throws; the following ones still reach both callbacks.
+            Assert.InRange(failing.Calls, 5, 12);
+            Assert.InRange(counting.Received.Count, 4, 12);
+        }
+
         [Fact]
         public void InstantiatorCreatesAClassFromAnAssemblyFile()
         {

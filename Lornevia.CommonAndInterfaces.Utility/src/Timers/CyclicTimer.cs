@@ -109,9 +109,9 @@ namespace Lornevia.CommonAndInterfaces.Utility.Timers
             // The timer is stopped while callbacks run, so a slow callback cannot cause
             // overlapping Elapsed calls.
             _outputTimer.Stop();
-            _nextUpdateTime = HandleUpdate(_nextUpdateTime);
             try
             {
+                _nextUpdateTime = HandleUpdate(_nextUpdateTime);
                 var now = DateTime.Now;
                 // If the computed time is already past or within a millisecond, the timer falls
                 // back to the base interval, since Interval must be positive.
