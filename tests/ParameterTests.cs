@@ -278,6 +278,26 @@ namespace Lornevia.Tests
         }
 
         [Fact]
+        public void AStringInANumericControlShowsADecimalNumberAndOtherTextLeavesTheControl()
+        {
+            var mode = new GUIStringParameter();
+            var set = new ParameterProxySet(_server);
+            set.Add(mode.Initialize("Sounder/Mode"));
+            using (var control = new System.Windows.Forms.NumericUpDown { DecimalPlaces = 2 })
+            {
+                mode.Attach(control);
+                set.Subscribe("Local");
+                Assert.Equal(0m, control.Value);
+
+                _mode.Set(2.5m.ToString());
+                Assert.Equal(2.5m, control.Value);
+
+                _mode.Set("");
+                Assert.Equal(2.5m, control.Value);
+            }
+        }
+
+        [Fact]
         public void SetStrSendsWithTheSetAndResubscribeKeepsOneSubscription()
         {
             var mode = new StringParameterProxy();

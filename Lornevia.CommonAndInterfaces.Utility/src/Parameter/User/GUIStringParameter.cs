@@ -84,8 +84,13 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.User
                 }
                 else
                 {
-                    // int.Parse throws on empty or non-integer text.
-                    numericUpDown.Value = int.Parse(GetValue());
+                    // The text is a number as the control writes it back; other text, such as an
+                    // empty string, leaves the control as it is.
+                    decimal value;
+                    if (decimal.TryParse(GetValue(), out value))
+                    {
+                        numericUpDown.Value = value;
+                    }
                 }
             }
             else if (textBox != null)
