@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.TopsideApiDataTypes.OnOff;
 using Xunit;
 
@@ -74,6 +76,25 @@ namespace Lornevia.Tests
 
             Assert.Equal(".t-", string.Concat(symbol.GetAllTokens().Select(Describe)));
             Assert.Empty(new MorseSymbolElement("").GetAllTokens());
+        }
+
+        [Fact]
+        public void PingStartDeepCopyHasFansAndBeamsOfItsOwn()
+        {
+            var configuration = new ConfigurationData
+            {
+                NumberOfFans = 1,
+                Fans = new[] { new FanData { FanName = "Fan", Range = 100, Beams = new[] { new RxBeamConfig { BeamName = "Beam", SteeringX = 0.1f } } } }
+            };
+            var original = new PingStartEvent2Args(1, 2, new PingInfoData { SoundSpeed = 1500 }, configuration);
+
+            PingStartEvent2Args copy = original.DeepCopy();
+            copy.Configuration.Fans[0].Range = 200;
+            copy.Configuration.Fans[0].Beams[0].SteeringX = 0.2f;
+
+            Assert.Equal(100, original.Configuration.Fans[0].Range);
+            Assert.Equal(0.1f, original.Configuration.Fans[0].Beams[0].SteeringX);
+            Assert.Equal(1500, copy.PingInfo.SoundSpeed);
         }
 
         private static string Describe(IBasicMorseElement element)

@@ -67,17 +67,28 @@ namespace Lornevia.CommonAndInterfaces.TopsideApiInterfaces
         /// <returns></returns>
         public PingStartEvent2Args DeepCopy()
         {
-            // MemberwiseClone already copies every field, so the assignments below only reassign
-            // the same values.
+            // MemberwiseClone already copies every field. PingInfo and Configuration are structs
+            // and copied with it, but the configuration's fan list and each fan's beam list are
+            // arrays, which the copy gets of its own below.
             var res = (PingStartEvent2Args) MemberwiseClone();
 
             // Value types
             res.PingTime = this.PingTime;
             // Reference types
             res.PingInfo = this.PingInfo;
-            // PingInfo and Configuration are assigned by reference, so the copy shares these
-            // objects with the original; changing one through either instance is seen by both.
-            res.Configuration = this.Configuration;
+            var configuration = this.Configuration;
+            if (configuration.Fans != null)
+            {
+                configuration.Fans = (FanData[])configuration.Fans.Clone();
+                for (int i = 0; i < configuration.Fans.Length; i++)
+                {
+                    if (configuration.Fans[i].Beams != null)
+                    {
+                        configuration.Fans[i].Beams = (RxBeamConfig[])configuration.Fans[i].Beams.Clone();
+                    }
+                }
+            }
+            res.Configuration = configuration;
             
             return res;
         }
