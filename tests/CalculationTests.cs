@@ -20,6 +20,7 @@ using Lornevia.EchoSounderViews.RegionsManager.DepthLayer;
 using Lornevia.CommonAndInterfaces.Utility.Parameter.Provider;
 using Lornevia.ComponentManagement.ComponentManager;
 using Lornevia.EchoSounderProcessing.CalculationMgr;
+using Installation = Lornevia.FormsAndControls.CommonWpfForms;
 using Lornevia.SonarCoreStandIns;
 using Xunit;
 
@@ -830,6 +831,64 @@ namespace Lornevia.Tests
                 Assert.Equal(new[] { restart + EKText.StopString, restart + EKText.StartString, restart + EKText.StopString, restart + EKText.StartString },
                     publisher.Changes.Where(change => change.StartsWith(restart)));
             });
+        }
+    }
+
+    /// <summary>
+    /// The transceiver installation page's save (008's DataStorage) into the installation storage
+    /// of the core's transceiver manager (stand-in): a GPT whose 38 kHz channel is read from the
+    /// transceiver's channel parameters as the page reads it.
+    /// </summary>
+    public class TransceiverInstallationStorageTests
+    {
+        /// <summary> A licensed GPT as the transceiver manager lists it, with its channels. </summary>
+        private sealed class GptStandIn : Lornevia.CommonAndInterfaces.Interop.TransceiverManagement.ITransceiverAvailable
+        {
+            private readonly object[] _channels;
+            public GptStandIn(params object[] channels) { _channels = channels; }
+            public string TransceiverType { get { return EKText.GPTString; } }
+            public string EthernetAddress { get { return "009072012345"; } }
+            public string IPAddress { get { return "127.0.0.1"; } }
+            public string Version { get { return "1"; } }
+            public string SoftwareVersion { get { return "1"; } }
+            public int SerialNumber { get { return 12345; } }
+            public string MarketSegment { get { return string.Empty; } }
+            public string Status { get { return string.Empty; } }
+            public bool Licenced { get { return true; } }
+            public bool Available { get { return true; } }
+            public bool SupportMux { get { return false; } }
+            public bool MuxActivated { get { return false; } }
+            public string TransducerArticleNumber { get { return string.Empty; } }
+            public string TransducerSerialNumber { get { return string.Empty; } }
+            public void EnumChannels(out object ppIUnkEnum) { ppIUnkEnum = new ObjectEnumerator(_channels); }
+        }
+
+        /// <summary>
+        /// The transducer's CW calibration holds 1.024 ms, which the 38 kHz channel offers (its third
+        /// pulse duration), and 0.128 ms, which it does not: the save stores the first gain and skips
+        /// the second.
+        /// </summary>
+        [Fact]
+        public void ACalibrationAtAPulseDurationTheChannelLacksSetsNoGain()
+        {
+            ParameterAttributeKeys.Supply();
+            var beam = new Installation.TransducerParameters { Frequency = 38000, Beamtype = "Single", Gain = new double[5], SaCorrection = new double[5] };
+            beam.FrequencyParametersCw.Add(new Installation.FrequencyParameterCw { Frequency = 38000, PulseLength = 0.001024, Gain = 26.5 });
+            beam.FrequencyParametersCw.Add(new Installation.FrequencyParameterCw { Frequency = 38000, PulseLength = 0.000128, Gain = 25.0 });
+            var transducer = new Installation.TransducerDescription { Name = "ES38B", CustomName = "ES38B", ArticleNumber = string.Empty, TransducerType = "Single" };
+            transducer.TransducerParametersList.Add(beam);
+            var transducers = new List<Installation.TransducerDescription> { transducer };
+            var gpt = new Installation.Transceiver(new GptStandIn(new ChannelStandIn("ES38B")), null, null, transducers, new Dictionary<string, string>(), null);
+            object storage;
+            new TransceiverManager().InstalledTransceivers(out storage);
+
+            var save = typeof(Installation.Transceiver).Assembly.GetType("Lornevia.FormsAndControls.CommonWpfForms.DataStorage")
+                .GetMethod("SaveConfiguration", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            Assert.True((bool)save.Invoke(null, new object[] { storage, transducers, new[] { gpt }, null }));
+
+            var saved = new XmlDocument();
+            saved.LoadXml(((XmlStructuredStorage)storage).Save());
+            Assert.Equal("0;0;26.5;0;0", ((XmlElement)saved.SelectSingleNode("//" + EKText.TransducerString)).GetAttribute(EKText.GainString));
         }
     }
 }

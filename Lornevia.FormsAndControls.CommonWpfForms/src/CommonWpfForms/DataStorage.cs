@@ -411,11 +411,14 @@ namespace Lornevia.FormsAndControls.CommonWpfForms
                                     pD => !(Math.Abs(pD - frequencyParameterCw.PulseLength) < 1.0E-06)).Count();
                             // iPulseLength counts the pulse durations that come before the first
                             // one matching this calibration pulse length within 1e-6. If none
-                            // matches, it equals the array length and this indexing is out of
-                            // range. Example: with durations {64, 128, 256} and a pulse length of
-                            // 128, the index is 1.
-                            transducerParameters2BeUsed.Gain[iPulseLength] = frequencyParameterCw.Gain;
-                            transducerParameters2BeUsed.SaCorrection[iPulseLength] = frequencyParameterCw.SaCorrection ;
+                            // matches, it equals the array length and the entry sets no gain.
+                            // Example: with durations {64, 128, 256} and a pulse length of 128,
+                            // the index is 1.
+                            if (iPulseLength < ch.PulseDuration.Length)
+                            {
+                                transducerParameters2BeUsed.Gain[iPulseLength] = frequencyParameterCw.Gain;
+                                transducerParameters2BeUsed.SaCorrection[iPulseLength] = frequencyParameterCw.SaCorrection ;
+                            }
                             // The matched calibration values are written into the shared
                             // TransducerParameters object, so they persist on that object after
                             // this call.
