@@ -135,12 +135,14 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                         cmd = cmd + "," + EKText.EchogramTypeString + "=" + EKText.BottomString;
                     }
 
+					// A sonar echogram gets its echo data through its echogram wrapper, whose cookie
+					// the model takes when it starts, so no echo subscription is opened for it here. It
+					// still opens its bottom subscription below.
 					if (EchogramDataModel.SonarEchogram == true)
 					{
 						cmd = "FanTvgData,FanID=PH1-H,Refresh=true,";
 						cmd = cmd + EKText.TVGTypeString + "=TVGUser";
 						cmd = cmd + ",Update=PingProgress,Filter=0";
-						return;
 					}
 					else
 					{
