@@ -401,6 +401,12 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
         /// </summary>
         private void SelectedTVGParameterValueChanged(StringParameter sender, ParameterValueChangedEventArgs<string> args)
         {
+            // The model takes every selection, also one that reopens the subscription or sends no
+            // command below.
+            if (EchogramDataModel != null)
+            {
+                EchogramDataModel.SelectedTVG = args.Value;
+            }
             bool isTargetScatter = _tvgAlternatives.IsTvgTargetType(args.Value);
             // Also reopens as target when no echo subscription exists yet, so a target selection
             // made before opening is still honoured.
@@ -440,13 +446,6 @@ namespace Lornevia.EchoSounderViews.WpfEchogram.Echogram
                 {
                     MsgLog.LogWarningMessage("Echogram failed to change subscription : " + cmd + ", " + e.Message);
                 }
-            }
-
-            // The model's SelectedTVG is updated only on this path. The two early returns above
-            // leave it unchanged.
-            if (EchogramDataModel != null)
-            {
-                EchogramDataModel.SelectedTVG = args.Value;
             }
         }
 
