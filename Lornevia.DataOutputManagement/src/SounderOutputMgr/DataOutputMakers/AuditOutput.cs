@@ -68,9 +68,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.DataOutputMakers
         {
             if (stateStorage == null) return;
 
-            // Keys are the bare enum names and are not prefixed by group, so the two CustomName
-            // members, of TransducerParameterType and SensorParameterType, share one key. The
-            // later group's value overwrites the earlier one.
+            // Keys are the bare enum names and are not prefixed by group; each group's names
+            // carry its own prefix (TransducerCustomName, SensorCustomName), so no two share a key.
             var enumType = typeof(TransducerParameterType);
             foreach (TransducerParameterType type in System.Enum.GetValues(enumType))
             {
