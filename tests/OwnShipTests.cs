@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using Lornevia.CommonAndInterfaces.Interop.NotifySensor;
 using Lornevia.CommonAndInterfaces.Interop.ParameterText;
 using Lornevia.CommonAndInterfaces.InteropInterfaces;
 using Lornevia.CommonAndInterfaces.ManagedInterfaces;
+using Lornevia.CommonAndInterfaces.TopsideApiDataTypes;
+using Lornevia.CommonAndInterfaces.TopsideApiInterfaces;
 using Lornevia.CommonAndInterfaces.Utility;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager;
 using Lornevia.ShipAndEnvironmentData.OwnShipManager.BackEnd.Controllers;
@@ -181,18 +184,42 @@ namespace Lornevia.Tests
             Assert.Equal(written, server.Values.Count);
         }
 
+        [Fact]
+        public void RemovingASensorLeavesTheTelegramsOfASensorWhoseNameContainsItsName()
+        {
+            // Sensors as the own ship manager adds and removes them, on its telegram map.
+            var storage = (IHierarchicalParameterStg)XmlStructuredStorage.CreateFromString(
+                "<ApplicationConfiguration><OwnShipManager><AvailableSensors><Gyro>" +
+                "<Telegram Type='HDT' SubscriptionPath='HDT' Groups=''><Value Name='Heading' Type='double'/></Telegram>" +
+                "</Gyro></AvailableSensors></OwnShipManager></ApplicationConfiguration>");
+            Assert.True(storage.NavigateDown("OwnShipManager"));
+            var sensors = new Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager.DynamicSensorManager();
+            Assert.True(sensors.LoadConfiguration(storage));
+            Assert.True(sensors.AcquireServices(new Services(null, new SensorControl())));
+            var telegrams = new TelegramUsageMap(null);
+            var viaPoints = new Dictionary<string, Point>();
+            var gyro = sensors.AddConfiguredSensor(new ConfiguredSensor { CustomName = "Gyro", SensorType = "Gyro", Port = "Lan Port 1" }, telegrams, viaPoints, null, false);
+            sensors.AddConfiguredSensor(new ConfiguredSensor { CustomName = "Gyro1", SensorType = "Gyro", Port = "Lan Port 1" }, telegrams, viaPoints, null, false);
+
+            sensors.RemoveConfiguredSensor(gyro, telegrams, viaPoints, false);
+
+            Assert.Equal(new[] { "HDT from Gyro1" }, telegrams.GetTelegrams().Select(telegram => telegram.Name));
+        }
+
         private sealed class Services : IServiceProvider
         {
             private readonly IParameterServerDN _server;
+            private readonly ISensorControl2 _sensorControl;
 
-            public Services(IParameterServerDN server)
+            public Services(IParameterServerDN server, ISensorControl2 sensorControl = null)
             {
                 _server = server;
+                _sensorControl = sensorControl;
             }
 
             public object GetService(Type serviceType)
             {
-                return serviceType == typeof(IParameterServerDN) ? _server : null;
+                return serviceType == typeof(IParameterServerDN) ? _server : serviceType == typeof(ISensorControl2) ? (object)_sensorControl : null;
             }
         }
 

@@ -364,10 +364,9 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             // must not be the live collection the map modifies.
             foreach (ITelegram telegram in telegramUsageMap.GetTelegrams())
             {
-                // This is a substring test, not an equality test. It relies on telegram names
-                // containing the sensor name, as in "X from Gyro1" built by CreateTelegram. A
-                // sensor named "Gyro" would also match telegrams of "Gyro1".
-                if (telegram.Name.Contains(configuredSensor.CustomName))
+                // The map is keyed by the CustomName of each configured telegram (as
+                // AddSensorToMap adds them), so only this sensor's own telegrams match.
+                if (configuredSensor.ConfiguredTelegrams != null && configuredSensor.ConfiguredTelegrams.Any(configuredTelegram => configuredTelegram.CustomName == telegram.Name))
                 {
                     telegramUsageMap.RemoveTelegram(telegram);
                 }
@@ -669,8 +668,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager.DynamicSensorManager
             string sensorName = configuredSensor.CustomName;
             configuredTelegram.TelegramBase = availableTelegram;
             configuredTelegram.TelegramType = availableTelegram.TelegramType;
-            // The name embeds the sensor name, e.g. "hdt from Gyro1". RemoveSensorFromMap finds
-            // telegrams by that substring, so the format must keep the sensor name.
+            // The name embeds the sensor name, e.g. "hdt from Gyro1", so it is unique among the
+            // sensors. It is the telegram's key in the usage map, which RemoveSensorFromMap matches.
             configuredTelegram.CustomName = availableTelegram.TelegramType + " from " + sensorName;
             configuredTelegram.Enabled = 1;
             configuredTelegram.SubscriptionPath = sensorName + '@' + configuredSensor.SensorType + '.' + availableTelegram.SubscriptionPath;
