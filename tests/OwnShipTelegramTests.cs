@@ -159,6 +159,9 @@ namespace Lornevia.Tests
                 Assert.Equal(1.5, motion.Roll, 6);
                 Assert.Equal(-2.0, motion.Pitch, 6);
                 Assert.Equal(0.30, motion.Heave, 6);
+                // Roll is kept once a second: a reading a moment old has not timed out.
+                Thread.Sleep(200);
+                Assert.False(navigation.MotionData.HasTimedOut);
             });
         }
 

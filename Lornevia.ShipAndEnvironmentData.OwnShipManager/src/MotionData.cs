@@ -41,10 +41,10 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         /// </summary>
         private double _MRURecordingUpdate = 10000000;
         /// <summary>
-        /// Timeout window for CurrentMotionDataWithTimeStamp: 0.01 s is 100000 ticks, so roll older
-        /// than that reports HasTimedOut.
+        /// Timeout window for CurrentMotionDataWithTimeStamp: roll is decimated to one update per
+        /// second, so only roll older than 2 s (20000000 ticks) reports HasTimedOut.
         /// </summary>
-        private long MruDataDeltaTime = TimeSpan.FromSeconds(0.01).Ticks;
+        private long MruDataDeltaTime = TimeSpan.FromSeconds(2).Ticks;
         private ITimeServer _timeServer;
         private bool _isReplay;
 
