@@ -165,6 +165,32 @@ namespace Lornevia.Tests
             });
         }
 
+        [Fact]
+        public void TheChosenEchoDepthSourceIsUsedBeforeOneOfHigherPriority()
+        {
+            ParameterAttributeKeys.Supply();
+            WithServer(new string[0], (manager, send) =>
+            {
+                var ownShip = (Lornevia.ShipAndEnvironmentData.OwnShipManager.OwnShipManager)manager.GetService(typeof(INavigationAndMotion));
+                send("SDDBS,164.0,f,50.0,M,27.3,F");
+                send("SDDBT,131.2,f,40.0,M,21.9,F");
+                // The position sent after them shows that both were handled.
+                send("GPGGA,120000.00,6030.000,N,00515.000,W,1,08,0.9,10.0,M,45.0,M,,");
+                Until(() => ownShip.NavigationData.NavigationData.Position.SurfacePosition.Latitude != 0);
+                // The depth below the transducer (draft 0) is taken, not the depth below surface.
+                Assert.Equal(40.0, ownShip.BottomDepthData.BottomDepthValue.Value, 6);
+            }, document =>
+            {
+                var ownShipNode = (XmlElement)document.SelectSingleNode("/ApplicationConfiguration/OwnShipManager");
+                ownShipNode.SetAttribute("EchoDepthSource", "DBT");
+                ownShipNode.SelectSingleNode("Telegrams").InnerXml +=
+                    "<Telegram Name='DBS' SensorType='Sounder' SubscriptionPath='Sounder.DBS' InstallationPoint='TransducerOrigo'>" +
+                    "<Value Name='" + OwnShipParam.EchoDepthString + "' Type='double' Priority='1'/></Telegram>" +
+                    "<Telegram Name='DBT' SensorType='Sounder' SubscriptionPath='Sounder.DBT' InstallationPoint='TransducerOrigo'>" +
+                    "<Value Name='" + OwnShipParam.EchoDepthTdString + "' Type='double' Priority='2'/></Telegram>";
+            });
+        }
+
         /// <summary>
         /// The client side of the navigation service's callback: the last latitude it was sent.
         /// </summary>

@@ -1323,9 +1323,8 @@ namespace Lornevia.ShipAndEnvironmentData.OwnShipManager
         private void EchoDepthOnTelegramValueChanged(ITelegramValue telegramValue)
         {
             string priorityText;
-            // Echo depth always derives with "Auto". EchoDepthPriorityOverrule is saved and
-            // offered as a value list, but it is not applied here.
-            _navigationValueDeriver.DeriveDepth(_echoDepthValueList, _echoDepthParameterValue, _echoDepthTdParameterValue, out priorityText, "Auto");
+            // The override selection decides which source is used, "Auto" by priority.
+            _navigationValueDeriver.DeriveDepth(_echoDepthValueList, _echoDepthParameterValue, _echoDepthTdParameterValue, out priorityText, EchoDepthPriorityOverrule);
 
             // This handles both when preferred selection first or last in telegram priority list
             if (telegramValue.TelegramName == _echoDepthTdParameterValue.TelegramType)
