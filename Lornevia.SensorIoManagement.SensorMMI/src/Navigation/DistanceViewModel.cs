@@ -115,11 +115,16 @@ namespace Lornevia.SensorIoManagement.SensorMMI.Navigation
                 ParameterSet.SetStr(distanceSensorSourceString, "");
             }
 
-            // With a hardware source, the port and sentence edits do not apply and are discarded
-            // before the base accept saves the rest.
+            // With a hardware source, the chosen port names the transceiver channel that measures
+            // the distance (a serial port names none); the sentence edit does not apply and is
+            // discarded before the base accept saves the rest.
             if (_distanceSourceOwnship.GetValue() == "Hardware")
             {
-                SensorPort.RejectChanges();
+                string channel;
+                if (_distancePortDictionary.TryGetValue(SensorPort.GetValue(), out channel))
+                {
+                    ParameterSet.SetStr(EKText.TransceiverMgrString + "/" + EKText.TransceiverDistanceSensorSourceString, channel.StartsWith("Ser") ? "" : channel);
+                }
                 _distanceSentenceOwnship.RejectChanges();
                 
             }
