@@ -249,6 +249,13 @@ namespace Lornevia.Tests
             Assert.Equal(0, result);
             Assert.True(_enabled.Value);
             Assert.Equal(new[] { "Enabled" }, changed);
+
+            // An attribute set with only an event handler attached, no subscriber.
+            var attributeChanges = new List<string>();
+            _mode.AttributeChanged += (attributeName, attributeValue) => attributeChanges.Add(attributeName + "=" + attributeValue);
+            _provider.SetParameterAttribute_r("Mode", "Unit", "none", out result);
+            Assert.Equal(0, result);
+            Assert.Equal(new[] { "Unit=none" }, attributeChanges);
         }
 
         [Fact]

@@ -570,9 +570,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
         }
 
         /// <summary>
-        /// The AttributeChanged event is raised only when the subscriber list exists. With no COM
-        /// subscriber ever registered, event handlers are not called. Unlike NotifyValueChanged, an
-        /// exception here is not caught.
+        /// COM subscribers are called first, then the AttributeChanged event, whether or not any
+        /// subscriber is registered. Unlike NotifyValueChanged, an exception here is not caught.
         /// </summary>
         protected void NotifySubscribersOfAttributeChanged(string Name, object o)
         {
@@ -586,11 +585,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.Parameter.Provider
                         sub.NotifyAttributeChanged((int)subscribers.GetKey(i), Name, o, this);
                     }
                 }
+            }
 
-                if (AttributeChanged != null)
-                {
-                    AttributeChanged(Name, o);
-                }
+            if (AttributeChanged != null)
+            {
+                AttributeChanged(Name, o);
             }
         }
 
