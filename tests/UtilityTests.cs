@@ -130,6 +130,13 @@ namespace Lornevia.Tests
             config = XmlStructuredStorage.CreateFromString(twoLicences);
             Assert.True(config.Merge(XmlStructuredStorage.CreateFromString(twoLicences), rules, out error), error);
             Assert.Equal(2, config.Document.SelectNodes("//License").Count);
+
+            // A child added whole through its MergeOperation leaves the rules in force for the children after it.
+            const string sensorsFirst = "<ApplicationConfiguration><Sensors MergeOperation=\"AddNodeTree\"><Gps/></Sensors><OptionsManager><InstalledOptions>" +
+                                        "<License Code=\"A\"/><License Code=\"B\"/></InstalledOptions></OptionsManager></ApplicationConfiguration>";
+            config = XmlStructuredStorage.CreateFromString(sensorsFirst);
+            Assert.True(config.Merge(XmlStructuredStorage.CreateFromString(sensorsFirst), rules, out error), error);
+            Assert.Equal(2, config.Document.SelectNodes("//License").Count);
         }
 
         [Fact]

@@ -153,6 +153,11 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             _mergeRuleManager.MergeRules = rules;
         }
 
+        internal List<MergeRule> GetMergeRules()
+        {
+            return _mergeRuleManager.MergeRules;
+        }
+
         internal List<MergeRule> GetMergeRulesByNode(string node)
         {
             return _mergeRuleManager.GetMergeRuleByNode(node);

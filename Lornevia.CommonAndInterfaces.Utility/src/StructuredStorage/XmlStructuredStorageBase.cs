@@ -1116,9 +1116,7 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
                 return;
 
             //Avoid checking rule for the top root node
-            List<MergeRule> saveRules = _manager.GetMergeRulesByNode("*");
-            // The saved list holds only the rules returned for "*", so other rules set before this
-            // call are not restored.
+            List<MergeRule> saveRules = _manager.GetMergeRules();
             _manager.SetMergeRules(new List<MergeRule>() { new MergeRule("*", "*", "*", NodeMergeModeEnum.Append) });
             try
             {
