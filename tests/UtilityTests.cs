@@ -177,6 +177,8 @@ namespace Lornevia.Tests
                     Assert.Null(XmlStructuredStorage.CreateFromFile(dir.File("broken.xml"), out error));
                     Assert.Contains("broken.xml", error);
                     Assert.Contains(sink.Messages, m => m.StartsWith("Error: Exception during LoadFile(") && m.Contains("XmlException"));
+                    Assert.Null(XmlStructuredStorage.CreateFromString(File.ReadAllText(dir.File("broken.xml"))));
+                    Assert.Contains(sink.Messages, m => m.Contains("Failed to load xml string"));
 
                     Assert.Null(XmlStructuredStorage.CreateFromFile(dir.File("absent.xml"), out error));
                     Assert.Contains("absent.xml", error);

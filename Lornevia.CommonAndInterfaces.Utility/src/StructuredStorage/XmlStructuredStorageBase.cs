@@ -83,8 +83,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
         }
 
         /// <summary>
-        /// Load errors are caught and dropped here, so a bad string still returns an instance. In
-        /// that case CurrentNode may not be set.
+        /// Returns null and logs the error when the string cannot be loaded. Callers must check for
+        /// null.
         /// </summary>
         internal static XmlStructuredStorageBase CreateFromString(string xml)
         {
@@ -99,6 +99,8 @@ namespace Lornevia.CommonAndInterfaces.Utility.StructuredStorage
             catch (Exception e)
             {
                 string loadFailMessage = "Failed to load xml string: " + xml  + e.Message;
+                MsgLog.LogErrorMessage(loadFailMessage);
+                theInstance = null;
             }
             return theInstance;
         }
