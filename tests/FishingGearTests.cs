@@ -56,7 +56,19 @@ namespace Lornevia.Tests
             "<Description Text=\"Library\"/>" +
             LibrarySensor("PI Depth", "D1", EKText.AnalogString, "500", "m") +
             LibrarySensor("PI Catch", "C1", EKText.DigitalString, "1", "") +
+            LibrarySensor("PI Spread S3", "S3", EKText.AnalogString, "500", "m") +
+            "<Sensor " + EKText.SensorNameString + "=\"PI Spread\" LabelId=\"1\" " + EKText.DerivedSensorValueTypeString + "=\"*TS\">" +
+            LibraryValue("Spread", "S1", null) + LibraryValue("Depth", "D1", null) + LibraryValue("Total Spread", "*TS", "S1+S3") +
+            "</Sensor>" +
             "</SensorDefinition>";
+        }
+
+        private static string LibraryValue(string name, string type, string formula)
+        {
+            return
+            "<" + EKText.SensorValueString + " " + EKText.SensorValueNameString + "=\"" + name + "\" " + EKText.SensorTypeString + "=\"" + type + "\" " +
+            EKText.SensorGroupTypeString + "=\"" + EKText.AnalogString + "\" " + EKText.MaxRangeString + "=\"500\" " + EKText.MeasurementNoString + "=\"1\" " +
+            EKText.MeasurementUnitString + "=\"m\" " + EKText.MeasurementTypeString + "=\"IntSensorVal\"" + (formula != null ? " Formula=\"" + formula + "\"" : "") + "/>";
         }
 
         private static string LibrarySensor(string name, string type, string group, string maxRange, string unit)
@@ -244,6 +256,28 @@ namespace Lornevia.Tests
                 Send(gear, "D1", 3, 6, 55.0, 22);
                 Assert.Equal(55.0, Value(gear, "03", "031_D1").sensorValue.Value);
                 Assert.Equal(new[] { "AKE07" }, log.Identifiers());
+            });
+        }
+
+        [Fact]
+        public void TheTotalSpreadOfASpreadSensorLinkedToAnotherAddsItsOwnSpreadToTheLinkedOne()
+        {
+            WithManager((gear, log, server) =>
+            {
+                string spread = StateSensor("PI Spread", 1, "S1", 3, "0", "0").Replace("</Sensor>",
+                    "<" + EKText.SensorValueString + " " + EKText.SensorTypeString + "=\"D1\" " + EKText.MeasurementTypeString + "=\"IntSensorVal\" " +
+                    EKText.ChannelString + "=\"4\" " + EKText.OffsetString + "=\"0.0\"/>" +
+                    "<" + EKText.SensorValueString + " " + EKText.SensorTypeString + "=\"*TS\" " + EKText.MeasurementTypeString + "=\"ExtSensorVal\" " +
+                    EKText.ExtSensorValString + "=\"031_S3\"/></Sensor>");
+                string state = "<SensorDefinition><Description Text=\"Gear\"/>" + spread + StateSensor("PI Spread S3", 3, "S3", 6, "0", "0") + "</SensorDefinition>";
+                int result = 0;
+                server.SetParameterNC_r("Local/" + EKText.FishingGearManagerString + "/" + EKText.SensorStateXMLString, state, ref result);
+                Assert.Equal(0, result);
+
+                Send(gear, "S3", 3, 6, 40.0, 22);
+                Send(gear, "D1", 1, 4, 50.0, 22);
+                Send(gear, "S1", 1, 3, 30.0, 22);
+                Assert.Equal(70.0, Value(gear, "01", "011_*TS").sensorValue.Value);
             });
         }
 

@@ -213,7 +213,7 @@ namespace Lornevia.EquipmentManagement
                         {
                             if(secondSensorValue!= null)
                             {
-                                firstSensorValue = secondSensorValue;
+                                secondSensorValue = firstSensorValue;
                             }
                         }
                     }
