@@ -204,7 +204,7 @@ namespace RegistryStoreRestore
                                 break;
 
                             case Action.StoreRecursiveValues:
-                                // Child keys are appended flat under Registry with slash-joined
+                                // Child keys are appended flat under Registry with backslash-joined
                                 // names rather than nested inside the parent Key element.
                                 StoreRecursive(GetRegistryKey(definitionFileKeyElement, false), restoreRegistry,
                                                restoreFileKeyElement, exceptionList, restoreDoc);
@@ -341,7 +341,7 @@ namespace RegistryStoreRestore
                             XmlElement restoreFileKeyElement = dstDocument.CreateElement("Key");
                             dstRegistryElement.AppendChild(restoreFileKeyElement);
                             restoreFileKeyElement.SetAttribute("root", rootName);
-                            restoreFileKeyElement.SetAttribute("name", dstKeyElement.GetAttribute("name") + "/" + subkeyName);
+                            restoreFileKeyElement.SetAttribute("name", dstKeyElement.GetAttribute("name") + "\\" + subkeyName);
                             // OpenSubKey may return null for a key that cannot be opened; the
                             // recursive call then records it as not found.
                             StoreRecursive(registryKey.OpenSubKey(subkeyName), dstRegistryElement, restoreFileKeyElement, exceptionList, dstDocument);
@@ -433,9 +433,9 @@ namespace RegistryStoreRestore
                     registryKey = Registry.LocalMachine;
                     break;
             }
-            // Both backslash and slash separate segments, matching the slash-joined names written
-            // by StoreRecursive.
-            string[] registryKeyContent = element.Attributes["name"].InnerText.Split(new[] {'\\', '/'});
+            // Backslash separates segments, matching the names joined by StoreRecursive; a slash
+            // belongs to the key name.
+            string[] registryKeyContent = element.Attributes["name"].InnerText.Split(new[] {'\\'});
             foreach (string keyElement in registryKeyContent)
             {
                 // Once a segment is missing the key stays null, so the method returns null rather
