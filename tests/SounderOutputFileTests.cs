@@ -269,5 +269,38 @@ namespace Lornevia.Tests
                 Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(System.Text.Encoding.ASCII.GetString(raw), "RAW0").Count);
             });
         }
+
+        /// <summary>
+        /// Named after the raw recording, an echogram file split at the size limit goes on in a
+        /// part of its own.
+        /// </summary>
+        [Fact]
+        public void AFileNamedAfterTheRawRecordingIsSplitIntoNumberedParts()
+        {
+            Run("HACOutput=\"0\"><ProcessedData Enabled=\"1\" Echogram=\"1\"/>", (manager, storage, transceiver, publisher) =>
+            {
+                var outputManager = (IOutputManager)manager.GetService(typeof(IOutputManager));
+                BaseOutputConfiguration configuration = outputManager.CreateDefaultBaseOutputConfiguration(EnumOutputType.Echogram.ToString());
+                configuration.OutputDestination = EnumOutputDestination.File;
+                configuration.SelectedChannel = "CH1";
+                configuration.SelectedChannels = new System.Collections.Generic.List<string> { "CH1" };
+                Assert.NotNull(outputManager.AddNewOutputDestination(configuration));
+                ((IOperationControlObserver)outputManager).StartOperation(false, "");
+                transceiver.Channels.Update(new[] { "CH1" });
+                storage.SetParameter(EKText.RawFileMaxSizeString, 1000);
+                storage.SetParameter(EKText.RawFileNameString, "R.raw");
+                storage.SaveRawData.Update(1);
+                ((INotifyChannelEvents)outputManager).NotifyOneChannelReady("CH1");
+                for (ulong ping = 0; ping < 2; ping++)
+                {
+                    ulong time = PingTime + ping * 10000000UL;
+                    publisher.Publish(EKText.BottomdetectionString, new StructBottomDepth { Time = time, BottomDepth = 20.0, Reflectivity = -30.0 });
+                    publisher.Publish(EKText.SampledataString, new SamplePing { Time = time, Samples = new short[500] });
+                    publisher.Publish(EKText.EchogramString, new SamplePing { Time = time, Samples = new short[500] });
+                }
+                storage.SaveRawData.Update(0);
+                Assert.Equal(new long[] { 44 + 1000 + 300, 44 + 1000 + 300 }, new[] { "R.dg", "R-1.dg" }.Select(file => new FileInfo(file).Length));
+            });
+        }
     }
 }

@@ -57,8 +57,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
         /// </summary>
         private bool _overwriteFile = true;
         /// <summary>
-        /// Suffix added to replay-derived names after a size split; reset to 0 when a new replay
-        /// file is selected, so the first part has no suffix.
+        /// Suffix added to replay- and raw-derived names after a size split; reset to 0 when a new
+        /// replay or raw file is selected, so the first part has no suffix.
         /// </summary>
         private int _splitFileNumber;
         readonly private ISounderOutputManager _iSounderOutputManager;
@@ -138,6 +138,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
             if (!String.IsNullOrEmpty(rawFileName) && _iSounderOutputManager.SynchronizeWithRawDataRecording == 1)
             {
                 // It is when a sounder starts logging
+                _splitFileNumber = 0;
                 lock (this)
                 {
                     CloseFile(EnumTerminationMode.Automatic);
@@ -382,9 +383,9 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr.Output
             if (_iSounderOutputManager.SynchronizeWithRawDataRecording == 0)
                 rawFileName = "";
             // A raw recording name, when synchronized, replaces the time-based name completely and
-            // keeps only the channel suffix.
+            // keeps only the channel suffix and, after a size split, the split number.
             if (!string.IsNullOrEmpty(rawFileName))
-                fn = Path.GetFileNameWithoutExtension(rawFileName) + CH;
+                fn = Path.GetFileNameWithoutExtension(rawFileName) + CH + (_splitFileNumber > 0 ? "-" + _splitFileNumber : "");
             else
             {
                 var replayFileName = _replayFileNameParameterProxy.GetValue();
