@@ -419,6 +419,13 @@ namespace Lornevia.Tests
                 SensorFormsTests.Control<Button>(form, "ButtonOk").PerformClick();
                 Application.DoEvents();
                 Assert.Equal(new[] { "SD" }, TalkerIds(manager));
+
+                // Saved and loaded again, the line left keeps its name.
+                var saved = XmlStructuredStorage.CreateFromString("<ApplicationConfiguration/>");
+                Output<SerialOutput>(manager).SaveConfiguration(saved);
+                var loaded = new SerialOutput();
+                loaded.LoadConfiguration(saved);
+                Assert.Equal(Output<SerialOutput>(manager).GetParameter("LineOutputs"), loaded.GetParameter("LineOutputs"));
             });
         }
     }

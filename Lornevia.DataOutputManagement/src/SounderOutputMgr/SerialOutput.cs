@@ -64,7 +64,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
 
         configurationStorage = new ParamStg(inStg2.OpenKey(EKText.DepthOutputString));
         // The stored count drives the key names: a count of 3 loads keys L00, L01 and L02,
-        // matching the names written in SaveConfiguration.
+        // matching the keys written in SaveConfiguration; each port takes the name stored in its
+        // key, or the key name when none is stored.
         numberOfOutputs = configurationStorage.GetLongValue("LineOutputs", 0);
         string outputs = null;
         
@@ -77,6 +78,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
             // matches the save side.
             port.Name = "L" + i.ToString("D02");
             configurationStorage.EnterKey(port.Name);
+            port.Name = configurationStorage.GetStrValue("OutputId", port.Name);
 
             // Options are set before LoadConfiguration so the port loads with the current licence
             // state.
@@ -201,8 +203,8 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
           }
         }
  				// The count is written first; ports are written under the same "L" + two-digit
- 				// keys that LoadConfiguration reads, indexed by list position, so after a removal
- 				// the names and keys can differ.
+ 				// keys that LoadConfiguration reads, indexed by list position, each with the port's
+ 				// name, so after a removal or a custom name the name and settings stay together.
  				configurationStorage.SetLongValue("LineOutputs",subObjects.Count);
         
  				for (int i=0;i<subObjects.Count;i++)
@@ -216,6 +218,7 @@ namespace Lornevia.DataOutputManagement.SounderOutputMgr
               // skipped.
               SerialOutputPort port = (SerialOutputPort)subObjects[i];
               port.SaveState(configurationStorage.RAWSTG, false, null);
+              configurationStorage.SetStrValue("OutputId", port.Name);
             }
             finally
             {
