@@ -307,6 +307,23 @@ namespace Lornevia.Tests
         }
 
         [Fact]
+        public void EnvironmentSaltWaterKeepsTheSalinityThatIsSetAndFreshWaterClearsIt()
+        {
+            var model = Activator.CreateInstance(typeof(Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv.WaterQuality).Assembly
+                .GetType("Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv.AdvancedEnvironmentFormParametersModel"));
+            var quality = model.GetType().GetProperty("WaterQuality", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var salinity = model.GetType().GetProperty("Salinity", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+            quality.SetValue(model, 1);
+            Assert.Equal(35.0, (double)salinity.GetValue(model));
+            salinity.SetValue(model, 33.5);
+            quality.SetValue(model, 1);
+            Assert.Equal(33.5, (double)salinity.GetValue(model));
+            quality.SetValue(model, 0);
+            Assert.Equal(0.0, (double)salinity.GetValue(model));
+        }
+
+        [Fact]
         public void FishSpeciesSelectionSetsTheCurrentConversionsAndFollowsTheOffset()
         {
             ParameterAttributeKeys.Supply();

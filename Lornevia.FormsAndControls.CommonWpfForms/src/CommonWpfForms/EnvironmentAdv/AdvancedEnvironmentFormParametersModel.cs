@@ -145,8 +145,8 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
             set
             {
                 // A positive water quality with salinity still at zero seeds a 30 to 35 range and
-                // sets salinity to the top of it. Any other case, including a positive quality
-                // with salinity already set, resets salinity to zero.
+                // sets salinity to the top of it. Fresh water (zero) resets salinity to zero; a
+                // positive quality with salinity already set keeps it.
                 if (value > 0 &&
                     (_salinity.GetValue() < Double.Epsilon))
                 {
@@ -154,7 +154,7 @@ namespace Lornevia.FormsAndControls.CommonWpfForms.EnvironmentAdv
                     SalinityMin = 30;
                     Salinity = SalinityMax;
                 }
-                else
+                else if (value <= 0)
                 {
                     Salinity = 0;
                 }
