@@ -192,6 +192,16 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
         }
 
         /// <summary>
+        /// Clamps the actual and suggested angles to the world limits however they are set, also
+        /// through binding, and again whenever the limits change.
+        /// </summary>
+        static private object CoerceAngle(DependencyObject dependencyObject, object value)
+        {
+            var indicatorLineControl = (IndicatorLineControl)dependencyObject;
+            return indicatorLineControl.CheckForLimits((double)value, indicatorLineControl.MinimumAngleRad, indicatorLineControl.MaximumAngleRad);
+        }
+
+        /// <summary>
         /// Tests whether an angle lies on the arc that runs from minimumRad to maximumRad. When
         /// minimumRad &gt;= maximumRad the arc crosses ±π, so the maximum (and an angle below the
         /// minimum) is lifted by 2π before comparing. Example: min 3π/4, max -3π/4 gives max 5π/4,
@@ -264,7 +274,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             set { SetValue(ActualAngleRadProperty, CheckForLimits(value,MinimumAngleRad,MaximumAngleRad)); }
         }
 
-        public static readonly DependencyProperty ActualAngleRadProperty = DependencyProperty.Register("ActualAngleRad", typeof(double), typeof(IndicatorLineControl), new PropertyMetadata(0.0, ActualAngleChanged));
+        public static readonly DependencyProperty ActualAngleRadProperty = DependencyProperty.Register("ActualAngleRad", typeof(double), typeof(IndicatorLineControl), new PropertyMetadata(0.0, ActualAngleChanged, CoerceAngle));
         
         #endregion
 
@@ -319,7 +329,7 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             set { SetValue(SuggestedAngleRadProperty, CheckForLimits(value,MinimumAngleRad,MaximumAngleRad)); }
         }
 
-        public static readonly DependencyProperty SuggestedAngleRadProperty = DependencyProperty.Register("SuggestedAngleRad", typeof(double), typeof(IndicatorLineControl), new PropertyMetadata(0.0, SuggestedAngleChanged));
+        public static readonly DependencyProperty SuggestedAngleRadProperty = DependencyProperty.Register("SuggestedAngleRad", typeof(double), typeof(IndicatorLineControl), new PropertyMetadata(0.0, SuggestedAngleChanged, CoerceAngle));
 
         #endregion
 
@@ -406,6 +416,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             if (dependencyObject is IndicatorLineControl indicatorLineControl)
             {
                 indicatorLineControl.InternalMinimumAngleRad = ConvertWorldToView((double)dependencyPropertyChangedEventArgs.NewValue, indicatorLineControl.InternalReferenceAngleRad);
+                indicatorLineControl.CoerceValue(ActualAngleRadProperty);
+                indicatorLineControl.CoerceValue(SuggestedAngleRadProperty);
                 UpdateDrawings(indicatorLineControl);
             }
         }
@@ -427,6 +439,8 @@ namespace Lornevia.FormsAndControls.CommonWpfControls
             if (dependencyObject is IndicatorLineControl indicatorLineControl)
             {
                 indicatorLineControl.InternalMaximumAngleRad = ConvertWorldToView((double)dependencyPropertyChangedEventArgs.NewValue, indicatorLineControl.InternalReferenceAngleRad);
+                indicatorLineControl.CoerceValue(ActualAngleRadProperty);
+                indicatorLineControl.CoerceValue(SuggestedAngleRadProperty);
                 UpdateDrawings(indicatorLineControl);
             }
         }
