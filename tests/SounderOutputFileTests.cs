@@ -216,11 +216,7 @@ namespace Lornevia.Tests
                 var outputManager = (IOutputManager)manager.GetService(typeof(IOutputManager));
                 foreach (EnumOutputType type in new[] { EnumOutputType.Echogram, EnumOutputType.XTF, EnumOutputType.XYZ, EnumOutputType.EA400 })
                 {
-                    BaseOutputConfiguration configuration = outputManager.CreateDefaultBaseOutputConfiguration(type.ToString());
-                    configuration.OutputDestination = EnumOutputDestination.File;
-                    configuration.SelectedChannel = "CH1";
-                    configuration.SelectedChannels = new System.Collections.Generic.List<string> { "CH1" };
-                    Assert.NotNull(outputManager.AddNewOutputDestination(configuration));
+                    AddFileOutput(outputManager, type);
                 }
                 ((IOperationControlObserver)outputManager).StartOperation(false, "");
                 transceiver.Channels.Update(new[] { "CH1" });
@@ -280,11 +276,7 @@ namespace Lornevia.Tests
             Run("HACOutput=\"0\"><ProcessedData Enabled=\"1\" Echogram=\"1\"/>", (manager, storage, transceiver, publisher) =>
             {
                 var outputManager = (IOutputManager)manager.GetService(typeof(IOutputManager));
-                BaseOutputConfiguration configuration = outputManager.CreateDefaultBaseOutputConfiguration(EnumOutputType.Echogram.ToString());
-                configuration.OutputDestination = EnumOutputDestination.File;
-                configuration.SelectedChannel = "CH1";
-                configuration.SelectedChannels = new System.Collections.Generic.List<string> { "CH1" };
-                Assert.NotNull(outputManager.AddNewOutputDestination(configuration));
+                AddFileOutput(outputManager, EnumOutputType.Echogram);
                 ((IOperationControlObserver)outputManager).StartOperation(false, "");
                 transceiver.Channels.Update(new[] { "CH1" });
                 storage.SetParameter(EKText.RawFileMaxSizeString, 1000);
@@ -301,6 +293,18 @@ namespace Lornevia.Tests
                 storage.SaveRawData.Update(0);
                 Assert.Equal(new long[] { 44 + 1000 + 300, 44 + 1000 + 300 }, new[] { "R.dg", "R-1.dg" }.Select(file => new FileInfo(file).Length));
             });
+        }
+
+        /// <summary>
+        /// Adds a file output of the given type on channel CH1.
+        /// </summary>
+        private static void AddFileOutput(IOutputManager outputManager, EnumOutputType type)
+        {
+            BaseOutputConfiguration configuration = outputManager.CreateDefaultBaseOutputConfiguration(type.ToString());
+            configuration.OutputDestination = EnumOutputDestination.File;
+            configuration.SelectedChannel = "CH1";
+            configuration.SelectedChannels = new System.Collections.Generic.List<string> { "CH1" };
+            Assert.NotNull(outputManager.AddNewOutputDestination(configuration));
         }
     }
 }
